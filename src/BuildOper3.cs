@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members, so attaching it adds no behaviour.
+/// </summary>
+public class BuildOper3 : MonoBehaviour {
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+using Outpost;
+
+namespace Construction
+{
+    /// <summary>
+    /// Has no behaviour; the event hooks are empty.
+    /// </summary>
+    public class BuildingUpgradeTip : MonoBehaviour
+    {
+        void Awake()
+        {
+        }
+
+        void RegistEvent()
+        {
+        }
+
+        void UnregistEvent()
+        {
+        }
+    }
+}

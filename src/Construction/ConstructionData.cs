@@ -1,0 +1,20 @@
+using UnityEngine;
+
+
+using DataSav;
+using Constants;
+
+using PlaneHexMap;
+using HoneyComb;
+
+namespace Construction
+{
+    /// <summary>
+    /// Carries a pair of instance and object ids; there are no members to read them yet.
+    /// </summary>
+    public class ConstructionData 
+    {
+        int instance_id;
+        int object_id;
+    }
+}

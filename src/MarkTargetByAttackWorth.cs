@@ -1,0 +1,20 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime;
+using BehaviorDesigner.Runtime.Tasks;
+using PlaneHexMap;
+
+public class MarkTargetByAttackWorth : Action
+{
+    
+    public bool isNeedToJudgeAboutMoving = false;
+    public override void OnStart()
+    {
+        base.OnStart();       
+    }
+    public override TaskStatus OnUpdate()
+    {
+        base.OnUpdate();
+        // Only checks the cache: -1 gives Failure, and any other target ID gives Success.
+        return AIGlobalCache.GetGlobalAttackTargetVal() == -1 ? TaskStatus.Failure : TaskStatus.Success;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// ArmyUnit with no added behaviour.
+/// </summary>
+public class RoboUnit : ArmyUnit
+{
+    public RoboUnit()
+    {
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty type; it declares no members.
+/// </summary>
+public class WorldPlanetNet
+{
+
+}
