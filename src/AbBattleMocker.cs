@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System;
-using Network;
+using static Network;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CommonCommand;
 
 /// <summary>
 /// Lazily created singleton that spawns achievement banners under the UI root.

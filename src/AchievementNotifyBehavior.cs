@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using CommonCommand;
 
 /// <summary>
 /// Banner sequence: slide in, punch the newest star, fade it behind, wait, slide out, then destroy

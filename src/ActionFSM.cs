@@ -203,7 +203,7 @@ public class ActionFSM : FSM
         }
     }
 
-    public void DoActionState(ActionState state, float delaytime)
+    public void DoActionState(ActionState state, float delaytime = 0f)
     {
         // A delay of zero or less cancels any pending delayed state and switches at once; a
         // positive delay leaves mState unchanged until it expires.

@@ -33,7 +33,7 @@ public class Army3DMounter : ArmyMounder
 		// Debug aid: shows the unit's clientID above it only when testShow is set on the prefab.
 		if (mount.testShow) 
 		{
-			mount.labelText.SetActive (true);
+			mount.labelText.gameObject.SetActive (true);
 			mount.labelText.text = behavior.GetAttribute<ComAttribute> ().clientID.ToString ();
 		}
 		return mount;

@@ -110,7 +110,7 @@ public class ArmyInfoWindow : MonoBehaviour
     /// Refreshes only a window that is already open, and ignores the clientID argument in favour of
     /// the id stored earlier.
     /// </summary>
-    public static void Show2(int clientID, bool bImmdeiately)
+    public static void Show2(int clientID, bool bImmdeiately = true)
     {
         if (unitInfoWindow != null && bShow)
         {
@@ -118,7 +118,7 @@ public class ArmyInfoWindow : MonoBehaviour
         }
     }
 
-    public static void Show3(bool bImmediately)
+    public static void Show3(bool bImmediately = true)
     {
         Show(_clientID, bImmediately, _tPos);
     }
@@ -300,7 +300,7 @@ public class ArmyInfoWindow : MonoBehaviour
             techID = (int)fightAttr.armyType * 100 + level;
         }
   
-        if (GameConfig.GeneralConfig[ConfigTableName.NuQi].Contains(techID.ToString()))
+        if (GameConfig.GeneralConfig[ConfigTableName.NuQi].ContainsKey(techID.ToString()))
         {
             techKey = GameConfig.GeneralConfig[ConfigTableName.NuQi][techID.ToString()][NuQi_Conf.name];
         }
@@ -310,7 +310,7 @@ public class ArmyInfoWindow : MonoBehaviour
 
         int armyType = (int)fightAttr.armyType;
         string tmp = string.Empty;
-        if (GameConfig.GeneralConfig[ConfigTableName.Army_Type].Contains(armyType.ToString()))
+        if (GameConfig.GeneralConfig[ConfigTableName.Army_Type].ContainsKey(armyType.ToString()))
         {
             tmp = GameConfig.GeneralConfig[ConfigTableName.Army_Type][armyType.ToString()][Army_Type.restrain_des];
         }

@@ -183,7 +183,7 @@ public class ArmyUnit
 		return ret;
 	}
 	
-	public void GeneralPrevBuffs(ArmyUnit defencer)
+	public void GeneralPrevBuffs(ArmyUnit defencer = null)
 	{
 		_nuQiSkill.GeneralPrevBuffs(this,defencer);
 	}
@@ -243,7 +243,7 @@ public class ArmyUnit
 	}
 	
 	//销毁
-	public void Destroy(float delaytime, bool actionPlay = true, bool bRemove = true, bool notifyEvt = true)
+	public void Destroy(float delaytime = 0f, bool actionPlay = true, bool bRemove = true, bool notifyEvt = true)
 	{
 		float tdelay = 0f;
 		//兵团对象的销毁时机 与 建筑单元对象的销毁时机 不需要做区分（因在不遮挡其他对象显示）

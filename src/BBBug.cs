@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Message;
 using System.IO;
 using Thrift.Async;
 using Thrift.Transport;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using LitJson;
-using Message;
 using System.IO;
 using Thrift.Protocol;
 using Thrift.Transport;

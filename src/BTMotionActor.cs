@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Plays coins, wood, stone and medals flying from this transform, then refreshes the player's

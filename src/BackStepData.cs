@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LNet;
 using LitJson;
 /// <summary>
 /// This is the base for the payloads of back-trap steps. The "s" key holds the sub-type that

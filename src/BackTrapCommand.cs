@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using LNet;
 using LitJson;
 /// <summary>
 /// This is a trap knockback. The payload is either a move or a swap, chosen by which constructor is

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using commandMesg = protocol.protobuf.fightEndCommand;
 
 /// <summary>
 /// 战车

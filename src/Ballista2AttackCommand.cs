@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using LNet;
 
 //原子攻击
 public class Ballista2AtomAttack : AtomAttack

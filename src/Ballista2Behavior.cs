@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using commandMesg = protocol.protobuf.fightEndCommand;
 
 public class Ballista2Behavior : BaseSoldierBehavior
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using HoneyComb;
 using PlaneHexMap;
 using System.Collections;
-using dbg = HoneyComb.Dbg.SDbg;
  
 /// <summary>
 /// Ballista attack in 3D: targets brace, soldiers die or get hurt to match remaining HP, and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TNetSdk;
 
 /// <summary>
 /// Shared 3D attack flow: chooses which soldiers die from remaining life, splits damage into
@@ -15,7 +14,7 @@ public class Base3DAttackExcutor:BaseAttackExecutor
 	protected List<int> attackerLoseHurtValue = new List<int>();
 	protected List<int> defencerLoseHurtValue = new List<int>();
 
-	protected Base3DAttackExcutor(BaseBehavior attacker, BaseBehavior defencer, ZentafenCommand command, float delaytime) 
+	protected Base3DAttackExcutor(BaseBehavior attacker, BaseBehavior defencer, ZentafenCommand command, float delaytime = 0f) 
         : base(attacker, defencer, command, delaytime)
     {
 

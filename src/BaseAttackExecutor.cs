@@ -1,4 +1,3 @@
-using Bririvio.Client;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

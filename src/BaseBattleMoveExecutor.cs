@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class BaseBattleMoveExecutor : BaseMoveExecutor 
 {
-    public BaseBattleMoveExecutor(BaseBehavior behavior,ZentafenCommand command,List<int> lstPath, PathNode stepNode, float actionCost,float delaytime)
+    public BaseBattleMoveExecutor(BaseBehavior behavior,ZentafenCommand command,List<int> lstPath, PathNode stepNode, float actionCost = 0f,float delaytime = 0f)
         :base(behavior,command,lstPath,stepNode,actionCost,delaytime)
     {
  

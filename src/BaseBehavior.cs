@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using protocol.battlecommon;
-using protocol.costume;
-using tabtoy;
 
 /// <summary>
 /// 兵团控制基类
@@ -350,7 +347,7 @@ public class BaseBehavior : MonoBehaviour
     }
 
     //战斗循环根据死亡表现情况 or 战斗结束根据结算情况
-    public virtual void Destroy(bool actionPlay, float delaytime, bool notifyEvt)
+    public virtual void Destroy(bool actionPlay = true, float delaytime = 1f, bool notifyEvt = true)
     {
         //战斗重新开始时。记录的单位位置不正确。
         if (!IBtInitializer.IsAmbormal())

@@ -1,4 +1,3 @@
-using Bririvio.Client;
 using UnityEngine;
 
 /// <summary>

@@ -237,7 +237,7 @@ public class IDirector
     /// <summary>
     /// With actionPlay set, the child object is kept, because the death animation still needs it.
     /// </summary>
-    public virtual void Destroy(bool actionPlay, float delaytime)
+    public virtual void Destroy(bool actionPlay, float delaytime = 0f)
     {
         if (!actionPlay && mSubChildObj != null)
         {

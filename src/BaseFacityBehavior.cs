@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using protocol.battlecommon;
-using protocol.costume;
-using tabtoy;
 
 /// <summary>
 /// 描述：炮塔设施基类控制

@@ -305,7 +305,7 @@ public class BaseMoveExecutor : CmdExecutor
         // Only the first step uses the command delay, plus 0.1 s; later hexes start right away.
         float delay = bStart ? this.delaytime + 0.1f : 0;
         _behavior.ShowUnderBuilding();
-        PlaneHexMap.HexNode node = PlaneHexMap.WorldUtil.GetHexNode(_movePath[0]);
+        PlaneHexMap.HexNode node = WorldUtil.GetHexNode(_movePath[0]);
         Vector3 target = new Vector3(node.GetWorldPos().x, _behavior.transform.position.y, node.GetWorldPos().y);
 
         StepMoving(target, ref _movePath, BattleConf.GetPerMoveTime(), delay, new EventDelegate(PathNodeStepMovingFinishedCallback));

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using PlaneHexMap;
-using DataModel;
 using I2.Loc;
 
 /// <summary>

@@ -128,7 +128,7 @@ public class BaseUnitAdapter
     { 
     }
 
-    public virtual void ReAdapterSoldiers(bool bDeployRelloc)
+    public virtual void ReAdapterSoldiers(bool bDeployRelloc = false)
     {
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Battle;
 using I2.Loc;
 
 /// <summary>

@@ -1,8 +1,6 @@
-using Battle;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using wcscript;
 
 /******************************************************************************************/
 /// <summary>

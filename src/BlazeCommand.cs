@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using LNet;
 
 /// <summary>
 /// Fire effect on one actor: a buff, damage and rage loss. DumpString leaves out the damage value.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Deg.Lang;
 
 /// <summary>
 /// battle ui botom right menu

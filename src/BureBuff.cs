@@ -44,7 +44,7 @@ public class BureBuff : ITriPlayer
             battleObject.AdapterActive(true);
         }
         else battleObject.SetActive(true);
-        PlaneHexMap.HexNode node = PlaneHexMap.WorldUtil.GetHexNode(_data.mIdx);
+        PlaneHexMap.HexNode node = WorldUtil.GetHexNode(_data.mIdx);
         battleObject.obj.transform.position = new Vector3(node.GetWorldPos().x, 0, node.GetWorldPos().y);
         // The trap is taken out of the event list before it plays, so it cannot fire twice.
         BattleController.Instance().battleEventment.Remove(_data.mID, EvtObjectType.EvtObj_Type_Bure, false);

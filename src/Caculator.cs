@@ -14,7 +14,7 @@ public class Caculator
     /// <param name="attacker">攻击方</param>
     /// <param name="defencer">防御方</param>
     /// <returns></returns>
-    public static float CalAttackAction(ArmyUnit attacker, ArmyUnit defencer)
+    public static float CalAttackAction(ArmyUnit attacker, ArmyUnit defencer = null)
     {
         float ret = 0f;
         FightAttribute attackAtt = attacker.GetAttribute<FightAttribute>();

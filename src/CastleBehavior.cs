@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PlaneHexMap;
-using DataModel;
 using I2.Loc;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using PlaneHexMap;
-using DataModel;
 
 
 /// <summary>

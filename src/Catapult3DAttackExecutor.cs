@@ -1,7 +1,5 @@
-using Battle;
 using System.Collections;
 using System.Collections.Generic;
-using wcscript;
 
 /******************************************************************************************/
 //新增投石机，战斗非士兵攻击，新增

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using LNet;
 
 /// <summary>
 /// This is a catapult attack on a sequence of targets. It keeps a reference to the caller's list

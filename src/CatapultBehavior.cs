@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using PlaneHexMap;
-using DataModel;
 using I2.Loc;
 
 /// <summary>

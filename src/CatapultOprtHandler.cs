@@ -26,8 +26,8 @@ public class CatapultOprtHandler : IUITouchHandler
     public void OnUITouchPressUp(GameObject obj)
     {
         ArmyUnit curUnit = HubDataUtil.Get_CurArmyUnit();
-        // Acts only for a unit in the Normal state that has action points left.
-        if (curUnit != null && curUnit.state == E_UnitState.Normal)
+        // Acts only for a unit in the Idle state that has action points left.
+        if (curUnit != null && curUnit.state == State.Idle)
         {
             var fightAttr = curUnit.GetAttribute<FightAttribute>();
             if (fightAttr.curActionVal > 0)

@@ -7,7 +7,6 @@ using Thrift.Collections;
 using LitJson;
 using I2.Loc;
 using Thrift.Protocol;
-using JetBrains.Annotations;
 
 /// <summary>
 /// Drives the wandering creature on open land tiles and the chest-digging flow once the exploration

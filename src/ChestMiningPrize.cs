@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Network;
+using static Network;
 using I2.Loc;
 using Thrift.Collections;
 using Thrift.Protocol;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using PlaneHexMap;
-using DataModel;
 
 public class CityWallBehavior : BaseFacityBehavior
 {

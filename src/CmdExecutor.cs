@@ -21,7 +21,7 @@ public class CmdExecutor : Executor {
 	protected ZentafenCommand command;
 	protected Dictionary<Executor_Evt, ExecutorEventListener> dictEventsCalblack = new Dictionary<Executor_Evt, ExecutorEventListener>();
 	
-	protected CmdExecutor(ZentafenCommand command, float delaytime) : base(delaytime) {
+	protected CmdExecutor(ZentafenCommand command, float delaytime = 0f) : base(delaytime) {
 		this.command = command;
 	}
 	

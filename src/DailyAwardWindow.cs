@@ -1,5 +1,5 @@
 using UnityEngine;
-using Network;
+using static Network;
 using System.Reflection;
 using Thrift.Async;
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Network;
+using static Network;
 using Thrift.Async;
 using System.Reflection;
 using System;

@@ -1,6 +1,4 @@
 using UnityEngine;
-using SaveAndLoad;
-using Melsatec;
 
 public class DesignTerrain : MonoBehaviour {
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using LNet;
 using LitJson;
 
 //触发冲撞的数据

@@ -7,7 +7,7 @@ public class ZentafenEventArgs
 {
 	private int mEventID;
 	private Hashtable mArguments = new Hashtable();
-	public ZentafenEventArgs(int eventID,Hashtable argument)
+	public ZentafenEventArgs(int eventID,Hashtable argument = null)
 	{
 		mEventID = eventID;
 		if(argument != null)

@@ -44,7 +44,7 @@ public class Executor  {
 	protected ExecutorDelegate mDelegate;
 
 	//通过构造函数传入的信息，用于记录这个指令执行时的信息（比如谁发的指令，途经哪些点）
-	protected Executor(float delaytime) {
+	protected Executor(float delaytime = 0f) {
 		this.delaytime = delaytime;
 		// With a single null argument the call resolves to the Hashtable constructor, so hsArgs
 		// starts out null until SetFinsihCallbackArgs is called.

@@ -163,7 +163,7 @@ public class ExecutorUtil {
 		}
 		float fWidth = ZentafenUnitTemUtil.GetArmyRadiusWidth(fattr.armyType);
 		float dfWidth = ZentafenUnitTemUtil.GetArmyRadiusWidth(dfattr.armyType);
-		if(defencer.GetAttribute<ComAttribute>().state != ComAttribute.State.None) {
+		if(defencer.GetAttribute<ComAttribute>().state != SEState.SES_Normal) {
 			dfWidth += ZentafenUnitTemUtil.GetArmyRadiusExtensionWidth(dfattr.armyType);
 		}
 

@@ -1,7 +1,5 @@
-using Battle;
 using System.Collections.Generic;
 using UnityEngine;
-using wcscript;
 
 public class FacityAttack2SoldiersExecutor : Base3DAttackExcutor
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Collections;
 using UnityEngine;
-using ArabicSupport;
 
 /// <summary>
 /// Names of the configuration tables to load. Level and World_Level_Template share the name

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using Battle;
-using Cambrian;
-using wcscript;
 
 /******************************************************************************************/
 public class GenArmy3DExecutor : BaseGenArmyExecutor

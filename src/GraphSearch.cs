@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using HoneyComb;
 using PlaneHexMap;
-using Data.Unit;
-using Data;
 
 /// <summary>
 /// Wraps a Dijkstra search from one unit's tile and, in every mode but Single, caches per-unit
@@ -97,9 +95,9 @@ public class GraphSearch
         }
         search.Search(iSource, fLimit, fCur);
 
-        // Single mode keeps the previous caches untouched, so the getters may return data from an
+        // Once mode keeps the previous caches untouched, so the getters may return data from an
         // earlier search.
-        if (search.searchMode == Graph_SearchDijskra.SearchMode.Single)
+        if (search.searchMode == Graph_SearchDijskra.SearchMode.Once)
         {
             return;
         }

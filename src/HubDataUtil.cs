@@ -314,7 +314,7 @@ public class HubDataUtil
         }
     }
 
-    static public Dictionary<int, ArmyUnit> Get_DictArmyUnits(bool isAI)
+    static public Dictionary<int, ArmyUnit> Get_DictArmyUnits(bool isAI = true)
     {
         if (!isAI)
         {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Deg.Lang;
 
 /// <summary>
 /// Banner played between turns: two lines sweep in from opposite sides with a fading background and

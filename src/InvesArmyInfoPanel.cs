@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Deg.Lang;
 
 /// <summary>
 /// 部队属性面板

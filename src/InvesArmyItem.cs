@@ -1,5 +1,4 @@
 using UnityEngine;
-using Deg.Lang;
 
 public class InvesArmyItem : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Deg.Lang;
 
 /// <summary>
 /// Shows up to six defending units in the scouting screen.

@@ -1,12 +1,7 @@
 using UnityEngine;
-using FogSystem;
-using com.ralvimex.proto;
 using PlaneHexMap;
-using Deg.Lang;
-using DG.Tweening;
 using Thrift;
 using Thrift.Async;
-using iTween = iTween0711;
 /// <summary>
 /// battle ui botom right menu
 /// </summary>

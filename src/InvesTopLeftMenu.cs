@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zentafen;
 using UnityEngine;
 using PlaneHexMap;
 using Planet;

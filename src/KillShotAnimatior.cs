@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Zentafen;
-using Skill_Team;
 using PlaneHexMap;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using PlaneHexMap;
-using bc;
 
 /// <summary>
 /// Moves a unit along a path, updating hex occupancy, position, vision and retreat state.
@@ -118,7 +117,7 @@ public class MoveBuilder : IBuildHandler, ICmdBuilder {
     /// </summary>
     private State GetState(ComAttribute ca, FightAttribute fa, int targetIdx) {
         State state = State.Idle;
-        if(!ca.isAI && AIController.Instance().curRetreatStrategy == AIRetreat.Retreat
+        if(!ca.isAI && AIController.Instance().curRetreatStrategy == AIRetreat.Retreate
             && targetIdx == fa.retreatTargetIdx) {
             state = State.Retrated;
         }

@@ -184,7 +184,7 @@ public class MoveController : MonoBehaviour
     /// The path list is kept by reference and consumed in place by RemoveAt, so the caller's list
     /// is emptied as the unit moves.
     /// </summary>
-    public void InitSet(List<Vector3> lstPath,Vector3 stepNode,bool bRotation,bool suspend,float delaytime)
+    public void InitSet(List<Vector3> lstPath,Vector3 stepNode,bool bRotation,bool suspend = false,float delaytime = 0f)
     {
         mListPath = lstPath;
         mStepNode = stepNode;

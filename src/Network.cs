@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Timers;
-using ZentafenRpc;
+using static ZentafenRpc;
 using Thrift.Async;
 using UnityEngine;
 

@@ -141,7 +141,7 @@ public class NormalSTouch : IBSceneTouch
         {}
         else if(curUnit.GetAttribute<ComAttribute>().isAI)
         {
-            this.DoUnPickTouchArmy(curUnit);
+            DoUnPickTouchArmy(curUnit);
         }
         else if(this.DoMakeMove(curUnit,hNode,touchPos))
         {
@@ -149,7 +149,7 @@ public class NormalSTouch : IBSceneTouch
         }
         else
         {
-            this.DoUnPickTouchArmy(curUnit);
+            DoUnPickTouchArmy(curUnit);
         }
         if(!isDefaultMove)
         {
@@ -265,7 +265,7 @@ public class NormalSTouch : IBSceneTouch
         }
         else 
         {
-            this.DoUnPickTouchArmy(curUnit);
+            DoUnPickTouchArmy(curUnit);
             ArmyUnit unit = HubDataUtil.Get_BuildingUnit(nodeUnit.GetAttribute<ComAttribute>().curPosIdx);
             if(unit!=null)
             {

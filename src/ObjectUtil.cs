@@ -1,5 +1,4 @@
 using UnityEngine;
-using commons;
 
 public class ArmyHall
 {

@@ -1,6 +1,5 @@
 using System.Reflection;
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// Finishes a battle that was replayed from a dump, and reports it to the server at most once.

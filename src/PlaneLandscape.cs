@@ -2,7 +2,6 @@ using UnityEngine;
 using PlaneHexMap;
 using System.Collections.Generic;
 using HoneyComb;
-using PoolManagement;
 
 public class PlaneLandscape : MonoBehaviour
 {

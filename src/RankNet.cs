@@ -1,7 +1,5 @@
 using UnityEngine;
-using Client;
 using System.Net.Sockets;
-using pt = PerfectTime;
 
 /// <summary>
 /// Holds the latest handler so replies arriving after the window closes are dropped.

@@ -1,6 +1,4 @@
 using UnityEngine;
-using DataModel;
-using Client;
 
 /// <summary>
 /// Ranking window with a global tab and a national tab; it reuses row objects between requests.

@@ -1,5 +1,5 @@
 using System;
-using Network;
+using static Network;
 using Thrift.Async;
 
 public class ReportParserUtil

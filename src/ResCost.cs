@@ -1,12 +1,6 @@
 using System;
 using UnityEngine;
 
-public enum resource_type{
-	Gold,
-	Food,
-    Ore,
-}
-
 public class ResCost: MonoBehaviour
 {
     public UISprite Res;
@@ -22,6 +16,6 @@ public class ResCost: MonoBehaviour
     void Start()
     {
         // The icon comes from the Cost_Type table, looked up by the enum's integer value.
-        Res.spriteName = GameConfigs.GameConfig.GeneralConfig[ConfigTableName.Cost_Type][((int)Type).ToString()][Cost_Type.Icon_small];
+        Res.spriteName = GameConfig.GeneralConfig[ConfigTableName.Cost_Type][((int)Type).ToString()][Cost_Type.Icon_small];
     }
 }

@@ -9,7 +9,7 @@ public class SAttackState : ISoldierState
     protected bool bStrikeAttack = false;
     protected SoldierState mState = SoldierState.ATTACK;
 
-    public SAttackState(float delaytime, bool strikeAttack)
+    public SAttackState(float delaytime, bool strikeAttack = false)
         : base(delaytime)
     {
         bStrikeAttack = strikeAttack;

@@ -1,11 +1,9 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Engine.Utility;
 using I2.Loc;
 using System.Reflection;
 using Thrift.Async;
-using Engine;
 
 
 

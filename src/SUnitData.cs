@@ -11,7 +11,7 @@ public class SUnitData
     public bool isAI;
     public SEState state;
     public BelongType type = BelongType.Unknown;
-    public SUnitData(int sInsID, int objID, int idx, BelongType type, bool isAI, int angerID =0,int direction = 0, SEState state = SEState.SES_Normal)
+    public SUnitData(int sInsID, int objID, int idx, BelongType type, bool isAI = false, int angerID =0,int direction = 0, SEState state = SEState.SES_Normal)
     {
         this.insID = sInsID;
         this.objID = objID;

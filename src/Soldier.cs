@@ -337,7 +337,7 @@ public class Soldier
         return IsIdle() || IsDefenced();
     }
 
-    public void DoErectAttack( float delaytime, bool bStrike, ActionCallbackHandler func)
+    public void DoErectAttack( float delaytime, bool bStrike, ActionCallbackHandler func = null)
     {
         if (_controller != null)
         {

@@ -151,7 +151,7 @@ public class SoldierController : MoveController {
 
     //---------------------- 士兵控制接口 --------------------
     // 一般攻击
-    public void DoAttack(Soldier target, bool isAttacker, float delaytime, bool bStrike, ActionCallbackHandler behaviorFinishfunc)
+    public void DoAttack(Soldier target, bool isAttacker, float delaytime, bool bStrike, ActionCallbackHandler behaviorFinishfunc = null)
     {
         // Every attack entry point resets the swing counter and overwrites the finish callback, so
         // a new action replaces any pending callback from the previous one.
@@ -228,7 +228,7 @@ public class SoldierController : MoveController {
         StartCoroutine(DoStartAttack(attackTime));
     }
 
-    public void DoHurt(Soldier target, float delaytime, bool bStrike, ActionCallbackHandler behaviorFinishfunc)
+    public void DoHurt(Soldier target, float delaytime, bool bStrike, ActionCallbackHandler behaviorFinishfunc = null)
     {
         bAttacker = false;
         enemyTarget = target;

@@ -39,7 +39,7 @@ public class TransSerializeUtil
             jd["dpk"] = (long)pvp.Defender_pk;
             jd["rpk"] = (long)pvp.Reward_pk;
             jd["rra"] = (long)pvp.Reward_resource_addition;
-            jd["cb"] = SerializeUtil.ListToJsonData<int>(pvp.Constructing_buildings);
+            jd["cb"] = SerializeUtil.ListToJsonData(pvp.Constructing_buildings);
         }
         return jd;
     }

@@ -104,7 +104,7 @@ public class UnitController : MoveController
 	}	
 	
 	
-	public void PlayAttackSoldier(Soldier defencer, bool soldierIsAttacker, float delaytime, Executor.OnExecuteFinishCallback func, bool bLaunch, bool bAddEvt = false)
+	public void PlayAttackSoldier(Soldier defencer, bool soldierIsAttacker, float delaytime, Executor.OnExecuteFinishCallback func, bool bLaunch = false, bool bAddEvt = false)
 	{
 		if (defencer.trans != null)
 		{

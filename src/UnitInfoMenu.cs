@@ -1,6 +1,4 @@
 using UnityEngine;
-using PCBattle;
-using PCBattle.UserInterface;
 
 /// <summary>
 /// Slides a unit-info button in from the right and opens the unit detail window; not used in newbie

@@ -1,6 +1,3 @@
-using PCBattle;
-using PCBattle.BattleLogic;
-using PCBattle.UserInterface;
 using Planet;
 using UnityEngine;
 

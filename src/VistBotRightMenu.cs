@@ -1,10 +1,6 @@
-using PCBattle;
-using PCBattle.BattleLogic;
-using PCBattle.UserInterface;
 using Planet;
 using UnityEngine;
 
-using ValralixGame.Sys;
 
 public class VistBotRightMenu : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Planet;
 using I2.Loc;
-using App;
 using Thrift.Async;
 using System;
 using PlaneHexMap;

@@ -3,9 +3,7 @@ using PlaneHexMap;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using PoolManagement;
 using Thrift.Collections;
-using Map;
 
 /// <summary>
 /// Draws one animated outline around a set of hex tiles; it scales out from lineCenter and is drawn

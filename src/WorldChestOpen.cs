@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using App;
 
 /// <summary>
 /// Treasure chest on the planet that spins until tapped, then opens once and awards diamonds from

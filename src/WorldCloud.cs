@@ -3,7 +3,6 @@ using System;
 using System.IO;
 
 using Planet;
-using App;
 
 /// <summary>
 /// Builds the cloud layer around the planet as a hex sphere, either as one mesh or as one object

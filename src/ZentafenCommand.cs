@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using LitJson;
-using LNet;
 
 /// <summary>
 /// This is the base command, holding the actor ID and the relation lists that subclasses rebuild.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using BehaviorDesigner.Runtime;
 using HoneyComb;
 using PlaneHexMap;
-using ArabicSupport;
 using BehaviorDesigner.Runtime.Tasks;
 using LitJson;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Building;
 using Thrift.Async;
 using System.Reflection;
 

@@ -1,4 +1,3 @@
-using OEM.RecycleGameObject;
 using System.Collections.Generic;
 using GameConfigs;
 using HoneyComb;

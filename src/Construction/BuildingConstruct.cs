@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GameConfigs;
 using HoneyComb;
-using Construction.Submit;
 using Thrift.Async;
 using System.Reflection;
 using I2.Loc;
@@ -39,9 +38,9 @@ namespace Construction
                     int building_id = BuildingConfig.BuildingType2Id(building_type, 1);
                     int object_id = ObjectUtil.GetObjectId(editor_object_type.BUILDING, building_id);
                     int cost_diamonds = 0;
-                    // Diamonds come back through the out parameter; wood and stone come from the
+                    // Diamonds come back through the ref parameter; wood and stone come from the
                     // returned list, and the last entry of each type wins.
-                    List<ResourceData> list_cost = BuildingSpendProcess.BuildingTaskCost(hole_id, out cost_diamonds);
+                    List<ResourceData> list_cost = BuildingSpendProcess.BuildingTaskCost(hole_id, ref cost_diamonds);
                     int cost_wood = 0;
                     int cost_stone = 0;
                     //扣除资源

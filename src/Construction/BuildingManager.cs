@@ -5,7 +5,6 @@ namespace Construction{
 	using System.Reflection;
 
 	using GameConfigs;
-	using RpcClient;
 	using Thrift;
 	using Thrift.Async;
 	

@@ -2,9 +2,7 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using DataSav;
 using HoneyComb;
-using Constants;
 
 namespace Construction {
 	/// <summary>

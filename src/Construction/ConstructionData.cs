@@ -1,8 +1,6 @@
 using UnityEngine;
 
 
-using DataSav;
-using Constants;
 
 using PlaneHexMap;
 using HoneyComb;

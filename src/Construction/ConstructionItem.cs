@@ -161,7 +161,7 @@ namespace Construction
             if (isArmy)
             {
                 int t_id = ArmyUtil.GetArmyType(ObjectUtil.ObjectId2TemplateId(object_id));
-                AudioManager.Play(ArmyUtil.GetPitchSound(t_id, false, 0), null, 0);
+                AudioManager.Play(ArmyUtil.GetPitchSound((CArmyType)t_id, false, 0), null, 0);
             }
         }
 

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using HoneyComb;
-using Melsatec;
-using Fight;
 
 namespace Construction
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using RecruitSystem;
-using ScienceSys;
 
 namespace Construction
 {
@@ -80,7 +79,7 @@ namespace Construction
                         b.Tick();
                     }
 
-                    ScienceSys.ScienceSys.Instance().Tick();
+                    ScienceSys.Instance().Tick();
                 }
 
                 // Five ticks per second; WaitForSeconds uses scaled time, so Time.timeScale

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FastBuf;
 using HoneyComb;
 namespace Construction
 {

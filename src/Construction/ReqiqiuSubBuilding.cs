@@ -1,5 +1,4 @@
 using HoneyComb;
-using HoneyFramework;
 using UnityEngine;
 
 namespace Construction

@@ -1,6 +1,5 @@
 using UnityEngine;
 using HoneyComb;
-using HoneyFramework;
 
 namespace Construction
 {

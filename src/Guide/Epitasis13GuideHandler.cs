@@ -46,7 +46,7 @@ namespace Guide
         {
             isPlaying = false;
             // Switches the music back to the current scene's music after the video.
-            AudioManager.PlaySceneMusic(Singleton<Scene.SceneManager>.Instance.curScene.SceneName, false);
+            AudioManager.PlaySceneMusic(Singleton<SceneManager>.Instance.curScene.SceneName, false);
             FinishGuide();
         }
     }

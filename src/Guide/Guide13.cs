@@ -1,10 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Assets.Script.Common;
-using Network;
+using static Network;
 using Thrift.Async;
 using System.Reflection;
-using Scene;
 using Construction;
 
 namespace Guide
@@ -232,7 +230,7 @@ namespace Guide
                 {
                     continue;
                 }
-                PlaneHexMap.HexNode tmpHexNode = PlaneHexMap.WorldCoordUtil.GetBelongsHexNode(
+                PlaneHexMap.HexNode tmpHexNode = WorldCoordUtil.GetBelongsHexNode(
                      new Vector2(kvp.Value.behavior.transform.position.x, kvp.Value.behavior.transform.position.z)
                      );
                 if (HubDataUtil.Get_BuildingUnit(tmpHexNode.Index()) != null)
@@ -261,7 +259,7 @@ namespace Guide
                 {
                     continue;
                 }
-                PlaneHexMap.HexNode tmpHexNode = PlaneHexMap.WorldCoordUtil.GetBelongsHexNode(
+                PlaneHexMap.HexNode tmpHexNode = WorldCoordUtil.GetBelongsHexNode(
                      new Vector2(kvp.Value.behavior.transform.position.x, kvp.Value.behavior.transform.position.z)
                      );
                 if (HubDataUtil.Get_BuildingUnit(tmpHexNode.Index()) != null)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using HoneyComb;
-using Data;
-using Data.Unit;
 
 namespace PlaneHexMap {
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using HoneyComb;
-using Data;
-using Data.Unit;
 
 namespace PlaneHexMap {
     public class HexMapAlgorithms {

@@ -1,5 +1,4 @@
 using HoneyComb;
-using Data;
 
 namespace PlaneHexMap {
     /// <summary>

@@ -1,6 +1,6 @@
 namespace Planet
 {
-    public class PlanetIsland : global::HexPlanet
+    public class PlanetIsland : HexPlanet
     {
         private CombinePlanetTerrainManager terrainManager;
 
@@ -12,7 +12,7 @@ namespace Planet
             this.terrainManager = new CombinePlanetTerrainManager(atlasTerrain);
         }
 
-        public override global::HexTile CreateHexTile(int index, UnityEngine.Vector3 pos)
+        public override HexTile CreateHexTile(int index, UnityEngine.Vector3 pos)
         {
             return new PlanetIslandTile(this, index,pos);
         }

@@ -1,7 +1,5 @@
 using Construction;
 using I2.Loc;
-using Obsanex.JsonContracts;
-using ProtoBuf;
 using UnityEngine;
 
 namespace RecruitSystem

@@ -4,8 +4,6 @@ using UnityEngine;
 namespace RecruitSystem
 {
     using I2.Loc;
-    using ProtoBuf;
-    using Obsanex.JsonContracts;
 
     /// <summary>
     /// One entry in the troop list: icon, time, gold cost and whether that type can be recruited

@@ -2,9 +2,7 @@ using System;
 
 using UnityEngine;
 
-using Client;
 using GameConfigs;
-using pt = PerfectTime;
 
 using Object = System.Object;
 

@@ -55,7 +55,7 @@ namespace RecruitSystem
         public static string GetArmyTexture(army_type army_type)
         {
             int research_type_id = RecruitUtil.ArmyType2ID(army_type);
-            return RecruitSystem.ArmyUtil.GetSquareIconName(research_type_id, CampBelongType.Camp_Mine);
+            return ArmyUtil.GetSquareIconName(research_type_id, CampBelongType.Camp_Mine);
         }
 
         public static void UpdateAttackCampBehavior(Barrack camp)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using Thrift.Async;
-using Umeng.GA;
 using Thrift.Protocol;
 
 

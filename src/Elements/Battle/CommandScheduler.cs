@@ -1,6 +1,5 @@
 namespace Elements.Battle
 {
-    using Elements.Debug;
     using Guide;
     using System;
     using System.Collections.Generic;

@@ -13,6 +13,8 @@ namespace Thrift.Transport
     public class TSecureSocket : TSocket
     {
         protected const int header_size = 4;
+        // Static handshake key/IV (hex) and the SHA1-base64 pin of the server's public key; the host sets them from its settings.
+        public static string StaticAesKey = "AES_KEY_PLACEHOLDER", StaticAesIV = "AES_IV_PLACEHOLDER", PublicKeyPin = "m8Wt1ldy+pFEXMenvLa85y9Vkv8=";
         protected byte[] aesKey;
         protected byte[] aesVector;
         protected TTransport transport;
@@ -38,7 +40,7 @@ namespace Thrift.Transport
 
 		protected void setupSecureChannel()
 		{
-			AES aes = new AES("AES_KEY_PLACEHOLDER", "AES_IV_PLACEHOLDER");
+			AES aes = new AES(StaticAesKey, StaticAesIV);
             //Step.2 解密
 			byte[] encrypt1 = protocol.ReadBinary();
 
@@ -62,7 +64,7 @@ namespace Thrift.Transport
 		void  CheckPublicKey(string PubKey)
 		{
 			// 公钥模和指数 sha1值
-			string md5 = "m8Wt1ldy+pFEXMenvLa85y9Vkv8=";
+			string md5 = PublicKeyPin;
 			if(sha(PubKey) != md5){
 
 				throw  new Exception("pubkey is wrong");
