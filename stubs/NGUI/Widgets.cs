@@ -721,6 +721,12 @@ public class UIRoot : MonoBehaviour
 		get { return (float)activeHeight / Mathf.Max(2, Screen.height); }
 	}
 
+	// Virtual pixels per screen pixel for a screen of the given height.
+	public float GetPixelSizeAdjustment(int height)
+	{
+		return (float)activeHeight / Mathf.Max(2, height);
+	}
+
 	public static float GetPixelSizeAdjustment(GameObject go)
 	{
 		UIRoot root = NGUITools.FindInParents<UIRoot>(go);

@@ -94,6 +94,7 @@ namespace ZentafenAudioToolKit
 
         public string audioID;
         public float volume;
+        public float pitch = 1f;
         public AudioSubItem subItem;
         bool m_Playing, m_Paused, m_Loop;
         float m_Start, m_Length, m_PausedAt;
