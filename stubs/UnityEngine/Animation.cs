@@ -163,9 +163,44 @@ namespace UnityEngine
         public IEnumerator GetEnumerator() => m_States.ToList().GetEnumerator();
     }
 
+    // An Animator Controller asset in its plainest form, read from a `.controller` JSON file under Resources:
+    // {"default":"Idle","states":{"Attack":{"length":1,"loop":false,"exit":"Idle",
+    //   "events":[{"time":0.5,"function":"OnAttackOverEvent"}]}},"transitions":[{"when":"TransCommand","equals":3,"to":"Attack"}]}
+    // A transition is taken from any state (not to itself) when its parameter is set to the value; a state that does
+    // not loop moves to its exit state when its clip ends; events are sent to the Animator's object as messages.
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+
+        internal sealed class State { public string name, exit; public float length = 1f; public bool loop; public List<(float time, string function)> events = new(); }
+        internal string m_Default = "";
+        internal readonly Dictionary<string, State> m_States = new();
+        internal readonly List<(int param, int value, string to)> m_Transitions = new();
+
+        internal static RuntimeAnimatorController Read(string file)
+        {
+            var c = new RuntimeAnimatorController();
+            using var doc = System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(file));
+            var root = doc.RootElement;
+            if (root.TryGetProperty("default", out var d)) c.m_Default = d.GetString();
+            if (root.TryGetProperty("states", out var states))
+                foreach (var p in states.EnumerateObject())
+                {
+                    var st = new State { name = p.Name };
+                    if (p.Value.TryGetProperty("length", out var l)) st.length = l.GetSingle();
+                    if (p.Value.TryGetProperty("loop", out var lp)) st.loop = lp.GetBoolean();
+                    if (p.Value.TryGetProperty("exit", out var x)) st.exit = x.GetString();
+                    if (p.Value.TryGetProperty("events", out var evs))
+                        foreach (var e in evs.EnumerateArray())
+                            st.events.Add((e.GetProperty("time").GetSingle(), e.GetProperty("function").GetString()));
+                    c.m_States[p.Name] = st;
+                }
+            if (root.TryGetProperty("transitions", out var ts))
+                foreach (var t in ts.EnumerateArray())
+                    c.m_Transitions.Add((Animator.StringToHash(t.GetProperty("when").GetString()), t.GetProperty("equals").GetInt32(), t.GetProperty("to").GetString()));
+            c.animationClips = c.m_States.Values.Select(st => new AnimationClip { name = st.name, length = st.length }).ToArray();
+            return c;
+        }
     }
 
     public struct AnimatorStateInfo
@@ -189,12 +224,20 @@ namespace UnityEngine
 
     public sealed class Animator : Behaviour
     {
+        internal static readonly List<Animator> s_Live = new List<Animator>();
         readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
         string m_State = "";
-        float m_Start;
+        float m_Start, m_Played;
+        RuntimeAnimatorController m_Controller;
+
+        public Animator() { s_Live.Add(this); }
 
         public float speed { get; set; } = 1f;
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public RuntimeAnimatorController runtimeAnimatorController
+        {
+            get => m_Controller;
+            set { m_Controller = value; if (value != null && value.m_Default != "") Play(value.m_Default); }
+        }
         public bool applyRootMotion { get; set; }
         public int layerCount => 1;
         public bool isInitialized => true;
@@ -214,8 +257,14 @@ namespace UnityEngine
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => Get<float>(StringToHash(name));
         public float GetFloat(int id) => Get<float>(id);
-        public void SetInteger(string name, int value) => m_Params[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => m_Params[id] = value;
+        public void SetInteger(string name, int value) => SetInteger(StringToHash(name), value);
+        public void SetInteger(int id, int value)
+        {
+            m_Params[id] = value;
+            if (m_Controller == null) return;
+            foreach (var t in m_Controller.m_Transitions)
+                if (t.param == id && t.value == value && t.to != m_State) { Play(t.to); break; }
+        }
         public int GetInteger(string name) => Get<int>(StringToHash(name));
         public int GetInteger(int id) => Get<int>(id);
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
@@ -233,6 +282,40 @@ namespace UnityEngine
         {
             m_State = stateName.Contains('.') ? stateName.Substring(stateName.LastIndexOf('.') + 1) : stateName;
             m_Start = Time.time - normalizedTime * StateLength() / (speed != 0f ? speed : 1f);
+            m_Played = normalizedTime * StateLength();
+        }
+
+        // Advances the current state's clip by the frame's time: fires the events passed, then leaves a finished
+        // non-looping state for its exit state.
+        internal static void TickAll(float deltaTime)
+        {
+            s_Live.RemoveAll(a => a.m_Destroyed);
+            foreach (Animator a in s_Live.ToArray())
+                if (a.m_Controller != null && a.isActiveAndEnabled) a.Tick(deltaTime * a.speed);
+        }
+
+        void Tick(float dt)
+        {
+            if (!m_Controller.m_States.TryGetValue(m_State, out var st) || dt <= 0f) return;
+            string state = m_State;
+            float from = m_Played, to = m_Played + dt;
+            m_Played = to;
+            foreach (var e in st.events)
+            {
+                float t = e.time;
+                bool crossed = st.loop ? Crosses(from, to, t, st.length) : (t > from || (from == 0f && t == 0f)) && t <= to;
+                if (crossed) gameObject.SendMessage(e.function, SendMessageOptions.DontRequireReceiver);
+                if (m_State != state || m_Destroyed) return;
+            }
+            if (!st.loop && to >= st.length && st.exit != null) Play(st.exit);
+        }
+
+        static bool Crosses(float from, float to, float t, float length)
+        {
+            if (length <= 0f) return false;
+            for (float k = (float)Math.Floor(from / length) * length; k <= to; k += length)
+                if (k + t > from && k + t <= to) return true;
+            return false;
         }
         public void CrossFade(string stateName, float transitionDuration) => Play(stateName);
         public void CrossFade(string stateName, float transitionDuration, int layer) => Play(stateName, layer);

@@ -80,6 +80,7 @@ namespace UnityEngine.StandIn
             CallAll("Update");
             Scheduler.RunInvokes();
             Scheduler.Run(Phase.Update);
+            Animator.TickAll(Time.s_Delta);
             CallAll("LateUpdate");
             Scheduler.Run(Phase.EndOfFrame);
             World.RunDestroys();

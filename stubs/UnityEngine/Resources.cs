@@ -74,6 +74,7 @@ namespace UnityEngine
             string ext = Path.GetExtension(file).ToLowerInvariant();
             Object asset;
             if (ext == ".prefab") asset = PrefabReader.Read(file);
+            else if (ext == ".controller") asset = RuntimeAnimatorController.Read(file);
             else if (s_TextExt.Contains(ext)) asset = new TextAsset(File.ReadAllBytes(file));
             else if (s_TextureExt.Contains(ext))
             {
