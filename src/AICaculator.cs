@@ -1,6 +1,7 @@
 using UnityEngine;
 using PlaneHexMap;
 using System.Collections.Generic;
+using HoneyComb;
 
 
 /// <summary>

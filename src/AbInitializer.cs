@@ -1,4 +1,5 @@
 using UnityEngine;
+using Elements.Battle;
 
 /// <summary>
 /// Rebuilds a battle from dump data for checking offline; nothing new is written because an

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using Elements.Battle;
 
 public class AbnormalExecuteScheduler : IExecuteScheduler
 {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public enum MIcType
 {
+	Merge,
 	Mergeable,
 	Attackable,
 	Buff,
@@ -26,7 +27,7 @@ public class MIconItem : MonoBehaviour
 		this._type = type;
 		this._buffTye = buffType;
 		string spc = string.Empty;
-		if (type == MIcType.Mergeable || type == MIcType.Mergeable)
+		if (type == MIcType.Merge || type == MIcType.Mergeable)
 		{
 			spc = "mergeIcon";
 		}

@@ -6,7 +6,7 @@ using HoneyComb;
 /// <summary>
 /// 对应表 army 
 /// </summary>
-public class ArmyUtil
+public static class ArmyUtil
 {
     /// <summary>
     /// Remembers, per army type, which pitch-sound variant was played last so GetPitchSound can
@@ -397,7 +397,7 @@ public class ArmyUtil
     /// <summary>
     /// 获取攻击声音
     /// </summary>
-    public static string GetAttackSound(CArmyType army_type)
+    public static string GetAttackSound(this CArmyType army_type)
     {
         int type = (int)army_type;
         string t = GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.attack_sound];
@@ -421,7 +421,7 @@ public class ArmyUtil
     /// </summary>
     /// <returns>The hurt sound.</returns>
     /// <param name="army_type">Army_type.</param>
-    public static string GetHurtSound(CArmyType army_type)
+    public static string GetHurtSound(this CArmyType army_type)
     {
         int type = (int)army_type;
         string t = GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.hurt_sound];

@@ -271,9 +271,9 @@ public class AttackCommand : BuffCommand
         {
             _globalBuff = int.Parse(data["b"].ToString());
         }
-        if (data.Contains("ls") && data["ls"] != null)
+        if (data.Contains("lr") && data["lr"] != null)
         {
-            _lstLimitRounds = SerializeUtil.ToList(data["ls"]);
+            _lstLimitRounds = SerializeUtil.ToList(data["lr"]);
         }
 
         if(data["pn"] != null)

@@ -360,7 +360,7 @@ public class BBChat
         foreach (var msg in msgChatQueue)
         {
             i++;
-            if (msgChatQueue.Count - i > limitChat)
+            if (msgChatQueue.Count - i >= limitChat)
             {
                 continue;
             }

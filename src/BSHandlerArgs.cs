@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using PlaneHexMap;
+using HoneyComb;
+using Planet;
 
 /// <summary>
 /// Holds the battle setup for each entry path (PVE, PVP, simulator, report) and copies it into the

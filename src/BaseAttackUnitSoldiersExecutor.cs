@@ -193,10 +193,9 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
                         PathNode newMoveEndPos = null;
                         PathNode newMoveBackPos = null;
 
-                        // Random.Range with int arguments leaves out the upper bound, so the last
-                        // attacker is never picked here. With a single attacker the range is
-                        // (0,0), which returns 0.
-                        Soldier temTargetSelfMatchOne = lstSelfs[Random.Range(0, lstSelfs.Count - 1)];
+                        // Random.Range with int arguments leaves out the upper bound, so any
+                        // attacker can be picked.
+                        Soldier temTargetSelfMatchOne = lstSelfs[Random.Range(0, lstSelfs.Count)];
 
                         Vector3 atkAroundDes = _atkBehavior.transform.position;
                         if (lstPath != null && lstPath.Count > 0)
@@ -242,7 +241,7 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
                        
                         if(lstEnemyDeath.Contains(enemy)) continue;
 
-                        int ranIndex = Random.Range(0, lstSelfs.Count - 1);
+                        int ranIndex = Random.Range(0, lstSelfs.Count);
 
                         Soldier self = lstSelfs[ranIndex];
                         enemy.LookAt(self.trans);
@@ -306,12 +305,10 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
         }
         else if (matchMode == 2)
         {
-            // In mode 2, attackers past the enemy count share an enemy already matched. Since the
-            // int range leaves out its upper bound, the most recently matched enemy is never
-            // picked again.
+            // In mode 2, attackers past the enemy count share an enemy already matched.
             if (iIndex > lstEnemys.Count - 1)
             {
-                enemy = lstMatched[Random.Range(0, lstMatched.Count - 1)];
+                enemy = lstMatched[Random.Range(0, lstMatched.Count)];
             }
             else
             {

@@ -210,14 +210,14 @@ public class IDirector
 
 	/// <summary>
 	/// Builds the model through the building factory, marked damaged when state is not SES_Normal.
-	/// The land area is used when there is no FightAttribute. The model is parented to the
+	/// The normal area is used when there is no FightAttribute. The model is parented to the
 	/// behaviour with a zero local offset.
 	/// </summary>
 	public virtual GameObject SetChildObj(BaseBehavior behavior)
     {
         ComAttribute comAttribute = behavior.GetAttribute<ComAttribute>();
         FightAttribute fightAttribute = behavior.GetAttribute<FightAttribute>();
-        Construction.BuildingArea.Area area = fightAttribute != null ? fightAttribute.areaSwap : Construction.BuildingArea.Area.AREA_LAND;
+        Construction.BuildingArea.Area area = fightAttribute != null ? (Construction.BuildingArea.Area)fightAttribute.areaSwap : Construction.BuildingArea.Area.Normal;
         mSubChildObj = Construction.BuildingFactory.Instance.Create(comAttribute.tempID, comAttribute.szName, comAttribute.direction, (comAttribute.state != SEState.SES_Normal), area);
         mSubChildObj.transform.parent = behavior.transform;
         mSubChildObj.transform.position = behavior.transform.position;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using LitJson;
 using GameConfigs;
+using HoneyComb;
 
 public class BattleConf
 {

@@ -1,5 +1,5 @@
  
-public class BattleEvents
+public partial class BattleEvents
 {
     /// <summary>
     /// Every ID carries an explicit number, so adding an entry never shifts existing values.

@@ -287,4 +287,24 @@ public class BattleUtil
         string t = GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.buff0];
         return t;
     }
+
+    /// <summary>
+    /// 选中外发光参数: "r,g,b;r,g,b;r,g,b;speed;strength" (splash, attenuation and rim colours)
+    /// </summary>
+    public static void GetOutRimSI(CArmyType aT, out Color splash, out Color attenuation, out Color rim, out float speed, out float strength)
+    {
+        int type = (int)aT;
+        string[] ts = GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.outrimsplash].Split(';');
+        splash = ParseColor(ts[0]);
+        attenuation = ParseColor(ts[1]);
+        rim = ParseColor(ts[2]);
+        speed = float.Parse(ts[3]);
+        strength = float.Parse(ts[4]);
+    }
+
+    private static Color ParseColor(string sz)
+    {
+        string[] c = sz.Split(',');
+        return new Color(float.Parse(c[0]), float.Parse(c[1]), float.Parse(c[2]));
+    }
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using I2.Loc;
 
 //记录下moan状态
 public class BattleUIStatus

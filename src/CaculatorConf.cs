@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
+using HoneyComb;
 
 public class CaculatorConfConst
 {
@@ -447,9 +448,8 @@ public class CaculatorConf
 	{
 		int key = (int)type;
 
-		// Key 0 of atk_attack_factor is the default. The two methods below also fall back to this
-		// table's key 0, not to their own tables, so atk_attack_factor must contain key 0 for all
-		// three methods.
+		// Key 0 of atk_attack_factor is the default; the two methods below fall back to key 0 of
+		// their own tables.
 		float val = CaculatorConf.dictAttackfactor[0];
 
 		if (CaculatorConf.dictAttackfactor.ContainsKey (key)) {
@@ -463,7 +463,7 @@ public class CaculatorConf
 	{
 		int key = (int)type;
 
-		float val = CaculatorConf.dictAttackfactor[0];
+		float val = CaculatorConf.dictDefAttackfactor[0];
 
 		if (CaculatorConf.dictDefAttackfactor.ContainsKey (key)) {
 			val = CaculatorConf.dictDefAttackfactor [key];
@@ -476,7 +476,7 @@ public class CaculatorConf
 	{
 		int key = (int)type;
 
-		float val = CaculatorConf.dictAttackfactor[0];
+		float val = CaculatorConf.dictDefDefAttackfactor[0];
 
 		if (CaculatorConf.dictDefDefAttackfactor.ContainsKey (key)) {
 			val = CaculatorConf.dictDefDefAttackfactor [key];

@@ -195,10 +195,9 @@ public class CamGeController
                 {
                     waiting = true;
 
-                    // Random.Range with int arguments excludes the upper bound, so the last
-                    // remaining direction is never picked while others remain. Once it is the only
-                    // one left, it is picked.
-                    dir = _Dirs[UnityEngine.Random.Range(0, _Dirs.Count - 1)];
+                    // Random.Range with int arguments excludes the upper bound, so every
+                    // remaining direction can be picked.
+                    dir = _Dirs[UnityEngine.Random.Range(0, _Dirs.Count)];
 
                     _Dirs.Remove(dir);
 
@@ -215,6 +214,7 @@ public class CamGeController
 
                         if (node == null)
                         {
+                            waiting = false;
                             return false;
                         }
 

@@ -83,9 +83,7 @@ public class CommonAlphaController : MonoBehaviour
         {
             if (alpha <= 0f)
             {
-                // fadeType stays FadeIn after completion, so later fades stay refused until Reset
-                // is called.
-                fadeType = FadeType.FadeIn;
+                fadeType = FadeType.Unkonwn;
                 OnFadeInComplete();
             }
         }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Elements.Battle;
 
 /// <summary>
 /// Reads a dump file whose line order must match the order BattleDumper writes: player, report,

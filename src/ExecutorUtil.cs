@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
 using BehaviorDesigner.Runtime.Tasks;
+using Elements.Battle;
 
 public class ExecutorUtil {
 	

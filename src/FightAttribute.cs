@@ -132,9 +132,9 @@ public class FightAttribute : ObjAttribute
         res.fightOrder = fightOrder;
         res.campID = campID;
         res.nuqiVal = nuqiVal;
-        res.limitActionVal = limitActionVal;
-        res.curActionVal = curActionVal;
-        res.curVision = curVision;
+        res.limitActionVal = _limitActionValue;
+        res._curActionValue = _curActionValue;
+        res.curVision = _curFieldofVision;
         res.limitVision = limitVision;
         res.attackCount = attackCount;
         res.maxAttackRan = maxAttackRan;
@@ -169,9 +169,7 @@ public class FightAttribute : ObjAttribute
             res.lstMergeDatas.Add(data);
         }
 
-        // These buff values are set after the base values above. Setting limitActionVal or
-        // curActionVal earlier clamps against the limit including the buffs, and the clone's buffs
-        // are still 0 then, so a buffed curActionVal copied above may already have been lowered.
+        // The base values above are copied without their buffs, which follow here.
         res.attackFactorBuffVal = attackFactorBuffVal;
         res.limitActionBuffVal1 = limitActionBuffVal1;
         res.limitActionBuffVal2 = limitActionBuffVal2;

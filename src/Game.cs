@@ -614,7 +614,7 @@ public class Game : Singleton<Game>
     }
 
     /// <summary>
-    /// While the guide is enabled, the server step decides the path: finished guide, the epitaxis
+    /// While the guide is enabled, the server step decides the path: a new player (step 0), the epitaxis
     /// open sub-step, or normal city entry.
     /// </summary>
     private void Run()
@@ -630,7 +630,7 @@ public class Game : Singleton<Game>
                 HideNetLoading();
                 newbie_guide guide_data = RpcResult.getResult<newbie_guide>(mi, obj);
 
-                if(guide_data.Main_task.Main_step == (int)GuideStep.GUIDE_STEP_DONE)
+                if(guide_data.Main_task.Main_step == 0)
 				{
                     LoadingProgress.stop = true;
                     Guide.GuideDataLoad.guide = guide_data;
@@ -689,6 +689,7 @@ public class Game : Singleton<Game>
 
         isReady = true;
         state = EState.Playing;
+        BBChat.UpdateChatList();
         MajorCitySceneHandler.RunWithoutUI();
     }
 

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Elements.Battle;
 
 /// <summary>
 /// Base class and static factory for the battle initializers; the chosen type picks the subclass.

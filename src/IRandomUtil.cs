@@ -14,12 +14,12 @@ public class IRandomUtil
 
     public static float Range(float min, float max)
     {
-        // Works at four decimal places, dividing by the scaled max. For example, Range(0.5f, 1f)
-        // gives values from 0.5 up to 0.9999.
+        // Works at four decimal places. For example, Range(0.5f, 1f) gives values from 0.5 up to
+        // 0.9999, and Range(0f, 3f) from 0 up to 2.9999.
         int minInt = (int)(min * 10000);
         int maxInt = (int)(max * 10000);
         int retInt = random.Next(minInt, maxInt);
-        float retValue = (float)Math.Round(((float)retInt / maxInt), 4);
+        float retValue = (float)Math.Round(((float)retInt / 10000), 4);
 
         return retValue;
     }

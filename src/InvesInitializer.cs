@@ -1,4 +1,5 @@
 using UnityEngine;
+using Elements.Battle;
 
 /// <summary>
 /// Scouting mode: no dump is kept and no executor scheduler is set, so battle commands do not run.

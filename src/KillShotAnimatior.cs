@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using PlaneHexMap;
+using Elements.Battle;
 
 /// <summary>
 /// Kill-shot splash, created on first use under the UI camera's root from a prefab in Resources.

@@ -244,7 +244,7 @@ public class LevelExtensionTool
 				items.Add(item);
 			}
 
-			string ea = Application.dataPath + "/Client/Resources/Config/ConfigData/level_extension.json";
+			string ea = PathConst.GetFullPath("Config/ConfigData/level_extension.json");
 
 			JsonData allData = new JsonData();
 			allData.SetJsonType(JsonType.Array);

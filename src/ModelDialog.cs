@@ -30,6 +30,7 @@ public class ModelDialog : MonoBehaviour
         {
             return;
         }
+        curLevel = level;
         LogDebug.Log("Open == >>" + content);
 		
 		if (null == curModelDlg)

@@ -159,7 +159,7 @@ public class NormalAttackBuildier : IBuildHandler, ICmdBuilder
 			BattleReport.Instance().AddDeathforceData(atkUnit);
 			HubDataUtil.SetArmyUnitInHexNode(0, atkCom.curPosIdx);
 		}
-		else if(defUnit.IsDestroied())
+		if(defUnit.IsDestroied())
 		{
 			BattleReport.Instance().AddDeathforceData(defUnit);
 			HubDataUtil.SetArmyUnitInHexNode(0, defCom.curPosIdx);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using HoneyComb;
 
 public class OnSimulatorFinishedHandler : IOnBattleFinishedHandler
 {

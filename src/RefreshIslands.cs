@@ -60,6 +60,7 @@ public class RefreshIslands : Singleton<RefreshIslands>
         BreakOffNews breakOff = new BreakOffNews();
         breakOff.n = news;
         breakOff.active = TimeUtil.GetDateTime(news.Dead_line) > now;
+        breakOffNews.Add(breakOff);
       }
     }
 

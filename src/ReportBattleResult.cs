@@ -1,4 +1,5 @@
 using UnityEngine;
+using HoneyComb;
 
 /// <summary>
 /// End-of-report overlay that replays either the editor simulation or the battle report.

@@ -29,6 +29,7 @@ public class ReportDataImporter : IDataImporter {
 
     private void Parser() {
         string reportData = ReportParserUtil.GetData();
+        BattleReport.Instance().Clear();
         // The cast relies on the constructor always setting a ReportCmdConvert.
         DataTransUtil.ReportToObject(reportData, (ReportCmdConvert)_dataConvert);
     }

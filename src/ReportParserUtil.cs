@@ -1,6 +1,7 @@
 using System;
 using static Network;
 using Thrift.Async;
+using HoneyComb;
 
 public class ReportParserUtil
 {

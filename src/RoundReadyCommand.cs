@@ -54,8 +54,7 @@ public class RoundReadyCommand : ZentafenCommand
     {
         base.Deserialize(data);
         _dictNoAIAtoms = DeserializeNoAIReadyAtomic(data["d1"]);
-        // Both maps use the same reader. It returns null for an empty array, so after loading,
-        // either map may be null rather than empty.
+        // Both maps use the same reader; an empty array gives an empty map.
         _dictAIAtoms = DeserializeNoAIReadyAtomic(data["d2"]);
     }
 
@@ -93,7 +92,7 @@ public class RoundReadyCommand : ZentafenCommand
 
     private Dictionary<int, RoundAtomic> DeserializeNoAIReadyAtomic(JsonData data)
     {
-        Dictionary<int, RoundAtomic> dictNoAIAtoms = null;
+        Dictionary<int, RoundAtomic> dictNoAIAtoms = new Dictionary<int, RoundAtomic>();
         if (data != null)
         {
             for(int i = 0; i < data.Count; i++)

@@ -131,8 +131,7 @@ public class SDItemInfo : MonoBehaviour {
             if ( DialogNode != null ) {
                 DialogNode.CloseAll();
             } else {
-                // Close also calls the back delegate when there is no dialog node.
-                OnBtnBackDel();
+                OnBtnCloseDel();
             }
         });
     }

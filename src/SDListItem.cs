@@ -108,7 +108,7 @@ public class SDListItem : MonoBehaviour {
             int expeditionLevel = 0;
             if (expeditionMinLevel != 0)
             {
-                System.Collections.Generic.List<Construction.BuildingData> buildingDatas = Construction.BuildingManager.Instance.GetByType(Construction.BuildingType.Expedition);
+                System.Collections.Generic.List<Construction.BuildingData> buildingDatas = Construction.BuildingManager.Instance.GetByType((int)building_type.YUANZHENGYINGDI);
                 foreach (var bd2 in buildingDatas)
                 {
                     // The expedition building's level is taken as the last two digits of
@@ -131,7 +131,7 @@ public class SDListItem : MonoBehaviour {
         //检查学院等级是否满足
         int mininstituteLevel = Research_Upgrade.GetInstituteLevel(ResearchUpID);
         // Uses the first building of the matching type; if there is none, indexing [0] throws.
-        bd = Construction.BuildingManager.Instance.GetByType(ScienceSys.curBuildingType == 1 ? Construction.BuildingType.Institute : Construction.BuildingType.library)[0];
+        bd = Construction.BuildingManager.Instance.GetByType(ScienceSys.curBuildingType == 1 ? (int)building_type.ZHANZHENGXUEYUAN : (int)building_type.TUSHUGUAN)[0];
         int nowlevel = bd.level;
 
         if(nowlevel < mininstituteLevel )

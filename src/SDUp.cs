@@ -605,7 +605,7 @@ public class SDUp : MonoBehaviour
 
                     List<ResourceData> items = new List<ResourceData>();
                     // The purchase dialog lists only the missing gold.
-                    items.Add(new ResourceData(resource_type.GOLD, (int)(Gold - DataManager.Instance().Player.Gold)));
+                    items.Add(new ResourceData((int)resource_type.GOLD, (int)(Gold - DataManager.Instance().Player.Gold)));
 
                     BuyResWindow.GetDialog().ShowDialog(
                         true
@@ -680,7 +680,7 @@ public class SDUp : MonoBehaviour
                 {
                     int diamonds = costDiamond;
                     List<ResourceData> items = new List<ResourceData>();
-                    items.Add(new ResourceData(resource_type.GOLD, (int)(Gold - DataManager.Instance().Player.Gold)));
+                    items.Add(new ResourceData((int)resource_type.GOLD, (int)(Gold - DataManager.Instance().Player.Gold)));
 
                     BuyResWindow.GetDialog().ShowDialog(
                         true

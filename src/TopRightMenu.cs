@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using HoneyComb;
 
 /// <summary>
 /// Retreat, auto, manual and speed buttons; visibility is recomputed on init, on mode switch and

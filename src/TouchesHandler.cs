@@ -849,7 +849,7 @@ public class TouchesHandler : MonoBehaviour
         mListExplores = mListExplores.Distinct().ToList();
 
         System.IO.StreamWriter sw = new System.IO.StreamWriter(
-            "E:/work/backup/Svn_zentafen_Client/trunk/Src/Zentafen/Assets/Resources/ConfigData/worldmap_initexplore.json");
+            PathConst.GetFullPath("Config/ConfigData/worldmap_initexplore.json"));
         StringBuilder sb = new StringBuilder();
 
         LitJson.JsonWriter writer = new LitJson.JsonWriter(sb);
@@ -862,7 +862,7 @@ public class TouchesHandler : MonoBehaviour
 
             string json = LitJson.JsonMapper.ToJson(idx);
             // Each element is serialized separately and written into the outer array.
-            writer.Write(json);
+            LitJson.JsonMapper.ToJson(idx, writer);
         }
 
         writer.WriteArrayEnd();
@@ -885,7 +885,7 @@ public class TouchesHandler : MonoBehaviour
         mListExplores = mListExplores.Distinct().ToList();
 
         System.IO.StreamWriter sw = new System.IO.StreamWriter(
-            "E:/work/backup/Svn_zentafen_Client/trunk/Src/Zentafen/Assets/Resources/ConfigData/world_mapping.json");
+            PathConst.GetFullPath("Config/ConfigData/world_mapping.json"));
         StringBuilder sb = new StringBuilder();
 
         LitJson.JsonWriter writer = new LitJson.JsonWriter(sb);
@@ -899,7 +899,7 @@ public class TouchesHandler : MonoBehaviour
             // renumbers every mapping.
             idx.planeid = i + 1;
             string json = LitJson.JsonMapper.ToJson(idx);
-            writer.Write(json);
+            LitJson.JsonMapper.ToJson(idx, writer);
         }
 
         writer.WriteArrayEnd();

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Task = Gameplay.Task;
 using I2.Loc;
 using Thrift.Protocol;
 using System.Reflection;
@@ -226,14 +225,13 @@ public class UIChatList : MonoBehaviour {
         bool isArrvial = false;
         int okNum = 0;
         while(!isArrvial) {
+            okNum = 0;
             for(int i=0; i< list.Count; i++) {
                 if(null ==list[i] || list[i].transform == null)
                     continue;
                 list[i].transform.localPosition = NGUIMath.SpringLerp(list[i].transform.localPosition,targetList[i],strength,RealTime.deltaTime);
                 if(threshold >= (targetList[i]-list[i].transform.localPosition).sqrMagnitude) {
                     list[i].transform.localPosition = targetList[i];
-                    // okNum is not reset between frames, so snaps from earlier frames also count
-                    // toward the arrival check.
                     okNum += 1;
                 }
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Task = Gameplay.Task;
 /// <summary>
 /// Chat toggle button: lazily loads the chat panel, slides it in from the right edge, and shows an
 /// unread count while the panel is hidden.

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using HoneyComb;
 
 /// <summary>
 /// Battle-screen root: on event 1004 it turns on exactly one menu set (scouting, visiting,

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using UnityEngine;
 using GameConfigs;
 using Planet;
-using Task = Res.Task;
 
 /// <summary>
 /// Handler for the world planet scene; it fetches world data before loading the scene.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using PlaneHexMap;
+using HoneyComb;
 
 public class WorldShowHexes : Singleton <WorldShowHexes>
 {

@@ -41,12 +41,12 @@ namespace BrilaVia
         {
             byte[] bytes = Encoding.Default.GetBytes(value);
             Encrypt(bytes);
-            return new string(Encoding.Default.GetChars(bytes));
+            return Encoding.Latin1.GetString(bytes);
         }
 
         public static string Decrypt(string EncryptValue)
         {
-            byte[] bytes = Encoding.Default.GetBytes(EncryptValue);
+            byte[] bytes = Encoding.Latin1.GetBytes(EncryptValue);
             DecryptImpl(bytes);
             return new string(Encoding.Default.GetChars(bytes));
         }

@@ -164,14 +164,14 @@ namespace Construction
             ConstructionManager.Instance.RemoveMapData(instance_id);
 
 
-            // If gold does not cover gold_cost, gold drops to 0 and diamonds are charged through
-            // ResourceConvert for gold_cost. For example, a cost of 500 with 200 gold gives 300,
-            // which is above 0, so diamonds are spent. With 600 gold, the player keeps 100.
+            // If gold does not cover gold_cost, the lacking gold is charged in diamonds through
+            // ResourceConvert and gold drops to 0. For example, a cost of 500 with 200 gold prices
+            // the missing 300. With 600 gold, the player keeps 100.
             int cost = config.gold_cost - DataManager.Instance().Player.Gold;
             if(cost > 0)
             {
-                DataManager.Instance().Player.Gold = 0;
                 DataManager.Instance().Player.Diamond -= ResourceConvert.ResourceToDiamondsInBuilding(resource_type.GOLD, config.gold_cost, true);
+                DataManager.Instance().Player.Gold = 0;
             }
             else
                 DataManager.Instance().Player.Gold -= config.gold_cost;

@@ -37,12 +37,12 @@ namespace Construction
 
             //添加输出提示
             if (BlockConfig.wood_get > 0)
-                window.AddItem(resource_type.WOOD, BlockConfig.wood_get);
+                window.AddItem((int)resource_type.WOOD, BlockConfig.wood_get);
 
             if (BlockConfig.stone_get > 0)
-                window.AddItem(resource_type.STONE, BlockConfig.stone_get);
+                window.AddItem((int)resource_type.STONE, BlockConfig.stone_get);
 
-            window.SetPrice(resource_type.GOLD, BlockConfig.gold_cost);
+            window.SetPrice((int)resource_type.GOLD, BlockConfig.gold_cost);
 
             window.SetTitle(I2.Loc.ScriptLocalization.Get("REMOVE"));
             window.SetDes(I2.Loc.ScriptLocalization.Get("RemoveAndGain"));
@@ -69,7 +69,7 @@ namespace Construction
                     //否则判断粮食
                     int need_diamonds = ResourceConvert.ResourceToDiamondsInBuilding(resource_type.GOLD, BlockConfig.gold_cost, true);
                     List<ResourceData> lack_res = new List<ResourceData>();
-                    lack_res.Add(new ResourceData(resource_type.GOLD, BlockConfig.gold_cost - DataManager.Instance().Player.Gold));
+                    lack_res.Add(new ResourceData((int)resource_type.GOLD, BlockConfig.gold_cost - DataManager.Instance().Player.Gold));
                     BuyResWindow.GetDialog().ShowDialog(true, I2.Loc.ScriptLocalization.Get("SpendDiamonds"), I2.Loc.ScriptLocalization.Get("SpendDiamondsDes"),
                         need_diamonds, lack_res, delegate()
                         {

@@ -255,7 +255,7 @@ namespace Construction
             if ((building_type)type == building_type.YUANZHENGYINGDI || (building_type)type == building_type.SHOUBEIYINGDI)
             {
                 List<army_type> armTypes = new List<army_type>();
-                if ((building_type)type == building_type.YUANJUNYINGDI)
+                if ((building_type)type == building_type.YUANZHENGYINGDI)
                 {
                     // The last two digits of the id are passed as the level that decides which
                     // troops are available.

@@ -238,9 +238,9 @@ namespace Construction{
             //下个建筑的等级
             int nextbulidinglevel = (building_id + 1) % 100;
             int type =  BuildingConfig.BuildingId2Type(building_id);
-            // Upgrade is allowed only while the next level is below the type's max level and every
+            // Upgrade is allowed only while the next level is within the type's max level and every
             // prerequisite check passes.
-            if (nextbulidinglevel < BuildingConfig.GetMaxLevel(type))
+            if (nextbulidinglevel <= BuildingConfig.GetMaxLevel(type))
             {
                 if (BuildingUtil.PlayerLevelEnough(nextbuildingid)
                     && BuildingUtil.ResourceEnough(nextbuildingid)
@@ -272,7 +272,7 @@ namespace Construction{
                 //下个建筑的等级
                 int nextbulidinglevel = (building_id + 1) % 100;
                 int type = BuildingConfig.BuildingId2Type(building_id);
-                if (nextbulidinglevel < BuildingConfig.GetMaxLevel(type))
+                if (nextbulidinglevel <= BuildingConfig.GetMaxLevel(type))
                 {
                     if (BuildingUtil.PlayerLevelEnough(nextbuildingid)
                         && BuildingUtil.ResourceEnough(nextbuildingid)

@@ -65,8 +65,8 @@ namespace Construction
         public void ClearBaseTerrain()
         {
             base_terrain.Clear();
-            // Destroy is deferred, so in the other branch childCount would not drop and the loop
-            // would never end.
+            // Destroy is deferred, so each tile is taken out of the hub first for childCount to
+            // drop.
             if (Application.platform == RuntimePlatform.WindowsEditor)
             {
                 while (base_terrain_hub.childCount > 0)
@@ -78,7 +78,7 @@ namespace Construction
             {
                 while (base_terrain_hub.childCount > 0)
                 {
-                    GameObject.Destroy(base_terrain_hub.GetChild(0).gameObject);
+                    NGUITools.Destroy(base_terrain_hub.GetChild(0).gameObject);
                 }
             }
         }

@@ -160,7 +160,7 @@ namespace Construction
             bool isArmy = ObjectUtil.ObejctId2Type(object_id) == editor_object_type.ARMY;
             if (isArmy)
             {
-                int t_id = ArmyUtil.GetArmyType(ObjectUtil.ObjectId2TemplateId(object_id));
+                int t_id = (int)ArmyUtil.GetArmyType(ObjectUtil.ObjectId2TemplateId(object_id));
                 AudioManager.Play(ArmyUtil.GetPitchSound((CArmyType)t_id, false, 0), null, 0);
             }
         }

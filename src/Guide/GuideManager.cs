@@ -179,14 +179,14 @@ namespace Guide
 			this.enabled = false;
 		}
 		/// <summary>
-		/// The pair comes from saved progress: preTaskID 0 means no task has started yet, otherwise
-		/// it must be a key in Tasks or the indexer throws.
+		/// The pair comes from saved progress: preTaskID 0, or a step outside the table (the opening
+		/// story's steps), means no task has started yet.
 		/// </summary>
 		public bool SetCurTask(uint preTaskID,uint preGuideID)
 		{
             LogDebug.Log("PreTaskID:" + preTaskID + " PreGuideID:" + preGuideID);
 			//还没触发某个引导任务
-			if(preTaskID == 0)
+			if(preTaskID == 0 || !Tasks.ContainsKey(preTaskID))
 			{
 				Cur = FirstTask;
 			}

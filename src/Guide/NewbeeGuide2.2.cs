@@ -1,4 +1,5 @@
 using UnityEngine;
+using Construction;
 
 namespace Guide
 {
@@ -94,14 +95,14 @@ namespace Guide
             {
                 var recruitList = RecruitSystem.BarrackManager.Instance.Get();
 
-                // Every barrack is scanned; a FULL barrack of this army type on any of them ends
-                // the step.
+                // The first FULL barrack of this army type ends the step.
                 foreach (RecruitSystem.Barrack barrack in recruitList)
                 {
                     if (barrack.cur_army_type == army_type.GONGJIANSHOU && barrack.status == camp_status.FULL)
                     {
                         DestroyArrow();
                         FinishGuide();
+                        break;
                     }
                 }
             }

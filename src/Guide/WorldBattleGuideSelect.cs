@@ -63,7 +63,7 @@ namespace Guide
             base.OnClick(go);
             colliderIsland.enabled = true;
             // Turns the collider back on and passes the click to the island.
-            objectIsland.SendMessage("OnGuideClick", SendMessageOptions.DontRequireReceiver);
+            objectIsland.GetComponentInChildren<NavIsland>().OnGuideClickIsland();
             return true;
         }
     }

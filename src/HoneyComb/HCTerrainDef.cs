@@ -16,14 +16,14 @@ namespace HoneyComb
         public static List<HCTerrainDef> definitions = new List<HCTerrainDef>();
 
         /// <summary>
-        /// If DataManager cannot be initialised, the existing list is left as it is.
+        /// If the player data is not ready, the existing list is left as it is.
         /// </summary>
         public static void ReloadDefinitions()
         {
-            if (!DataManager.isInitialized)
+            if (!DataManager.isPlayerReady)
             {
-                DataManager.GetInstance();
-                if (!DataManager.isInitialized)
+                DataManager.Instance();
+                if (!DataManager.isPlayerReady)
                 {
                     LogDebug.LogError("Load Terrain Failed!");
                     return;

@@ -156,6 +156,7 @@ namespace HoneyComb
             if (context == null)
                 return;
             string path = PathConst.OSPersistDataPath() + "data/sim_logcache.json";
+            FileHelper.CreateDirectory(PathConst.OSPersistDataPath() + "data/");
             FileStream fs = new FileStream(path, FileMode.Create);
             StreamWriter sw = new StreamWriter(fs);
             StringBuilder json = new StringBuilder(context);

@@ -72,7 +72,7 @@ public class WorldPlanetUtil : MonoBehaviour
 				Camera cameraUI = NGUITools.FindCameraForLayer(LayerMask.NameToLayer("UI"));
 				if (cameraUI!=null){
 				}
-				var list = Construction.BuildingManager.Instance.GetByType(BuildingManager.eFunctionType.Radar);
+				var list = Construction.BuildingManager.Instance.GetByType((int)building_type.REQIQIU);
 				if (list.Count > 0) {
 					var item = list [0];
 					var obj = Construction.SubBuildingManager.Creator.CreateSubObject (item.building_id, "reqiqiu");
@@ -114,7 +114,7 @@ public class WorldPlanetUtil : MonoBehaviour
 	/// </summary>
 	public int GetRadarLevel()
 	{
-		var list = Construction.BuildingManager.Instance.GetByType(BuildingManager.eFunctionType.Radar);
+		var list = Construction.BuildingManager.Instance.GetByType((int)building_type.REQIQIU);
 		if (list.Count == 0) {
 			return 0;
 		}

@@ -10,7 +10,7 @@ enum army_type { NULL = -1, NONE = 0, none = 0, WU = 1, GONGJIANSHOU = 2, ZHENCH
 enum building_type {
   CHENGBAO = 1, ZHANZHENGXUEYUAN = 2, TUSHUGUAN = 3, MINFANG = 4, JUMUCHANG = 5, CAISHICHANG = 6, JINKU = 7, MUCAIKU = 8,
   SHICAIKU = 9, YUANZHENGYINGDI = 10, SHOUBEIYINGDI = 29, YUANJUNYINGDI = 30, REQIQIU = 31, TRAP_BUILDING = 32,
-  B_SCIENCE = 33, B_DOCK = 34,
+  B_SCIENCE = 2, B_DOCK = 3,
   Castle = 1, Barrack = 10, Garrison = 29, Woodland = 5
 }
 enum editor_object_type { NONE = 0, ARMY = 1, BUILDING = 2, TERRAIN = 3, FACILITY = 4 }

@@ -116,7 +116,7 @@ namespace TodoSystem
 				Network.Client.take_todo_list_award((short)todo_id, new AsyncMethodCallback((System.Reflection.MethodInfo mi, object client)=>{
 					try {
 						int client_diamonds = RpcResult.getResult<int>(mi, client);
-						UM.GetBonus(client_diamonds, BonusSource.TodoReward);
+						UM.GetBonus(client_diamonds, Umeng.GA.BonusSource.TodoReward);
 						GameCenterHandler.UnlockAchievement(todo_id);
 						if(client_diamonds!= re_diamonds)
 						{
@@ -157,7 +157,7 @@ namespace TodoSystem
 	
 							try {
 								int client_diamonds = RpcResult.getResult<int>(mi, client);
-								UM.GetBonus(client_diamonds, BonusSource.TodoReward);
+								UM.GetBonus(client_diamonds, Umeng.GA.BonusSource.TodoReward);
 								if(client_diamonds!= diamonds)
 								{
 									LogDebug.LogError("获取todo奖励服务端客户端不一致 id:" + id);

@@ -294,7 +294,7 @@ namespace TodoSystem
                 {
                     task_window.SetActive(false);
                     // Refreshes the award window 0.8 s after the task window has closed.
-                    Invoke("UpdateAwardWindow", 0.8f);
+                    Invoke("UpdateAwardContent", 0.8f);
                 });
             }
         }

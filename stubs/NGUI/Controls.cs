@@ -202,7 +202,7 @@ public class UIToggle : MonoBehaviour
 		if (enabled) value = !value;
 	}
 
-	void Set(bool state)
+	public void Set(bool state)
 	{
 		if (!mStarted)
 		{

@@ -49,7 +49,7 @@ public static class NGUITools
 		return go.AddComponent<T>();
 	}
 
-	public static T AddMissingComponent<T>(GameObject go) where T : Component
+	public static T AddMissingComponent<T>(this GameObject go) where T : Component
 	{
 		T comp = go.GetComponent<T>();
 		if (comp == null) comp = go.AddComponent<T>();
@@ -369,8 +369,14 @@ public class BetterList<T>
 		buffer[size++] = item;
 	}
 
+	// Swaps neighbours while the comparer says the first goes after the second (> 0), so a comparer that only
+	// answers 1 or 0 still orders the list.
 	public void Sort(Comparison<T> comparer)
 	{
-		if (size > 0) Array.Sort(buffer, 0, size, Comparer<T>.Create(comparer));
+		for (int i = 1; i < size; ++i)
+			for (int j = i; j > 0 && comparer(buffer[j - 1], buffer[j]) > 0; --j)
+			{
+				T t = buffer[j]; buffer[j] = buffer[j - 1]; buffer[j - 1] = t;
+			}
 	}
 }

@@ -37,9 +37,9 @@ public partial class UICamera
 			Release(go);
 			Report("released", go);
 		});
-		Engine.RegisterCommand("drag", delegate(string[] a)
+		Engine.RegisterCommand("slide", delegate(string[] a)
 		{
-			GameObject go = Clickable(Find(a, 3, "drag <path> <dx> <dy>"));
+			GameObject go = Clickable(Find(a, 3, "slide <path> <dx> <dy>"));
 			Vector2 d = new Vector2(Number(a[1]), Number(a[2]));
 			Press(go);
 			Drag(d);

@@ -45,8 +45,14 @@ public sealed class RpcServer
         }
     }
 
+    /// <summary>The connection whose call runs on this thread.</summary>
+    [ThreadStatic] private static SecureServerTransport caller;
+
+    /// <summary>As Push, but not to the client whose call is running (news of its own act).</summary>
+    public void PushToOthers<T>(T notification) where T : TBase => Push(notification, caller);
+
     /// <summary>Sends notification to every connected client: message name typeof(T).ToString(), the struct in field 0.</summary>
-    public void Push<T>(T notification) where T : TBase
+    public void Push<T>(T notification, SecureServerTransport except = null) where T : TBase
     {
         var buffer = new TMemoryBuffer();
         var protocol = new TBinaryProtocol(buffer);
@@ -62,7 +68,8 @@ public sealed class RpcServer
         lock (clients)
         {
             foreach (var client in clients)
-                client.WriteMessage(message);
+                if (client != except)
+                    client.WriteMessage(message);
         }
     }
 
@@ -83,6 +90,10 @@ public sealed class RpcServer
             {
                 return;
             }
+            catch (InvalidOperationException)
+            {
+                return; // stopped before the loop began to wait
+            }
             new Thread(() => Serve(tcp)) { IsBackground = true, Name = "RpcServer client" }.Start();
         }
     }
@@ -93,6 +104,7 @@ public sealed class RpcServer
         try
         {
             connection.Handshake(settings);
+            caller = connection;
             lock (clients)
                 clients.Add(connection);
             byte[] request;

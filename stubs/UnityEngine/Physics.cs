@@ -26,6 +26,8 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
+            Vector3 s = transform.lossyScale;
+            if (s.x == 0f || s.y == 0f || s.z == 0f) return false; // a collider scaled to nothing takes no hits
             Matrix4x4 toLocal = transform.worldToLocalMatrix, toWorld = transform.localToWorldMatrix;
             var local = new Ray(toLocal.MultiplyPoint3x4(ray.origin), toLocal.MultiplyVector(ray.direction));
             if (!LocalHit(local, out float t, out Vector3 n)) return false;

@@ -57,8 +57,7 @@ namespace Elements.Battle
             float triggertime = (!bStrikeAttack) ? ArmyUnitBehaviorUtil.GetSlowdownTriggertime(army_type) : ArmyUnitBehaviorUtil.GetStrikeSlowdownTriggertime(army_type);
             float factor = ArmyUnitBehaviorUtil.GetSlowdownFactor(army_type);
 
-            // A zero delay slows down at once. Otherwise a coroutine waits, and that path always
-            // self-resumes whatever bResumeSelf was.
+            // A zero delay slows down at once. Otherwise a coroutine waits first.
             if (triggertime == 0f)
             {
                 mbSelfResume = bResumeSelf;
@@ -68,7 +67,7 @@ namespace Elements.Battle
                 Time.timeScale = factor * BattleController.Instance().timeScale;
                 return;
             }
-            StartCoroutine(DoSlowdown(factor, triggertime, true));
+            StartCoroutine(DoSlowdown(factor, triggertime, bResumeSelf));
         }
         
         private IEnumerator DoSlowdown(float factor, float delaytime, bool bResumeSelf = false)

@@ -1,0 +1,128 @@
+// The scenes' root objects, built when the game loads a scene by name (what Unity's scene files would hold). Each
+// area adds its scene in its own function below; a scene with no builder loads empty.
+using System;
+using UnityEngine;
+
+namespace Host;
+
+public static class Scenes
+{
+    public const string First = "Start";
+    public static string ServerHost;
+    public static int ServerPort;
+
+    public static void Build(string scene)
+    {
+        switch (scene)
+        {
+            case First:
+                BuildStart();
+                break;
+            case "Loading":
+                break;
+            case WorldSceneHandler.sceneName:
+                BuildWorld();
+                break;
+            case "ResourceLand":
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/ResourceLand"));
+                break;
+            case BattleSceneHandler.sceneName:
+                BuildBattle();
+                break;
+            case MajorCitySceneHandler.sceneName:
+                BuildCity();
+                BuildCitySocial();
+                break;
+            case "BattleEditor":
+                BuildBattleEditor();
+                break;
+            default:
+                Console.WriteLine("[Host] scene " + scene + " has no objects of its own");
+                break;
+        }
+    }
+
+    // ---- START: the first scene: the splash that runs the start, the game with its network, and the UI root
+    // (kept across scenes) with the UI cameras and the shared pool. ----
+    private static void BuildStart()
+    {
+        GameObject ui = UIRoot("UI Root");
+        UnityEngine.Object.DontDestroyOnLoad(ui);
+        Child(ui, "GlobalPool", 5).AddComponent<SpawnPool>();
+
+        Game game = new GameObject("Game").AddComponent<Game>();
+        game.ip = ServerHost;
+        game.port = ServerPort;
+        new GameObject("Splash").AddComponent<Splash>();
+    }
+
+    // ---- WORLD: the globe scene: its root objects are the children of the scene prefab Scenes/WorldPlanet. The terrain
+    // atlas's texture is blank art of the atlas's size (the terrain UVs are cut from that size). A resource island's scene
+    // ("ResourceLand") is the children of Scenes/ResourceLand. ----
+    private static void BuildWorld()
+    {
+        GameObject world = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/WorldPlanet"));
+        Material atlas = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = new Texture2D(1280, 256) };
+        world.GetComponentInChildren<UIAtlas>().spriteMaterial = atlas;
+    }
+
+    // ---- FLOW: the battle scene: its root objects are the children of the scene prefab Scenes/Battle (the battle's
+    // driver with the fog, the two environments, the camera rig, the catch-all touch collider and the battle's UI). ----
+    private static void BuildBattle()
+    {
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Battle"));
+    }
+
+    // ---- CITY: the home city scene: its root objects are the children of the scene prefab Scenes/NewMajorCity (the city's
+    // controller, the camera rig, the catch-all touch collider, the base terrain and birth place hubs, the fly-in manager,
+    // the daily award boat and the city's UI). ----
+    private static void BuildCity()
+    {
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/NewMajorCity"));
+        // `where <path>`: the screen point (pixels) where the main camera shows an object, for `touch` / `down`.
+        UnityEngine.StandIn.Engine.RegisterCommand("where", args =>
+        {
+            GameObject go = GameObject.Find(args.Length > 0 ? args[0] : "") ?? throw new ArgumentException("usage: where <path>");
+            Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
+            Console.WriteLine(go.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+        });
+    }
+
+    // ---- SOCIAL: the city's social buttons (chat, mail, ranking, settings, bug report, contact, friend list) under
+    // their own UI root, from the scene prefab Scenes/CitySocial. ----
+    private static void BuildCitySocial()
+    {
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/CitySocial"));
+    }
+
+    // ---- UTIL: the battle editor scene: its root objects are the children of the scene prefab Scenes/BattleEditor (the
+    // simulator with its setup reader, the editor's hubs with the pieces placed on the map). ----
+    private static void BuildBattleEditor()
+    {
+        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/BattleEditor"));
+    }
+
+    /// <summary>A UI root with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer).</summary>
+    public static GameObject UIRoot(string name)
+    {
+        var root = new GameObject(name) { layer = LayerMask.NameToLayer("UI") };
+        root.AddComponent<UIRoot>();
+        Camera cam = Child(root, "Camera", root.layer).AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.cullingMask = LayerMask.GetMask("UI", "GUI");
+        cam.gameObject.AddComponent<UICamera>();
+        Camera model = Child(root, "ModelCamera", LayerMask.NameToLayer("ModelLayer")).AddComponent<Camera>();
+        model.orthographic = true;
+        model.depth = 10;
+        model.cullingMask = LayerMask.GetMask("ModelLayer");
+        model.gameObject.AddComponent<UICamera>();
+        return root;
+    }
+
+    private static GameObject Child(GameObject parent, string name, int layer)
+    {
+        var go = new GameObject(name) { layer = layer };
+        go.transform.SetParent(parent.transform, false);
+        return go;
+    }
+}

@@ -1,0 +1,4 @@
+public interface IUnitFactory
+{
+    ArmyUnit Create(SUnitData sudata);
+}

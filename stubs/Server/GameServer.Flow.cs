@@ -1,0 +1,141 @@
+// Stand-in game server: the battle's end and its records. A battle the world part started (start_battle) is settled
+// here: a win takes the island's loot (up to the storage capacity) and empties the island; the attacker's fallen
+// units go to the city part (ForcesLost). Reports are kept as the client uploads them, the statistics as sent.
+// A day after the account began, raiders attack the city once ("castle attacked"): until then get_mock_battle
+// plans it, afterwards it hands over the battle for the client to compute in the background and report.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Server;
+
+public partial class GameServer
+{
+    public sealed class BattleRecords
+    {
+        public readonly Dictionary<long, byte[]> Reports = new();
+        public readonly Dictionary<long, string> ReportVersions = new();
+        public readonly List<battle_result> Results = new();
+        public readonly List<player_battle_info> Statistics = new();
+        public readonly Dictionary<long, short> RecommendOpens = new();
+        public bool MockSettled;
+    }
+
+    /// <summary>Hours after the account began when raiders attack the city.</summary>
+    public const int MockAttackHours = 24;
+
+    private readonly Dictionary<long, BattleRecords> battleRecords = new();
+
+    public BattleRecords Battles()
+    {
+        PlayerState p = LoggedIn();
+        lock (battleRecords)
+        {
+            if (!battleRecords.TryGetValue(p.Id, out BattleRecords r))
+                battleRecords[p.Id] = r = new BattleRecords();
+            return r;
+        }
+    }
+
+    /// <summary>The attacker's units that fell in a settled battle (the city part takes them off its camps).</summary>
+    partial void ForcesLost(List<force> lost);
+
+    /// <summary>
+    /// Settles a battle this player started: 1 when accepted, 0 for a battle the server does not know (already settled,
+    /// or never started).
+    /// </summary>
+    public override int finish_battle(battle_result battle_result)
+    {
+        PlayerState p = LoggedIn();
+        WorldState w = World();
+        if (battle_result != null && battle_result.Battle_id == MockBattleId(p) && !Battles().MockSettled)
+        {
+            Battles().MockSettled = true;
+            Battles().Results.Add(battle_result);
+            return 1;
+        }
+        if (battle_result == null || !w.Battles.TryGetValue(battle_result.Battle_id, out int island_id) || island_id != battle_result.Island_id)
+            return 0;
+        w.Battles.Remove(battle_result.Battle_id);
+        island_data island = Island(island_id);
+        if (battle_result.Is_attacker_won == 1)
+        {
+            p.Gold = Math.Min(p.GoldCapacity, p.Gold + island.Gold);
+            p.Wood = Math.Min(p.WoodCapacity, p.Wood + island.Wood);
+            p.Stone = Math.Min(p.StoneCapacity, p.Stone + island.Stone);
+            p.Pk += island.Pk;
+            EmptyIsland(island_id);
+        }
+        if (battle_result.Attacker_loses != null && battle_result.Attacker_loses.Own_forces != null)
+            ForcesLost(battle_result.Attacker_loses.Own_forces.ToList());
+        Battles().Results.Add(battle_result);
+        return 1;
+    }
+
+    public override void send_battle_info(player_battle_info battle_info) => Battles().Statistics.Add(battle_info);
+
+    public override void send_pve_open_recommend_time(long pve_id, short open_recommend_time) =>
+        Battles().RecommendOpens[pve_id] = open_recommend_time;
+
+    /// <summary>Keeps the report of a battle this player fought (its id is the battle's), with the client version that wrote it.</summary>
+    public override int save_battle_report(long report_id, byte[] content, string report_version)
+    {
+        BattleRecords r = Battles();
+        if (content == null || content.Length == 0 || !r.Results.Any(b => b.Battle_id == report_id))
+            throw new battle_exception { Error_code = battle_exception_errcode.OTHERS };
+        r.Reports[report_id] = content;
+        r.ReportVersions[report_id] = report_version;
+        return 1;
+    }
+
+    /// <summary>A kept report, as uploaded (the client checks its version).</summary>
+    public override byte[] get_battle_report(long report_id, string report_version)
+    {
+        lock (battleRecords)
+        {
+            foreach (BattleRecords r in battleRecords.Values)
+                if (r.Reports.TryGetValue(report_id, out byte[] content))
+                    return content;
+        }
+        throw new battle_exception { Error_code = battle_exception_errcode.OTHERS };
+    }
+
+    /// <summary>The id of the player's "castle attacked" battle (one per player).</summary>
+    public static long MockBattleId(PlayerState p) => 700000000L + p.Id;
+
+    /// <summary>
+    /// The raiders' attack on the city: planned while it lies ahead, handed over (with the city as it stands and the
+    /// raiders' forces) once it is due and until the client has reported it.
+    /// </summary>
+    public override mock_battle get_mock_battle()
+    {
+        PlayerState p = LoggedIn();
+        var result = new mock_battle { Data_list = new(), Plan_list = new() };
+        if (Battles().MockSettled)
+            return result;
+        DateTime due = p.CreatedAt.AddHours(MockAttackHours);
+        if (Now < due)
+        {
+            result.Plan_list.Add(new mock_battle_plan { Battle_id = MockBattleId(p), Battle_type = mock_battle_type.FIRST_LOGIN, Start_time = Date(due) });
+            return result;
+        }
+        int level = Math.Clamp(p.Level, 1, 3);
+        var raiders = new List<force>();
+        foreach (int armyType in new[] { 1, 2, 3 })
+            raiders.Add(new force { Army_object_id = 100000000 + armyType * 100 + level, Anger_id = armyType * 100 + level, Force_class = force_class.OWN_FORCE });
+        result.Data_list.Add(new mock_battle_data
+        {
+            Battle_id = MockBattleId(p), Battle_type = mock_battle_type.FIRST_LOGIN, Start_time = Date(due),
+            Attacker_info = new player { Player_id = 900000 + p.Id, Name = "Raider" + p.Id % 1000, Level = level, Pk = 5 * level },
+            Battle_data = new pvp_battle_data
+            {
+                Defender_editor_objects = get_player_editor_objects(),
+                Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = new() },
+                Attacker_tactics = new(), Defender_tactics = new(), Attacker_addition = new attacker_addition(),
+                Defender_addition = new defender_addition(), Constructing_buildings = new(), Auto_fight_level = 0, Reward_pk = 0,
+            },
+            Forces = new attacker_forces { Own_forces = raiders, Mercenaries = new(), Support = new() },
+        });
+        return result;
+    }
+}

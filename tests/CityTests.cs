@@ -1,0 +1,465 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Construction;
+using Server;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// CITY, REC and SCI jobs: the game starts as the host starts it, with its tutorial switched off, and enters the home
+// city against the stand-in server in this process; each job is then driven as a player drives it.
+[Collection("Engine")]
+public partial class CityTests : IDisposable
+{
+    private static readonly string Root = Host.Program.RepoRoot();
+    private readonly GameServer game = new GameServer();
+    private readonly RpcServer server;
+
+    public CityTests()
+    {
+        Engine.Reset();
+        StartAfresh();
+        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "CityTests", Guid.NewGuid().ToString("N")));
+        // A player past the tutorial's opening, with the tutorial off, goes straight into the city.
+        Guide.GuideManager.Close();
+        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
+        Me.GuideMainStep = (int)GuideStep.GUIDE_STEP_EPITAXIS_BASE;
+        server = Host.Program.StartServer(Root, game, 0);
+        game.Notifier = server;
+        Host.Scenes.ServerPort = server.Port;
+        Application.LoadLevel(Host.Scenes.First);
+        Assert.True(RunUntil(() => NewMajorCity.Instance != null && SceneManager.Instance.curScene.state == Scene.LoadState.End, 60),
+            "the city was not reached");
+    }
+
+    public void Dispose()
+    {
+        // The server goes first, so the game's reading thread ends on the closed socket; then the game forgets the
+        // session as before a new login, and the next run starts its own city tick.
+        server.Stop();
+        Thread.Sleep(50);
+        Singleton<Game>.Instance.Reset();
+        GarrisonManager.Instance.Clear();
+        Engine.Reset();
+        Guide.GuideManager.Open();
+    }
+
+    // As a new process: no city tick running and nobody listening to the city's events from an earlier run (a run
+    // that leaves without quitting its city scene keeps its listeners).
+    private static void StartAfresh()
+    {
+        const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
+        foreach (Type t in new[] { typeof(BuildingAtOnce), typeof(BuildingCancel), typeof(BuildingConstruct), typeof(BuildingSpeedup), typeof(BuildingUpgrade) })
+            foreach (FieldInfo f in t.GetFields(Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                f.SetValue(null, null);
+        ((System.Collections.IList)typeof(BuildingFinish).GetField("listeners", Static).GetValue(null)).Clear();
+        foreach (Type t in new[] { typeof(MajorCityTick), typeof(RecruitSystem.RecruitManager), typeof(ScienceSys) })
+            t.GetField("instance", Static).SetValue(null, null);
+    }
+
+    // Frames on the virtual clock while the network answers in real time (paced, so that the game's idle timeout of
+    // 300 virtual seconds is not reached while a reply is on its way).
+    private static bool RunUntil(Func<bool> done, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Engine.Frame();
+            Thread.Sleep(3);
+        }
+        return true;
+    }
+
+    private PlayerState Me => game.Players.Single();
+
+    // A window opened in this frame starts in the next one, so a player's click comes a frame later.
+    private static void Click(string path)
+    {
+        Frames(1);
+        Engine.Command("click " + path);
+        Frames(2);
+    }
+
+    // A tap on the screen where the model of a map object stands.
+    private static void Tap(int instance_id)
+    {
+        Vector3 pos = Camera.main.WorldToScreenPoint(ConstructionManager.Instance.GetPlayerModel(instance_id).transform.position);
+        Engine.Command("touch " + pos.x + " " + pos.y);
+        Frames(3);
+    }
+
+    private static string Text(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
+
+    // The clock of both sides moves on by seconds.
+    private void Later(int seconds)
+    {
+        game.ClockOffset += TimeSpan.FromSeconds(seconds);
+        Me.LastHeartbeat += TimeSpan.FromSeconds(seconds);
+        TimeUtil.mCSTimeDiff -= TimeSpan.FromSeconds(seconds);
+    }
+
+    private static void Frames(int n)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            Engine.Frame();
+            Thread.Sleep(2);
+        }
+    }
+    private static Player Player => DataManager.Instance().Player;
+
+    [Fact] // CITY-1, CITY-2, CITY-11, CITY-12, CITY-16: the city's data, models, blocks and base terrain
+    public void CityLoadsItsBuildingsAndBlocks()
+    {
+        Assert.Equal(4, BuildingManager.Instance.Get().Count);
+        Assert.Equal(1, BuildingManager.Instance.GetCastle().level);
+        foreach (BuildingData b in BuildingManager.Instance.Get())
+            Assert.NotNull(b.behavior);
+        Assert.Equal(4, BlockManager.Instance.Get().Count);
+        Assert.NotNull(ConstructionManager.Instance.GetPlayerModel(BlockManager.Instance.Get()[0].instance_id).transform.Find("cut_tree_panel"));
+    }
+
+    [Fact] // CITY-3, CITY-8, CITY-18: a lumber yard from the build list; it finishes on the city's tick
+    public void ConstructFromTheBuildListThenFinishOnTheTick()
+    {
+        Click("OpenBuildingList");
+        Click("BuildingList/Panel/Support");
+        Click("building_5");
+        Assert.True(NewMajorCity.Instance.ConstructingMode);
+        Click("ConstructPanel/Ok");
+        Assert.True(RunUntil(() => Me.Wood == 900));
+        BuildingData yard = BuildingManager.Instance.Get(6);
+        Assert.True(yard.Constructing());
+        Assert.Equal(900, Player.Wood);
+        Assert.Equal(450, Player.Stone);
+
+        Later(31);
+        Assert.True(RunUntil(() => !yard.Constructing() && Me.Experience == 10));
+        Assert.Equal(10, Player.Experience);
+        Assert.Equal(501, yard.building_id);
+    }
+
+    [Fact] // CITY-10, CITY-4, CITY-27: the castle's menu opens its upgrade window; the upgrade starts and shows its bar
+    public void UpgradeTheCastleFromItsMenu()
+    {
+        Tap(1);
+        Assert.Equal(1, NewMajorCity.Instance.SelectedModel.InstanceId);
+        Assert.Equal(BuildingConfig.GetBuildingName(1), Text("CityUI/TitlePanel/Name"));
+        Assert.Equal("upgrade_arrow", GameObject.Find("MenuPanel(Clone)/Btn3").GetComponent<UIButton>().normalSprite);
+        Click("MenuPanel(Clone)/Btn3");
+        Click("BuildingUpgradeWindow(Clone)/Content/Up/Levelup");
+        Assert.True(RunUntil(() => Me.Wood == 800 && Me.Stone == 400));
+        Assert.Equal(800, Player.Wood);
+        Assert.True(BuildingManager.Instance.GetCastle().Upgrading());
+        Assert.True(BuildingManager.Instance.GetCastle().behavior.progressPanel.gameObject.activeSelf);
+        Assert.Equal("cancel", GameObject.Find("MenuPanel(Clone)/Btn1").GetComponent<UIButton>().normalSprite);
+    }
+
+    [Fact] // CITY-6: the running upgrade is finished for diamonds from the menu
+    public void SpeedUpTheUpgradeForDiamonds()
+    {
+        BuildingUpgrade.RequestUpgrade(1);
+        Tap(1);
+        Click("MenuPanel(Clone)/Btn3");
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Me.Level == 1 && Me.Experience == 20));
+        Assert.Equal(2, BuildingManager.Instance.GetCastle().level);
+        Assert.Equal(99, Me.Diamond);
+        Assert.Equal(Me.Diamond, Player.Diamond);
+        Assert.Equal(20, Player.Experience);
+    }
+
+    [Fact] // CITY-7: a construction is cancelled after the confirm; half its wood and stone come back
+    public void CancelAConstruction()
+    {
+        BuildingConstruct.RequestConstruct(5, new HoneyComb.Vector2i(-1, -1));
+        Assert.True(RunUntil(() => Me.Wood == 900));
+        Tap(6);
+        Click("MenuPanel(Clone)/Btn1");
+        Click("ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Me.Wood == 950 && Me.Stone == 475));
+        Assert.False(BuildingManager.Instance.Contain(6));
+        Assert.Null(ConstructionManager.Instance.GetPlayerModel(6));
+        Assert.Equal(950, Player.Wood);
+    }
+
+    [Fact] // CITY-5: the next level at once from the upgrade window, for diamonds only
+    public void InstantUpgradeFromTheUpgradeWindow()
+    {
+        BuildingUpgradeWindow.GetWindow().ShowUpgradeWindow(1);
+        Frames(2);
+        Click("BuildingUpgradeWindow(Clone)/Content/Up/AtOnce");
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Me.Diamond < 100));
+        Assert.Equal(102, BuildingManager.Instance.GetCastle().building_id);
+        Assert.Equal(100 - ResourceConvert.TimeToDiamondsInBuilding(2, 2), Me.Diamond);
+        Assert.Equal(Me.Diamond, Player.Diamond);
+        Assert.Equal(Me.Experience, Player.Experience);
+    }
+
+    [Fact] // CITY-9: the detail window of a selected building
+    public void DetailWindowOfTheCastle()
+    {
+        Tap(1);
+        Click("MenuPanel(Clone)/Btn1");
+        Assert.Equal(string.Format(I2.Loc.ScriptLocalization.Get("MajorCity/BuildingTitle"), BuildingConfig.GetBuildingName(1), 1),
+            Text("BuildingDetailWindow(Clone)/Content/Name"));
+    }
+
+    [Fact] // CITY-12, CITY-25: a tree is selected, cut down for gold and its wood flies in
+    public void ReapATree()
+    {
+        int tree = zentafenConstants.resource_block_instanceid_base + 1;
+        Tap(tree);
+        Click("TERRAIN" + tree + "/cut_tree_panel/Cut");
+        Click("BuyResDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Me.Gold == 900 && Me.Wood == 1200));
+        Assert.False(BlockManager.Instance.Contain(tree));
+        Assert.Null(ConstructionManager.Instance.GetPlayerModel(tree));
+        Assert.Equal(900, Player.Gold);
+        Assert.Equal(1200, Player.Wood);
+        Assert.False(MajorCityMap.Instance().Contain(tree));
+    }
+
+    [Fact] // CITY-14: the selected barrack is dragged to a free cell and the move is saved
+    public void MoveABuilding()
+    {
+        Tap(11);
+        Vector3 from = Camera.main.WorldToScreenPoint(ConstructionManager.Instance.GetPlayerModel(11).transform.position);
+        Vector3 to = Camera.main.WorldToScreenPoint(HoneyComb.HexCoordinates.HexToWorld(new HoneyComb.Vector3i(0, 3, -3)).XZToWorld());
+        Engine.Command("down " + from.x + " " + from.y);
+        for (int i = 1; i <= 10; i++)
+        {
+            Vector3 p = Vector3.Lerp(from, to, i / 10f);
+            Engine.Command("move " + p.x + " " + p.y);
+        }
+        Engine.Command("up");
+        Assert.True(RunUntil(() => game.City().Objects[11].Grid_x == 0));
+        Assert.Equal(3, game.City().Objects[11].Grid_y);
+        Assert.Equal(new HoneyComb.Vector2i(0, 3), ConstructionManager.Instance.GetPlayerModel(11).GridXY);
+    }
+
+    [Fact] // CITY-21, CITY-22, CITY-23: ten minutes of the gold house's gold are collected from its panel
+    public void CollectTheGoldHouse()
+    {
+        Later(600);
+        DataManager.Instance().GetProductionBuild(4);
+        Assert.True(RunUntil(() => DataManager.Instance().GetProduceInfo(4).produce > 0));
+        Frames(2);
+        Click("MINFANG4/ProductRes(Clone)/ProductRes");
+        Assert.True(RunUntil(() => Me.Gold > 1000 && Player.Gold == Me.Gold));
+        Assert.InRange(Me.Gold, 1099, 1101);
+        Assert.Equal(0, DataManager.Instance().GetProduceInfo(4).Temp_depot);
+    }
+
+    [Fact] // CITY-29: the daily award boat docks; its gold is taken from the award window
+    public void TakeTheDailyAward()
+    {
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DailyAwardInterface>() != null, 30));
+        Frames(2);
+        Click(UnityEngine.Object.FindObjectOfType<DailyAwardInterface>().name + "/Btn");
+        Click("DailyAwardWindow(Clone)/Content/Item1/Get");
+        Assert.True(RunUntil(() => Me.Gold == 1100 && Player.Gold == 1100));
+        Assert.Equal(1100, Player.Gold);
+        Assert.False(DataManager.Instance().HasDailyReward());
+        Assert.Empty(game.get_daily_reward().Reward_list);
+    }
+
+    [Fact] // CITY-28: diamond prices of time and of lacking resources
+    public void DiamondPrices()
+    {
+        Assert.Equal(45, ResourceConvert.TimeToDiamondsInRecruit(60, 120));
+        Assert.Equal(15, ResourceConvert.TimeToDiamondsInBuilding(70, 140));
+        Assert.Equal(0, ResourceConvert.ResourceToDiamondsInBuilding(resource_type.WOOD, 500));
+        // 1000 wood lacking at level 1: 1010 + 1 wood per diamond.
+        Assert.Equal(1, ResourceConvert.ResourceToDiamondsInBuilding(resource_type.WOOD, 2000));
+        Assert.Equal(GameServer.ResourceToDiamondsInBuilding(Me, resource_type.STONE, 900), ResourceConvert.ResourceToDiamondsInBuilding(resource_type.STONE, 900));
+    }
+
+    [Fact] // CITY-31: a reply that does not match what the client paid shows the building error and reconnects
+    public void MismatchingReplyShowsTheErrorAndReconnects()
+    {
+        Me.Wood = 50;
+        BuildingConstruct.RequestConstruct(5, new HoneyComb.Vector2i(-1, -1));
+        Assert.True(RunUntil(() => GameObject.Find("WarningDialog(Clone)/Content/Des") != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("NormalError/BuildingSystemError") + building_exception_errcode.OTHERS,
+            Text("WarningDialog(Clone)/Content/Des"));
+        Click("WarningDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => !Singleton<Game>.Instance.isConnected || Application.loadedLevelName == "Loading"));
+    }
+
+    [Fact] // CITY-31: a speed-up the player cannot pay opens the recharge prompt and sends nothing
+    public void ShortOfDiamondsOpensTheRechargePrompt()
+    {
+        BuildingUpgrade.RequestUpgrade(1);
+        Assert.True(RunUntil(() => Me.Wood == 800));
+        Player.Diamond = 0;
+        BuildingSpeedup.Speedup(1);
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("GoToRecharge"), Text("WarningDialog(Clone)/Content/Des"));
+        Assert.True(BuildingManager.Instance.GetCastle().Upgrading());
+        Assert.Equal(100, Me.Diamond);
+    }
+
+    [Fact] // CITY-20: pushed mail and news are cached once, newest first
+    public void PushedMailIsCachedOnce()
+    {
+        var mail = new email { Email_id = 7, Type = email_type.EMAIL_TYPE_NOTICE, Title = "t", Content = "c", Send_time = TimeUtil.GetDateTime(TimeUtil.Local2GMT().AddMinutes(-1)) };
+        int mails = DataManager.Instance().emaillist.Count, unread = DataManager.Instance().GetMailsUnReadCount();
+        server.Push(new recieve_new_email { Email_info = mail });
+        server.Push(new recieve_new_email { Email_info = mail });
+        Assert.True(RunUntil(() => DataManager.Instance().emaillist.Count == mails + 1));
+        Frames(5);
+        Assert.Equal(mails + 1, DataManager.Instance().emaillist.Count);
+        Assert.Equal(unread + 1, DataManager.Instance().GetMailsUnReadCount());
+    }
+
+    [Fact] // CITY-13: a finished defence camp gets its troops, and the garrison window changes them
+    public void DefenceCampKeepsTheTroopsPicked()
+    {
+        BuildingConstruct.RequestConstruct(29, new HoneyComb.Vector2i(3, -2));
+        Assert.True(RunUntil(() => BuildingManager.Instance.Contain(13) && Me.Wood == 900));
+        Later(31);
+        Assert.True(RunUntil(() => GarrisonManager.Instance.Contain(13)));
+        Tap(13);
+        Click("MenuPanel(Clone)/Btn3");
+        Click("GarrisonWindow(Clone)/Content/Container/army_1");
+        Assert.True(RunUntil(() => game.City().Garrisons[13] == 101));
+        Assert.Equal(101, GarrisonManager.Instance.Get(13).army_id);
+    }
+
+    [Fact] // CITY-32: the name button opens the name window; the server takes the new name
+    public void RenameThePlayer()
+    {
+        Click("CityUI/Nick");
+        Engine.Command("input NickNameWindow(Clone)/Content/Input Ragnar");
+        Click("NickNameWindow(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Player.Name == "Ragnar"));
+        Assert.Equal("Ragnar", Me.Name);
+    }
+
+    [Fact] // REC-1, REC-2: troops recruited from the barrack's window, then finished for diamonds from its menu
+    public void RecruitThenSpeedUp()
+    {
+        Tap(11);
+        Click("MenuPanel(Clone)/Btn3");
+        Click("BarrackWindow(Clone)/Content/Container/army_1/Contain");
+        Assert.True(RunUntil(() => Me.Gold == 950 && Player.Gold == 950));
+        RecruitSystem.Barrack barrack = RecruitSystem.BarrackManager.Instance.Get(11);
+        Assert.True(barrack.Recruiting());
+        Assert.Equal(950, Player.Gold);
+        Assert.NotNull(((RecruitSystem.BarrackBuilding)barrack.behavior).army);
+
+        Click("MenuPanel(Clone)/Btn3");
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => game.City().Camps[11].Status == camp_status.FULL && Player.Diamond == Me.Diamond));
+        Assert.True(barrack.Full());
+        Assert.Equal(100 - ResourceConvert.TimeToDiamondsInRecruit(1, 1), Me.Diamond);
+        Assert.Equal(Me.Diamond, Player.Diamond);
+    }
+
+    [Fact] // REC-1: a recruit is cancelled for its gold back; another finishes on the barrack's tick
+    public void CancelARecruitThenFinishOneOnTheTick()
+    {
+        RecruitSystem.RecruitManager.Instance.Recruit(11, army_type.WU);
+        Assert.True(RunUntil(() => Me.Gold == 950));
+        Tap(11);
+        Assert.Equal("cancel", GameObject.Find("MenuPanel(Clone)/Btn1").GetComponent<UIButton>().normalSprite);
+        Click("MenuPanel(Clone)/Btn1");
+        Click("ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Me.Gold == 1000 && Player.Gold == 1000));
+        Assert.True(RecruitSystem.BarrackManager.Instance.Get(11).New());
+
+        RecruitSystem.RecruitManager.Instance.Recruit(11, army_type.WU);
+        Assert.True(RunUntil(() => Me.Gold == 950));
+        Later(31);
+        Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11).Full() && game.City().Camps[11].Status == camp_status.FULL));
+    }
+
+    [Fact] // REC-1: the one-key button finishes every recruiting camp for their diamonds together
+    public void OneKeySpeedupFinishesTheRecruiting()
+    {
+        RecruitSystem.RecruitManager.Instance.Recruit(11, army_type.WU);
+        Assert.True(RunUntil(() => Me.Gold == 950 && GameObject.Find("CityUI/Onekey/Speedup") != null));
+        Click("CityUI/Onekey/Speedup");
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => game.City().Camps[11].Status == camp_status.FULL && Player.Diamond == Me.Diamond));
+        Assert.True(RecruitSystem.BarrackManager.Instance.Get(11).Full());
+        Assert.Equal(99, Me.Diamond);
+    }
+
+    [Fact] // SCI-1: research started from the war academy's screens, then finished for diamonds from its menu
+    public void ResearchThenSpeedUp()
+    {
+        // The academy's "research ready" bubble opens its screens.
+        Tap(2);
+        Click("research_1");
+        Click("ScienceUp(Clone)/Up");
+        Assert.True(RunUntil(() => Me.Gold == 600));
+        Assert.NotNull(ScienceSys.Instance().Researching(1));
+        Assert.Equal(600, Player.Gold);
+
+        Tap(2);
+        Click("MenuPanel(Clone)/Btn2");
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => game.City().Research[1].Level == 2));
+        Assert.Equal(2, ScienceSys.Instance().Level(1));
+        Assert.Null(ScienceSys.Instance().Researching(1));
+        Assert.Equal(Me.Diamond, Player.Diamond);
+        Assert.Equal(Me.Experience, Player.Experience);
+    }
+
+    [Fact] // SCI-1: a research bought outright, and one that finishes on the city's tick
+    public void ResearchAtOnceAndOnTheTick()
+    {
+        ScienceSys.CreateDlg();
+        Frames(2);
+        Click("research_2");
+        Click("ScienceUp(Clone)/Finish");
+        Click("SpendDiamondsDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => game.City().Research[2].Level == 2));
+        Assert.Equal(Me.Diamond, Player.Diamond);
+
+        ScienceSys.CreateDlg();
+        Frames(2);
+        Click("research_1");
+        Click("ScienceUp(Clone)/Up");
+        Assert.True(RunUntil(() => ScienceSys.Instance().Researching(1) != null && Me.Gold == 600));
+        Later(121);
+        Assert.True(RunUntil(() => ScienceSys.Instance().Level(1) == 2 && game.City().Research[1].Level == 2));
+    }
+
+    [Fact] // SCI-2: a finished lumber yard completes a to-do task by notification; its award is taken from the list
+    public void ToDoTaskCompletesAndPays()
+    {
+        BuildingConstruct.RequestConstruct(5, new HoneyComb.Vector2i(-1, -1));
+        Assert.True(RunUntil(() => Me.Wood == 900));
+        Later(31);
+        Assert.True(RunUntil(() => TodoSystem.TodoManager.Instance.IsDone(1)));
+        // The award list opens by itself on the notification.
+        Assert.Equal("1", Text("CityUI/Todo/Joker/Count"));
+        Click("CityUI/Todo/AwardWindow/Content/Table/AwardItem(Clone)");
+        Assert.True(RunUntil(() => Me.Diamond == 110 && Player.Diamond == 110));
+        Assert.Equal(TodoSystem.TodoState.INVALID, TodoSystem.TodoManager.Instance.Get(1).state);
+    }
+
+    [Fact] // SCI-3, SCI-4, SCI-5: a castle level is an achievement star: banner, badge, then its award from the window
+    public void AchievementStarIsClaimed()
+    {
+        BuildingAtOnce.UpgradeAtOnce(1);
+        Assert.True(RunUntil(() => DataManager.Instance().mAchievement.newsAchievementCount == 1));
+        Assert.NotNull(UnityEngine.Object.FindObjectOfType<AchievementNotifyBehavior>());
+        Assert.Equal("1", Text("CityUI/Achievement/Button/Count"));
+        int diamonds = Me.Diamond;
+        Click("CityUI/Achievement/Button");
+        Frames(3);
+        Click("AchievementPanel(Clone)/Content/List/Node/11/GetAward");
+        Assert.True(RunUntil(() => Me.Diamond == diamonds + 5 && Player.Diamond == diamonds + 5));
+        Assert.Equal(0, DataManager.Instance().mAchievement.newsAchievementCount);
+    }
+}

@@ -1,0 +1,230 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Guide;
+using Server;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// GUIDE jobs: the tutorial engine as the game joins it after login (GuideDataLoad.Load, then the scenes and the UI
+// root's clicks), against the stand-in server, with the shipped newbie_guide table.
+[Collection("Engine")]
+public class GuideTests : IDisposable
+{
+    private static readonly string Root = Host.Program.RepoRoot();
+    private readonly GameServer game = new GameServer();
+    private RpcServer server;
+    private PlayerState player;
+
+    public GuideTests()
+    {
+        Engine.Reset();
+        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "GuideTests", Guid.NewGuid().ToString("N")));
+        if (GameConfigSource.GeneralTables == null)
+            GameConfigSource.LoadConfigs();
+        GameConfig.LoadConfigs();
+        GuideManager.Open();
+        UnityEngine.Object.DontDestroyOnLoad(Host.Scenes.UIRoot("UI Root"));
+    }
+
+    public void Dispose()
+    {
+        GuideManager.UnHook();
+        Network.Release();
+        server?.Stop();
+        Engine.Reset();
+    }
+
+    // As the start runs it: the scene list, the connection and login; then the player's progress is set on the server
+    // and the guide data loads as Game.Enter loads it.
+    private void Login(int mainStep, int subStep, params int[] overTriggers)
+    {
+        RunToEnd(SceneManager.Instance.StartProcess());
+        server = Host.Program.StartServer(Root, game, 0);
+        UnityEngine.Object.DontDestroyOnLoad(new GameObject("Network").AddComponent<Network>().gameObject);
+        Network.Connect(Host.Scenes.ServerHost, server.Port, e => throw e, () => Singleton<Game>.Instance.isConnected = true);
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.isConnected));
+        bool logged = false;
+        Network.Client.login(game.ProtocolVersion, "guide-tester", "", (mi, o) => logged = RpcResult.getResult<long>(mi, o) > 0);
+        Assert.True(RunUntil(() => logged));
+        player = game.Players.Single();
+        player.GuideMainStep = mainStep;
+        player.GuideSubStep = subStep;
+        foreach (int t in overTriggers)
+            player.GuideTriggerTasks[t] = trigger_task_status.Over;
+        GuideDataLoad.Load();
+        Assert.True(RunUntil(() => GuideDataLoad.IsReady));
+    }
+
+    // The scene as SceneManager loads it, with the guide's event object that Game.Setup adds on each load.
+    private static void Enter(string scene)
+    {
+        SceneManager.Instance.OnLoadedEvent += () => new GameObject("NewbieGuideEvent").AddComponent<GuideEvent>();
+        Scene loading = Scene.Run(scene, true);
+        Assert.True(RunUntil(() => loading.state == Scene.LoadState.End));
+    }
+
+    private static void RunToEnd(System.Collections.IEnumerator e)
+    {
+        while (e.MoveNext()) { }
+    }
+
+    private static bool RunUntil(Func<bool> done, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    // A UI object that takes taps, under the UI root.
+    private static GameObject UiObject(string name)
+    {
+        var go = new GameObject(name) { layer = LayerMask.NameToLayer("UI") };
+        go.transform.SetParent(NGUITools.GetUIRoot().transform, false);
+        go.AddComponent<BoxCollider>();
+        return go;
+    }
+
+    // A tap as the device commands give it (run on the next frame).
+    private static void Click(string path)
+    {
+        Engine.Command("click " + path);
+        Engine.Frame();
+    }
+
+    private static GuideManager Manager => Singleton<GuideManager>.Instance;
+
+    private static string Line() => UnityEngine.Object.FindObjectOfType<CutsceneDialog>()?.dialog_text.text;
+
+    [Fact] // GUIDE-1, GUIDE-2, GUIDE-3, GUIDE-5, GUIDE-10: after the opening story the first city step's dialog advances on
+           // taps, then the step is finished and uploaded and the chain moves on
+    public void FirstCityStepShowsItsDialogAndUploadsProgress()
+    {
+        Login(200300, 200301);
+        Assert.Equal(200400u, Manager.Cur.ID);
+        Enter(MajorCitySceneHandler.sceneName);
+        Assert.True(RunUntil(() => Line() != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_04_001"), Line());
+        Assert.IsType<CutsceneGuide>(GuideEvent.GetGuideSceneHandler(200401));
+
+        Engine.RunFrames(30);
+        Click("CutsceneMask");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_04_002"), Line());
+        Engine.RunFrames(30);
+        Click("CutsceneMask");
+
+        Assert.True(RunUntil(() => player.GuideSubStep == 200401));
+        Assert.Equal(200400, player.GuideMainStep);
+        Assert.Equal(200500u, Manager.Cur.ID);
+    }
+
+    [Fact] // GUIDE-1: trigger tasks (< 9000) stand apart from the main chain, and one the server has as over is dropped
+    public void TriggerTasksAreHighAndFinishedOnesAreDropped()
+    {
+        Login(200300, 200301, 10);
+        Assert.False(Manager.Tasks.ContainsKey(10));
+        Assert.Equal(GuidePriority.High, Manager.Tasks[11].Priority);
+        Assert.Null(Manager.Tasks[11].TaskPre);
+        Assert.Equal(new uint[] { 11, 20, 22, 85 }, Manager.GetHighTasks().Select(t => t.ID).OrderBy(i => i));
+        Assert.Equal(200500u, Manager.Tasks[200400].TaskNxt.ID);
+    }
+
+    [Fact] // GUIDE-1: progress saved inside a task restarts that task at its first step; at its last step the next task runs
+    public void ProgressInsideATaskRestartsItAndAtItsEndMovesOn()
+    {
+        Login(200500, 200503);
+        Assert.Equal(200500u, Manager.Cur.ID);
+        Assert.Equal(200501u, Manager.GetCurGuide().ID);
+
+        Assert.True(Manager.SetCurTask(200500, 200509));
+        Assert.Equal(200600u, Manager.Cur.ID);
+    }
+
+    [Fact] // GUIDE-2: while a step waits for its own target, a tap elsewhere is swallowed and the step stays
+    public void TapElsewhereIsSwallowedDuringAStep()
+    {
+        Login(200300, 200301);
+        Enter(MajorCitySceneHandler.sceneName);
+        GameObject other = UiObject("Other");
+        int taps = 0;
+        UIEventListener.Get(other).onClick = go => taps++;
+        Assert.True(RunUntil(() => Line() != null));
+
+        Engine.RunFrames(30);
+        Click("Other");
+        Assert.Equal(0, taps);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_04_001"), Line());
+        Assert.Equal(200401u, Manager.GetCurGuide().ID);
+    }
+
+    [Fact] // GUIDE-1, GUIDE-4: a step of another scene first gets a scene-switch step (9800), which points at the way there
+           // and is not uploaded
+    public void StepOfAnotherSceneInsertsTheSceneSwitchStep()
+    {
+        Login(200500, 200509);
+        Assert.Equal(200600u, Manager.Cur.ID);
+        UiObject("ToWorld").AddComponent<UIWidget>();
+        Enter(MajorCitySceneHandler.sceneName);
+
+        Assert.True(RunUntil(() => Manager.Cur.ID == GuideManager.GoSceneTaskID && Manager.GetCurGuide().IsRunning()));
+        Assert.Equal("ToWorld", Manager.GetCurGuide().Name);
+        Assert.Same(Manager.Tasks[200600], Manager.Cur.TaskNxt);
+        Assert.IsType<Guide2DHandler>(GuideEvent.GetGuideSceneHandler(9801));
+        Assert.True(RunUntil(() => GameObject.Find("GuideArrow(Clone)") != null));
+
+        Click("ToWorld");
+        Assert.True(RunUntil(() => Manager.Cur.ID == 200600));
+        Assert.Equal(200500, player.GuideMainStep);
+        Assert.Equal(200509, player.GuideSubStep);
+    }
+
+    [Fact] // GUIDE-11: the tutorial switch turned off keeps the steps from running after login; on again, they run
+    public void TutorialSwitchTurnsTheStepsOffAndOn()
+    {
+        GuideSwitch sw = UiObject("Settings").AddComponent<GuideSwitch>();
+        sw.btnGuide = UiObject("BtnGuide").AddComponent<UIButton>();
+        sw.lblGuide = UiObject("LblGuide").AddComponent<UILabel>();
+        Engine.Frame();
+
+        Click("BtnGuide");
+        Assert.Equal(-1, PlayerPrefs.GetInt("GuideOpen", 1));
+        Login(200300, 200301);
+        Assert.False(GuideManager.Running);
+        Enter(MajorCitySceneHandler.sceneName);
+        Engine.RunFrames(30);
+        Assert.Null(Line());
+
+        Click("BtnGuide");
+        Assert.Equal(1, PlayerPrefs.GetInt("GuideOpen", 1));
+        GuideDataLoad.Load();
+        Assert.True(RunUntil(() => Line() != null));
+    }
+
+    [Fact] // GUIDE-9: the naming step opens the name window, lets the tap on OK through and ends once the server took the name
+    public void NamingStepEndsWhenTheNameIsTaken()
+    {
+        Login(201300, 201301);
+        DataManager.Instance().GetPlayer();
+        Assert.True(RunUntil(() => DataManager.Instance().Player != null));
+        Enter(MajorCitySceneHandler.sceneName);
+        Assert.True(RunUntil(() => Line() != null));
+        Engine.RunFrames(30);
+        Click("CutsceneMask");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<NickNameWindow>() != null));
+        Assert.Equal(201402u, Manager.GetCurGuide().ID);
+
+        Engine.Command("input NickNameWindow/Content/Input Aldric");
+        Click("NickNameWindow/Content/Ok");
+        Assert.True(RunUntil(() => player.GuideSubStep == 201402));
+        Assert.Equal("Aldric", player.Name);
+        Assert.Equal(201403u, Manager.GetCurGuide().ID);
+    }
+}

@@ -1,0 +1,375 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using HoneyComb;
+using PlaneHexMap;
+using UnityEngine.StandIn;
+using Xunit;
+
+// RULES jobs (BAT-6, BAT-13, BAT-40..BAT-60): the battle rules driven the way the battle drives them,
+// on a small hex map with the shipped tables.
+[Collection("Engine")]
+public class RulesTests : IDisposable
+{
+    // A plain ground tile: terrain object of template 5|0101|000 (TRAVERSE, ground 101, no landform).
+    private static readonly int Plain = ObjectUtil.GetObjectId(editor_object_type.TERRAIN, 50101000);
+    private static World world => World.GetInstance();
+
+    public RulesTests()
+    {
+        Engine.Reset();
+        Host.Program.Configure(Host.Program.RepoRoot(), Path.Combine(Path.GetTempPath(), "RulesTests"));
+        if (GameConfigSource.GeneralTables == null)
+            GameConfigSource.LoadConfigs();
+        CaculatorConf.InitCreateConf();
+        // A PvE battle on an ordinary level, as WorldBattle is prepared before the battle scene loads.
+        var island = new Planet.WorldIslandData { data = new island_data { Level_player_id = 1001 }, type = Planet.BattleType.PVE };
+        WorldBattle.GetInstance().PrepareBattleData(new BattleData(1, island, new attacker_forces()));
+        HubDataUtil.Destroy_All();
+        WorldBattle.GetInstance().armys.Clear();
+        WorldBattle.GetInstance().powerKegs.Clear();
+        BattlePrevData.Destroy();
+    }
+
+    public void Dispose() => HubDataUtil.Destroy_All();
+
+    // The hexes within radius of the centre, as the map files list them.
+    private static List<Vector2i> Disc(int radius) =>
+        HexNeighbors.GetRange(Vector3i.zero, radius).Select(h => h.ToVector2i()).ToList();
+
+    private static int Idx(int x, int y) => WorldUtil.GetIndex(new Vector3i(x, y, -x - y));
+
+    private static void Terrain(int x, int y, terrain_type t) => WorldUtil.GetHexNode(Idx(x, y)).setTerrainType(t);
+
+    // A unit as the battle creates it: attributes from the army/fight tables, registered in its camp
+    // and on its hex.
+    private static ArmyUnit Unit(CArmyType type, int x, int y, bool isAI)
+    {
+        var data = new SUnitData(0, ObjectUtil.GetObjectId(editor_object_type.ARMY, ArmyUtil.GetArmyID(type)), Idx(x, y), BelongType.Mine, isAI);
+        data.GeneralClientID(0);
+        var factory = new FighttingUnitFactory();
+        var unit = new ArmyUnit();
+        unit.AddAttribute(factory.CreateComAttribute(data));
+        unit.AddAttribute(factory.CreateFightAttribute(data, new ZentafenUnitData()));
+        (isAI ? HubDataCenter.Instance().DefCamp : HubDataCenter.Instance().AtkCamp).Add_ArmyUnit(unit);
+        HubDataUtil.SetArmyUnitInHexNode(data.clientID, data.idx);
+        return unit;
+    }
+
+    [Fact] // BAT-6
+    public void BattleGraphIsBuiltFromCubeCoordinates()
+    {
+        world.CreateGraph(Disc(2), Plain);
+
+        Assert.Equal(19, world.hexes.Count);
+        Assert.Equal(4, world.maxDistanceBetweenAnyTwoHexes);
+        HexNode centre = world.hexes[Vector3i.zero];
+        Assert.Equal(terrain_type.TRAVERSE, centre.terrainType());
+        for (int i = 0; i < 6; i++)
+        {
+            HexEdge edge = world.graph.GetHexEdge(centre.Index(), (NodeEdgeDir)i);
+            Assert.Equal(world.hexes[HexNeighbors.neighbours[i]].Index(), edge.To());
+        }
+        Assert.Equal(3, world.graph.Edges(Idx(2, 0)).Count);
+        foreach (HexNode node in world.hexes.Values)
+        {
+            Assert.True(world.rect.Contains(node.GetWorldPos()));
+            Assert.Equal(node.position, HexCoordinates.GetHexCoordAt(HexCoordinates.HexToWorld3D(node.position)));
+        }
+    }
+
+    [Fact] // BAT-13
+    public void SeededRandomRepeatsItsSequenceWithinRange()
+    {
+        IRandomUtil.Init(42);
+        var first = Enumerable.Range(0, 50).Select(_ => IRandomUtil.Range(0f, 3f)).ToList();
+        IRandomUtil.Init(42);
+        var again = Enumerable.Range(0, 50).Select(_ => IRandomUtil.Range(0f, 3f)).ToList();
+
+        Assert.Equal(first, again);
+        Assert.All(first, v => Assert.InRange(v, 0f, 2.9999f));
+        Assert.Contains(first, v => v > 1f);
+        Assert.InRange(IRandomUtil.RangeI(2, 5), 2, 4);
+    }
+
+    [Fact] // BAT-52, BAT-53
+    public void GraphKeepsReverseEdgesAndAStarFindsTheLine()
+    {
+        var graph = new GraphSparse(false);
+        for (int i = 0; i < 5; i++)
+            graph.AddNode(new GraphNode(i));
+        for (int i = 0; i < 4; i++)
+            graph.AddEdge(new GraphEdge(i, i + 1));
+        Assert.True(graph.isEdgePresent(3, 2));
+
+        var astar = new Graph_SearchAStar(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => 1f, 0, 4);
+        Assert.True(astar.Found());
+        Assert.Equal(new List<int> { 0, 1, 2, 3, 4 }, astar.GetPathToTarget());
+        Assert.Equal(4f, astar.GetCostToTarget());
+
+        graph.RemoveNode(2);
+        Assert.False(graph.isNodePresent(2));
+        Assert.False(graph.isEdgePresent(1, 2));
+        Assert.False(new Graph_SearchAStar(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => 1f, 0, 4).Found());
+    }
+
+    [Fact] // BAT-54, BAT-56
+    public void ReachSearchPricesTerrainAndRounds()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        Terrain(1, 0, terrain_type.MOUNTAIN);
+        Terrain(1, -1, terrain_type.FOREST);
+        ArmyUnit unit = Unit(CArmyType.Roubo, 0, 0, false);
+
+        world.search.BeginSearch(unit.GetAttribute<ComAttribute>().clientID, Idx(0, 0), 3, 3);
+        Graph_SearchDijskra search = world.search.search;
+        Assert.False(search.HasPathToTarget(Idx(1, 0)));
+        Assert.Equal(2f, search.GetCostToTarget(Idx(1, -1)));
+        Assert.Equal(3f, search.GetCostToTarget(Idx(2, -1)));
+        Assert.Equal(3f, search.GetCostToTarget(Idx(0, 3)));
+        // The forest and two plain steps fill the round; the last step starts the next one.
+        Assert.Equal(4f, search.GetCostToTarget(Idx(3, -3)));
+        Assert.Equal(0, world.search.GetRoundCount(Idx(0, 3), false));
+        Assert.Equal(1, world.search.GetRoundCount(Idx(0, 3), true));
+        float cost;
+        Assert.Equal(new List<int> { Idx(0, 0), Idx(1, -1), Idx(2, -1) }, world.search.GetPathToTarget(Idx(2, -1), out cost));
+    }
+
+    [Fact] // BAT-56
+    public void AiSearchPicksTilesAroundEachEnemy()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        ArmyUnit archer = Unit(CArmyType.Gongjianshou, 0, 0, false);
+        ArmyUnit enemy = Unit(CArmyType.Roubo, 3, 0, true);
+        int enemyID = enemy.GetAttribute<ComAttribute>().clientID;
+
+        world.search.BeginSearch(archer.GetAttribute<ComAttribute>().clientID, Idx(0, 0), 3, 3);
+        // Range 1..2 around the enemy: the nearest free tile costs one step.
+        int far = world.search.GetClosetFarIndex(enemyID);
+        Assert.Equal(1f, world.search.search.GetCostToTarget(far));
+        Assert.Equal(2, WorldCoordUtil.GetDistance(far, Idx(3, 0)));
+        Assert.Equal(1, WorldCoordUtil.GetDistance(world.search.GetEnemyClosetNearIndex(enemyID), Idx(3, 0)));
+        Assert.Contains(enemyID, WorldAttackUtil.GetCanAttackEnemys(Idx(0, 0), world.search));
+    }
+
+    [Fact] // BAT-57
+    public void MoveRegionStopsAtEnemiesAndObstacles()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        Terrain(-1, 0, terrain_type.LAKE);
+        ArmyUnit unit = Unit(CArmyType.Roubo, 0, 0, false);
+        Unit(CArmyType.Roubo, 2, -1, true);
+        int id = unit.GetAttribute<ComAttribute>().clientID;
+
+        List<int> region = WorldMoveUtil.GetRegionMove(id, Idx(0, 0), 3);
+        Assert.DoesNotContain(Idx(-1, 0), region);
+        Assert.DoesNotContain(Idx(2, -1), region);
+        Assert.Contains(Idx(-2, 3), region);
+        // (1,0) and (2,0) both touch the enemy: sliding from one to the other spends all the action.
+        Assert.Equal(1f, WorldUtil.GetHexNode(Idx(1, 0)).cost());
+        Assert.Equal(3f, WorldUtil.GetHexNode(Idx(2, 0)).cost());
+        Assert.DoesNotContain(Idx(3, 0), region);
+        Assert.False(WorldMoveUtil.TargetAllowMove(id, Idx(0, 0), Idx(3, -1), 3));
+        Assert.True(WorldMoveUtil.TargetInMove(id, Idx(0, 0), Idx(2, -1), 3));
+        Assert.False(WorldMoveUtil.TargetAllowMove(id, Idx(0, 0), Idx(2, -1), 3));
+    }
+
+    [Fact] // BAT-58
+    public void PathsAreMadeWithinTheActionLeft()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        Terrain(1, 0, terrain_type.MOUNTAIN);
+        ArmyUnit unit = Unit(CArmyType.Roubo, 0, 0, false);
+        int id = unit.GetAttribute<ComAttribute>().clientID;
+
+        float cost = 0;
+        List<int> path = WorldPathUtil.GetPathToTarget(id, Idx(0, 0), Idx(2, 0), ref cost);
+        Assert.Equal(Idx(2, 0), path.Last());
+        Assert.Equal(4, path.Count);
+        Assert.Equal(3f, cost);
+        Assert.DoesNotContain(Idx(1, 0), path);
+
+        world.search.BeginSearch(id, Idx(0, 0), 3, 3);
+        path = PathUtil.MakePath(id, Idx(0, 2), ref cost);
+        Assert.Equal(new List<int> { Idx(0, 1), Idx(0, 2) }, path);
+        // Round the mountain (3,0) is four steps away: out of this round's reach.
+        Assert.Null(PathUtil.MakePath(id, Idx(3, 0), ref cost));
+    }
+
+    [Fact] // BAT-59
+    public void RangesAreRingsAndOutlinesCloseRoundThem()
+    {
+        world.CreateGraph(Disc(3), Plain);
+
+        Assert.Equal(19, WorldRegionUtil.GetRegionLos(Idx(0, 0), 1.5f).Count);
+        List<int> band = WorldAttackUtil.GetRegionAttackByIndex(Idx(0, 0), 1.5f, 3f);
+        Assert.Equal(12 + 18, band.Count);
+        Assert.All(band, i => Assert.InRange(WorldCoordUtil.GetDistance(Idx(0, 0), i), 2, 3));
+        Assert.Equal(6, HexDistances.Distance(new Vector3i(-3, 0, 3), new Vector3i(3, 0, -3)));
+
+        // The outline of the 7 hexes round the centre passes its 18 outer corners, each once.
+        List<UnityEngine.Vector2> outline = WorldRegionUtil.GetLosRegionVertex(Vector3i.zero, 1);
+        Assert.Equal(18, outline.Count);
+        Assert.Equal(18, outline.Distinct().Count());
+    }
+
+    [Fact] // BAT-60
+    public void FogOpensByVisionAndFollowsMoves()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        IBtInitializer.SetInitializerType(InitType.Normal);
+        ISetter.Unload();
+        var fog = new UnityEngine.GameObject("battle").AddComponent<PlaneFowSystem>();
+        Engine.Frame();
+        WorldFogUtil.ResetFog();
+        ArmyUnit scout = Unit(CArmyType.Zhenchabing, 0, 0, false);
+        ComAttribute ca = scout.GetAttribute<ComAttribute>();
+        FightAttribute fa = scout.GetAttribute<FightAttribute>();
+
+        ISetter.Setter().Set_ArmyUnitFieldsofViewOnBehavior(ca, fa, fa.curVision, true);
+        Assert.True(WorldFogUtil.IsVisible(Idx(3, -3)));
+        ca.lastPosIdx = ca.curPosIdx;
+        ca.curPosIdx = Idx(-3, 0);
+        fa.curVision = 1;
+        ISetter.Setter().Set_ArmyUnitFieldsofViewOnBehavior(ca, fa, 4, true);
+        Assert.False(WorldFogUtil.IsVisible(Idx(3, -3)));
+        Assert.True(WorldFogUtil.IsExplored(Idx(3, -3)));
+        Assert.True(WorldFogUtil.IsVisible(Idx(-2, 0)));
+        Assert.False(WorldFogUtil.IsVisible(Idx(-1, 0)));
+    }
+
+    [Fact] // BAT-40, BAT-41, BAT-42
+    public void DamageFollowsRestraintTerrainAndCounterTables()
+    {
+        world.CreateGraph(Disc(2), Plain);
+        ArmyUnit rider = Unit(CArmyType.Qibing, 0, 0, false);
+        ArmyUnit footman = Unit(CArmyType.Roubo, 1, 0, true);
+        FightAttribute rf = rider.GetAttribute<FightAttribute>(), ff = footman.GetAttribute<FightAttribute>();
+        Assert.True(StrategyHelper.IsRestrain(rf, ff));
+        Assert.False(StrategyHelper.IsRestrain(ff, rf));
+
+        float hurt = 0, self = 0;
+        CaculatorEx.CaculateHurtValue(rider, footman, 0.5f, ref hurt, ref self);
+        // attack: random min..max x cavalry-over-melee 1.5 x cavalry attack factor 1.1 x plain ground 1
+        Assert.InRange(hurt, rf.minAttackVal * 1.5f * 1.1f, rf.maxAttackVal * 1.5f * 1.1f);
+        // counter: random min..max x 0.5 x defence factors of their own tables (0.5 and 0.3)
+        Assert.InRange(self, ff.minAttackVal * 0.5f * 0.5f * 0.3f - 0.001f, ff.maxAttackVal * 0.5f * 0.5f * 0.3f);
+
+        // Moves take the table's step time, halved while the battle is sped up.
+        BattleConf.InitCreateConf();
+        Assert.Equal(0.3f, BattleConf.GetPerMoveTime());
+        BattleConf.SetAcceActive(true);
+        Assert.Equal(0.15f, BattleConf.GetPerMoveTime());
+        BattleConf.SetAcceActive(false);
+
+        Terrain(1, 0, terrain_type.FOREST);
+        footman.GetAttribute<ComAttribute>().lifeValue = 1;
+        rider.GetAttribute<ComAttribute>().lifeValue = 1;
+        CaculatorEx.CaculateHurtValue(rider, footman, 0.5f, ref hurt, ref self);
+        Assert.InRange(hurt, rf.minAttackVal * 1.5f * 1.1f * 0.8f, rf.maxAttackVal * 1.5f * 1.1f * 0.8f);
+        // Both would die: the attacker is left with 1.
+        Assert.Equal(0f, self);
+    }
+
+    [Fact] // BAT-43, BAT-44, BAT-45
+    public void BuffsApplyTickAndExpire()
+    {
+        world.CreateGraph(Disc(2), Plain);
+        ArmyUnit unit = Unit(CArmyType.Roubo, 0, 0, false);
+        ArmyUnit target = Unit(CArmyType.Roubo, 1, 0, true);
+        FightAttribute fa = unit.GetAttribute<FightAttribute>();
+        unit.nuQiSkill = new NativeNuQiSkill(unit, 101);
+
+        fa.nuqiVal = 0.5f;
+        unit.nuQiSkill.GeneralPrevBuffs(unit, target);
+        Assert.Equal(0f, fa.attackFactorBuffVal);
+        fa.nuqiVal = 1f;
+        unit.nuQiSkill.GeneralPrevBuffs(unit, target);
+        Assert.Equal(0.2f, fa.attackFactorBuffVal, 3);
+        // The target's action drops by one and its current action follows the lower limit.
+        Assert.Equal(2f, target.GetAttribute<FightAttribute>().limitActionVal);
+        Assert.Equal(2f, target.GetAttribute<FightAttribute>().curActionVal);
+
+        // A one-round buff lasts the round it came in and goes at the next.
+        unit.nuQiSkill.Run();
+        Assert.Equal(0.2f, fa.attackFactorBuffVal, 3);
+        unit.nuQiSkill.Run();
+        Assert.Equal(0f, fa.attackFactorBuffVal);
+        Assert.Null(unit.nuQiSkill.GetBuffs());
+
+        // The clone keeps the base values and its own buffs once.
+        fa.FlushLimitIncActionBuffVal(2);
+        fa.curActionVal = fa.limitActionVal;
+        FightAttribute copy = (FightAttribute)fa.Clone();
+        Assert.Equal(fa.limitActionVal, copy.limitActionVal);
+        Assert.Equal(fa.curActionVal, copy.curActionVal);
+    }
+
+    [Fact] // BAT-49
+    public void AnimationCommandFollowsTheRequestedState()
+    {
+        var model = new UnityEngine.GameObject("soldier");
+        var animator = model.AddComponent<UnityEngine.Animator>();
+        var fsm = model.AddComponent<ActionFSM>();
+        Engine.Frame();
+        Assert.Equal(1, animator.GetInteger("TransCommand"));
+
+        fsm.DoActionState(ActionFSM.ActionState.Attack);
+        Assert.Equal(3, animator.GetInteger("TransCommand"));
+        fsm.DoActionState(ActionFSM.ActionState.Run, 0.5f);
+        Engine.Frame();
+        Assert.Equal(3, animator.GetInteger("TransCommand"));
+        Engine.RunUntil(() => animator.GetInteger("TransCommand") == 2, 30);
+        Assert.Equal(ActionFSM.ActionState.Run, fsm.state);
+
+        // A state the animator already plays is not asked for again.
+        animator.Play("Death");
+        animator.SetInteger("TransCommand", 0);
+        fsm.DoActionState(ActionFSM.ActionState.Death);
+        Assert.Equal(0, animator.GetInteger("TransCommand"));
+    }
+
+    [Fact] // BAT-50
+    public void ArchersCannotShootOverHigherGround()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        var range = new ArcherAttackRange();
+        Assert.True(range.targetAllowAttack(Idx(0, 0), Idx(0, 2)));
+
+        Terrain(0, 1, terrain_type.FOREST);
+        Assert.False(range.targetAllowAttack(Idx(0, 0), Idx(0, 2)));
+        Assert.True(range.targetAllowAttack(Idx(0, 0), Idx(0, 1)));
+        // From the forest's own height its barrier no longer blocks.
+        Terrain(0, 0, terrain_type.FOREST);
+        Assert.True(range.targetAllowAttack(Idx(0, 0), Idx(0, 2)));
+        Assert.DoesNotContain(Idx(0, 0), range.getAttackRegion(Idx(0, 0)));
+    }
+
+    [Fact] // BAT-46, BAT-47
+    public void UnitsStandUpWithSoldiersThatFollowTheirStates()
+    {
+        world.CreateGraph(Disc(2), Plain);
+        IBtInitializer.SetInitializerType(InitType.Normal);
+        Scene.GetPool();
+        UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("Scenes/Battle"));
+        Engine.Frame();
+        var data = new SUnitData(0, ObjectUtil.GetObjectId(editor_object_type.ARMY, ArmyUtil.GetArmyID(CArmyType.Roubo)), Idx(0, 0), BelongType.Mine, false);
+        ArmyUnit unit = HubDataUtil.Create_ArmyUnit(data);
+        Assert.IsType<CommonBehavior>(unit.behavior);
+
+        unit.DoAdapter();
+        Engine.RunFrames(3);
+        List<Soldier> soldiers = unit.behavior.director3D.lstAllSoldiers;
+        Assert.Equal(12, soldiers.Count);
+        Soldier soldier = soldiers[0];
+        Assert.Equal(SoldierState.IDLE, soldier.stateMachine.GetCurState());
+        soldier.DoMoveState();
+        Engine.Frame();
+        Assert.Equal(2, soldier.trans.GetComponent<UnityEngine.Animator>().GetInteger("TransCommand"));
+        soldier.DoDeathState();
+        soldier.DoHurtState();
+        Assert.Equal(SoldierState.DEATH, soldier.stateMachine.GetCurState());
+        Assert.True(soldier.bRealforDeath);
+    }
+}

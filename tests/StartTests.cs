@@ -1,0 +1,187 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Server;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// START jobs: the game starts as the host starts it (first scene, frames) against the stand-in server in this process.
+[Collection("Engine")]
+public class StartTests : IDisposable
+{
+    private static readonly string Root = Host.Program.RepoRoot();
+    private readonly GameServer game = new GameServer();
+    private RpcServer server;
+
+    public StartTests()
+    {
+        Engine.Reset();
+        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "StartTests", Guid.NewGuid().ToString("N")));
+    }
+
+    public void Dispose()
+    {
+        Engine.FrameStep = 1f / 30f;
+        Network.Release();
+        server?.Stop();
+        Engine.Reset();
+    }
+
+    private void Boot(bool withServer = true)
+    {
+        if (withServer)
+        {
+            server = Host.Program.StartServer(Root, game, 0);
+            Host.Scenes.ServerPort = server.Port;
+        }
+        else
+        {
+            Host.Scenes.ServerPort = FreePort();
+        }
+        Application.LoadLevel(Host.Scenes.First);
+        Engine.Frame();
+    }
+
+    // Frames on the virtual clock while the network answers in real time.
+    private static bool RunUntil(Func<bool> done, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+
+    private static string Dialog() => ModelDialog.curModelDlg != null && ModelDialog.curModelDlg.activeSelf
+        ? ModelDialog.curModelDlg.GetComponent<ModelDialog>().labText.text : null;
+
+    // A player taps a dialog a moment after it shows (its button is wired in its Start).
+    private static void Click(string path)
+    {
+        Engine.RunFrames(2);
+        Engine.Command("click " + path);
+    }
+
+    private static int FreePort()
+    {
+        var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        l.Start();
+        int port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return port;
+    }
+
+    [Fact] // START-1, START-2, START-13, START-17: splash, version check, configs, login, player data, the city
+    public void BootLogsInAndEntersTheCity()
+    {
+        BootToTheCity();
+        Assert.Equal(MajorCitySceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
+        Assert.True(Singleton<Game>.Instance.hasLogined);
+        PlayerState p = game.Players.Single();
+        Assert.Equal(p.Id, DataManager.Instance().Player.Player_id);
+        Assert.Equal(p.Gold, DataManager.Instance().Player.Gold);
+        Assert.Equal(SystemInfo.deviceUniqueIdentifier, p.Account);
+        Assert.Equal("LoadingTip/2", GameConfig.GeneralConfig[ConfigTableName.Loading_Tips]["2"][LoadingTips.des]);
+    }
+
+    // The start up to the city for this device's player, part way through the tutorial (past the opening story).
+    private void BootToTheCity()
+    {
+        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
+        game.Player.GuideMainStep = 200300;
+        game.Player.GuideSubStep = 200301;
+        Boot();
+        Assert.True(RunUntil(() => Game.state == Game.EState.Playing && SceneManager.Instance.curScene != null
+            && SceneManager.Instance.curScene.state == Scene.LoadState.End, 60), "the city was not reached");
+    }
+
+    [Fact] // START-3: 300 s without a touch while playing drops the link; the player reconnects from the prompt
+    public void IdlePlayerIsDisconnectedAndReconnects()
+    {
+        BootToTheCity();
+        Engine.FrameStep = 1f;
+        Engine.RunFrames(310);
+        Assert.False(Singleton<Game>.Instance.isConnected);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("activate/content"), Dialog());
+
+        Engine.FrameStep = 1f / 30f;
+        Click("ModelDialog/Button");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.isConnected && Singleton<Game>.Instance.hasLogined));
+    }
+
+    [Fact] // START-3: Escape asks to quit; yes ends the game
+    public void EscapeAsksToQuit()
+    {
+        BootToTheCity();
+        Engine.Command("key Escape");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<ConfirmWindow>() != null));
+        Assert.Equal(Game.EState.Quiting, Game.state);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("ExitGameConfirm"), UnityEngine.Object.FindObjectOfType<ConfirmWindow>().des.text);
+        Click(UnityEngine.Object.FindObjectOfType<ConfirmWindow>().ok.name);
+        Assert.True(RunUntil(() => Engine.QuitRequested));
+    }
+
+    [Fact] // START-17: the loading panel follows a scene switch with a tip of loading_tips and goes when it is done
+    public void LoadingPanelFollowsASceneSwitch()
+    {
+        GameConfigSource.LoadConfigs();
+        Scene scene = null;
+        Scene.ShowUI(() => scene = Scene.Run("Loading", true), Scene.UIType.DefaultUI);
+        UILoading panel = UnityEngine.Object.FindObjectOfType<UILoading>();
+        Assert.True(RunUntil(() => scene.state == Scene.LoadState.End));
+        Assert.Equal("100%", panel.labPercent.text);
+        Assert.Contains(panel.labTip.text, new[] { "1", "2", "3" }.Select(i => I2.Loc.ScriptLocalization.Get("LoadingTip/" + i)));
+        Assert.False(panel.gameObject.activeSelf);
+    }
+
+    [Fact] // a refused login: the server's version_exception comes back through RpcResult.getResult to the game's dialog
+    public void RefusedLoginShowsTheReasonAndRetries()
+    {
+        game.ProtocolVersion = 2;
+        Boot();
+        Assert.True(RunUntil(() => Dialog() != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("Login/VersionError"), Dialog());
+        Assert.Empty(game.Players);
+
+        game.ProtocolVersion = 1;
+        Click("ModelDialog/Button");
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
+        Assert.Single(game.Players);
+    }
+
+    [Fact] // the server down: the game's own reconnect prompt, and the start goes on once the server is up
+    public void ServerDownShowsTheReconnectPrompt()
+    {
+        Boot(withServer: false);
+        Assert.True(RunUntil(() => Dialog() != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("UnableConnect"), Dialog());
+        Assert.False(Singleton<Game>.Instance.isConnected);
+
+        server = new RpcServer(game, Host.Scenes.ServerPort, ServerSettings.Load(Path.Combine(Root, "stubs/Server/settings.json")));
+        server.Start();
+        Click("ModelDialog/Button");
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
+    }
+
+    [Fact] // START-3: another device logs in with this account: the kick notice, then a reconnect logs in again
+    public void KickNoticeThenReconnect()
+    {
+        Boot();
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
+        server.Push(new another_device_logined { Device = "other" });
+        Assert.True(RunUntil(() => Dialog() != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("KickedOut"), Dialog());
+
+        Click("ModelDialog/Button");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading" && !Singleton<Game>.Instance.hasLogined));
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
+        Assert.Single(game.Players);
+    }
+}
