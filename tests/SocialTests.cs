@@ -304,8 +304,11 @@ public class SocialTests : IDisposable
         Do("click SettingWindow/Content/Main/Account");
         Do("click SettingWindow/Content/User/Select/NewDevice");
         Do("input SettingWindow/Content/User/SetCode/Input " + code);
-        Do("click SettingWindow/Content/User/SetCode/Confirm");
-        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined && DataManager.Instance().Player.Player_id == old.Id, 30));
+        Do("click SettingWindow/Content/User/SetCode/Confirm", 0);
+        Engine.Platform = RuntimePlatform.WindowsPlayer;
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => DataManager.Instance().Player.Player_id == old.Id && SceneManager.Instance.curScene != null
+            && SceneManager.Instance.curScene.SceneName == MajorCitySceneHandler.sceneName && SceneManager.Instance.curScene.state == Scene.LoadState.End, 30));
     }
 
     [Fact] // SOC-7: going to the background queues the notices of the work in progress; coming back cancels them
