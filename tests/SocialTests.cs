@@ -36,11 +36,14 @@ public class SocialTests : IDisposable
     {
         if (server != null)
         {
+            // The replies still on their way are let in first, so none reaches the next test's game.
+            RunUntil(() => false, 0.5);
             server.Stop();
             Thread.Sleep(50);
             Singleton<Game>.Instance.Reset();
             Construction.GarrisonManager.Instance.Clear();
             typeof(Construction.MajorCityTick).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(Construction.TemplateTerrain).GetField("pvp_template", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
         Engine.Platform = RuntimePlatform.WindowsPlayer;
         Engine.Reset();
@@ -309,6 +312,13 @@ public class SocialTests : IDisposable
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
         Assert.True(RunUntil(() => DataManager.Instance().Player.Player_id == old.Id && SceneManager.Instance.curScene != null
             && SceneManager.Instance.curScene.SceneName == MajorCitySceneHandler.sceneName && SceneManager.Instance.curScene.state == Scene.LoadState.End, 30));
+
+        // The link holds: after the next reconnect this device is still the old device's player.
+        Singleton<Game>.Instance.Reconnect();
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined && SceneManager.Instance.curScene != null
+            && SceneManager.Instance.curScene.SceneName == MajorCitySceneHandler.sceneName && SceneManager.Instance.curScene.state == Scene.LoadState.End, 30));
+        Assert.Equal(old.Id, DataManager.Instance().Player.Player_id);
     }
 
     [Fact] // SOC-7: going to the background queues the notices of the work in progress; coming back cancels them
