@@ -210,6 +210,8 @@ namespace UnityEngine.StandIn
                     case "up": Input.EndTouch(); break;
                     case "wait": s_WaitFrames = Math.Max(0, int.Parse(args[0]) - 1); break;
                     case "quit": Application.Quit(); break;
+                    case "background": Pause(true); break;
+                    case "foreground": Pause(false); break;
                     default:
                         if (s_Handlers.TryGetValue(verb, out Action<string[]> h)) h(args);
                         else Console.Error.WriteLine("[Error] unknown command: " + line);
