@@ -377,7 +377,7 @@ public class ArmyInfoWindow : MonoBehaviour
             }
             if (!bFind)
             {
-                if (lstBuffIcons.Count < index)
+                if (index < lstBuffIcons.Count)
                 {
                     lstBuffIcons[index].SetBuff(kvBuff.Value.GetBuffID(), kvBuff.Value.GetBuffType());
                 }

@@ -96,7 +96,7 @@ public class EmBattleArmy : MonoBehaviour
 			} else {
 				var tween = contain.GetComponent<TweenScale> ();
 				if(tween != null){
-					gameObject.transform.localScale = Vector3.one;
+					contain.transform.localScale = Vector3.one;
 					Destroy (tween);
 				}
 			}					

@@ -122,11 +122,13 @@ public static class CAttackType
     public const AttackType Melee = AttackType.AttackType_Melee;
 }
 
+// NormalAttack is the melee attack's other name (BaseAttackExecutor.DefencerMovingBack tests it; FightUnitBehavior
+// returns NearAttack): the defender steps back after a melee attack, as SolidersAttack2SolidersExecutor counts.
 public enum AttackBehavior
 {
     Unknown = 0,
     NormalAttack,
-    NearAttack,
+    NearAttack = NormalAttack,
     RushAttack,
     RemoteAttack,
 }

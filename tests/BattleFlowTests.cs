@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Server;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -12,48 +9,13 @@ using Xunit;
 // FLOW jobs (BAT-1..BAT-39, BAT-61..BAT-63 and the owners RPL/AI/HUD rest on): battles as the game runs them, from a
 // logged-in game in the city against the stand-in server in this process.
 [Collection("Engine")]
-public class BattleFlowTests : IDisposable
+public class BattleFlowTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly GameServer game = new GameServer();
-    private readonly RpcServer server;
-
     public BattleFlowTests()
     {
-        Engine.Reset();
-        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "BattleFlowTests", Guid.NewGuid().ToString("N")));
         Guide.GuideManager.Close();
-        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
-        game.Players.Single().GuideMainStep = (int)GuideStep.GUIDE_STEP_EPITAXIS_BASE;
-        server = Host.Program.StartServer(Root, game, 0);
-        game.Notifier = server;
-        Host.Scenes.ServerPort = server.Port;
-        Application.LoadLevel(Host.Scenes.First);
-        Assert.True(RunUntil(() => Construction.NewMajorCity.Instance != null && SceneManager.Instance.curScene.state == Scene.LoadState.End, 60),
-            "the city was not reached");
-    }
-
-    public void Dispose()
-    {
-        server.Stop();
-        Thread.Sleep(50);
-        Network.Release();
-        BattleController.Instance().Exit();
-        Engine.Reset();
-        Guide.GuideManager.Open();
-    }
-
-    // Frames on the virtual clock while the network answers in real time.
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Engine.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
+        DevicePlayer().GuideMainStep = (int)GuideStep.GUIDE_STEP_EPITAXIS_BASE;
+        ToTheCity();
     }
 
     [Fact] // BAT-14: one listener per instance, the higher priority first, removal by instance

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Construction;
 using Server;
@@ -13,66 +11,14 @@ using Xunit;
 // CITY, REC and SCI jobs: the game starts as the host starts it, with its tutorial switched off, and enters the home
 // city against the stand-in server in this process; each job is then driven as a player drives it.
 [Collection("Engine")]
-public partial class CityTests : IDisposable
+public partial class CityTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly GameServer game = new GameServer();
-    private readonly RpcServer server;
-
     public CityTests()
     {
-        Engine.Reset();
-        StartAfresh();
-        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "CityTests", Guid.NewGuid().ToString("N")));
         // A player past the tutorial's opening, with the tutorial off, goes straight into the city.
         Guide.GuideManager.Close();
-        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
-        Me.GuideMainStep = (int)GuideStep.GUIDE_STEP_EPITAXIS_BASE;
-        server = Host.Program.StartServer(Root, game, 0);
-        game.Notifier = server;
-        Host.Scenes.ServerPort = server.Port;
-        Application.LoadLevel(Host.Scenes.First);
-        Assert.True(RunUntil(() => NewMajorCity.Instance != null && SceneManager.Instance.curScene.state == Scene.LoadState.End, 60),
-            "the city was not reached");
-    }
-
-    public void Dispose()
-    {
-        // The server goes first, so the game's reading thread ends on the closed socket; then the game forgets the
-        // session as before a new login, and the next run starts its own city tick.
-        server.Stop();
-        Thread.Sleep(50);
-        Singleton<Game>.Instance.Reset();
-        GarrisonManager.Instance.Clear();
-        Engine.Reset();
-        Guide.GuideManager.Open();
-    }
-
-    // As a new process: no city tick running and nobody listening to the city's events from an earlier run (a run
-    // that leaves without quitting its city scene keeps its listeners).
-    private static void StartAfresh()
-    {
-        const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
-        foreach (Type t in new[] { typeof(BuildingAtOnce), typeof(BuildingCancel), typeof(BuildingConstruct), typeof(BuildingSpeedup), typeof(BuildingUpgrade) })
-            foreach (FieldInfo f in t.GetFields(Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                f.SetValue(null, null);
-        ((System.Collections.IList)typeof(BuildingFinish).GetField("listeners", Static).GetValue(null)).Clear();
-        foreach (Type t in new[] { typeof(MajorCityTick), typeof(RecruitSystem.RecruitManager), typeof(ScienceSys) })
-            t.GetField("instance", Static).SetValue(null, null);
-    }
-
-    // Frames on the virtual clock while the network answers in real time (paced, so that the game's idle timeout of
-    // 300 virtual seconds is not reached while a reply is on its way).
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Engine.Frame();
-            Thread.Sleep(3);
-        }
-        return true;
+        DevicePlayer((int)GuideStep.GUIDE_STEP_EPITAXIS_BASE, 0);
+        ToTheCity();
     }
 
     private PlayerState Me => game.Players.Single();
@@ -461,5 +407,124 @@ public partial class CityTests : IDisposable
         Click("AchievementPanel(Clone)/Content/List/Node/11/GetAward");
         Assert.True(RunUntil(() => Me.Diamond == diamonds + 5 && Player.Diamond == diamonds + 5));
         Assert.Equal(0, DataManager.Instance().mAchievement.newsAchievementCount);
+    }
+
+    [Fact] // CITY-15: the balloon lifts off and tours; its menu flies the camera with it, "city" restores the view; an upgrade lands it
+    public void BalloonToursWithTheCameraAndLandsForItsUpgrade()
+    {
+        BuildingConstruct.RequestConstruct(31, new HoneyComb.Vector2i(-3, 0));
+        Assert.True(RunUntil(() => BuildingManager.Instance.Contain(14) && Me.Wood == 900));
+        Later(31);
+        ReqiqiuSubBuilding balloon = null;
+        Assert.True(RunUntil(() => (balloon = UnityEngine.Object.FindObjectOfType<ReqiqiuSubBuilding>()) != null
+            && balloon.s == ReqiqiuSubBuilding.Status.Travelling));
+        Assert.Equal(balloon.hover_height, balloon.transform.position.y, 3);
+
+        Tap(14);
+        Frames(15);
+        Vector3 view = ViewController.Instance.target.position;
+        Click("MenuPanel(Clone)/Btn3");
+        Frames(30);
+        Assert.Equal(balloon.transform.position, ViewController.Instance.target.position);
+        Assert.False(GameObject.Find("GUI Camera").GetComponent<Camera>().enabled);
+        Click("ReqiqiuMenu(Clone)/ToCity");
+        Assert.Equal(view, ViewController.Instance.target.position);
+        Assert.True(GameObject.Find("GUI Camera").GetComponent<Camera>().enabled);
+        Assert.False(balloon.GetMenu().gameObject.activeSelf);
+
+        BuildingUpgrade.RequestUpgrade(14);
+        Assert.True(RunUntil(() => balloon.s == ReqiqiuSubBuilding.Status.Landing));
+        Assert.True(Engine.RunUntil(() => balloon.s == ReqiqiuSubBuilding.Status.Stand, 30 * 120));
+        Assert.True(Vector3.Distance(BuildingManager.Instance.Get(14).behavior.gameObject.transform.position + balloon.land_local_pos, balloon.transform.position) < 0.01f);
+    }
+
+    [Fact] // CITY-16: two walls side by side are joined by one edge between their cells
+    public void WallsSideBySideAreJoined()
+    {
+        BuildingConstruct.RequestConstruct(19, new HoneyComb.Vector2i(1, 0));
+        Assert.True(RunUntil(() => BuildingManager.Instance.Contain(16) && Me.Wood == 980));
+        Later(11);
+        Assert.True(RunUntil(() => !BuildingManager.Instance.Get(16).Constructing()));
+        Assert.Empty(WallEdgeManager.Instance.EdgeRoot.GetComponentsInChildren<WallEdge>());
+
+        BuildingConstruct.RequestConstruct(19, new HoneyComb.Vector2i(0, 1));
+        Assert.True(RunUntil(() => BuildingManager.Instance.Contain(17) && WallEdgeManager.Instance.EdgeRoot.GetComponentsInChildren<WallEdge>().Length > 0));
+        Frames(3);
+        WallEdge edge = WallEdgeManager.Instance.EdgeRoot.GetComponentsInChildren<WallEdge>().Single();
+        Vector3 a = HoneyComb.HexCoordinates.HexToWorld(new HoneyComb.Vector3i(1, 0, -1)).XZToWorld();
+        Vector3 b = HoneyComb.HexCoordinates.HexToWorld(new HoneyComb.Vector3i(0, 1, -1)).XZToWorld();
+        Assert.Equal((a + b) / 2, edge.transform.position);
+        Assert.Equal("chengqiang_edge", edge.name.Substring(0, 15));
+    }
+
+    [Fact] // CITY-24: a won resource island's boat brings its gold: it sails in and parks with its panel; the collect pays and it sails off
+    public void CarrierBoatBringsTheIslandsGold()
+    {
+        game.EmptyIsland(615);
+        DataManager.Instance().GetResCarriers();
+        Later(1800);
+        CarrierProduct boat = null;
+        Assert.True(RunUntil(() => (boat = UnityEngine.Object.FindObjectOfType<CarrierProduct>()) != null && boat.ArriveShowPanel, 30));
+        Assert.Equal(resource_type.GOLD, boat.mResType);
+        Frames(3);
+        Click(boat.name + "/ProductRes/ProductRes");
+        Assert.True(RunUntil(() => Me.Gold == 1060 && Player.Gold == 1060));
+        Assert.True(RunUntil(() => !boat.gameObject.activeInHierarchy));
+    }
+
+    [Fact] // CITY-17: the city stands on the map template of battlefield.json (ground, birth places, fixed rocks); a broken map is refused
+    public void CityStandsOnTheBattlefieldTemplate()
+    {
+        TemplateTerrain map = TemplateTerrain.PvPTemplate();
+        Assert.Equal(new Vector3(50, 0, 0), map.camera_euler);
+        Assert.Equal(map.grids.Count, ConstructionBaseTerrainHub.Instance().base_terrain.Count);
+        Assert.Equal(map.birth_place.Select(p => "birth_place_" + p.x + "_" + p.y),
+            GameObject.Find("BirthPlaces/Hub").GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
+        Assert.Equal(map.data.Count(o => o.o_id != 0), ConstructionManager.Instance.GetTemplateModels().Count);
+        Assert.Throws<IOException>(() => TemplateTerrain.ReadJson("{\"data\": 5}"));
+    }
+
+    [Fact] // CITY-19: the caches follow the server: the player and its storage, the world's islands by kind (a won resource island is the player's), the fogs
+    public void PlayerAndWorldCachesFollowTheServer()
+    {
+        Me.Gold = 1234;
+        game.EmptyIsland(615);
+        DataManager.Instance().ClearWorldFog();
+        DataManager.Instance().GetPlayer();
+        DataManager.Instance().GetWorldData();
+        DataManager.Instance().GetWorldFog();
+        Assert.True(RunUntil(() => Player.Gold == 1234 && Player.GoldCapcity == 2500 && DataManager.Instance().fogs != null
+            && DataManager.Instance().worldIslands[615].type == Planet.BattleType.ResIslandOwn));
+        Assert.Equal(Planet.BattleType.PVE, DataManager.Instance().worldIslands[614].type);
+        Assert.Equal(game.World().Fogs.OrderBy(f => f), DataManager.Instance().fogs);
+    }
+
+    [Fact] // CITY-26: the top bar counts up to a new amount with its storage bar; its tip tells the gold speed and the storage
+    public void TopBarCountsUpAndTellsTheGoldSpeed()
+    {
+        PlayerRes bar = PlayerRes.Instance;
+        Assert.Equal("1000", bar.mLableGold.text);
+        bar.GoldUpdate(1000, 1500);
+        Frames(3);
+        Assert.InRange(int.Parse(bar.mLableGold.text), 1001, 1499);
+        Assert.True(RunUntil(() => bar.mLableGold.text == "1500"));
+        Assert.Equal(1500f / 2500, bar.mSilderGold.value, 3);
+        Click(bar.name + "/Res/Gold/Add");
+        Assert.Equal("Gold 600/h (city 600, 0 islands 0); storage 2500, protected 0", Text("tooltip/Container/Text"));
+    }
+
+    [Fact] // CITY-30: the server's clock, the exploring reward (asked for and pushed) and the daily reward are kept as the server tells them
+    public void ServerClockAndRewardsAreKept()
+    {
+        game.ClockOffset += TimeSpan.FromHours(1);
+        game.World().Explore.Diamonds = 7;
+        DataManager.Instance().ResetDailyReward();
+        DataManager.Instance().GetServerTime();
+        DataManager.Instance().GetExploreReward();
+        DataManager.Instance().GetDailyReward();
+        Assert.True(RunUntil(() => DataManager.Instance().HasDailyReward() && DataManager.Instance().exploreReward.Diamonds == 7
+            && Math.Abs((TimeUtil.Local2GMT() - game.Now).TotalSeconds) < 1));
+        server.Push(new new_explore_data_notify { Reward_data = new explore_reward { Enable = true, Diamonds = 9, Award_time = game.get_explore_reward().Award_time } });
+        Assert.True(RunUntil(() => DataManager.Instance().exploreReward.Diamonds == 9));
     }
 }

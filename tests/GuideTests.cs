@@ -1,10 +1,6 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Guide;
-using Server;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
@@ -12,30 +8,16 @@ using Xunit;
 // GUIDE jobs: the tutorial engine as the game joins it after login (GuideDataLoad.Load, then the scenes and the UI
 // root's clicks), against the stand-in server, with the shipped newbie_guide table.
 [Collection("Engine")]
-public class GuideTests : IDisposable
+public class GuideTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly GameServer game = new GameServer();
-    private RpcServer server;
-    private PlayerState player;
+    private Server.PlayerState player;
 
     public GuideTests()
     {
-        Engine.Reset();
-        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "GuideTests", Guid.NewGuid().ToString("N")));
         if (GameConfigSource.GeneralTables == null)
             GameConfigSource.LoadConfigs();
         GameConfig.LoadConfigs();
-        GuideManager.Open();
         UnityEngine.Object.DontDestroyOnLoad(Host.Scenes.UIRoot("UI Root"));
-    }
-
-    public void Dispose()
-    {
-        GuideManager.UnHook();
-        Network.Release();
-        server?.Stop();
-        Engine.Reset();
     }
 
     // As the start runs it: the scene list, the connection and login; then the player's progress is set on the server
@@ -70,18 +52,6 @@ public class GuideTests : IDisposable
     private static void RunToEnd(System.Collections.IEnumerator e)
     {
         while (e.MoveNext()) { }
-    }
-
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Engine.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
     }
 
     // A UI object that takes taps, under the UI root.

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using HoneyComb;
 using PlaneHexMap;
@@ -10,7 +9,7 @@ using Xunit;
 // RULES jobs (BAT-6, BAT-13, BAT-40..BAT-60): the battle rules driven the way the battle drives them,
 // on a small hex map with the shipped tables.
 [Collection("Engine")]
-public class RulesTests : IDisposable
+public class RulesTests : GameHarness
 {
     // A plain ground tile: terrain object of template 5|0101|000 (TRAVERSE, ground 101, no landform).
     private static readonly int Plain = ObjectUtil.GetObjectId(editor_object_type.TERRAIN, 50101000);
@@ -18,8 +17,6 @@ public class RulesTests : IDisposable
 
     public RulesTests()
     {
-        Engine.Reset();
-        Host.Program.Configure(Host.Program.RepoRoot(), Path.Combine(Path.GetTempPath(), "RulesTests"));
         if (GameConfigSource.GeneralTables == null)
             GameConfigSource.LoadConfigs();
         CaculatorConf.InitCreateConf();
@@ -32,7 +29,11 @@ public class RulesTests : IDisposable
         BattlePrevData.Destroy();
     }
 
-    public void Dispose() => HubDataUtil.Destroy_All();
+    public override void Dispose()
+    {
+        HubDataUtil.Destroy_All();
+        base.Dispose();
+    }
 
     // The hexes within radius of the centre, as the map files list them.
     private static List<Vector2i> Disc(int radius) =>

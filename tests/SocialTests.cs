@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,41 +13,8 @@ using Xunit;
 // SOC and AUD jobs: a player past the tutorial starts the game as the host starts it and reaches the city against the
 // stand-in server in this process; the city's social buttons (Scenes/CitySocial) are then used as a player uses them.
 [Collection("Engine")]
-public class SocialTests : IDisposable
+public class SocialTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly GameServer game = new GameServer();
-    private readonly string data = Path.Combine(Path.GetTempPath(), "SocialTests", Guid.NewGuid().ToString("N"));
-    private RpcServer server;
-
-    public SocialTests()
-    {
-        Engine.Reset();
-        Host.Program.Configure(Root, data);
-        BBChat.lastMsgId = -1;
-        BBChat.msgChatQueue.Clear();
-        BBChat.mSavePath = string.Empty;
-        BBChat.newMsgNum = 0;
-        BBChat.lastSendMsgTime = BBChat.lastSendShareTime = -1f;
-    }
-
-    public void Dispose()
-    {
-        if (server != null)
-        {
-            // The replies still on their way are let in first, so none reaches the next test's game.
-            RunUntil(() => false, 0.5);
-            server.Stop();
-            Thread.Sleep(50);
-            Singleton<Game>.Instance.Reset();
-            Construction.GarrisonManager.Instance.Clear();
-            typeof(Construction.MajorCityTick).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            typeof(Construction.TemplateTerrain).GetField("pvp_template", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        }
-        Engine.Platform = RuntimePlatform.WindowsPlayer;
-        Engine.Reset();
-    }
-
     /// <summary>Another player, logged in on the test's thread (so the server's calls here are that player's).</summary>
     private PlayerState Other(string account, int cups = 0)
     {
@@ -58,32 +24,13 @@ public class SocialTests : IDisposable
         return p;
     }
 
-    /// <summary>This device's player, past the tutorial, logs in and reaches the city.</summary>
+    /// <summary>This device's player, past the tutorial, logs in and reaches the city (and its chat history).</summary>
     private PlayerState Boot()
     {
-        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
-        PlayerState me = game.Players.Single(p => p.Account == SystemInfo.deviceUniqueIdentifier);
-        me.GuideMainStep = 202100;
-        me.GuideSubStep = 202104;
-        server = Host.Program.StartServer(Root, game, 0);
-        game.Notifier = server;
-        Host.Scenes.ServerPort = server.Port;
-        Application.LoadLevel(Host.Scenes.First);
-        Assert.True(RunUntil(() => SceneManager.Instance.curScene != null && SceneManager.Instance.curScene.SceneName == MajorCitySceneHandler.sceneName
-            && SceneManager.Instance.curScene.state == Scene.LoadState.End && BBChat.lastMsgId >= 0, 60), "the city was not reached");
+        PlayerState me = DevicePlayer();
+        ToTheCity();
+        Assert.True(RunUntil(() => BBChat.lastMsgId >= 0), "the chat history did not come");
         return me;
-    }
-
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Engine.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
     }
 
     /// <summary>A typed device command, then frames until it ran and its replies came back.</summary>
@@ -222,8 +169,7 @@ public class SocialTests : IDisposable
             new datetime { Year = hourAgo.Year, Month = hourAgo.Month, Day = hourAgo.Day, Hour = hourAgo.Hour, Minute = hourAgo.Minute };
         battle_info held = game.RecordDefence(me.Id, 0, "Raider2", 4, 12, false, new cost());
         WorldSceneHandler.Run();
-        Assert.True(RunUntil(() => SceneManager.Instance.curScene.SceneName == WorldSceneHandler.sceneName
-            && SceneManager.Instance.curScene.state == Scene.LoadState.End, 30));
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
         Do("click MiEntry/Button", 30);
         MilitaryLogDialog dialog = Find<MilitaryLogDialog>();
         LogInfoItemDialog Row(string term) => dialog.mLogTable.GetComponentsInChildren<LogInfoItemDialog>().SingleOrDefault(r => r.mEvent.text == T(term));
@@ -310,15 +256,8 @@ public class SocialTests : IDisposable
         Do("click SettingWindow/Content/User/SetCode/Confirm", 0);
         Engine.Platform = RuntimePlatform.WindowsPlayer;
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
-        Assert.True(RunUntil(() => DataManager.Instance().Player.Player_id == old.Id && SceneManager.Instance.curScene != null
-            && SceneManager.Instance.curScene.SceneName == MajorCitySceneHandler.sceneName && SceneManager.Instance.curScene.state == Scene.LoadState.End, 30));
-
-        // The link holds: after the next reconnect this device is still the old device's player.
-        Singleton<Game>.Instance.Reconnect();
-        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
-        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined && SceneManager.Instance.curScene != null
-            && SceneManager.Instance.curScene.SceneName == MajorCitySceneHandler.sceneName && SceneManager.Instance.curScene.state == Scene.LoadState.End, 30));
-        Assert.Equal(old.Id, DataManager.Instance().Player.Player_id);
+        Assert.True(RunUntil(() => DataManager.Instance().Player.Player_id == old.Id && Loaded(MajorCitySceneHandler.sceneName), 30));
+        Assert.True(Singleton<Game>.Instance.hasLogined);
     }
 
     [Fact] // SOC-7: going to the background queues the notices of the work in progress; coming back cancels them

@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Server;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -10,54 +7,8 @@ using Xunit;
 
 // START jobs: the game starts as the host starts it (first scene, frames) against the stand-in server in this process.
 [Collection("Engine")]
-public class StartTests : IDisposable
+public class StartTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly GameServer game = new GameServer();
-    private RpcServer server;
-
-    public StartTests()
-    {
-        Engine.Reset();
-        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "StartTests", Guid.NewGuid().ToString("N")));
-    }
-
-    public void Dispose()
-    {
-        Engine.FrameStep = 1f / 30f;
-        Network.Release();
-        server?.Stop();
-        Engine.Reset();
-    }
-
-    private void Boot(bool withServer = true)
-    {
-        if (withServer)
-        {
-            server = Host.Program.StartServer(Root, game, 0);
-            Host.Scenes.ServerPort = server.Port;
-        }
-        else
-        {
-            Host.Scenes.ServerPort = FreePort();
-        }
-        Application.LoadLevel(Host.Scenes.First);
-        Engine.Frame();
-    }
-
-    // Frames on the virtual clock while the network answers in real time.
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Engine.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
-    }
-
     private static string Dialog() => ModelDialog.curModelDlg != null && ModelDialog.curModelDlg.activeSelf
         ? ModelDialog.curModelDlg.GetComponent<ModelDialog>().labText.text : null;
 
@@ -93,12 +44,8 @@ public class StartTests : IDisposable
     // The start up to the city for this device's player, part way through the tutorial (past the opening story).
     private void BootToTheCity()
     {
-        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
-        game.Player.GuideMainStep = 200300;
-        game.Player.GuideSubStep = 200301;
-        Boot();
-        Assert.True(RunUntil(() => Game.state == Game.EState.Playing && SceneManager.Instance.curScene != null
-            && SceneManager.Instance.curScene.state == Scene.LoadState.End, 60), "the city was not reached");
+        DevicePlayer(200300, 200301);
+        ToTheCity();
     }
 
     [Fact] // START-3: 300 s without a touch while playing drops the link; the player reconnects from the prompt
@@ -159,13 +106,13 @@ public class StartTests : IDisposable
     [Fact] // the server down: the game's own reconnect prompt, and the start goes on once the server is up
     public void ServerDownShowsTheReconnectPrompt()
     {
-        Boot(withServer: false);
+        Host.Scenes.ServerPort = FreePort();
+        Application.LoadLevel(Host.Scenes.First);
         Assert.True(RunUntil(() => Dialog() != null));
         Assert.Equal(I2.Loc.ScriptLocalization.Get("UnableConnect"), Dialog());
         Assert.False(Singleton<Game>.Instance.isConnected);
 
-        server = new RpcServer(game, Host.Scenes.ServerPort, ServerSettings.Load(Path.Combine(Root, "stubs/Server/settings.json")));
-        server.Start();
+        server = Host.Program.StartServer(Root, game, Host.Scenes.ServerPort);
         Click("ModelDialog/Button");
         Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
     }

@@ -11,22 +11,8 @@ using Xunit;
 // UTIL and EDIT jobs: the game's utilities, dialogs, small components and editor tools, each through the game's
 // own entry (the engine's frames and typed device commands where a player or the editor reaches them).
 [Collection("Engine")]
-public class UtilTests : IDisposable
+public class UtilTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly string data = Path.Combine(Path.GetTempPath(), "UtilTests", Guid.NewGuid().ToString("N"));
-
-    public UtilTests()
-    {
-        Engine.Reset();
-        Host.Program.Configure(Root, data);
-    }
-
-    public void Dispose()
-    {
-        Engine.Reset();
-    }
-
     private static void LoadConfigs()
     {
         if (GameConfigSource.GeneralTables == null)
@@ -417,159 +403,116 @@ public class UtilTests : IDisposable
         Assert.Null(GameObject.Find("Field"));
     }
 
-    // A player past the tutorial starts the game (the host's first scene) against the stand-in server and reaches the city.
-    private Server.RpcServer Boot()
+    // A player past the tutorial starts the game (the host's first scene, with the editor's commands) and reaches the city.
+    private void BootWithEditor()
     {
-        var game = new Server.GameServer();
-        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
-        game.Players.Single().GuideMainStep = 202100;
-        game.Players.Single().GuideSubStep = 202104;
-        Server.RpcServer server = Host.Program.StartServer(Root, game, 0);
-        Host.Scenes.ServerPort = server.Port;
         Host.EditorCommands.Register();
-        Application.LoadLevel(Host.Scenes.First);
-        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 60), "the city was not reached");
-        return server;
+        DevicePlayer();
+        ToTheCity();
     }
 
-    private static void Quit(Server.RpcServer server)
-    {
-        Network.Release();
-        server.Stop();
-    }
-
-    [Fact] // EDIT-5: the world scene's editor menu writes the start-explore and the mapping tables
+    [Fact] // EDIT-5: the world scene's editor menu writes the planet's tiles and fog map, the start-explore and the mapping tables
     public void WorldEditorMenuWritesItsFiles()
     {
-        Server.RpcServer server = Boot();
-        try
-        {
-            WorldSceneHandler.Run();
-            Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName) && WorldPlanetUtil.Instance() != null, 30), "the world was not reached");
-            Engine.RunFrames(2);
+        BootWithEditor();
+        WorldSceneHandler.Run();
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName) && WorldPlanetUtil.Instance() != null, 30), "the world was not reached");
+        Engine.RunFrames(2);
 
-            UnityEngine.Object.FindObjectOfType<TouchesHandler>().mListExplores.AddRange(new[] { 710, 711, 710 }); // as typed in the inspector
-            Engine.ResourcesRoot = data; // the editor's project
-            Directory.CreateDirectory(Path.Combine(data, "Config/ConfigData"));
-            Engine.Command("menu Touches Save Init Explore");
-            Engine.Command("menu Touches Save world_mapping");
-            Engine.RunFrames(2); // one command a frame
+        // The planet is made afresh in the scene, then its tiles and its fog map are saved as JSON with their vectors.
+        Engine.Command("menu WorldPlanet(Clone)/Planet CreatePlanetInScene");
+        Engine.Command("menu WorldPlanet(Clone)/Planet Save Planet");
+        Engine.Command("menu WorldPlanet(Clone)/Planet Save Map");
+        Engine.RunFrames(3);
+        LitJson.JsonData tile = Json(Path.Combine(data, "Data/planet_tiles_tris.json"))["tiles"][0];
+        Vector3 p = UnityEngine.Object.FindObjectOfType<WorldPlanet>().Planet.Hexes[(int)tile["id"]].position;
+        float[] saved = new[] { "x", "y", "z" }.Select(c => float.Parse(tile["p"][c].ToJson(), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+        Assert.True(Vector3.Distance(p, new Vector3(saved[0], saved[1], saved[2])) < 1e-4f);
+        Vector4 fog = UnityEngine.Object.FindObjectOfType<Planet.PlanetFowSystem>().fogRect;
+        Assert.Equal(fog.w, float.Parse(Json(Path.Combine(data, "Data/planet_fog_reveal.json"))["fowRect"]["w"].ToJson(), System.Globalization.CultureInfo.InvariantCulture), 4);
 
-            LitJson.JsonData explore = Json(Path.Combine(data, "Config/ConfigData/worldmap_initexplore.json"));
-            Assert.Equal(new[] { 710, 711 }, Enumerable.Range(0, explore.Count).Select(i => (int)explore[i]["id"]));
-            LitJson.JsonData mapping = Json(Path.Combine(data, "Config/ConfigData/world_mapping.json"));
-            Assert.Equal(2, (int)mapping[1]["planeid"]);
-            Assert.Equal(711, (int)mapping[1]["planetid"]);
-        }
-        finally
-        {
-            Quit(server);
-        }
+        UnityEngine.Object.FindObjectOfType<TouchesHandler>().mListExplores.AddRange(new[] { 710, 711, 710 }); // as typed in the inspector
+        Engine.ResourcesRoot = data; // the editor's project
+        Directory.CreateDirectory(Path.Combine(data, "Config/ConfigData"));
+        Engine.Command("menu Touches Save Init Explore");
+        Engine.Command("menu Touches Save world_mapping");
+        Engine.RunFrames(2); // one command a frame
+
+        LitJson.JsonData explore = Json(Path.Combine(data, "Config/ConfigData/worldmap_initexplore.json"));
+        Assert.Equal(new[] { 710, 711 }, Enumerable.Range(0, explore.Count).Select(i => (int)explore[i]["id"]));
+        LitJson.JsonData mapping = Json(Path.Combine(data, "Config/ConfigData/world_mapping.json"));
+        Assert.Equal(2, (int)mapping[1]["planeid"]);
+        Assert.Equal(711, (int)mapping[1]["planetid"]);
     }
 
     [Fact] // EDIT-1: the battle editor scene opens with its pieces; the scene view's repaint snaps them to their hexes
     public void BattleEditorPlacesItsPiecesOnHexes()
     {
-        Server.RpcServer server = Boot();
-        try
-        {
-            Engine.Command("editor");
-            Assert.True(RunUntil(() => Loaded(BattleEditorSceneHandler.sceneName)), "the battle editor was not reached");
-            Assert.NotNull(BattleSimulator.Instance().Initialzier());
-            Engine.Command("gizmos");
-            Engine.RunFrames(2);
+        BootWithEditor();
+        Engine.Command("editor");
+        Assert.True(RunUntil(() => Loaded(BattleEditorSceneHandler.sceneName)), "the battle editor was not reached");
+        Assert.NotNull(BattleSimulator.Instance().Initialzier());
+        Engine.Command("gizmos");
+        Engine.RunFrames(2);
 
-            var army = GameObject.Find("ArmyHub").GetComponentInChildren<BattleEditor.Army>();
-            Assert.Equal(HexCoordinates.HexToWorld(army.pos.ToVector3i()).XZToWorld(), army.transform.position);
-            Assert.Equal(army.pos.ToString(), army.name);
-            Assert.Equal(Vector3.zero, army.soldier.transform.localPosition);
-            Assert.Equal(HideFlags.NotEditable, army.soldier.hideFlags);
+        var army = GameObject.Find("ArmyHub").GetComponentInChildren<BattleEditor.Army>();
+        Assert.Equal(HexCoordinates.HexToWorld(army.pos.ToVector3i()).XZToWorld(), army.transform.position);
+        Assert.Equal(army.pos.ToString(), army.name);
+        Assert.Equal(Vector3.zero, army.soldier.transform.localPosition);
+        Assert.Equal(HideFlags.NotEditable, army.soldier.hideFlags);
 
-            var ground = GameObject.Find("GroundHub").GetComponentInChildren<BattleEditor.Ground>();
-            Vector3 centre = HexCoordinates.HexToWorld(ground.pos.ToVector3i()).XZToWorld();
-            Assert.Equal(centre.x, ground.transform.position.x, 4);
-            Assert.Equal(0.4f, ground.height, 4); // heights snap to tenths
-            Assert.Equal(101, ground.GetTerrainID());
-            Assert.Equal(0f, ground.land.transform.localPosition.x);
+        var ground = GameObject.Find("GroundHub").GetComponentInChildren<BattleEditor.Ground>();
+        Vector3 centre = HexCoordinates.HexToWorld(ground.pos.ToVector3i()).XZToWorld();
+        Assert.Equal(centre.x, ground.transform.position.x, 4);
+        Assert.Equal(0.4f, ground.height, 4); // heights snap to tenths
+        Assert.Equal(101, ground.GetTerrainID());
+        Assert.Equal(0f, ground.land.transform.localPosition.x);
 
-            var rock = GameObject.Find("TerrainHub").GetComponentInChildren<BattleEditor.Terrain>();
-            Assert.Equal(2, rock.rotate); // 125 degrees is two 60-degree steps
-            Assert.Equal(203, rock.GetTerrainID());
+        var rock = GameObject.Find("TerrainHub").GetComponentInChildren<BattleEditor.Terrain>();
+        Assert.Equal(2, rock.rotate); // 125 degrees is two 60-degree steps
+        Assert.Equal(203, rock.GetTerrainID());
 
-            var castle = GameObject.Find("BuildingHub").GetComponentInChildren<BattleEditor.Building>();
-            Assert.Equal(castle.pos.ToString(), castle.name);
-            Assert.Equal(Vector3.zero, castle.house.transform.localPosition);
-        }
-        finally
-        {
-            Quit(server);
-        }
+        var castle = GameObject.Find("BuildingHub").GetComponentInChildren<BattleEditor.Building>();
+        Assert.Equal(castle.pos.ToString(), castle.name);
+        Assert.Equal(Vector3.zero, castle.house.transform.localPosition);
     }
 
     [Fact] // EDIT-2: the simulator's setup is saved to and read back from <data>/data (and remembered); with no army placed no battle starts
     public void SimulatorSetupRoundTripsAndNeedsAnArmy()
     {
-        Server.RpcServer server = Boot();
-        try
-        {
-            Engine.Command("editor");
-            Assert.True(RunUntil(() => Loaded(BattleEditorSceneHandler.sceneName)), "the battle editor was not reached");
-            SimulatorInitializer setup = BattleSimulator.Instance().Initialzier();
-            BattleSimulator.simulatorType = SimulatorType.Simulator_PVE;
-            setup.battleSimData.Castle_hp = 500;
-            setup.battleSimData.Construction_damage = 0.25f;
-            setup.battleSimData.ai_Attack = 3;
-            setup.battleSimData.lstAtkTactics = new[] { new SimulatorTacticsData(-1, 1, 0), new SimulatorTacticsData(1, 2, 0) };
-            setup.battleSimData.vector3iRetreatTargetPos = new Vector3i(1, -1, 0);
-            setup.battleSimData.levelName = "Level/Sim";
-            Directory.CreateDirectory(Path.Combine(data, "data"));
-            setup.SaveData(Path.Combine(data, "data/temp_sim.json"));
+        BootWithEditor();
+        Engine.Command("editor");
+        Assert.True(RunUntil(() => Loaded(BattleEditorSceneHandler.sceneName)), "the battle editor was not reached");
+        SimulatorInitializer setup = BattleSimulator.Instance().Initialzier();
+        BattleSimulator.simulatorType = SimulatorType.Simulator_PVE;
+        setup.battleSimData.Castle_hp = 500;
+        setup.battleSimData.Construction_damage = 0.25f;
+        setup.battleSimData.ai_Attack = 3;
+        setup.battleSimData.lstAtkTactics = new[] { new SimulatorTacticsData(-1, 1, 0), new SimulatorTacticsData(1, 2, 0) };
+        setup.battleSimData.vector3iRetreatTargetPos = new Vector3i(1, -1, 0);
+        setup.battleSimData.levelName = "Level/Sim";
+        Directory.CreateDirectory(Path.Combine(data, "data"));
+        setup.SaveData(Path.Combine(data, "data/temp_sim.json"));
 
-            setup.ReadData(null); // the inspector's Read: <data>/data/temp_sim.json
-            Assert.Equal(500, setup.battleSimData.Castle_hp);
-            Assert.Equal(25, setup.GeneralAttackerAdditional().Construction_damage);
-            Assert.Equal(new Vector3i(1, -1, 0), setup.battleSimData.vector3iRetreatTargetPos);
-            Assert.Equal("Level/Sim", setup.battleSimData.levelName);
-            List<tactics_data> tactics = setup.GetTacticsData(setup.battleSimData.lstAtkTactics);
-            Assert.Equal(1, tactics[0].Tactics_type); // the unset slot is left out
-            Assert.Single(tactics);
-            var again = new GameObject("Again").AddComponent<SimulatorInitializer>(); // the last file read is remembered
-            Assert.Equal(3, again.battleSimData.ai_Attack);
+        setup.ReadData(null); // the inspector's Read: <data>/data/temp_sim.json
+        Assert.Equal(500, setup.battleSimData.Castle_hp);
+        Assert.Equal(25, setup.GeneralAttackerAdditional().Construction_damage);
+        Assert.Equal(new Vector3i(1, -1, 0), setup.battleSimData.vector3iRetreatTargetPos);
+        Assert.Equal("Level/Sim", setup.battleSimData.levelName);
+        List<tactics_data> tactics = setup.GetTacticsData(setup.battleSimData.lstAtkTactics);
+        Assert.Equal(1, tactics[0].Tactics_type); // the unset slot is left out
+        Assert.Single(tactics);
+        var again = new GameObject("Again").AddComponent<SimulatorInitializer>(); // the last file read is remembered
+        Assert.Equal(3, again.battleSimData.ai_Attack);
 
-            Engine.Command("simulate 1");
-            Engine.RunFrames(5);
-            Assert.False(BattleSimulator.bSimulatoring);
-            Assert.Equal(BattleEditorSceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
-        }
-        finally
-        {
-            BattleSimulator.simulatorType = SimulatorType.Simulator_Unknown;
-            Quit(server);
-        }
+        Engine.Command("simulate 1");
+        Engine.RunFrames(5);
+        Assert.False(BattleSimulator.bSimulatoring);
+        Assert.Equal(BattleEditorSceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
     }
 
     private static LitJson.JsonData Json(string file)
     {
         return LitJson.JsonMapper.ToObject(File.ReadAllText(file));
-    }
-
-    private static bool Loaded(string scene)
-    {
-        return SceneManager.Instance.curScene != null && SceneManager.Instance.curScene.SceneName == scene
-            && SceneManager.Instance.curScene.state == Scene.LoadState.End;
-    }
-
-    // Frames on the virtual clock while the network answers in real time.
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = System.Diagnostics.Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds)
-                return false;
-            Engine.Frame();
-            System.Threading.Thread.Sleep(1);
-        }
-        return true;
     }
 }

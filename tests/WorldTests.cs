@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Planet;
 using Server;
 using UnityEngine;
@@ -12,59 +9,19 @@ using Xunit;
 
 // WORLD jobs: the world planet as a player past the tutorial reaches it from the city, against the stand-in server.
 [Collection("Engine")]
-public class WorldTests : IDisposable
+public class WorldTests : GameHarness
 {
-    private static readonly string Root = Host.Program.RepoRoot();
-    private readonly GameServer game = new GameServer();
-    private RpcServer server;
     private PlayerState player;
-
-    public WorldTests()
-    {
-        Engine.Reset();
-        Host.Program.Configure(Root, Path.Combine(Path.GetTempPath(), "WorldTests", Guid.NewGuid().ToString("N")));
-    }
-
-    // The game forgets the session as on a reconnect, so the next test logs in afresh.
-    public void Dispose()
-    {
-        Game started = UnityEngine.Object.FindObjectOfType<Game>();
-        if (started != null) started.Reset();
-        server?.Stop();
-        Engine.Reset();
-    }
-
-    private static bool Loaded(string scene) => SceneManager.Instance.curScene != null
-        && SceneManager.Instance.curScene.SceneName == scene && SceneManager.Instance.curScene.state == Scene.LoadState.End;
 
     // A player past the tutorial logs in, reaches the city and goes to the world (before: the server's world at the login).
     private void EnterWorld(Action<GameServer.WorldState> before = null, bool view = false)
     {
-        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
-        player = game.Players.Single();
-        // the last step of the tutorial's main chain: the main task is finished
-        player.GuideMainStep = 202100;
-        player.GuideSubStep = 202104;
+        player = DevicePlayer();
         before?.Invoke(game.World());
-        server = Host.Program.StartServer(Root, game, 0);
-        Host.Scenes.ServerPort = server.Port;
-        Application.LoadLevel(Host.Scenes.First);
-        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 60), "the city was not reached");
+        ToTheCity();
         WorldSceneHandler.Run(view);
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName) && WorldPlanetUtil.Instance() != null, 30), "the world was not reached");
         Engine.RunFrames(2);
-    }
-
-    private static bool RunUntil(Func<bool> done, double seconds = 20)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            if (clock.Elapsed.TotalSeconds > seconds) return false;
-            Engine.Frame();
-            Thread.Sleep(1);
-        }
-        return true;
     }
 
     [Fact] // WORLD-1, WORLD-2: the world scene loads with one island per island the server sends, and the home

@@ -102,11 +102,12 @@ public static class Scenes
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/BattleEditor"));
     }
 
-    /// <summary>A UI root with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer).</summary>
+    /// <summary>A UI root (with its panel, as NGUI makes one) with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer).</summary>
     public static GameObject UIRoot(string name)
     {
         var root = new GameObject(name) { layer = LayerMask.NameToLayer("UI") };
         root.AddComponent<UIRoot>();
+        root.AddComponent<UIPanel>();
         Camera cam = Child(root, "Camera", root.layer).AddComponent<Camera>();
         cam.orthographic = true;
         cam.cullingMask = LayerMask.GetMask("UI", "GUI");

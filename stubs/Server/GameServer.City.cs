@@ -508,6 +508,9 @@ public partial class GameServer
         if (!c.Carriers.TryGetValue(t, out Depot d))
             c.Carriers[t] = d = new Depot { Settle = Now };
         int speed = points.Sum(r => r.Value.Int("produce_speed"));
+        // Nothing is produced while the player owns no island of the type.
+        if (speed == 0)
+            d.Settle = Now;
         return new resource_carrier
         {
             Resource_type = t, Temp_depot = d.Temp, Settle_time = Date(d.Settle), Speed = speed, Store_limit = speed * 8, Islands_count = points.Count,
@@ -688,14 +691,37 @@ public partial class GameServer
 
     // ---- recruiting ----
 
-    private static int ResearchLevel(CityState c, int army) =>
-        Tables.Rows("research").Where(r => r.Int("object_type") == 1 && r.Int("object_id") == army)
+    /// <summary>The level of a troop type's research (object type 1: the troop's level, 4: its anger), 0 when it has none.</summary>
+    private static int ResearchLevel(CityState c, int army, int objectType = 1) =>
+        Tables.Rows("research").Where(r => r.Int("object_type") == objectType && r.Int("object_id") == army)
             .Select(r => c.Research.TryGetValue(r.Int("research_type"), out research_data d) ? d.Level : 0).FirstOrDefault();
 
     /// <summary>The army id of a troop type: type * 100 + the level its research reached.</summary>
     private static int ArmyId(CityState c, army_type type) => (int)type * 100 + ResearchLevel(c, (int)type);
 
     private static int RecruitGold(int army_id) => Tables.Row("army", army_id).Value.Int("need_gold");
+
+    /// <summary>The troops of each full attack camp go with an attack (the anger id: troop type and anger research level).</summary>
+    partial void CityForces(List<force> own)
+    {
+        CityState c = City();
+        foreach (attack_camp camp in c.Camps.Values.Where(k => k.Status == camp_status.FULL))
+            own.Add(new force
+            {
+                Army_object_id = (int)editor_object_type.ARMY * ObjectTypeCast + camp.Army_id, Camp_id = camp.Hole_id,
+                Ext_id = zentafenConstants.camp_army_instanceid_base + camp.Hole_id, Force_class = force_class.OWN_FORCE,
+                Anger_id = camp.Army_id / 100 * 100 + ResearchLevel(c, camp.Army_id / 100, 4),
+            });
+    }
+
+    /// <summary>A camp whose troops fell in an attack is empty again.</summary>
+    partial void ForcesLost(List<force> lost)
+    {
+        CityState c = City();
+        foreach (force f in lost)
+            if (c.Camps.TryGetValue(f.Camp_id, out attack_camp camp) && camp.Status == camp_status.FULL)
+                camp.Status = camp_status.EMPTY;
+    }
 
     private attack_camp Camp(CityState c, int hole) =>
         c.Camps.TryGetValue(hole, out attack_camp camp) ? camp : throw new recruit_exception { Error_code = 1 };

@@ -45,7 +45,10 @@ public partial class GameServer
                 w.Explore = new explore_reward { Enable = true, Award_time = Date(p.CreatedAt), Diamonds = 5 };
                 worlds[p.Id] = w;
                 foreach (JsonElement fog in Tables.Rows("world_fog").Where(f => f.Int("gold") == 0))
+                {
+                    w.Fogs.Add(fog.Int("fog_id"));
                     Populate(w, fog);
+                }
                 w.Mercenaries = PickMercenaries(p);
             }
             return w;
@@ -126,10 +129,18 @@ public partial class GameServer
     private island_data Island(int island_id) =>
         World().Islands.TryGetValue(island_id, out island_data i) ? i : throw new refresh_island_exception { Error_code = 1 };
 
-    /// <summary>Empties a beaten or opened island; it gets a new occupant IslandRespawnMinutes later.</summary>
+    /// <summary>
+    /// Empties a beaten or opened island; it gets a new occupant IslandRespawnMinutes later. A beaten resource island
+    /// becomes the player's own instead (its carrier brings its produce to the city).
+    /// </summary>
     public void EmptyIsland(int island_id)
     {
         WorldState w = World();
+        if (Island(island_id).Enemy_type == enemy_type.ResourcePoint)
+        {
+            Island(island_id).Enemy_type = enemy_type.ResourcePointOwn;
+            return;
+        }
         Island(island_id).Level_player_id = 0;
         w.Respawn[island_id] = Now.AddMinutes(IslandRespawnMinutes);
     }
@@ -258,7 +269,7 @@ public partial class GameServer
             .Select(r => (JsonElement?)r).LastOrDefault();
         var support = new List<force>();
         if (friend != null)
-            support.Add(new force { Army_object_id = friend.Value.Int("npc_template_id"), Ext_id = friend.Value.Int("reinforcement_id"), Force_class = force_class.SUPPORT });
+            support.Add(new force { Army_object_id = (int)editor_object_type.ARMY * ObjectTypeCast + friend.Value.Int("npc_template_id"), Ext_id = friend.Value.Int("reinforcement_id"), Force_class = force_class.SUPPORT });
         return new attacker_forces { Own_forces = own, Mercenaries = World().Mercenaries.ToList(), Support = support };
     }
 
@@ -275,7 +286,7 @@ public partial class GameServer
         {
             int roll = random.Next(pool.Sum(m => m.Int("random_weight")));
             JsonElement m = pool.First(x => (roll -= x.Int("random_weight")) < 0);
-            picked.Add(new force { Army_object_id = m.Int("npc_template_id"), Ext_id = m.Int("mercenary_id"), Force_class = force_class.MERCENARY });
+            picked.Add(new force { Army_object_id = (int)editor_object_type.ARMY * ObjectTypeCast + m.Int("npc_template_id"), Ext_id = m.Int("mercenary_id"), Force_class = force_class.MERCENARY });
         }
         return picked;
     }

@@ -128,6 +128,11 @@ namespace Thrift.Transport
                     this.queue.push(e);
                     return null;
                 }
+                catch (ObjectDisposedException)
+                {
+                    // closed on this side (Network.Release): the reader ends quietly
+                    return null;
+                }
             }
 
             return buffer;

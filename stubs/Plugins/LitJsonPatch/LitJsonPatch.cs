@@ -1,6 +1,7 @@
 // Stand-in for the game's patched LitJson: the members it added on top of the LitJson package. [JsonIgnore] is honoured
 // by JsonMapper.ToJson: when an assembly loads, each type with a public member carrying the attribute gets an exporter
-// that writes what LitJson would write (public properties, then public fields) minus the ignored members.
+// that writes what LitJson would write (public properties, then public fields) minus the ignored members. Unity's
+// Vector2/3/4 are written as their components.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -56,6 +57,32 @@ namespace LitJson
                 }
                 writer.WriteObjectEnd();
             });
+        }
+    }
+}
+
+namespace LitJson
+{
+    /// <summary>The patched LitJson wrote Unity's vectors as their components, {"x":..,"y":..[,"z":..[,"w":..]]}.</summary>
+    static class VectorExporters
+    {
+        [ModuleInitializer]
+        internal static void Register()
+        {
+            JsonMapper.RegisterExporter<UnityEngine.Vector2>((v, w) => Write(w, v.x, v.y));
+            JsonMapper.RegisterExporter<UnityEngine.Vector3>((v, w) => Write(w, v.x, v.y, v.z));
+            JsonMapper.RegisterExporter<UnityEngine.Vector4>((v, w) => Write(w, v.x, v.y, v.z, v.w));
+        }
+
+        static void Write(JsonWriter writer, params float[] components)
+        {
+            writer.WriteObjectStart();
+            for (int i = 0; i < components.Length; i++)
+            {
+                writer.WritePropertyName("xyzw"[i].ToString());
+                writer.Write((decimal)components[i]);
+            }
+            writer.WriteObjectEnd();
         }
     }
 }

@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Construction;
+using Server;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// What the game's tests share. Each test is a new run of the game: a fresh engine on the repository's Resources with a
+// device folder of its own, the game's statics as a new process has them, and the stand-in server in this process;
+// Boot starts the game as the host starts it. Dispose ends the session as the game does before a new login.
+public abstract class GameHarness : IDisposable
+{
+    protected static readonly string Root = Host.Program.RepoRoot();
+    protected readonly GameServer game = new GameServer();
+    protected readonly string data;
+    protected RpcServer server;
+
+    protected GameHarness()
+    {
+        Engine.Reset();
+        Engine.FrameStep = 1f / 30f;
+        Engine.Platform = RuntimePlatform.WindowsPlayer;
+        data = Path.Combine(Path.GetTempPath(), GetType().Name, Guid.NewGuid().ToString("N"));
+        Host.Program.Configure(Root, data);
+        Afresh();
+    }
+
+    public virtual void Dispose()
+    {
+        Game started = server != null ? UnityEngine.Object.FindObjectOfType<Game>() : null;
+        if (started != null) started.Reset();
+        Network.Release();
+        server?.Stop();
+        Engine.Reset();
+    }
+
+    // The statics a run leaves behind that a new process would not have: the city's tick and event listeners, the
+    // tutorial's switches, the shared dialog's level, the simulator's kind, the chat's cache and the map template.
+    private static void Afresh()
+    {
+        const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
+        foreach (Type t in new[] { typeof(BuildingAtOnce), typeof(BuildingCancel), typeof(BuildingConstruct), typeof(BuildingSpeedup), typeof(BuildingUpgrade) })
+            foreach (FieldInfo f in t.GetFields(Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                f.SetValue(null, null);
+        ((System.Collections.IList)typeof(BuildingFinish).GetField("listeners", Static).GetValue(null)).Clear();
+        foreach (Type t in new[] { typeof(MajorCityTick), typeof(RecruitSystem.RecruitManager), typeof(ScienceSys) })
+            t.GetField("instance", Static).SetValue(null, null);
+        typeof(TemplateTerrain).GetField("pvp_template", Static).SetValue(null, null);
+        GarrisonManager.Instance.Clear();
+        Guide.GuideManager.Open();
+        Guide.GuideManager.Play();
+        Guide.GuideManager.UnHook();
+        ModelDialog.curLevel = ModelDialog.Level.Low;
+        HoneyComb.BattleSimulator.simulatorType = HoneyComb.SimulatorType.Simulator_Unknown;
+        BBChat.lastMsgId = -1;
+        BBChat.msgChatQueue.Clear();
+        BBChat.mSavePath = string.Empty;
+        BBChat.newMsgNum = 0;
+        BBChat.lastSendMsgTime = BBChat.lastSendShareTime = -1f;
+    }
+
+    /// <summary>This device's player on the server, at a step of the tutorial (by default its main chain done).</summary>
+    protected PlayerState DevicePlayer(int mainStep = 202100, int subStep = 202104)
+    {
+        game.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "");
+        PlayerState me = game.Players.Single(p => p.Account == SystemInfo.deviceUniqueIdentifier);
+        me.GuideMainStep = mainStep;
+        me.GuideSubStep = subStep;
+        return me;
+    }
+
+    /// <summary>The game starts as the host starts it: the server, then the first scene (built on the next frame).</summary>
+    protected void Boot()
+    {
+        server = Host.Program.StartServer(Root, game, 0);
+        Host.Scenes.ServerPort = server.Port;
+        Application.LoadLevel(Host.Scenes.First);
+        Engine.Frame();
+    }
+
+    /// <summary>The game starts, logs in and reaches the city.</summary>
+    protected void ToTheCity()
+    {
+        Boot();
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 60), "the city was not reached");
+    }
+
+    protected static bool Loaded(string scene) => SceneManager.Instance.curScene != null
+        && SceneManager.Instance.curScene.SceneName == scene && SceneManager.Instance.curScene.state == Scene.LoadState.End;
+
+    // Frames on the virtual clock while the network answers in real time.
+    protected static bool RunUntil(Func<bool> done, double seconds = 20)
+    {
+        var clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            if (clock.Elapsed.TotalSeconds > seconds) return false;
+            Engine.Frame();
+            Thread.Sleep(1);
+        }
+        return true;
+    }
+}
