@@ -4,7 +4,6 @@
 public static class AIRetreat
 {
     public const AIController.EmRetreatStrategy Retreate = AIController.EmRetreatStrategy.Retreate;
-    public const AIController.EmRetreatStrategy Retreat = AIController.EmRetreatStrategy.Retreate;
     public const AIController.EmRetreatStrategy RunAway = AIController.EmRetreatStrategy.RunAway;
 }
 

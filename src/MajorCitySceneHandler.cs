@@ -21,7 +21,8 @@ public class MajorCitySceneHandler : MonoBehaviour
 
     public static void Run()
     {
-        Scene.ShowUI(RunWithoutUI, Scene.UIType.DefaultUI);
+        // A new player comes from the opening story before the game's data was asked for: the game enters as after login.
+        Scene.ShowUI(Game.Instance.isReady ? (OnVoidHandler)RunWithoutUI : () => Game.Instance.StartCoroutine("Enter"), Scene.UIType.DefaultUI);
     }
 
     public static void RunWithoutUI()
@@ -45,11 +46,19 @@ public class MajorCitySceneHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Keeps the loading step open until the city's data and the barracks are in.
+    /// Keeps the loading step open until the city's data is in, the battles left to settle (a
+    /// crashed battle's dump, a due castle attack) are played in the background, and the barracks
+    /// are in again.
     /// </summary>
     public IEnumerator WaitEventHandler()
     {
-        while (!Game.Instance.GameDataReady() || !BarrackManager.Instance.Ready())
+        while (!Game.Instance.GameDataReady())
+        {
+            yield return null;
+        }
+        bool settled = false;
+        AbBattleController.Instance().DoBackgroundBattle(delegate() { settled = true; });
+        while (!settled || !BarrackManager.Instance.Ready())
         {
             yield return null;
         }
@@ -117,6 +126,12 @@ public class MajorCitySceneHandler : MonoBehaviour
             NewMajorCity.Instance.MenuPanelHandle.CancelListenEvent();
         }
         ConstructionManager.Instance.Clear();
+        // The background battles' controller is the city's: it goes now, before a battle opened from here is set up.
+        AbBattleController background = FindObjectOfType<AbBattleController>();
+        if (background != null)
+        {
+            DestroyImmediate(background.gameObject);
+        }
         Destroy(this);
         curScene.ClearHandler();
     }

@@ -14,7 +14,7 @@ public class MarkTargetByAttackWorth : Action
     public override TaskStatus OnUpdate()
     {
         base.OnUpdate();
-        // Only checks the cache: -1 gives Failure, and any other target ID gives Success.
-        return AIGlobalCache.GetGlobalAttackTargetVal() == -1 ? TaskStatus.Failure : TaskStatus.Success;
+        // Only checks the cache: no target (0) gives Failure, and any target ID gives Success.
+        return AIGlobalCache.GetGlobalAttackTargetVal() == 0 ? TaskStatus.Failure : TaskStatus.Success;
     }
 }

@@ -76,9 +76,6 @@ public class SecureNetwork : INetwork
 	/// </summary>
 	private void callback(Exception e)
 	{
-		// A connection released before its connect finished reports nothing.
-		if (Network.network != this)
-			return;
 		if (e == null)
 		{
 			var proto = new Thrift.Protocol.TBinaryProtocol (transport);

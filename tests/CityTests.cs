@@ -345,6 +345,7 @@ public partial class CityTests : GameHarness
         // The academy's "research ready" bubble opens its screens.
         Tap(2);
         Click("research_1");
+        Assert.Equal("icon_gold_small", GameObject.Find("ScienceUp(Clone)/Up/Cost/Icon").GetComponent<UISprite>().spriteName);
         Click("ScienceUp(Clone)/Up");
         Assert.True(RunUntil(() => Me.Gold == 600));
         Assert.NotNull(ScienceSys.Instance().Researching(1));
@@ -392,6 +393,18 @@ public partial class CityTests : GameHarness
         Click("CityUI/Todo/AwardWindow/Content/Table/AwardItem(Clone)");
         Assert.True(RunUntil(() => Me.Diamond == 110 && Player.Diamond == 110));
         Assert.Equal(TodoSystem.TodoState.INVALID, TodoSystem.TodoManager.Instance.Get(1).state);
+    }
+
+    [Fact] // SCI-2: the task list opens from its button; when a guide step closes it, the award list comes up 0.8 s later
+    public void ClosedTaskListBringsUpTheAwards()
+    {
+        Click("CityUI/Todo/Tasks");
+        Assert.True(GameObject.Find("CityUI/Todo/TaskWindow").activeSelf);
+        var todo = UnityEngine.Object.FindObjectOfType<TodoSystem.TodoWindow>();
+        todo.HideWindow(); // as the guide's steps close it
+        Assert.True(RunUntil(() => todo.award_show));
+        Assert.False(todo.task_window.activeSelf);
+        Assert.NotEmpty(todo.award_table.GetChildList());
     }
 
     [Fact] // SCI-3, SCI-4, SCI-5: a castle level is an achievement star: banner, badge, then its award from the window
@@ -478,6 +491,9 @@ public partial class CityTests : GameHarness
         TemplateTerrain map = TemplateTerrain.PvPTemplate();
         Assert.Equal(new Vector3(50, 0, 0), map.camera_euler);
         Assert.Equal(map.grids.Count, ConstructionBaseTerrainHub.Instance().base_terrain.Count);
+        ConstructionBaseTerrainHub.Instance().InstantiateBaseTerrain(map.grids); // rebuilt: the old tiles go
+        Frames(1);
+        Assert.Equal(map.grids.Count, ConstructionBaseTerrainHub.Instance().base_terrain_hub.childCount);
         Assert.Equal(map.birth_place.Select(p => "birth_place_" + p.x + "_" + p.y),
             GameObject.Find("BirthPlaces/Hub").GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
         Assert.Equal(map.data.Count(o => o.o_id != 0), ConstructionManager.Instance.GetTemplateModels().Count);

@@ -39,16 +39,17 @@ public abstract class GameHarness : IDisposable
         Engine.Reset();
     }
 
-    // The statics a run leaves behind that a new process would not have: the city's tick and event listeners, the
-    // tutorial's switches, the shared dialog's level, the simulator's kind, the chat's cache and the map template.
-    private static void Afresh()
+    // The statics a run leaves behind that a new process would not have: the city's tick, camps and event listeners, the
+    // tutorial's switches, the shared dialog's level, the simulator's kind, the battle scene's pending arguments, the result
+    // screen's server answer, the chat's cache and the map template.
+    protected static void Afresh()
     {
         const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
         foreach (Type t in new[] { typeof(BuildingAtOnce), typeof(BuildingCancel), typeof(BuildingConstruct), typeof(BuildingSpeedup), typeof(BuildingUpgrade) })
             foreach (FieldInfo f in t.GetFields(Static).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
                 f.SetValue(null, null);
         ((System.Collections.IList)typeof(BuildingFinish).GetField("listeners", Static).GetValue(null)).Clear();
-        foreach (Type t in new[] { typeof(MajorCityTick), typeof(RecruitSystem.RecruitManager), typeof(ScienceSys) })
+        foreach (Type t in new[] { typeof(MajorCityTick), typeof(RecruitSystem.RecruitManager), typeof(RecruitSystem.BarrackManager), typeof(ScienceSys) })
             t.GetField("instance", Static).SetValue(null, null);
         typeof(TemplateTerrain).GetField("pvp_template", Static).SetValue(null, null);
         GarrisonManager.Instance.Clear();
@@ -57,6 +58,9 @@ public abstract class GameHarness : IDisposable
         Guide.GuideManager.UnHook();
         ModelDialog.curLevel = ModelDialog.Level.Low;
         HoneyComb.BattleSimulator.simulatorType = HoneyComb.SimulatorType.Simulator_Unknown;
+        BattleController.Instance().Exit(); // a battle a test left running ends as its scene's quit ends it
+        BattleSceneHandler.SetArgs(null);
+        BattleResultShow.bServerFinishback = false;
         BBChat.lastMsgId = -1;
         BBChat.msgChatQueue.Clear();
         BBChat.mSavePath = string.Empty;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Server;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -48,6 +49,29 @@ public class StartTests : GameHarness
         ToTheCity();
     }
 
+    [Fact] // START-2, GUIDE-6: a new player gets the story: its video, the start_greatwar report replayed in the battle scene
+           // and paused at each dialog until tapped, then the city, with the story's step uploaded and the first city step next
+    public void NewPlayerPlaysTheStoryBattleThenReachesTheCity()
+    {
+        Boot();
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<MMT.MobileMovieTexture>()?.Path == "epitasis1.ogg"));
+        foreach (string key in new[] { "newbie_guide_03_001", "newbie_guide_03_002", "newbie_guide_03_003", "newbie_guide_03_006" })
+        {
+            Assert.True(RunUntil(() => Line() == I2.Loc.ScriptLocalization.Get(key), 60), key);
+            Assert.Equal(BattleSceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
+            Assert.True(key == "newbie_guide_03_006" || BattleController.Instance().isPaused);
+            Click("CutsceneMask");
+            Engine.RunFrames(2);
+            Assert.Null(Line());
+        }
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 60));
+        PlayerState p = game.Players.Single();
+        Assert.Equal(new[] { 200300, 200301 }, new[] { p.GuideMainStep, p.GuideSubStep });
+        Assert.Equal(200400u, Singleton<Guide.GuideManager>.Instance.Cur.ID);
+    }
+
+    private static string Line() => UnityEngine.Object.FindObjectOfType<Guide.CutsceneDialog>()?.dialog_text.text;
+
     [Fact] // START-3: 300 s without a touch while playing drops the link; the player reconnects from the prompt
     public void IdlePlayerIsDisconnectedAndReconnects()
     {
@@ -56,11 +80,56 @@ public class StartTests : GameHarness
         Engine.RunFrames(310);
         Assert.False(Singleton<Game>.Instance.isConnected);
         Assert.Equal(I2.Loc.ScriptLocalization.Get("activate/content"), Dialog());
+        bool answered = false; // START-7: a call while the link is down is dropped, not queued
+        Network.Client.get_player((mi, o) => answered = true);
 
         Engine.FrameStep = 1f / 30f;
         Click("ModelDialog/Button");
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
         Assert.True(RunUntil(() => Singleton<Game>.Instance.isConnected && Singleton<Game>.Instance.hasLogined));
+        Assert.False(answered);
+    }
+
+    [Fact] // START-5: while playing the heartbeat reaches the server once a minute; in the background it stops
+    public void HeartbeatReachesTheServerUntilTheBackground()
+    {
+        BootToTheCity();
+        PlayerState p = game.Players.Single();
+        DateTime login = p.LastHeartbeat;
+        var timer = (System.Timers.Timer)typeof(Network).GetField("heartbeatTimer", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        Assert.Equal(60000, timer.Interval);
+        timer.Interval = 50; // a minute passes in 50 ms
+        Assert.True(RunUntil(() => p.LastHeartbeat > login));
+        Engine.Command("background");
+        Engine.RunFrames(1);
+        Assert.False(timer.Enabled);
+    }
+
+    [Fact] // START-12: with the server's clock three hours ahead, the castle's upgrade counts down its two minutes by the server's clock
+    public void CountdownFollowsTheServersClock()
+    {
+        game.ClockOffset = TimeSpan.FromHours(3);
+        DevicePlayer();
+        ToTheCity();
+        Construction.BuildingUpgrade.RequestUpgrade(1);
+        Construction.ProgressPanel bar = Construction.BuildingManager.Instance.GetCastle().behavior.progressPanel;
+        Assert.True(RunUntil(() => bar.time.text != ""));
+        Assert.Equal("2m", bar.time.text);
+        Assert.Equal("1d 2h", StringFormatUtil.TimeToString(1, 2, 3, 4));
+    }
+
+    [Fact] // START-14, START-15, START-16: the tables the start loaded answer the game's lookups: an army's object id, its
+    // stats through its army and fight rows and its name; a building as a unit (1000 + its type); a level's attack cost
+    public void LookupsAnswerFromTheLoadedTables()
+    {
+        BootToTheCity();
+        int soldier = ObjectUtil.GetObjectId(editor_object_type.ARMY, ArmyUtil.GetArmyID(CArmyType.Roubo, 2));
+        Assert.Equal(100000102, soldier);
+        Assert.Equal(CArmyType.Roubo, ZentafenUnitTemUtil.GetArmyType(soldier));
+        Assert.Equal(new[] { 22, 32, 150 }, new[] { ZentafenUnitTemUtil.GetAttackMinVal(soldier), ZentafenUnitTemUtil.GetAttackMaxVal(soldier), ZentafenUnitTemUtil.GetArmyUnitHP(soldier) });
+        Assert.Equal("Swordsmen", ZentafenUnitTemUtil.GetArmyUnitName(soldier));
+        Assert.Equal((CArmyType)1001, ZentafenUnitTemUtil.GetArmyType(ObjectUtil.GetObjectId(editor_object_type.BUILDING, 102)));
+        Assert.Equal(40, Level_Exp.GetAttackCost(2));
     }
 
     [Fact] // START-3: Escape asks to quit; yes ends the game

@@ -305,12 +305,20 @@ public class WorldTests : GameHarness
         Assert.Equal(balloon.radius, Camera.main.transform.position.magnitude, 2);
     }
 
-    [Fact] // WORLD-17: the city button takes the player home, and shows the build hint while a worker is free
+    [Fact] // WORLD-17, START-11: the city button takes the player home, and shows the build hint while a worker is free;
+    // while the world's data is still coming (a pending request) a tap does nothing
     public void CityButtonGoesHome()
     {
         EnterWorld();
-        Assert.True(UnityEngine.Object.FindObjectOfType<WorldToMajor>().buildNotity.activeSelf);
-        Click(UnityEngine.Object.FindObjectOfType<WorldToMajor>().gameObject);
+        WorldToMajor button = UnityEngine.Object.FindObjectOfType<WorldToMajor>();
+        Assert.True(button.buildNotity.activeSelf);
+        DataManager.Instance().GetWorldData();
+        Assert.True(NetWaitQueue.shareNetWaitQueue.HasRef());
+        Engine.Command("click " + PathOf(button.gameObject)); // taps come before the frame's replies
+        Assert.True(RunUntil(() => !NetWaitQueue.shareNetWaitQueue.HasRef()));
+        Engine.RunFrames(30);
+        Assert.Equal(WorldSceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
+        Click(button.gameObject);
         Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName)));
         Assert.Null(WorldPlanetUtil.Instance());
     }

@@ -78,6 +78,9 @@ namespace UnityEngine
     {
         Vector3[] m_Positions = new Vector3[0];
 
+        // A line added by script starts with the engine's default line material, as Unity gives it.
+        public LineRenderer() { sharedMaterial = new Material((Shader)null) { name = "Default-Line" }; }
+
         public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
