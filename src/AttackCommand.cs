@@ -228,8 +228,7 @@ public class AttackCommand : BuffCommand
     }
 
     /// <summary>
-    /// Keys here must match Deserialize. "lr" is written for the cooldowns, but Deserialize reads
-    /// "ls", so the cooldowns come back as the default four zeros.
+    /// Keys here must match Deserialize.
     /// </summary>
     public override LitJson.JsonData Serialize()
     {

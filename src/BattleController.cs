@@ -278,6 +278,7 @@ public class BattleController
         BattleStatisticalCounter.Unload();
         AIController.Instance().Reset();
         IBtInitializer.Unload();
+        ISetter.Unload();
         _eventSys = new EventManager(true);
         _timeScale = 1f;
         Time.timeScale = 1f;
@@ -431,6 +432,9 @@ public class BattleController
         {
             if (_autoPlay && !AIController.Instance().StartOperation(false, false))
                 StartNextRound(false);
+            else if (!_autoPlay)
+                // The allies have played: the player's menus show again for the player's own turn.
+                EventDispatcher.OnEvent(_eventSys, new ZentafenEventArgs((int)BattleEvents.ID.UIEvt_AutoPlay));
             return;
         }
         StartNextRound(false);

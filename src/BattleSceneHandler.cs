@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class BattleSceneHandler : MonoBehaviour
 {
-    public const string sceneName = "Battle";
+    public const string sceneName = "Battlefield";
 
     static BSHandlerArgs _args;
     static BSHandlerArgs2 _args2;
@@ -76,7 +76,7 @@ public class BattleSceneHandler : MonoBehaviour
     public IEnumerator WaitEventHandler()
     {
         bool loaded = false;
-        WorldBattle.GetInstance().CreateWorld(WorldBattle.WorldType.Normal);
+        WorldBattle.GetInstance().CreateWorld(HoneyComb.BattleSimulator.IsSimulatorActive() ? WorldBattle.WorldType.Simulator : WorldBattle.WorldType.Normal);
         DynBattleResLoader.AssetResAddPool_N(delegate() { loaded = true; });
         while (!loaded)
         {

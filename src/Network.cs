@@ -48,6 +48,11 @@ public class Network : MonoBehaviour // 네트워크 쓰래드와 클라이언�
     {
         exceptionCallback = ecb;
         connectCallback = _connectCallback;
+        // A result still queued belongs to an earlier, released connection, not to this one.
+        lock (callbackList)
+        {
+            callbackList.Clear();
+        }
         network = new SecureNetwork();
         // The host is trimmed so stray spaces do not break name resolution; the same ecb is given
         // to the connection and kept for main-thread delivery.

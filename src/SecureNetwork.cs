@@ -76,6 +76,9 @@ public class SecureNetwork : INetwork
 	/// </summary>
 	private void callback(Exception e)
 	{
+		// A connection released before its connect finished reports nothing.
+		if (Network.network != this)
+			return;
 		if (e == null)
 		{
 			var proto = new Thrift.Protocol.TBinaryProtocol (transport);

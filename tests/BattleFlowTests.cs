@@ -18,6 +18,196 @@ public class BattleFlowTests : GameHarness
         ToTheCity();
     }
 
+    // ---- a normal battle as the player plays it: world, scouting, deployment, start, taps on the hexes, the result ----
+
+    private static System.Collections.Generic.List<ArmyUnit> Units(CampData camp) => camp.Get_DictArmyUnits().Values.Where(u => !u.IsDestroied()).ToList();
+    private static FightAttribute Fight(ArmyUnit u) => u.GetAttribute<FightAttribute>();
+    private static int Cell(ArmyUnit u) => u.GetAttribute<ComAttribute>().curPosIdx;
+
+    // A tap where the battle camera shows a point of the map (what `where` prints for an object).
+    private static void Touch(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        Engine.Command("touch " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+        Engine.RunFrames(3);
+    }
+
+    private static PlaneHexMap.HexNode Node(int index) => PlaneHexMap.World.GetInstance().hexes.Values.First(n => n.Index() == index);
+
+    private static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
+
+    // A camp full of troops (sword men), as the barracks show it after a login.
+    private void FullCamp()
+    {
+        attack_camp camp = game.City().Camps[11];
+        camp.Status = camp_status.FULL;
+        camp.Army_id = 101;
+        RecruitSystem.BarrackManager.Instance.Clear();
+        RecruitSystem.BarrackManager.Instance.Init();
+        Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11) != null && RecruitSystem.BarrackManager.Instance.Get(11).Full()));
+    }
+
+    // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
+    // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
+    private void StartBattle()
+    {
+        FullCamp();
+        Engine.Command("click CityUI/ToWorld");
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
+        Engine.RunFrames(2);
+        Engine.Command("click WorldBuildBoss(Clone)/OpPanel/Button");
+        Engine.RunFrames(2);
+        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
+        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<EmBattle>() != null, 30));
+        Engine.RunFrames(10);
+        EmBattle deploy = UnityEngine.Object.FindObjectOfType<EmBattle>();
+        foreach (HoneyComb.Vector3i landing in PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.Take(deploy.armys.Count))
+            Touch(landing.HexToWorld().XZToWorld());
+        Assert.All(deploy.armys, a => Assert.Equal(EmBattleArmy.ArmyStatus.Fight, a.Status));
+
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive, 30));
+        BattleController.Instance().eventSys.RegisterEvent((int)Game_Event.EVENT_ROUND_READY, GetHashCode(), a => roundReady = (int)a.argumets["roundIndex"]);
+        Assert.True(RunUntil(() => roundReady == 1 && Idle(), 30));
+    }
+
+    private int roundReady;
+
+    [Fact] // BAT-1..BAT-5, BAT-7, BAT-9, BAT-15, BAT-16, BAT-18, BAT-19, BAT-22, BAT-33, BAT-34, BAT-61..BAT-63: an island attack
+    // from the world to its result: taps select, move and attack, the enemy plays its half, retreat loses, finish_battle
+    // reports it and the result screen's tap returns to the world
+    public void IslandBattleIsPlayedByTapsToItsResultAndBackToTheWorld()
+    {
+        PlayerState me = game.Players.Single();
+        int gold = me.Gold;
+        StartBattle();
+        Assert.Equal(gold - game.AttackCost(me), me.Gold);
+        Assert.Equal(3, Units(HubDataCenter.Instance().DefCamp).Count);
+        // Once the allies have played, the player's turn shows its menu.
+        Assert.NotNull(GameObject.Find("BottomRightMenu/NextRound"));
+        ArmyUnit mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+
+        // Select the troop, then tap a free hex beside it: it walks there and spends action.
+        Touch(mine.behavior.transform.position);
+        Assert.Equal(mine.GetAttribute<ComAttribute>().clientID, HubDataUtil.Get_CurArmyUnitID());
+        PlaneHexMap.HexNode free = PlaneHexMap.World.GetInstance().hexes.Values.First(n => HoneyComb.HexDistances.Distance(n.position,
+            Node(Cell(mine)).position) == 1 && !PlaneHexMap.WorldArmyUtil.HasArmy(n) && Camera.main.WorldToScreenPoint(n.terrainObject.position).y > 0);
+        float action = Fight(mine).curActionVal;
+        Touch(free.terrainObject.position);
+        Assert.True(RunUntil(() => Cell(mine) == free.Index() && Idle()));
+        Assert.True(Fight(mine).curActionVal < action);
+
+        // Rounds go by (next round, asked to confirm while troops may still act; the enemy's half) until a troop of
+        // the player's reaches an enemy: a tap on the troop, then on the enemy, strikes it.
+        bool struck = false;
+        for (int round = 1; !struck && round < 6 && BattleController.Instance().isActive; round++)
+        {
+            foreach (ArmyUnit m in Units(HubDataCenter.Instance().AtkCamp).Where(u => !Fight(u).isSuccorUnit))
+                foreach (ArmyUnit foe in Units(HubDataCenter.Instance().DefCamp))
+                {
+                    if (struck || Fight(m).curActionVal <= 0)
+                        continue;
+                    int life = foe.GetAttribute<ComAttribute>().lifeValue;
+                    float before = Fight(m).curActionVal;
+                    Touch(m.behavior.transform.position);
+                    Touch(foe.behavior.transform.position);
+                    // A made attack spends the troop's action at once; its blow lands when it is played.
+                    struck = Fight(m).curActionVal < before;
+                    if (struck)
+                        Assert.True(RunUntil(() => Idle() && foe.GetAttribute<ComAttribute>().lifeValue < life));
+                }
+            if (struck)
+                break;
+            Engine.Command("click BottomRightMenu/NextRound");
+            Engine.RunFrames(2);
+            if (GameObject.Find("ConfirmDialog(Clone)/Content/Ok") != null)
+                Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+            Assert.True(RunUntil(() => BattleController.Instance().isEnemyOperation || !BattleController.Instance().isActive));
+            Assert.True(RunUntil(() => (roundReady == round + 1 && Idle()) || !BattleController.Instance().isActive, 60));
+        }
+        Assert.True(struck, "no troop reached an enemy");
+        Assert.True(BattleReport.Instance().GetRoundCount() >= 1);
+
+        // Retreat: the troops march back off the map, the battle is lost and reported, and the result screen shows.
+        Engine.Command("click TopRightMenu/Retreat");
+        Engine.RunFrames(2);
+        Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => BattleResultShow.bServerFinishback && UnityEngine.Object.FindObjectOfType<BattleResultShow>() != null, 60));
+        battle_result sent = game.Battles().Results.Single();
+        Assert.Equal(0, sent.Is_attacker_won);
+        Assert.Equal(PlaneHexMap.WorldBattle.GetInstance().battleData.battleID, sent.Battle_id);
+        Assert.Equal(ResultCode.Lositive, BattleReport.Instance().Result().resultCode);
+        BattleResultShow result = UnityEngine.Object.FindObjectOfType<BattleResultShow>();
+        Engine.Command("click " + result.name + "/Mask");
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
+    }
+
+    [Fact] // BAT-15, BAT-19, BAT-30: a tap on a hex taken or out of reach moves nothing; step back (confirmed) undoes a move,
+    // its action and cell, up to battle_conf's three steps a battle
+    public void MovesAreCheckedAndUndoneByStepBackUpToTheLimit()
+    {
+        StartBattle();
+        ArmyUnit mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+        int home = Cell(mine);
+        float action = Fight(mine).curActionVal;
+        var hexes = PlaneHexMap.World.GetInstance().hexes.Values.Where(n => Camera.main.WorldToScreenPoint(n.terrainObject.position).y > 0).ToList();
+        Func<int, PlaneHexMap.HexNode> free = d => hexes.First(n => HoneyComb.HexDistances.Distance(n.position, Node(home).position) == d
+            && !PlaneHexMap.WorldArmyUtil.HasArmy(n) && !PlaneHexMap.WorldBuildingUtil.HasBuilding(n));
+
+        foreach (PlaneHexMap.HexNode refused in new[] { free((int)action + 3), Node(Cell(Units(HubDataCenter.Instance().AtkCamp).Single(u => u != mine))) })
+        {
+            Touch(mine.behavior.transform.position);
+            Touch(refused.terrainObject.position);
+            Assert.True(RunUntil(Idle));
+            Assert.Equal(home, Cell(mine));
+        }
+        Assert.Equal(action, Fight(mine).curActionVal);
+
+        for (int step = 1; step <= BattleConf.backTrackStepLimit + 1; step++)
+        {
+            Touch(mine.behavior.transform.position);
+            Touch(free(1).terrainObject.position);
+            Assert.True(RunUntil(() => Cell(mine) != home && Idle()));
+            Engine.Command("click BottomLeftMenu/StepBack");
+            Engine.RunFrames(2);
+            bool asked = GameObject.Find("ConfirmDialog(Clone)/Content/Ok") != null;
+            Assert.Equal(step <= BattleConf.backTrackStepLimit, asked);
+            if (!asked)
+                break;
+            Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+            Assert.True(RunUntil(() => Cell(mine) == home && Idle()));
+            Assert.Equal(action, Fight(mine).curActionVal);
+            Assert.Equal(step, BattleController.Instance().backTracker.backTrackStepCounter);
+        }
+        Assert.NotEqual(home, Cell(mine));
+    }
+
+    [Fact] // BAT-18, BAT-22, BAT-34: an enemy out of reach is not attacked (no action spent, nothing queued); a retreat sends
+    // each troop back to the hex it landed on, the game playing them off (auto play) at double speed
+    public void AttackOutOfReachIsRefusedAndRetreatSendsTheTroopsHome()
+    {
+        StartBattle();
+        ArmyUnit mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+        float action = Fight(mine).curActionVal;
+        ArmyUnit foe = Units(HubDataCenter.Instance().DefCamp).OrderBy(u => HoneyComb.HexDistances.Distance(Node(Cell(u)).position, Node(Cell(mine)).position)).First();
+        Assert.True(HoneyComb.HexDistances.Distance(Node(Cell(foe)).position, Node(Cell(mine)).position) > action + Fight(mine).maxAttackRan);
+        Touch(mine.behavior.transform.position);
+        Touch(foe.behavior.transform.position);
+        Assert.False(XCommandBuilder.Instance().MakeAttack(mine.GetAttribute<ComAttribute>().clientID, foe.GetAttribute<ComAttribute>().clientID));
+        Assert.Equal(action, Fight(mine).curActionVal);
+        Assert.True(Idle());
+        Assert.Empty(BattleController.Instance().commandScheduler.GetListCommands());
+
+        var troops = Units(HubDataCenter.Instance().AtkCamp);
+        Engine.Command("click TopRightMenu/Retreat");
+        Engine.RunFrames(2);
+        Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+        Engine.RunFrames(2);
+        Assert.True(AIController.Instance().isRetreating);
+        Assert.True(RunUntil(() => Time.timeScale == 2f && BattleController.Instance().autoPlay));
+        Assert.All(troops, u => Assert.Equal(u.GetAttribute<ComAttribute>().originalPosIdx, Fight(u).retreatTargetIdx));
+    }
+
     [Fact] // BAT-14: one listener per instance, the higher priority first, removal by instance
     public void EventBusOrdersListenersAndRemovesThemByInstance()
     {

@@ -272,11 +272,35 @@ public partial class CityTests : GameHarness
         Assert.True(RunUntil(() => BuildingManager.Instance.Contain(13) && Me.Wood == 900));
         Later(31);
         Assert.True(RunUntil(() => GarrisonManager.Instance.Contain(13)));
+        // It starts with the scouts of its level 1; the swordsmen come at level 2, after a level 2 castle.
+        BuildingUpgrade.RequestUpgrade(1);
+        Assert.True(RunUntil(() => Me.Wood == 700));
+        Later(121);
+        Assert.True(RunUntil(() => BuildingManager.Instance.GetCastle().level == 2 && game.City().Buildings[1].Id == 102));
+        BuildingUpgrade.RequestUpgrade(13);
+        Assert.True(RunUntil(() => Me.Wood == 500));
+        Later(61);
+        Assert.True(RunUntil(() => !BuildingManager.Instance.Get(13).IsOperating() && game.City().Buildings[13].Id == 2902));
+        // The castle task's award list came up; it is put away first.
+        var todo = UnityEngine.Object.FindObjectOfType<TodoSystem.TodoWindow>();
+        Assert.True(RunUntil(() => todo.award_show));
+        Click("AwardWindow/Mask");
+        Assert.True(RunUntil(() => !todo.award_window.activeSelf));
         Tap(13);
         Click("MenuPanel(Clone)/Btn3");
         Click("GarrisonWindow(Clone)/Content/Container/army_1");
         Assert.True(RunUntil(() => game.City().Garrisons[13] == 101));
         Assert.Equal(101, GarrisonManager.Instance.Get(13).army_id);
+    }
+
+    [Fact] // START-16: the barrack's upgrade window opens from its menu and shows the archers its next level unlocks
+    public void BarrackUpgradeWindowListsTheTypeTheNextLevelUnlocks()
+    {
+        Tap(11);
+        Click("MenuPanel(Clone)/Btn2");
+        Assert.Equal(1, GameObject.Find("BuildingUpgradeWindow(Clone)/Content/Unlock/Table").transform.childCount);
+        Click("BuildingUpgradeWindow(Clone)/Content/Unlock/Table/Item(Clone)");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("ResearchDes/Gongjianshou"), UnityEngine.Object.FindObjectOfType<EditorTooltip>().tipText.text);
     }
 
     [Fact] // CITY-32: the name button opens the name window; the server takes the new name
@@ -489,7 +513,7 @@ public partial class CityTests : GameHarness
     public void CityStandsOnTheBattlefieldTemplate()
     {
         TemplateTerrain map = TemplateTerrain.PvPTemplate();
-        Assert.Equal(new Vector3(50, 0, 0), map.camera_euler);
+        Assert.Equal(new Vector3(22, 147, 0), map.camera_euler);
         Assert.Equal(map.grids.Count, ConstructionBaseTerrainHub.Instance().base_terrain.Count);
         ConstructionBaseTerrainHub.Instance().InstantiateBaseTerrain(map.grids); // rebuilt: the old tiles go
         Frames(1);

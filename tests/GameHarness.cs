@@ -41,7 +41,7 @@ public abstract class GameHarness : IDisposable
 
     // The statics a run leaves behind that a new process would not have: the city's tick, camps and event listeners, the
     // tutorial's switches, the shared dialog's level, the simulator's kind, the battle scene's pending arguments, the result
-    // screen's server answer, the chat's cache and the map template.
+    // screen's server answer, a world entry left under way, the chat's cache, the map template and the globe.
     protected static void Afresh()
     {
         const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
@@ -52,6 +52,7 @@ public abstract class GameHarness : IDisposable
         foreach (Type t in new[] { typeof(MajorCityTick), typeof(RecruitSystem.RecruitManager), typeof(RecruitSystem.BarrackManager), typeof(ScienceSys) })
             t.GetField("instance", Static).SetValue(null, null);
         typeof(TemplateTerrain).GetField("pvp_template", Static).SetValue(null, null);
+        typeof(WorldPlanet).GetField("mPlanet", Static).SetValue(null, null);
         GarrisonManager.Instance.Clear();
         Guide.GuideManager.Open();
         Guide.GuideManager.Play();
@@ -61,6 +62,7 @@ public abstract class GameHarness : IDisposable
         BattleController.Instance().Exit(); // a battle a test left running ends as its scene's quit ends it
         BattleSceneHandler.SetArgs(null);
         BattleResultShow.bServerFinishback = false;
+        WorldSceneHandler.isRuninng = false;
         BBChat.lastMsgId = -1;
         BBChat.msgChatQueue.Clear();
         BBChat.mSavePath = string.Empty;

@@ -141,7 +141,6 @@ public class GuideTests : GameHarness
     {
         Login(200500, 200509);
         Assert.Equal(200600u, Manager.Cur.ID);
-        UiObject("ToWorld").AddComponent<UIWidget>();
         Enter(MajorCitySceneHandler.sceneName);
 
         Assert.True(RunUntil(() => Manager.Cur.ID == GuideManager.GoSceneTaskID && Manager.GetCurGuide().IsRunning()));
@@ -196,5 +195,138 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => player.GuideSubStep == 201402));
         Assert.Equal("Aldric", player.Name);
         Assert.Equal(201403u, Manager.GetCurGuide().ID);
+    }
+
+    // The step's tap once it points at its object (a dialog's tap once its line shows).
+    private static void Tap(uint step, string name = null)
+    {
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == step && GameObject.Find(name ?? Manager.GetCurGuide().Name) != null), "step " + step);
+        Engine.RunFrames(30);
+        Click(name ?? Manager.GetCurGuide().Name);
+    }
+
+    // The scene-switch step's tap on the city's world button, and the world's loading.
+    private static void ToWorld()
+    {
+        Tap(9801);
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 60), "the world was not reached");
+    }
+
+    [Fact] // GUIDE-8, GUIDE-7: the city's arrow leads to the world, where the home-under-attack and scouting steps end on
+           // their own and the island's arrow opens the first tutorial battle; there each hex step points at its hex and
+           // takes the tap, the captain's report holds the battle until read, and the steps of round 2 follow; each step
+           // is uploaded
+    public void WorldStepsLeadIntoTheTutorialBattleAndItsSteps()
+    {
+        player = DevicePlayer(200500, 200509);
+        ToTheCity();
+        ToWorld();
+        Assert.True(RunUntil(() => player.GuideSubStep == 200601));
+        Tap(200701);
+        Assert.True(RunUntil(() => player.GuideSubStep == 200702));
+        Tap(200703);
+        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 60));
+        Assert.Equal(2001, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
+
+        Tap(200758);
+        Tap(200704);
+        Assert.True(RunUntil(() => GameObject.Find("GuideHex") != null));
+        Vector3 arrow = GameObject.Find("GuideHex").transform.position;
+        Assert.Equal(WorldUtil.GetHexNode(40).GetWorldPos(), new Vector2(arrow.x, arrow.z));
+        Tap(200706);
+        Tap(200708);
+        Tap(200709, "CutsceneMask");
+        Assert.True(BattleController.Instance().isPaused);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_07_005"), Line());
+        Tap(200709, "CutsceneMask");
+        Assert.False(BattleController.Instance().isPaused);
+        Tap(200710);
+        Tap(200711);
+
+        // The next round's dialog waits for round 2; the last hex step locks the battle's buttons while it points.
+        Engine.Command("click BottomRightMenu/NextRound");
+        Tap(200712);
+        Assert.Equal(2, BattleController.Instance().RoundIndex);
+        Tap(200714);
+        Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 200715 && GameObject.Find("GuideHex") != null));
+        UICamera ui = NGUITools.GetUIRoot().GetComponentInChildren<UICamera>();
+        Assert.Equal(LayerMask.GetMask("GUI"), (int)ui.eventReceiverMask);
+        Tap(200715);
+        Assert.Equal(LayerMask.GetMask("UI"), (int)ui.eventReceiverMask);
+        Assert.True(RunUntil(() => player.GuideSubStep == 200715));
+        Assert.Equal(200700, player.GuideMainStep);
+    }
+
+    [Fact] // GUIDE-6: the fog's story step plays its video in the city; the video's end finishes and uploads the step
+    public void StoryVideoStepEndsWithTheVideo()
+    {
+        player = DevicePlayer(201200, 201201);
+        ToTheCity();
+        Assert.True(RunUntil(() => GameObject.Find("MoviePlane") != null));
+        Assert.Equal("epitasis13.ogg", GameObject.Find("MoviePlane").GetComponent<MMT.MobileMovieTexture>().Path);
+        Assert.True(Epitasis13GuideHandler.isPlaying);
+        Assert.True(RunUntil(() => player.GuideSubStep == 201301));
+        Assert.False(Epitasis13GuideHandler.isPlaying);
+        Assert.True(RunUntil(() => Manager.Cur.ID == 201400));
+    }
+
+    [Fact] // GUIDE-8, GUIDE-7: the next world step brings the tutorial's enemy island out, points at it, and the guided tap
+           // opens the island's popup (SLIPS: the tap was sent as a message nothing receives); then its attack's landing
+           // step
+    public void IslandStepComesOutAndItsTapOpensTheIsland()
+    {
+        player = DevicePlayer(200700, 200799);
+        ToTheCity();
+        ToWorld();
+        Tap(200801);
+        Assert.True(RunUntil(() => player.GuideSubStep == 200802));
+        Tap(200803);
+        Tap(200804);
+        Assert.True(RunUntil(() => player.GuideSubStep == 200804));
+        Assert.NotNull(WorldPlanetUtil.OperDlg);
+
+        // GUIDE-7: the attack's landing step points at a landing hex and ends on its tap (one per troop).
+        Tap(200806, "CutsceneMask");
+        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
+        Tap(200807);
+        Assert.True(RunUntil(() => player.GuideSubStep == 200807));
+    }
+
+    [Fact] // GUIDE-8: the home-under-attack step turns to the home island and opens the tutorial's defence battle (2005)
+    public void HomeAttackStepOpensTheDefenceBattle()
+    {
+        player = DevicePlayer(201600, 201604);
+        ToTheCity();
+        ToWorld();
+        Tap(201701);
+        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 60));
+        Assert.Equal(2005, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
+        Assert.Equal(201702, player.GuideSubStep);
+    }
+
+    [Fact] // SLIPS: two full archer camps end the recruit speed-up step once (one upload), not once per camp
+    public void RecruitSpeedupStepEndsOnceForTwoFullCamps()
+    {
+        Login(200400, 200401);
+        Enter(MajorCitySceneHandler.sceneName);
+        Assert.True(RunUntil(() => GuideArrowFollow2D.Instance != null));
+        for (int i = 0; i < 2; i++)
+            RecruitSystem.BarrackManager.Instance.Get().Add(new RecruitSystem.Barrack { cur_army_type = army_type.GONGJIANSHOU, status = camp_status.FULL });
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter console = Console.Out;
+        Console.SetOut(log);
+        Func<int> uploads = () => log.ToString().Split("newbie_step setp-200504").Length - 1;
+        try
+        {
+            new RecruitSpeedupGuide(200504).OnUpdate();
+            Assert.True(RunUntil(() => uploads() > 0));
+            RunUntil(() => false, 0.5);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            RecruitSystem.BarrackManager.Instance.Clear();
+        }
+        Assert.Equal(1, uploads());
     }
 }

@@ -511,6 +511,35 @@ public class UtilTests : GameHarness
         Assert.Equal(BattleEditorSceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
     }
 
+    [Fact] // EDIT-2: the simulator fights the saved setup on the template map to its result; the result's replay leads back to the editor
+    public void SimulatorFightsToItsResultAndBackToTheEditor()
+    {
+        BootWithEditor();
+        Engine.Command("editor");
+        Assert.True(RunUntil(() => Loaded(BattleEditorSceneHandler.sceneName)), "the battle editor was not reached");
+        SimulatorInitializer setup = BattleSimulator.Instance().Initialzier(); // the inspector: one cavalry on a birth place, saved
+        BattleSimulator.simulatorType = SimulatorType.Simulator_PVE;
+        setup.battleSimData.lstArmys = new[] { new SimulatorArmyData(CArmyType.Qibing, 1, 1) };
+        setup.battleSimData.dictBirthPlaceOfArmys[0] = new Vector2i(0, -3);
+        Directory.CreateDirectory(Path.Combine(data, "data"));
+        setup.SaveData(Path.Combine(data, "data/temp_sim.json"));
+        Engine.Command("simulate 1");
+        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 30), "the simulated battle did not start");
+        Assert.Equal(PlaneHexMap.WorldBattle.WorldType.Simulator, PlaneHexMap.WorldBattle.GetInstance().battleType);
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex > 0), "the first round did not begin");
+        Engine.Command("click TopRightMenu/Auto");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<ReportBattleResult>() != null, 120), "the battle did not end");
+        Assert.Equal(0, HubDataUtil.Get_DictArmyUnits(true).Count * HubDataUtil.Get_DictArmyUnits(false).Count); // one side is gone
+        Assert.Equal(SimulatorType.Simulator_Unknown, BattleSimulator.simulatorType);
+        Assert.True(RunUntil(() => // the first full anger's cutscene, when it came, is tapped through
+        {
+            if (Guide.GuideManager.HookName == "CutsceneMask" && Engine.PendingCommands == 0) Engine.Command("click CutsceneMask");
+            return Guide.GuideManager.HookName.Length == 0;
+        }), "the cutscene did not end");
+        Engine.Command("click ReportBattleResult(Clone)/Replay");
+        Assert.True(RunUntil(() => Loaded(BattleEditorSceneHandler.sceneName)), "the editor was not back");
+    }
+
     private static LitJson.JsonData Json(string file)
     {
         return LitJson.JsonMapper.ToObject(File.ReadAllText(file));

@@ -208,6 +208,8 @@ public class WorldTests : GameHarness
         Assert.True(scouted.normalAttack);
         Assert.Equal(gold - cost, player.Gold);
         Assert.Equal(614, game.World().Battles[scouted.battleID]);
+        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && IBtInitializer.IsNormal() && ISetter.Setter() != null, 30));
+        Assert.IsType<NormalSetter>(ISetter.Setter()); // the attack's fog follows its units; the scouting's setter went with the scouting
     }
 
     [Fact] // the server refuses an attack on an island whose occupant has changed, and pays a shortfall in diamonds

@@ -13,6 +13,8 @@ public static class Scenes
 
     public static void Build(string scene)
     {
+        if (sceneUI != null)
+            UnityEngine.Object.DestroyImmediate(sceneUI);
         switch (scene)
         {
             case First:
@@ -78,7 +80,8 @@ public static class Scenes
     // the daily award boat and the city's UI). ----
     private static void BuildCity()
     {
-        UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/NewMajorCity"));
+        GameObject city = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/NewMajorCity"));
+        UnderUIRoot(city.transform.Find("CityUI").gameObject);
         // `where <path>`: the screen point (pixels) where the main camera shows an object, for `touch` / `down`.
         UnityEngine.StandIn.Engine.RegisterCommand("where", args =>
         {
@@ -100,6 +103,16 @@ public static class Scenes
     private static void BuildBattleEditor()
     {
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/BattleEditor"));
+    }
+
+    // The scene's own UI sits under the kept UI root, as under the UI root of Unity's scene (where the tutorial's finder
+    // looks for a step's button), and goes with its scene: it is removed when the next scene is built.
+    private static GameObject sceneUI;
+
+    private static void UnderUIRoot(GameObject ui)
+    {
+        ui.transform.SetParent(NGUITools.GetUIRoot().transform, false);
+        sceneUI = ui;
     }
 
     /// <summary>A UI root (with its panel, as NGUI makes one) with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer).</summary>

@@ -79,33 +79,9 @@ public partial class UICamera : MonoBehaviour
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
 		if (go == null || !go.activeInHierarchy) return;
-		FindGameHooks();
-		if (mHookGUI != null && (bool)mHookGUI.GetValue(null)) mHandleNotify(go, funcName);
-		if (mHookMessage != null && mHookMessage(go, funcName, obj)) return;
+		if (Game.hookGUI) Game.HandleNGUINofity(go, funcName);
+		if (Guide.GuideManager.HookMessage(go, funcName, obj)) return;
 		go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
-	}
-
-	// Those are game classes that a build of the network code alone leaves out, so they are bound by name.
-	static bool mHooksFound;
-	static System.Reflection.FieldInfo mHookGUI;
-	static System.Action<GameObject, string> mHandleNotify;
-	static System.Func<GameObject, string, object, bool> mHookMessage;
-
-	static void FindGameHooks()
-	{
-		if (mHooksFound) return;
-		mHooksFound = true;
-		System.Type game = typeof(UICamera).Assembly.GetType("Game");
-		System.Type guide = typeof(UICamera).Assembly.GetType("Guide.GuideManager");
-		if (game != null)
-		{
-			mHookGUI = game.GetField("hookGUI");
-			mHandleNotify = (System.Action<GameObject, string>)System.Delegate.CreateDelegate(
-				typeof(System.Action<GameObject, string>), game.GetMethod("HandleNGUINofity"));
-		}
-		if (guide != null)
-			mHookMessage = (System.Func<GameObject, string, object, bool>)System.Delegate.CreateDelegate(
-				typeof(System.Func<GameObject, string, object, bool>), guide.GetMethod("HookMessage"));
 	}
 
 	// The UICamera of the camera that draws the layer.

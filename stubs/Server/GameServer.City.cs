@@ -101,7 +101,7 @@ public partial class GameServer
             c.Blocks[i + 1] = blocks[i].Int("block_type");
             AddObject(c, i + 1 + zentafenConstants.resource_block_instanceid_base, blocks[i].Int("o_id"), free[i].Item1, free[i].Item2);
         }
-        foreach (JsonElement r in Tables.Rows("research").Where(r => r.Int("object_type") == 1))
+        foreach (JsonElement r in Tables.Rows("research").Where(r => r.Int("object_type") is 1 or 4))
             c.Research[r.Int("research_type")] = new research_data { Research_type = r.Int("research_type"), Level = 1, Finish_time = Date(NoTime) };
         return c;
     }

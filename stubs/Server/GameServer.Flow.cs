@@ -2,7 +2,8 @@
 // here: a win takes the island's loot (up to the storage capacity) and empties the island; the attacker's fallen
 // units go to the city part (ForcesLost). Reports are kept as the client uploads them, the statistics as sent.
 // A day after the account began, raiders attack the city once ("castle attacked"): until then get_mock_battle
-// plans it, afterwards it hands over the battle for the client to compute in the background and report.
+// plans it, afterwards it hands over the battle for the client to compute in the background and report; the
+// settled attack goes into the player's military log with its report.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +53,8 @@ public partial class GameServer
         {
             Battles().MockSettled = true;
             Battles().Results.Add(battle_result);
+            player raider = MockRaider(p);
+            RecordDefence(p.Id, battle_result.Battle_id, raider.Name, raider.Level, raider.Pk, battle_result.Is_attacker_won == 1, new cost());
             return 1;
         }
         if (battle_result == null || !w.Battles.TryGetValue(battle_result.Battle_id, out int island_id) || island_id != battle_result.Island_id)
@@ -103,6 +106,12 @@ public partial class GameServer
     /// <summary>The id of the player's "castle attacked" battle (one per player).</summary>
     public static long MockBattleId(PlayerState p) => 700000000L + p.Id;
 
+    private static player MockRaider(PlayerState p)
+    {
+        int level = Math.Clamp(p.Level, 1, 3);
+        return new player { Player_id = 900000 + p.Id, Name = "Raider" + p.Id % 1000, Level = level, Pk = 5 * level };
+    }
+
     /// <summary>
     /// The raiders' attack on the city: planned while it lies ahead, handed over (with the city as it stands and the
     /// raiders' forces) once it is due and until the client has reported it.
@@ -119,14 +128,14 @@ public partial class GameServer
             result.Plan_list.Add(new mock_battle_plan { Battle_id = MockBattleId(p), Battle_type = mock_battle_type.FIRST_LOGIN, Start_time = Date(due) });
             return result;
         }
-        int level = Math.Clamp(p.Level, 1, 3);
+        int level = MockRaider(p).Level;
         var raiders = new List<force>();
         foreach (int armyType in new[] { 1, 2, 3 })
             raiders.Add(new force { Army_object_id = 100000000 + armyType * 100 + level, Anger_id = armyType * 100 + level, Force_class = force_class.OWN_FORCE });
         result.Data_list.Add(new mock_battle_data
         {
             Battle_id = MockBattleId(p), Battle_type = mock_battle_type.FIRST_LOGIN, Start_time = Date(due),
-            Attacker_info = new player { Player_id = 900000 + p.Id, Name = "Raider" + p.Id % 1000, Level = level, Pk = 5 * level },
+            Attacker_info = MockRaider(p),
             Battle_data = new pvp_battle_data
             {
                 Defender_editor_objects = get_player_editor_objects(),

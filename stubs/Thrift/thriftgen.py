@@ -2,7 +2,7 @@
 # Stand-in for the Thrift compiler (C# generator): reads a Thrift IDL file and writes, one file per type,
 # the C# 4 classes of its enums, constants, structs and exceptions, plus the service pieces (Iface,
 # AsyncClient, Processor, Client, *_args/*_result). Structs and service methods that the hand-kept
-# sources next to the output folder already declare are not written again (enums always are).
+# sources next to the output folder already declare are not written again.
 # Usage: thriftgen.py <file.thrift> <out dir> [--constants <class name>]
 #   e.g. python3 stubs/Thrift/thriftgen.py src/Protocol/rpc.thrift src/Protocol --constants zentafenConstants
 # The hand-kept sources scanned are those under the parent of <out dir>.

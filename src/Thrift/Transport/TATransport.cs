@@ -52,7 +52,15 @@ namespace Thrift.Transport
             {
                 if (this.stream == null)
                 {
-                    this.stream = this.client.GetStream();
+                    try
+                    {
+                        this.stream = this.client.GetStream();
+                    }
+                    catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
+                    {
+                        // closed on this side (Network.Release) before the reader began
+                        break;
+                    }
                 }
 
                 int bodySize = ReadBodySize();
@@ -128,7 +136,7 @@ namespace Thrift.Transport
                     this.queue.push(e);
                     return null;
                 }
-                catch (ObjectDisposedException)
+                catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
                 {
                     // closed on this side (Network.Release): the reader ends quietly
                     return null;
