@@ -208,6 +208,25 @@ public class BattleFlowTests : GameHarness
         Assert.All(troops, u => Assert.Equal(u.GetAttribute<ComAttribute>().originalPosIdx, Fight(u).retreatTargetIdx));
     }
 
+    [Fact] // BAT-28: two troops of the player's side by side (two full camps): the selected one's Swap button, then a
+    // tap on the other, exchanges their cells
+    public void SwapExchangesTwoTroopsSideBySide()
+    {
+        game.City().Camps[12] = new attack_camp { Hole_id = 12, Status = camp_status.FULL, Army_id = 101 };
+        StartBattle();
+        var mine = Units(HubDataCenter.Instance().AtkCamp).Where(u => Fight(u).belongType == BelongType.Mine).ToList();
+        int first = Cell(mine[0]), second = Cell(mine[1]);
+        float action = Fight(mine[0]).curActionVal, action2 = Fight(mine[1]).curActionVal;
+        Assert.Equal(1, HoneyComb.HexDistances.Distance(Node(first).position, Node(second).position));
+        Touch(mine[0].behavior.transform.position);
+        Assert.True(RunUntil(() => GameObject.Find("BottomLeftMenu/Swap") != null));
+        Engine.Command("click BottomLeftMenu/Swap");
+        Engine.RunFrames(2);
+        Touch(mine[1].behavior.transform.position);
+        Assert.True(RunUntil(() => Cell(mine[0]) == second && Cell(mine[1]) == first && Idle()));
+        Assert.True(Fight(mine[0]).curActionVal < action && Fight(mine[1]).curActionVal < action2);
+    }
+
     [Fact] // BAT-14: one listener per instance, the higher priority first, removal by instance
     public void EventBusOrdersListenersAndRemovesThemByInstance()
     {

@@ -115,6 +115,31 @@ public class RulesTests : GameHarness
         Assert.False(new Graph_SearchAStar(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => 1f, 0, 4).Found());
     }
 
+    [Fact] // BAT-55
+    public void AreaSearchFixesEachNodeInTheRingThatFirstReachesIt()
+    {
+        // 0-1 costs 5; 0-2-1 costs 1+1; 1-3 costs 1.
+        var graph = new GraphSparse(false);
+        for (int i = 0; i < 4; i++)
+            graph.AddNode(new GraphNode(i));
+        graph.AddEdge(new GraphEdge(0, 1));
+        graph.AddEdge(new GraphEdge(0, 2));
+        graph.AddEdge(new GraphEdge(2, 1));
+        graph.AddEdge(new GraphEdge(1, 3));
+        Func<GraphEdge, float> price = e => e.From() + e.To() == 1 ? 5f : 1f;
+
+        var area = new Graph_SearchArea(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => price(e), 0, 6);
+        Assert.Equal(new List<int> { 0, 1, 2, 3 }, area.GetSearchAear());
+        Assert.Equal(5f, graph.GetNode(1).cost());
+        Assert.Equal(6f, graph.GetNode(3).cost());
+
+        var tree = new Graph_SearchHexTree(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => price(e), 0, 5);
+        tree.BeginSearch();
+        var reached = new List<int>();
+        tree.GetSearchAear(reached);
+        Assert.Equal(new List<int> { 0, 1, 2 }, reached);
+    }
+
     [Fact] // BAT-54, BAT-56
     public void ReachSearchPricesTerrainAndRounds()
     {
@@ -305,6 +330,42 @@ public class RulesTests : GameHarness
         FightAttribute copy = (FightAttribute)fa.Clone();
         Assert.Equal(fa.limitActionVal, copy.limitActionVal);
         Assert.Equal(fa.curActionVal, copy.curActionVal);
+    }
+
+    [Fact] // BAT-48
+    public void TowersMarkTheirReloadAndTheFallenCastleEndsTheBattle()
+    {
+        world.CreateGraph(Disc(2), Plain);
+        IBtInitializer.SetInitializerType(InitType.Normal);
+        Scene.GetPool();
+        UnityEngine.Object.Instantiate(UnityEngine.Resources.Load<UnityEngine.GameObject>("Scenes/Battle"));
+        Engine.Frame();
+        // The castle and an arrow tower as WorldBattle loads the island's buildings.
+        ArmyUnit castle = HubDataUtil.Create_ArmyUnit(new SUnitData(1, ObjectUtil.GetObjectId(editor_object_type.BUILDING, 101), Idx(0, 0), BelongType.StaticFacility, true));
+        ArmyUnit tower = HubDataUtil.Create_ArmyUnit(new SUnitData(2, ObjectUtil.GetObjectId(editor_object_type.BUILDING, 1101), Idx(1, 0), BelongType.StaticFacility, true));
+        Assert.IsType<CastleBehavior>(castle.behavior);
+        Assert.IsType<ArcherTowerBehavior>(tower.behavior);
+        castle.DoAdapter();
+        tower.DoAdapter();
+        Engine.RunFrames(3);
+
+        tower.behavior.SetVisible(true);
+        tower.behavior.SetRoundsCDforAttack(2);
+        Engine.RunUntil(() => UnityEngine.GameObject.Find("attackerCD") != null, 30);
+        var cd = UnityEngine.GameObject.Find("attackerCD").GetComponentInChildren<TowerAttackCD>();
+        Assert.Equal(tower.behavior.transform, cd.transform.parent.parent);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("Tower/LoadingBullet"), cd.labelText.text);
+        Assert.True(Engine.RunUntil(() => cd.labelTick.text == "..", 60));
+
+        int result = 0;
+        BattleController.Instance().eventSys.RegisterEvent((int)BEvent.BEvent_GameFinished, GetHashCode(), a => result = (int)a.argumets["result"]);
+        BattleReport.Instance().InitStart(1);
+        BattleController.Instance().Start(true);
+        castle.behavior.Destroy(true, 0, true);
+        Assert.False(BattleController.Instance().isActive);
+        Engine.RunUntil(() => result != 0, 600);
+        Assert.Equal(1, result);
+        Assert.True(castle.behavior.transform.position.y < -1f);
     }
 
     [Fact] // BAT-49

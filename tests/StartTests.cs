@@ -68,6 +68,14 @@ public class StartTests : GameHarness
         PlayerState p = game.Players.Single();
         Assert.Equal(new[] { 200300, 200301 }, new[] { p.GuideMainStep, p.GuideSubStep });
         Assert.Equal(200400u, Singleton<Guide.GuideManager>.Instance.Cur.ID);
+
+        // GUIDE-3: past the city's first lines, the step's arrow stands on the barrack it names
+        Assert.True(RunUntil(() =>
+        {
+            if (Line() != null) Click("CutsceneMask");
+            return Singleton<Guide.GuideManager>.Instance.GetCurGuide()?.ID == 200502u && GameObject.Find("guide_tip") != null;
+        }, 60));
+        Assert.Same(Construction.ConstructionManager.Instance.GetPlayerModel(11).transform, GameObject.Find("guide_tip").transform.parent);
     }
 
     private static string Line() => UnityEngine.Object.FindObjectOfType<Guide.CutsceneDialog>()?.dialog_text.text;
