@@ -288,8 +288,12 @@ public class GuideTests : GameHarness
         // GUIDE-7: the attack's landing step points at a landing hex and ends on its tap (one per troop).
         Tap(200806, "CutsceneMask");
         Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
-        Tap(200807);
+        for (int i = 0; i < 3; i++)   // DEPLOY: each tap lands one of the level's three troops on its hex
+            Tap(200807);
         Assert.True(RunUntil(() => player.GuideSubStep == 200807));
+        Assert.Equal(3, HubDataUtil.Get_DictArmyUnits(false).Count);
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
     }
 
     [Fact] // GUIDE-8: the home-under-attack step turns to the home island and opens the tutorial's defence battle (2005)
