@@ -9,70 +9,8 @@ using Xunit;
 // FLOW jobs (BAT-1..BAT-39, BAT-61..BAT-63 and the owners RPL/AI/HUD rest on): battles as the game runs them, from a
 // logged-in game in the city against the stand-in server in this process.
 [Collection("Engine")]
-public class BattleFlowTests : GameHarness
+public class BattleFlowTests : BattleHarness
 {
-    public BattleFlowTests()
-    {
-        Guide.GuideManager.Close();
-        DevicePlayer().GuideMainStep = (int)GuideStep.GUIDE_STEP_EPITAXIS_BASE;
-        ToTheCity();
-    }
-
-    // ---- a normal battle as the player plays it: world, scouting, deployment, start, taps on the hexes, the result ----
-
-    private static System.Collections.Generic.List<ArmyUnit> Units(CampData camp) => camp.Get_DictArmyUnits().Values.Where(u => !u.IsDestroied()).ToList();
-    private static FightAttribute Fight(ArmyUnit u) => u.GetAttribute<FightAttribute>();
-    private static int Cell(ArmyUnit u) => u.GetAttribute<ComAttribute>().curPosIdx;
-
-    // A tap where the battle camera shows a point of the map (what `where` prints for an object).
-    private static void Touch(Vector3 world)
-    {
-        Vector3 p = Camera.main.WorldToScreenPoint(world);
-        Engine.Command("touch " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
-        Engine.RunFrames(3);
-    }
-
-    private static PlaneHexMap.HexNode Node(int index) => PlaneHexMap.World.GetInstance().hexes.Values.First(n => n.Index() == index);
-
-    private static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
-
-    // A camp full of troops (sword men), as the barracks show it after a login.
-    private void FullCamp()
-    {
-        attack_camp camp = game.City().Camps[11];
-        camp.Status = camp_status.FULL;
-        camp.Army_id = 101;
-        RecruitSystem.BarrackManager.Instance.Clear();
-        RecruitSystem.BarrackManager.Instance.Init();
-        Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11) != null && RecruitSystem.BarrackManager.Instance.Get(11).Full()));
-    }
-
-    // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
-    // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
-    private void StartBattle()
-    {
-        FullCamp();
-        Engine.Command("click CityUI/ToWorld");
-        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
-        Engine.RunFrames(2);
-        Engine.Command("click WorldBuildBoss(Clone)/OpPanel/Button");
-        Engine.RunFrames(2);
-        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
-        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<EmBattle>() != null, 30));
-        Engine.RunFrames(10);
-        EmBattle deploy = UnityEngine.Object.FindObjectOfType<EmBattle>();
-        foreach (HoneyComb.Vector3i landing in PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.Take(deploy.armys.Count))
-            Touch(landing.HexToWorld().XZToWorld());
-        Assert.All(deploy.armys, a => Assert.Equal(EmBattleArmy.ArmyStatus.Fight, a.Status));
-
-        Engine.Command("click InvesBotRightMenu/Start");
-        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive, 30));
-        BattleController.Instance().eventSys.RegisterEvent((int)Game_Event.EVENT_ROUND_READY, GetHashCode(), a => roundReady = (int)a.argumets["roundIndex"]);
-        Assert.True(RunUntil(() => roundReady == 1 && Idle(), 30));
-    }
-
-    private int roundReady;
-
     [Fact] // BAT-1..BAT-5, BAT-7, BAT-9, BAT-15, BAT-16, BAT-18, BAT-19, BAT-22, BAT-33, BAT-34, BAT-61..BAT-63: an island attack
     // from the world to its result: taps select, move and attack, the enemy plays its half, retreat loses, finish_battle
     // reports it and the result screen's tap returns to the world
@@ -208,7 +146,7 @@ public class BattleFlowTests : GameHarness
         Assert.All(troops, u => Assert.Equal(u.GetAttribute<ComAttribute>().originalPosIdx, Fight(u).retreatTargetIdx));
     }
 
-    [Fact] // BAT-28: two troops of the player's side by side (two full camps): the selected one's Swap button, then a
+    [Fact] // BAT-29: two troops of the player's side by side (two full camps): the selected one's Swap button, then a
     // tap on the other, exchanges their cells
     public void SwapExchangesTwoTroopsSideBySide()
     {

@@ -1,0 +1,72 @@
+using System.Linq;
+using Server;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// What battle tests share: a logged-in game in the city (tutorial closed), and a normal island battle started as the
+// player starts it, with taps on the battle's hexes.
+public abstract class BattleHarness : GameHarness
+{
+    protected BattleHarness()
+    {
+        Guide.GuideManager.Close();
+        DevicePlayer().GuideMainStep = (int)GuideStep.GUIDE_STEP_EPITAXIS_BASE;
+        ToTheCity();
+    }
+
+    // ---- a normal battle as the player plays it: world, scouting, deployment, start, taps on the hexes, the result ----
+
+    protected static System.Collections.Generic.List<ArmyUnit> Units(CampData camp) => camp.Get_DictArmyUnits().Values.Where(u => !u.IsDestroied()).ToList();
+    protected static FightAttribute Fight(ArmyUnit u) => u.GetAttribute<FightAttribute>();
+    protected static int Cell(ArmyUnit u) => u.GetAttribute<ComAttribute>().curPosIdx;
+
+    // A tap where the battle camera shows a point of the map (what `where` prints for an object).
+    protected static void Touch(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        Engine.Command("touch " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
+        Engine.RunFrames(3);
+    }
+
+    protected static PlaneHexMap.HexNode Node(int index) => PlaneHexMap.World.GetInstance().hexes.Values.First(n => n.Index() == index);
+
+    protected static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
+
+    // A camp full of troops (sword men), as the barracks show it after a login.
+    protected void FullCamp()
+    {
+        attack_camp camp = game.City().Camps[11];
+        camp.Status = camp_status.FULL;
+        camp.Army_id = 101;
+        RecruitSystem.BarrackManager.Instance.Clear();
+        RecruitSystem.BarrackManager.Instance.Init();
+        Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11) != null && RecruitSystem.BarrackManager.Instance.Get(11).Full()));
+    }
+
+    // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
+    // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
+    protected void StartBattle()
+    {
+        FullCamp();
+        Engine.Command("click CityUI/ToWorld");
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
+        Engine.RunFrames(2);
+        Engine.Command("click WorldBuildBoss(Clone)/OpPanel/Button");
+        Engine.RunFrames(2);
+        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
+        Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<EmBattle>() != null, 30));
+        Engine.RunFrames(10);
+        EmBattle deploy = UnityEngine.Object.FindObjectOfType<EmBattle>();
+        foreach (HoneyComb.Vector3i landing in PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.Take(deploy.armys.Count))
+            Touch(landing.HexToWorld().XZToWorld());
+        Assert.All(deploy.armys, a => Assert.Equal(EmBattleArmy.ArmyStatus.Fight, a.Status));
+
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive, 30));
+        BattleController.Instance().eventSys.RegisterEvent((int)Game_Event.EVENT_ROUND_READY, GetHashCode(), a => roundReady = (int)a.argumets["roundIndex"]);
+        Assert.True(RunUntil(() => roundReady == 1 && Idle(), 30));
+    }
+
+    protected int roundReady;
+}
