@@ -124,7 +124,7 @@ public class Ballista2Behavior : BaseSoldierBehavior
                 Soldier soldier = lstSoldiers[i];
                 // Depleted units freeze their soldiers' animation at speed 0; otherwise normal
                 // speed is restored.
-                var speed = deplete ? 0 : soldier.actionFSM.normalAnimSpeed;
+                var speed = IsDeplete() ? 0 : soldier.actionFSM.normalAnimSpeed;
                 soldier.actionFSM.SetAnimSpeed(speed);
             }
             return true;

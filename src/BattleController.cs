@@ -35,6 +35,7 @@ public class BattleController
     bool _autoPlay;
     bool _finished;
     bool _swapPending;
+    bool _exchangeWaiting;
     bool _isReportFinished;
     int _reportIdleTicks;
     int _roundIndex;
@@ -174,6 +175,7 @@ public class BattleController
         _isPaused = false;
         _finished = false;
         _swapPending = false;
+        _exchangeWaiting = false;
         _isReportFinished = false;
         _reportIdleTicks = 0;
         _isSendServerSuccess = false;
@@ -233,6 +235,9 @@ public class BattleController
         // The dump of a resumed battle is replayed first; the sides play only afterwards.
         if (_commandScheduler.IsCoroutineSchedulerActive())
             return;
+        // A banner that ended while a tutorial dialog held the battle: its half starts now.
+        if (_exchangeWaiting && !InterludeAnimation.IsActiveNow())
+            RoundExchangeDoStart();
 
         if (_swapPending)
         {
@@ -355,15 +360,17 @@ public class BattleController
 
     /// <summary>
     /// The turn banner, then the new half starts. Without a banner (background battles) it starts
-    /// at once; a paused battle (a tutorial dialog) starts it when the dialog calls
-    /// RoundExchangeDoStart.
+    /// at once; a paused battle (a tutorial dialog) starts it once resumed, or when the dialog calls
+    /// RoundExchangeDoStart. The banner is given the side whose half has ended (Mine shows
+    /// "enemy_turn_").
     /// </summary>
     void PlayInterlude()
     {
         InterludeAnimation banner = InterludeAnimation.Instance();
+        _exchangeWaiting = true;
         if (IBtInitializer.IsNormal() && banner != null)
         {
-            banner.DoStart(_operation, delegate()
+            banner.DoStart(isMyOperation ? Operation.Enemy : Operation.Mine, delegate()
             {
                 if (!_isPaused)
                     RoundExchangeDoStart();
@@ -377,12 +384,13 @@ public class BattleController
 
     /// <summary>
     /// Starts the half round the operation now names: a new round for the player's side, the
-    /// enemy's play otherwise.
+    /// enemy's play otherwise. Only a swap's half waiting for its start is started.
     /// </summary>
     public void RoundExchangeDoStart()
     {
-        if (!_isActive)
+        if (!_isActive || !_exchangeWaiting)
             return;
+        _exchangeWaiting = false;
         if (isMyOperation)
             StartRound();
         else

@@ -89,7 +89,7 @@ public enum EBTEvent
     /// The command-finished event: its payload names the acting unit, whose type tells a catapult.
     /// </summary>
     EB_OnCatapultAttackFinished = (int)BattleEvents.ID.Evt_CmdExecuteFinished,
-    EB_OnSwapBattleOperation = (int)BattleEvents.ID.UIEvt_OnRoundSwape,
+    EB_OnSwapBattleOperation = (int)BattleEvents.ID.UIEvt_OnBeforRoundSwapeAnim,
 }
 
 public enum Game_Event

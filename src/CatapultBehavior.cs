@@ -115,7 +115,7 @@ public class CatapultBehavior : BaseSoldierBehavior {
         {
             Soldier soldier = lssLiveS[i];
             // Depleted soldiers freeze at anim speed 0; otherwise normal speed is restored.
-            float animfactor = deplete ? 0.0f : soldier.actionFSM.normalAnimSpeed;
+            float animfactor = IsDeplete() ? 0.0f : soldier.actionFSM.normalAnimSpeed;
             soldier.actionFSM.SetAnimSpeed(animfactor);
         }
 

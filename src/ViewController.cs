@@ -21,6 +21,8 @@ public class ViewController : MonoBehaviour
     public Vector2 restrictY;
     public Vector3 restrictCenter;
 
+    TweenPosition glide;   // the last glide FocusPoint or FeaturePoint started
+
     public static ViewController Instance
     {
         get { return _instance; }
@@ -42,16 +44,13 @@ public class ViewController : MonoBehaviour
     }
 
     /// <summary>
-    /// A press takes the view from any glide under way.
+    /// A press takes the view from a glide of its own under way (not from a camera move others
+    /// play on the target, such as the battle's intro).
     /// </summary>
     public void OnPress(bool isPress)
     {
-        if (isPress)
-        {
-            TweenPosition tp = target.GetComponent<TweenPosition>();
-            if (tp != null)
-                tp.enabled = false;
-        }
+        if (isPress && glide != null)
+            glide.enabled = false;
     }
 
     /// <summary>
@@ -95,7 +94,7 @@ public class ViewController : MonoBehaviour
                 callback();
             return;
         }
-        TweenPosition tp = TweenPosition.Begin(target.gameObject, during, to, true);
+        TweenPosition tp = glide = TweenPosition.Begin(target.gameObject, during, to, true);
         tp.ignoreTimeScale = ignoreTimeScale;
         tp.SetOnFinished(callback);
     }

@@ -11,7 +11,7 @@ using Xunit;
 [Collection("Engine")]
 public class BattleFlowTests : BattleHarness
 {
-    [Fact] // BAT-1..BAT-5, BAT-7, BAT-9, BAT-15, BAT-16, BAT-18, BAT-19, BAT-22, BAT-33, BAT-34, BAT-61..BAT-63: an island attack
+    [Fact] // BAT-1..BAT-5, BAT-7, BAT-9, BAT-10, BAT-15, BAT-16, BAT-18..BAT-20, BAT-22, BAT-27, BAT-33, BAT-34, BAT-61..BAT-63: an island attack
     // from the world to its result: taps select, move and attack, the enemy plays its half, retreat loses, finish_battle
     // reports it and the result screen's tap returns to the world
     public void IslandBattleIsPlayedByTapsToItsResultAndBackToTheWorld()

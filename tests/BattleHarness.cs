@@ -33,12 +33,12 @@ public abstract class BattleHarness : GameHarness
 
     protected static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
 
-    // A camp full of troops (sword men), as the barracks show it after a login.
-    protected void FullCamp()
+    // A camp full of troops (sword men unless told), as the barracks show it after a login.
+    protected void FullCamp(int army = 101)
     {
         attack_camp camp = game.City().Camps[11];
         camp.Status = camp_status.FULL;
-        camp.Army_id = 101;
+        camp.Army_id = army;
         RecruitSystem.BarrackManager.Instance.Clear();
         RecruitSystem.BarrackManager.Instance.Init();
         Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11) != null && RecruitSystem.BarrackManager.Instance.Get(11).Full()));
@@ -46,9 +46,9 @@ public abstract class BattleHarness : GameHarness
 
     // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
     // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
-    protected void StartBattle()
+    protected void StartBattle(int army = 101)
     {
-        FullCamp();
+        FullCamp(army);
         Engine.Command("click CityUI/ToWorld");
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
         Engine.RunFrames(2);

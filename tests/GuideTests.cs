@@ -308,6 +308,115 @@ public class GuideTests : GameHarness
         Assert.Equal(201702, player.GuideSubStep);
     }
 
+    [Fact] // GUIDE-9: the barrack step narrows the city's taps to the barrack: a tap elsewhere is taken and the step
+           // stays; the tap on the barrack selects it, ends the step and uploads it; then the menu and recruit steps
+    public void BarrackStepEndsOnTheTapOnTheBarrack()
+    {
+        player = DevicePlayer(200400, 200401);
+        ToTheCity();
+        Tap(200501, "CutsceneMask");
+        Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 200502 && GameObject.Find("guide_tip") != null));
+        Engine.RunFrames(30);
+        Engine.Command("touch 60 60");
+        Engine.RunFrames(3);
+        Assert.Equal(200502u, Manager.GetCurGuide().ID);
+
+        Vector3 barrack = Camera.main.WorldToScreenPoint(Construction.ConstructionManager.Instance.GetPlayerModel(11).transform.position);
+        Engine.Command("touch " + barrack.x + " " + barrack.y);
+        Assert.True(RunUntil(() => player.GuideSubStep == 200502));
+        Assert.Equal(11, Construction.NewMajorCity.Instance.SelectedModel.InstanceId);
+
+        // The next steps point at the barrack's menu button, then at a troop of its window, whose tap recruits.
+        Tap(200503);
+        Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 200504 && GameObject.Find("Contain") != null));
+        Engine.RunFrames(30);
+        Click("BarrackWindow(Clone)/Content/Container/army_1/Contain");
+        Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11).status == camp_status.RECRUITING));
+        Assert.Equal(200503, player.GuideSubStep);
+    }
+
+    // The guided island's tap and the popup's Attack, then the landing step's taps (one per troop) and Start.
+    private void AttackByTheGuide(uint island, uint landing)
+    {
+        Tap(island);
+        Assert.True(RunUntil(() => WorldPlanetUtil.OperDlg != null));
+        Engine.RunFrames(2);
+        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
+        for (int i = 0; i < 3; i++)
+            Tap(landing);
+        Assert.True(RunUntil(() => player.GuideSubStep == landing));
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
+    }
+
+    [Fact] // GUIDE-12, GUIDE-8, GUIDE-7: the next world step points at the tutorial's island on an empty island; its attack
+           // opens level 2003 with the level's script loaded, and the level's first hex step points at its hex
+    public void Level2003OpensFromTheGuideWithItsScript()
+    {
+        player = DevicePlayer(200900, 200901);
+        ToTheCity();
+        ToWorld();
+        Assert.True(RunUntil(() => GameObject.Find("EmptyIsland") != null));
+        AttackByTheGuide(201001, 201003);
+        Assert.Equal(2003, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
+        Assert.NotNull(GameObject.Find("TriggerGuideCheck2003Handler"));
+
+        Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 201005 && GameObject.Find("GuideHex") != null));
+        Vector3 arrow = GameObject.Find("GuideHex").transform.position;
+        Assert.Equal(WorldUtil.GetHexNode(40).GetWorldPos(), new Vector2(arrow.x, arrow.z));
+
+        // GUIDE-12: the steps are tapped through to the stone-drag hint; the script's swap line waits for the end of the
+        // player's turn, holds the enemy's half while it shows, and the battle goes on to round 2 once it is read
+        Assert.True(RunUntil(() => !BCameraTransController.IsLoading()));
+        Tap(201005);
+        Tap(201006);
+        Tap(201007);
+        Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 201099 && GameObject.Find("GuideDragFollow3D(Clone)") != null));
+        Assert.Null(Line());
+        Engine.Command("click BottomRightMenu/NextRound");
+        Engine.RunFrames(5);
+        Click("ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => Line() == I2.Loc.ScriptLocalization.Get("newbie_guide_10_003")));
+        RunUntil(() => false, 1);
+        Assert.True(BattleController.Instance().isPaused && BattleController.Instance().isEnemyOperation);
+        Click("CutsceneMask");
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 2 && BattleController.Instance().isMyOperation, 30));
+    }
+
+    [Fact] // GUIDE-12, GUIDE-8: after level 2003 the island comes out again and the guide's attack opens level 2004, whose
+           // trap script loads
+    public void Level2004OpensFromTheGuideAndItsTrapScriptLoads()
+    {
+        player = DevicePlayer(201000, 201099);
+        ToTheCity();
+        ToWorld();
+        Tap(201102, "CutsceneMask");
+        AttackByTheGuide(201103, 201105);
+        Assert.Equal(2004, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
+        Assert.NotNull(GameObject.Find("TrapChecerHandler"));
+
+        // GUIDE-12: the scout walks until it sees the map's hidden keg: the keg step's line holds the battle until read,
+        // and the turn goes on; stepping onto the keg shows the trap bubble over the scout
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && !BattleController.Instance().commandScheduler.IsBusyNow()));
+        ArmyUnit scout = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.Single(u => u.GetAttribute<FightAttribute>().armyType == CArmyType.Zhenchabing);
+        Func<int, int, Vector3> hex = (x, y) => PlaneHexMap.World.GetInstance().hexes[new HoneyComb.Vector3i(x, y, -x - y)].terrainObject.position;
+        Action<Vector3> touch = w => { Vector3 p = Camera.main.WorldToScreenPoint(w); Engine.Command("touch " + (int)p.x + " " + (int)p.y); Engine.RunFrames(3); };
+        touch(scout.behavior.transform.position);
+        touch(hex(0, -1));
+        Assert.True(RunUntil(() => Line() == I2.Loc.ScriptLocalization.Get("newbie_guide_11_002")));
+        Assert.True(BattleController.Instance().isPaused);
+        Tap(201107, "CutsceneMask");
+        Assert.True(RunUntil(() => player.GuideSubStep == 201107 && !BattleController.Instance().isPaused
+            && !BattleController.Instance().commandScheduler.IsBusyNow()));
+        Assert.Equal(1, BattleController.Instance().RoundIndex);
+
+        touch(scout.behavior.transform.position);
+        touch(hex(0, 2));
+        string bubble = null;
+        Assert.True(RunUntil(() => (bubble = UnityEngine.Object.FindObjectOfType<BubbleTipShow>()?.labelText.text) != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_11_003"), bubble);
+    }
+
     [Fact] // SLIPS: two full archer camps end the recruit speed-up step once (one upload), not once per camp
     public void RecruitSpeedupStepEndsOnceForTwoFullCamps()
     {

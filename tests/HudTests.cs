@@ -44,6 +44,8 @@ public class HudTests : GameHarness
         return ui != null && ui.transform.Find("TopLeftMenu").gameObject.activeSelf && !ui.transform.Find("InvesTopLeftMenu").gameObject.activeSelf;
     }
 
+    private static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
+
     private static string Text(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
 
     // Where the battle camera shows a hex (or a unit), as `where` prints it.
@@ -180,5 +182,61 @@ public class HudTests : GameHarness
 
         Do("click BattleUI/VisitBotRightMenu/Back");
         Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30), "the city did not come back");
+    }
+
+    [Fact] // HUD-14, HUD-9, HUD-11, HUD-10: taps are ignored while the camera moves in, whose end starts the battle; a move's
+    // tap marks its hex, the mark put back after its 0.9 s; Next round plays the enemy's turn banner, then its callback
+    // starts the enemy's half, and the player's banner comes before round 2; a troop at full rage strikes: time slows,
+    // the kill shot portrait slides in, and time is restored once it has played
+    public void TurnBannersKillShotAndSlowMotionShow()
+    {
+        Scout();
+        Vector3i landing = PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.OrderBy(h => HubDataUtil.Get_DictArmyUnits(true).Values.Min(f => HexDistances.Distance(h, HexOf(f)))).First();
+        Do("touch " + At(landing));
+        Do("click BattleUI/InvesBotRightMenu/Start");
+        // While the camera moves in, a tap on the troop picks nothing; the move's end starts the first round and leaves
+        // the view free within the island's bounds.
+        Assert.True(RunUntil(() => Fighting() && BCameraTransController.IsLoading(), 30), "the battle did not come");
+        ArmyUnit mine = HubDataUtil.Get_DictArmyUnits(false).Values.Single();
+        Do("touch " + At(mine.behavior.transform.position), 1);
+        Assert.Equal(0, HubDataUtil.Get_CurArmyUnitID());
+        Assert.True(RunUntil(() => !BCameraTransController.IsLoading()));
+        Assert.Equal(1, BattleController.Instance().RoundIndex);
+        Assert.True(ViewController.Instance.enabled);
+        Assert.Equal(9f, ViewController.Instance.restrictRadius);
+        Assert.True(RunUntil(Idle));
+        Assert.Equal(mine.GetAttribute<ComAttribute>().clientID, HubDataUtil.Get_CurArmyUnitID());   // the only troop is picked
+
+        Vector3i foe = HubDataUtil.Get_DictArmyUnits(true).Values.Select(HexOf).OrderBy(h => HexDistances.Distance(landing, h)).First();
+        Vector3i step = PlaneHexMap.World.GetInstance().hexes.Values.Where(n => !PlaneHexMap.WorldArmyUtil.HasArmy(n)).Select(n => n.position)
+            .First(h => HexDistances.Distance(h, landing) == 1 && HexDistances.Distance(h, foe) < HexDistances.Distance(landing, foe));
+        Do("touch " + At(step), 1);
+        Transform mark = PoolManager.Pools["Global"].transform.Find("mudidi001");
+        Assert.True(mark.gameObject.activeSelf);
+        float marked = Time.time;
+        Assert.True(RunUntil(() => !mark.gameObject.activeSelf));
+        Assert.InRange(Time.time - marked, 0.85f, 1f);
+        Assert.True(RunUntil(() => HexOf(mine) == step && Idle()));
+
+        Do("click BattleUI/BottomRightMenu/NextRound");
+        Do("click ConfirmDialog(Clone)/Content/Ok");   // the troop could still act
+        Assert.True(RunUntil(InterludeAnimation.IsActiveNow));
+        Assert.Equal("enemy_turn_en", InterludeAnimation.Instance().textTure.mainTexture.name);
+        Assert.True(RunUntil(() => !InterludeAnimation.IsActiveNow()));
+        Assert.True(BattleController.Instance().isEnemyOperation && AIController.Instance().isRunning);
+        Assert.True(RunUntil(() => InterludeAnimation.IsActiveNow() && BattleController.Instance().isMyOperation, 60));
+        Assert.Equal("my_turn_en", InterludeAnimation.Instance().textTure.mainTexture.name);
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 2 && Idle(), 30));
+
+        // The enemy has come up to the troop; at full rage its attack is a strike (type 1 slows time to 0.3).
+        ArmyUnit target = HubDataUtil.Get_DictArmyUnits(true).Values.OrderBy(f => HexDistances.Distance(HexOf(f), HexOf(mine))).First();
+        mine.GetAttribute<FightAttribute>().nuqiVal = mine.behavior.GetAttribute<FightAttribute>().nuqiVal = 1f;
+        Do("touch " + At(target.behavior.transform.position), 1);
+        KillShotAnimatior shot = null;
+        Assert.True(RunUntil(() => (shot = Object.FindObjectOfType<KillShotAnimatior>()) != null && shot.spriteTexture.gameObject.activeSelf));
+        Assert.Equal(0.3f, Time.timeScale);
+        Assert.True(RunUntil(() => Mathf.Abs(shot.transform.localPosition.x + shot.widget.width * 0.85f) < 0.01f));
+        Assert.True(RunUntil(() => !shot.spriteTexture.gameObject.activeSelf));
+        Assert.Equal(1f, Time.timeScale);
     }
 }

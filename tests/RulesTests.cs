@@ -434,4 +434,113 @@ public class RulesTests : GameHarness
         Assert.Equal(SoldierState.DEATH, soldier.stateMachine.GetCurState());
         Assert.True(soldier.bRealforDeath);
     }
+
+    [Fact] // BAT-17: each command type's JSON ("oi", "e", "di" and its own keys, buffs and AoE included) reads back into the same command
+    public void CommandsRoundTripThroughTheirJson()
+    {
+        world.CreateGraph(Disc(2), Plain);
+        var atoms = new List<AtomAttack> { new AtomAttack(3, 4, Idx(1, 0), 1, editor_object_type.ARMY, -20, 0.1f, 0.2f) };
+        var attack = new AttackCommand(1, 2, 0.25f, false) { aoeData = new AoeData() };
+        attack.aoeData.Add(3, Idx(1, 0), -5, 0.1f);
+        var commands = new List<ICommand>
+        {
+            new MoveCommand(1, Idx(0, 2), new List<int> { Idx(0, 1), Idx(0, 2) }, null, 2f, false), attack, new MergeCommand(1, 2, 30, 1f),
+            new BallisaAttackCommand(1, atoms, new List<UnityEngine.Vector3> { UnityEngine.Vector3.forward }, 1f, 0.5f, 0.1f), new BackTrapCommand(1, Idx(0, 0), 1f),
+            new RetrateBackCommand(1), new CatapultAttackCommand(1, 1f, new UnityEngine.Vector3(1, 0, 2), atoms),
+            new Ballista2AttackCommand(1, UnityEngine.Vector3.forward, UnityEngine.Vector3.right, 1f, 0.5f), new RoundReadyCommand(0.1f, 0.01f),
+            new BlazeCommand(1, 101, -20, 0.1f), new GenArmyCommand(1, 9, 100000101, 0, Idx(0, 1), true),
+            new TraTriCommand(1, new TriData(7, 400000101, 5, 0, Idx(0, 1), -30, -30, 0), 1f),
+            new DisTraTriCommand(1, 1f, new List<BTriData> { new BTriData(400000101, Idx(0, 1), 1, 1) }), new SwapCommand(1, 2, Idx(0, 0), Idx(1, 0), 1f, 1f),
+        };
+        commands[1].lstIdDepends.Add(commands[0].Id);
+        foreach (ICommand command in commands)
+        {
+            string json = command.Serialize().ToJson();
+            ICommand back = new ReportCmdConvert().Convert(LitJson.JsonMapper.ToObject(json));
+            Assert.Equal(command.Id, back.Id);
+            Assert.Equal(json, back.Serialize().ToJson());
+        }
+        Assert.Equal(Enum.GetValues(typeof(CommandType)).Length, commands.Select(c => c.type).Distinct().Count());
+        Assert.Equal(new List<int> { commands[0].Id }, ((AttackCommand)new ReportCmdConvert().Convert(attack.Serialize())).lstIdDepends);
+    }
+
+    [Fact] // BAT-12: an island level's battle takes the enemy's tactics from its level row and the player's from the server; the dump's
+    // "m", "e", "a", "d" read back the same; the tutorial's battle carries its level's gold (plus the attack cost), wood and stone
+    public void PreBattleDataComesFromTheLevelAndReadsBackFromTheDump()
+    {
+        var mine = new List<tactics_data> { new tactics_data { Tactics_type = (int)TacticType.Combined, Tactics_value = 1 } };
+        var island = new Planet.WorldIslandData { data = new island_data { Level_player_id = 1001 }, type = Planet.BattleType.PVE };
+        var pve = new pve_battle_data { Attacker_tactics = mine, Attacker_addition = new attacker_addition { Construction_damage = 25 } };
+        new BSHandlerArgs(new BattleData(1, island, new attacker_forces(), pve), InitType.Normal).ReleaseInitPrevData();
+        Assert.Equal(new[] { TacticType.Donard, TacticType.Combined, TacticType.Garrison }, BattlePrevData.mEnemyTacticsData.Select(t => (TacticType)t.Tactics_type));
+        Assert.False(BattlePrevData.ContainsTactics((int)TacticType.Donard, true));
+        string tactics = BattlePrevData.TacticstoJsonData().ToJson(), additions = BattlePrevData.AdditionalToJsonData().ToJson();
+        BattlePrevData.Destroy();
+        BattlePrevData.ParseTacticsJsonData(LitJson.JsonMapper.ToObject(tactics));
+        BattlePrevData.ParseAdditionalJsonData(LitJson.JsonMapper.ToObject(additions));
+        Assert.Equal(tactics, BattlePrevData.TacticstoJsonData().ToJson());
+        Assert.Equal(25, BattlePrevData.mAttacker_addition.Construction_damage);
+        Assert.Contains("\"d\":{\"c\":0,\"t\":0}", additions);
+
+        DataManager.Instance().Player = new Player { Level = 2 };
+        new NewbiewBSHanderArgs(601, 2001).GetArgs().ReleaseInitPrevData();
+        island_data tutorial = WorldBattle.GetInstance().battleData.island.data;
+        Assert.Equal(new[] { 100 + 40, 100, 0 }, new[] { tutorial.Gold, tutorial.Wood, tutorial.Stone });
+    }
+
+    [Fact] // BAT-26: the fight row's AoE picks ring slots counted from the attacker's side, a line behind the defender or random
+    // neighbours; each enemy hit loses life and gains rage in AoeData, other cells are listed empty; rage AoE waits for full rage
+    public void AoeHitsTheCellsItsFightRowNames()
+    {
+        world.CreateGraph(Disc(3), Plain);
+        ArmyUnit attacker = Unit(CArmyType.Roubo, 1, 0, false), defender = Unit(CArmyType.Roubo, 0, 0, true);
+        ArmyUnit side = Unit(CArmyType.Roubo, 1, -1, true), back = Unit(CArmyType.Roubo, -1, 0, true), far = Unit(CArmyType.Roubo, -2, 0, true);
+        var row = GameConfig.GeneralConfig[ConfigTableName.Fight][attacker.GetAttribute<FightAttribute>().fightID.ToString()];
+        Func<AoeT, string, int, AoeData> aoe = (type, ran, tri) =>
+        {
+            row[Fight_Temp.aoe_type] = ((int)type).ToString();
+            row[Fight_Temp.aoe_ran] = ran;
+            row[Fight_Temp.aoe_tri] = tri.ToString();
+            return AoeGeneral.General(attacker, defender, Idx(1, 0), 0.5f);
+        };
+        try
+        {
+            // Slots 1 and 3 clockwise from the attacker's side: the enemy beside it and the one behind the defender.
+            int life = side.GetAttribute<ComAttribute>().lifeValue;
+            AoeData ring = aoe(AoeT.Anger_AssignSplat, "[1,3]", 0);
+            Assert.Equal(new[] { side, back }.Select(u => u.GetAttribute<ComAttribute>().clientID), ring.lstAoeitems.Select(i => i.unitID));
+            Assert.All(ring.lstAoeitems, i => Assert.True(i.hurtVal < 0 && i.nuqiVal > 0));
+            Assert.Equal(life + ring.lstAoeitems[0].hurtVal, side.GetAttribute<ComAttribute>().lifeValue);
+            // Two cells in a line from the defender, slot 3 (away from the attacker).
+            Assert.Equal(new[] { Idx(-1, 0), Idx(-2, 0) }, aoe(AoeT.Anger_AssignBunch, "[3,2]", 0).lstAoeitems.Select(i => i.idxPos));
+            AoeData random = aoe(AoeT.Normal_RanSplat, "[4]", 0);
+            Assert.Equal(4, random.lstAoeitems.Count);
+            Assert.All(random.lstAoeitems, i => Assert.Equal(1, HexDistances.Distance(WorldUtil.GetHexNode(i.idxPos).position, Vector3i.zero)));
+            Assert.Null(aoe(AoeT.Anger_AssignSplat, "[1,3]", 1));
+        }
+        finally
+        {
+            row[Fight_Temp.aoe_type] = "0";
+            row[Fight_Temp.aoe_ran] = "[]";
+            row[Fight_Temp.aoe_tri] = "0";
+        }
+    }
+
+    [Fact] // BAT-21: a unit's mover goes through its path nodes at 3 units a second times the scale, then calls its finish once
+    public void MoverFollowsItsPathAtItsSpeedAndFinishesOnce()
+    {
+        var mover = new UnityEngine.GameObject("unit").AddComponent<UnitController>();
+        int finished = 0, nodes = 0;
+        mover.SetMovingFinishedCallback(a => finished++);
+        mover.SetPathNodeMovingFinishedCallback(a => nodes++);
+        mover.InitSet(new List<UnityEngine.Vector3> { new UnityEngine.Vector3(3, 0, 0), new UnityEngine.Vector3(3, 0, 3) }, new UnityEngine.Vector3(-10000f, -10000f, -10000f), true);
+        mover.DoStart(2f);
+        Engine.RunFrames(16); // a frame to start, then 15 frames of 1/30 s at 6 units a second
+        Assert.Equal(3f, mover.transform.position.x, 3);
+        Assert.Equal(0, finished);
+        Engine.RunFrames(30);
+        Assert.Equal(new UnityEngine.Vector3(3, 0, 3), mover.transform.position);
+        Assert.Equal(1, finished);
+        Assert.Equal(2, nodes);
+    }
 }

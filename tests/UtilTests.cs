@@ -526,7 +526,7 @@ public class UtilTests : GameHarness
         Engine.Command("simulate 1");
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 30), "the simulated battle did not start");
         Assert.Equal(PlaneHexMap.WorldBattle.WorldType.Simulator, PlaneHexMap.WorldBattle.GetInstance().battleType);
-        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex > 0), "the first round did not begin");
+        Assert.True(RunUntil(() => BattleController.Instance().isActive && BattleController.Instance().RoundIndex > 0), "the first round did not begin");
         Engine.Command("click TopRightMenu/Auto");
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<ReportBattleResult>() != null, 120), "the battle did not end");
         Assert.Equal(0, HubDataUtil.Get_DictArmyUnits(true).Count * HubDataUtil.Get_DictArmyUnits(false).Count); // one side is gone

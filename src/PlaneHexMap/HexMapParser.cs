@@ -121,13 +121,14 @@ namespace PlaneHexMap
                     {
                         mWorld.buildings[pos] = new WorldBuilding(instanceID, templateID, dir);
                     }
+                    // A template's traps have no instance id; their hex's index keeps one battle object each.
                     else if ((TrapType)Trap_Template.GetTrapType(ObjectUtil.Object2TrapTempID(objID)) == TrapType.Chest)
                     {
-                        mWorld.chests[pos] = new WorldChest(instanceID, objID, dir);
+                        mWorld.chests[pos] = new WorldChest(byTemplate ? node.Index() : instanceID, objID, dir);
                     }
                     else
                     {
-                        mWorld.powerKegs[pos] = new WorldPowerKeg(instanceID, objID, dir);
+                        mWorld.powerKegs[pos] = new WorldPowerKeg(byTemplate ? node.Index() : instanceID, objID, dir);
                     }
                     break;
                 case editor_object_type.ARMY:

@@ -10,6 +10,6 @@ namespace Planet
         PVP,
         ResIsland,
         ResIslandOwn,
-        BT_Level,
+        BT_Level = PVE,
     }
 }

@@ -139,8 +139,10 @@ public partial class GameServer
             Battle_data = new pvp_battle_data
             {
                 Defender_editor_objects = get_player_editor_objects(),
-                Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = new() },
-                Attacker_tactics = new(), Defender_tactics = new(), Attacker_addition = new attacker_addition(),
+                // Each defence camp's troop stands on its camp's hex, where the camp (building type 29) sends it out.
+                Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = City().Garrisons.Select(g => new force { Army_object_id = ObjectTypeCast + g.Value,
+                    Anger_id = g.Value, Grid_x = City().Objects[g.Key].Grid_x, Grid_y = City().Objects[g.Key].Grid_y, Ext_id = g.Key }).ToList() },
+                Attacker_tactics = new(), Defender_tactics = get_tactics(), Attacker_addition = new attacker_addition(),
                 Defender_addition = new defender_addition(), Constructing_buildings = new(), Auto_fight_level = 0, Reward_pk = 0,
             },
             Forces = new attacker_forces { Own_forces = raiders, Mercenaries = new(), Support = new() },

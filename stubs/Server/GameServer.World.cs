@@ -355,12 +355,21 @@ public partial class GameServer
         return new start_battle_res { Battle_id = battle, Cost_gold = gold, Cost_diamond = 0, Xcost_diamond = xdiamond };
     }
 
+    /// <summary>
+    /// The player's tactics: each tactics research (research object_type 3, its object_id the tactics type) done to a
+    /// level brings that level's tactics row value.
+    /// </summary>
+    public override List<tactics_data> get_tactics() => City().Research.Values
+        .Select(r => (r.Level, Row: Tables.Row("research", r.Research_type))).Where(r => r.Level > 0 && r.Row?.Int("object_type") == 3)
+        .Select(r => new tactics_data { Tactics_type = (sbyte)r.Row.Value.Int("object_id"),
+            Tactics_value = Tables.Row("tactics", r.Row.Value.Int("object_id") * 100 + r.Level).Value.Int("tactics_value") }).ToList();
+
     public override pve_battle_data get_pve_battle_data(int level_id, int island_id)
     {
         JsonElement level = Tables.Row("level", level_id) ?? throw new refresh_island_exception { Error_code = 5 };
         return new pve_battle_data
         {
-            Attacker_tactics = new(), Attacker_addition = new attacker_addition(), Defender_addition = new defender_addition(),
+            Attacker_tactics = get_tactics(), Attacker_addition = new attacker_addition(), Defender_addition = new defender_addition(),
             Auto_fight_level = level.Int("level"), Reward_pk = Island(island_id).Pk,
         };
     }
@@ -380,7 +389,7 @@ public partial class GameServer
         {
             Defender_editor_objects = new player_editor_objects { Player_id = defender_id, Objects = objects.ToList() },
             Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = new() },
-            Attacker_tactics = new(), Defender_tactics = new(), Attacker_addition = new attacker_addition(),
+            Attacker_tactics = get_tactics(), Defender_tactics = new(), Attacker_addition = new attacker_addition(),
             Defender_addition = new defender_addition(), Constructing_buildings = new(), Auto_fight_level = island.Level, Reward_pk = island.Pk,
         };
     }

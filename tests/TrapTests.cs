@@ -1,0 +1,67 @@
+using System.Linq;
+using Server;
+using UnityEngine;
+using Xunit;
+
+// TRAPS jobs: powder kegs and chests in a normal island battle. The boss island holds level 9101, whose map (Pve/9101) has a
+// keg and a chest on the way from the landing, a keg under an enemy archer and a keg far off by the enemy's castle side.
+[Collection("Engine")]
+public class TrapTests : BattleHarness
+{
+    static readonly EvtObjectType Keg = EvtObjectType.EvtObj_Type_Bure;
+
+    void TrapBattle(int army = 101)
+    {
+        foreach (island_data island in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
+            island.Level_player_id = 9101;
+        StartBattle(army);
+    }
+
+    static PlaneHexMap.HexNode Hex(int x, int y) => PlaneHexMap.World.GetInstance().hexes[new HoneyComb.Vector3i(x, y, -x - y)];
+
+    static void MoveTo(ArmyUnit unit, PlaneHexMap.HexNode to)
+    {
+        Touch(unit.behavior.transform.position);
+        Touch(to.terrainObject.position);
+        Assert.True(RunUntil(() => Cell(unit) == to.Index() && Idle()));
+    }
+
+    [Fact] // BAT-11, BAT-31: each keg is one battle object; the enemy standing on a keg at the start is blown; a troop stepping
+    // onto a keg loses the `trap` table's 15% of its life and the keg is gone; onto the chest, it heals 10% and the chest goes
+    public void KegsHurtAndChestsHealTheTroopsThatStepOnThem()
+    {
+        TrapBattle();
+        BattleEventment events = BattleController.Instance().battleEventment;
+        Assert.Equal(2, events.GetObjects(Keg).Count);
+        ArmyUnit archer = Units(HubDataCenter.Instance().DefCamp).Single(u => Cell(u) == Hex(1, 2).Index());
+        Assert.True(archer.GetAttribute<ComAttribute>().lifeValue < archer.GetAttribute<ComAttribute>().maxLifeValue);
+        Assert.False(PlaneHexMap.WorldPowerKegUtil.HasPowerKeg(Hex(1, 2)));
+
+        ArmyUnit mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+        ComAttribute com = mine.GetAttribute<ComAttribute>();
+        MoveTo(mine, Hex(0, -2));
+        Assert.Equal(com.maxLifeValue - com.maxLifeValue * 15 / 100, com.lifeValue);
+        Assert.False(PlaneHexMap.WorldPowerKegUtil.HasPowerKeg(Hex(0, -2)));
+        Assert.Single(events.GetObjects(Keg));
+
+        int hurt = com.lifeValue;
+        MoveTo(mine, Hex(0, -1));
+        Assert.Equal(hurt + com.maxLifeValue * 10 / 100, com.lifeValue);
+        Assert.False(PlaneHexMap.WorldChestUtil.HasChest(Hex(0, -1)));
+        Assert.Null(GameObject.Find("jijiubao"));
+    }
+
+    [Fact] // BAT-32: a scout reveals the kegs in its sight when the battle starts; walking until it sees the far keg, it
+    // discovers that one too and the keg shows
+    public void AScoutDiscoversTheKegsItSees()
+    {
+        TrapBattle(501);
+        BattleEventment events = BattleController.Instance().battleEventment;
+        BattleObject near = events.Object(Hex(0, -2).Index(), Keg), far = events.Object(Hex(-2, 4).Index(), Keg);
+        Assert.True(near.isDiscovered && near.obj.activeSelf);
+        Assert.False(far.isDiscovered);
+
+        MoveTo(Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).armyType == CArmyType.Zhenchabing), Hex(-2, 1));
+        Assert.True(far.isDiscovered && far.obj.activeSelf);
+    }
+}
