@@ -15,8 +15,9 @@ public class WinTests : BattleHarness
         return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
     }
 
-    [Fact] // BAT-61, HUD-12, HUD-13: on an island held by a castle alone (level 9300), auto play wears the castle down; its fall
-    // flies the island's loot, then the win goes to the server, which pays it, and the result screen shows the win and its rewards
+    [Fact] // BAT-61, BAT-24, HUD-12, HUD-13: on an island held by a castle alone (level 9300), auto play wears the castle down
+    // (it fires back); its fall flies the island's loot, then the win goes to the server, which pays it, and the result screen
+    // shows the win and its rewards
     public void CastleFallsTheLootFliesAndTheWinIsPaid()
     {
         foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
