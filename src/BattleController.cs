@@ -235,9 +235,6 @@ public class BattleController
         // The dump of a resumed battle is replayed first; the sides play only afterwards.
         if (_commandScheduler.IsCoroutineSchedulerActive())
             return;
-        // A banner that ended while a tutorial dialog held the battle: its half starts now.
-        if (_exchangeWaiting && !InterludeAnimation.IsActiveNow())
-            RoundExchangeDoStart();
 
         if (_swapPending)
         {
@@ -314,6 +311,9 @@ public class BattleController
     public void Resume()
     {
         _isPaused = false;
+        // A banner that ended while a tutorial dialog held the battle: its half starts now.
+        if (_exchangeWaiting && !InterludeAnimation.IsActiveNow())
+            RoundExchangeDoStart();
     }
 
     /// <summary>

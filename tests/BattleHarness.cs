@@ -31,7 +31,7 @@ public abstract class BattleHarness : GameHarness
 
     protected static PlaneHexMap.HexNode Node(int index) => PlaneHexMap.World.GetInstance().hexes.Values.First(n => n.Index() == index);
 
-    protected static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
+    internal static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
 
     // A camp full of troops (sword men unless told), as the barracks show it after a login.
     protected void FullCamp(int army = 101)

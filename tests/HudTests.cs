@@ -44,8 +44,6 @@ public class HudTests : GameHarness
         return ui != null && ui.transform.Find("TopLeftMenu").gameObject.activeSelf && !ui.transform.Find("InvesTopLeftMenu").gameObject.activeSelf;
     }
 
-    private static bool Idle() => !BattleController.Instance().commandScheduler.IsBusyNow() && !AIController.Instance().isRunning;
-
     private static string Text(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
 
     // Where the battle camera shows a hex (or a unit), as `where` prints it.
@@ -204,7 +202,7 @@ public class HudTests : GameHarness
         Assert.Equal(1, BattleController.Instance().RoundIndex);
         Assert.True(ViewController.Instance.enabled);
         Assert.Equal(9f, ViewController.Instance.restrictRadius);
-        Assert.True(RunUntil(Idle));
+        Assert.True(RunUntil(BattleHarness.Idle));
         Assert.Equal(mine.GetAttribute<ComAttribute>().clientID, HubDataUtil.Get_CurArmyUnitID());   // the only troop is picked
 
         Vector3i foe = HubDataUtil.Get_DictArmyUnits(true).Values.Select(HexOf).OrderBy(h => HexDistances.Distance(landing, h)).First();
@@ -216,7 +214,7 @@ public class HudTests : GameHarness
         float marked = Time.time;
         Assert.True(RunUntil(() => !mark.gameObject.activeSelf));
         Assert.InRange(Time.time - marked, 0.85f, 1f);
-        Assert.True(RunUntil(() => HexOf(mine) == step && Idle()));
+        Assert.True(RunUntil(() => HexOf(mine) == step && BattleHarness.Idle()));
 
         Do("click BattleUI/BottomRightMenu/NextRound");
         Do("click ConfirmDialog(Clone)/Content/Ok");   // the troop could still act
@@ -226,7 +224,7 @@ public class HudTests : GameHarness
         Assert.True(BattleController.Instance().isEnemyOperation && AIController.Instance().isRunning);
         Assert.True(RunUntil(() => InterludeAnimation.IsActiveNow() && BattleController.Instance().isMyOperation, 60));
         Assert.Equal("my_turn_en", InterludeAnimation.Instance().textTure.mainTexture.name);
-        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 2 && Idle(), 30));
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 2 && BattleHarness.Idle(), 30));
 
         // The enemy has come up to the troop; at full rage its attack is a strike (type 1 slows time to 0.3).
         ArmyUnit target = HubDataUtil.Get_DictArmyUnits(true).Values.OrderBy(f => HexDistances.Distance(HexOf(f), HexOf(mine))).First();
