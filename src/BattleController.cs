@@ -35,6 +35,7 @@ public class BattleController
     bool _autoPlay;
     bool _finished;
     bool _swapPending;
+    bool _actionSpent;
     bool _exchangeWaiting;
     bool _isReportFinished;
     int _reportIdleTicks;
@@ -175,6 +176,7 @@ public class BattleController
         _isPaused = false;
         _finished = false;
         _swapPending = false;
+        _actionSpent = false;
         _exchangeWaiting = false;
         _isReportFinished = false;
         _reportIdleTicks = 0;
@@ -197,6 +199,7 @@ public class BattleController
 
         _eventSys.RegisterEvent((int)BattleEvents.ID.Evt_CmdExecuteFinished, GetHashCode(), OnCommandExecuteFinished, ListenerPriority.Priority_Hight);
         _eventSys.RegisterEvent((int)BattleEvents.ID.Evt_BattleFinished, GetHashCode(), OnBattleFinished, ListenerPriority.Priority_Hight);
+        _eventSys.RegisterEvent((int)BattleEvents.ID.Evt_CmdMakeSuccess, GetHashCode(), OnCommandMade);
 
         BattleStatisticalCounter.Instance().Begin();
 
@@ -244,6 +247,13 @@ public class BattleController
                 SwapOperation();
             }
             return;
+        }
+        // The player's command spent the last action (the menu hid its buttons): once it has
+        // played, the half ends as the next-round button ends it.
+        if (_actionSpent && !_commandScheduler.IsBusyNow())
+        {
+            _actionSpent = false;
+            StartNextRound(false);
         }
         AIController.Instance().Update();
     }
@@ -542,6 +552,15 @@ public class BattleController
         {
             _commandScheduler.SetWaitingforRoundReadyCommandExecuteOver(false);
         }
+    }
+
+    /// <summary>
+    /// A command was made; made by the player (not the AI) it may leave no troop with action, as
+    /// the bottom menu judges it.
+    /// </summary>
+    void OnCommandMade(ZentafenEventArgs args)
+    {
+        _actionSpent = isMyOperation && !_autoPlay && !AIController.Instance().isRunning && HubDataUtil.Is_AllArmyUnitsActionInvalidOnLogic(false);
     }
 
     /// <summary>

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Catapult controller: once readied (erected) it takes the scene touches; a tap on a hex within
-/// its range throws at that hex, a tap elsewhere gives up. The throw itself flies one rock per
-/// target and reports each hit, then the end.
+/// Catapult controller: once readied (erected) it takes the scene touches; the stone dragged to a
+/// hex within its range throws at that hex, dragged elsewhere it gives up (a tap only calls the
+/// hook). The throw itself flies one rock per target and reports each hit, then the end.
 /// </summary>
 public class Catapult : MonoBehaviour, ITouchHandle
 {
@@ -140,6 +140,8 @@ public class Catapult : MonoBehaviour, ITouchHandle
             }
         }
         DoUnReadyforErect();
+        if (made && _hookTouchClickHandler != null)
+            TriggerGuideCheck2003Handler.SetGuideStoneRockFinsih(true);
         if (!made && _failtureHandler != null)
         {
             _failtureHandler();
@@ -201,13 +203,19 @@ public class Catapult : MonoBehaviour, ITouchHandle
     {
         if (_hookTouchClickHandler != null)
             _hookTouchClickHandler();
-        if (_erected && !_viewAdjusting)
-            Aim(TouchManager.GetTouchPosVec3(UICamera.currentTouch.pos));
     }
 
     public void OnDoubleClick() { }
-    public void OnDragStart() { }
-    public void OnDragEnd() { }
+    public void OnDragStart()
+    {
+        // The view holds still while the stone is dragged.
+        ViewController.GlobalTouchFilter = IsErected;
+    }
+    public void OnDragEnd()
+    {
+        if (_erected && !_viewAdjusting)
+            Aim(TouchManager.GetTouchPosVec3(UICamera.currentTouch.pos));
+    }
     public void OnDrag(Vector2 delta) { }
     public void OnLongPress() { }
     public void OnPress(bool isPress) { }

@@ -48,7 +48,7 @@ public class MajorCitySceneHandler : MonoBehaviour
     /// <summary>
     /// Keeps the loading step open until the city's data is in, the battles left to settle (a
     /// crashed battle's dump, a due castle attack) are played in the background, and the barracks
-    /// are in again.
+    /// and the player (fetched anew after a won one) are in again.
     /// </summary>
     public IEnumerator WaitEventHandler()
     {
@@ -58,7 +58,7 @@ public class MajorCitySceneHandler : MonoBehaviour
         }
         bool settled = false;
         AbBattleController.Instance().DoBackgroundBattle(delegate() { settled = true; });
-        while (!settled || !BarrackManager.Instance.Ready())
+        while (!settled || !BarrackManager.Instance.Ready() || DataManager.Instance().Player.Player_id == 0)
         {
             yield return null;
         }

@@ -150,7 +150,7 @@ public class BattleFlowTests : BattleHarness
     // tap on the other, exchanges their cells
     public void SwapExchangesTwoTroopsSideBySide()
     {
-        game.City().Camps[12] = new attack_camp { Hole_id = 12, Status = camp_status.FULL, Army_id = 101 };
+        SecondCamp();
         StartBattle();
         var mine = Units(HubDataCenter.Instance().AtkCamp).Where(u => Fight(u).belongType == BelongType.Mine).ToList();
         int first = Cell(mine[0]), second = Cell(mine[1]);

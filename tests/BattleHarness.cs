@@ -44,6 +44,10 @@ public abstract class BattleHarness : GameHarness
         Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11) != null && RecruitSystem.BarrackManager.Instance.Get(11).Full()));
     }
 
+    // A second full camp (hole 12) for the server's next login: the battle then lands two troops.
+    protected void SecondCamp(int army = 101) =>
+        game.City().Camps[12] = new attack_camp { Hole_id = 12, Status = camp_status.FULL, Army_id = army, Finish_time = game.City().Camps[11].Finish_time };
+
     // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
     // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
     protected void StartBattle(int army = 101)

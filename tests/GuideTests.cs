@@ -349,8 +349,9 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
     }
 
-    [Fact] // GUIDE-12, GUIDE-8, GUIDE-7: the next world step points at the tutorial's island on an empty island; its attack
-           // opens level 2003 with the level's script loaded, and the level's first hex step points at its hex
+    [Fact] // GUIDE-12, GUIDE-8, GUIDE-7, BAT-35: the next world step points at the tutorial's island on an empty island; its
+           // attack opens level 2003 with the level's script loaded; its hex steps point at the catapult, which they pick and
+           // ready, and the script's hint asks for the stone drag (a tap is not one)
     public void Level2003OpensFromTheGuideWithItsScript()
     {
         player = DevicePlayer(200900, 200901);
@@ -363,15 +364,33 @@ public class GuideTests : GameHarness
 
         Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 201005 && GameObject.Find("GuideHex") != null));
         Vector3 arrow = GameObject.Find("GuideHex").transform.position;
-        Assert.Equal(WorldUtil.GetHexNode(40).GetWorldPos(), new Vector2(arrow.x, arrow.z));
+        Assert.Equal(WorldUtil.GetHexNode(135).GetWorldPos(), new Vector2(arrow.x, arrow.z));
+        ArmyUnit cart = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.Single(u => u.GetAttribute<FightAttribute>().armyType == CArmyType.Toushiche);
+        Assert.Equal(135, cart.GetAttribute<ComAttribute>().curPosIdx);
 
-        // GUIDE-12: the steps are tapped through to the stone-drag hint; the script's swap line waits for the end of the
-        // player's turn, holds the enemy's half while it shows, and the battle goes on to round 2 once it is read
+        // GUIDE-12: the steps are tapped through to the stone-drag hint; the stone dragged onto the sword men throws, the
+        // catapult's lines show and the hint goes; the script's swap line waits for the end of the player's turn, holds
+        // the enemy's half while it shows, and the battle goes on to round 2 once it is read
         Assert.True(RunUntil(() => !BCameraTransController.IsLoading()));
         Tap(201005);
         Tap(201006);
         Tap(201007);
         Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 201099 && GameObject.Find("GuideDragFollow3D(Clone)") != null));
+        Assert.True(RunUntil(() => ((CatapultBehavior)cart.behavior).isErectforAttack() && !Catapult.IsViewAdustingNow()));
+        Vector3 p0 = Camera.main.WorldToScreenPoint(cart.behavior.transform.position);
+        Vector3 p1 = Camera.main.WorldToScreenPoint(HubDataCenter.Instance().DefCamp.Get_DictArmyUnits().Values
+            .Single(u => u.GetAttribute<FightAttribute>().armyType == CArmyType.Roubo).behavior.transform.position);
+        Engine.Command("touch " + (int)p0.x + " " + (int)p0.y);
+        Engine.RunFrames(3);
+        Assert.True(((CatapultBehavior)cart.behavior).isErectforAttack());
+        Engine.Command("down " + (int)p0.x + " " + (int)p0.y);
+        Engine.Command("move " + (int)p1.x + " " + (int)p1.y);
+        Engine.Command("up");
+        Assert.True(RunUntil(() => Line() == I2.Loc.ScriptLocalization.Get("newbie_guide_10_001")));
+        Assert.Null(GameObject.Find("GuideDragFollow3D(Clone)"));
+        Tap(201099, "CutsceneMask");
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_10_002"), Line());
+        Tap(201099, "CutsceneMask");
         Assert.Null(Line());
         Engine.Command("click BottomRightMenu/NextRound");
         Engine.RunFrames(5);

@@ -12,7 +12,7 @@ public class SiegeTests : BattleHarness
     // beside it from which `aim` holds (what a player does to bring the enemy into range); its turn's panel shows.
     ArmyUnit CartStepsTo(int armyId, System.Func<PlaneHexMap.HexNode, bool> aim)
     {
-        game.City().Camps[12] = new attack_camp { Hole_id = 12, Status = camp_status.FULL, Army_id = armyId };
+        SecondCamp(armyId);
         StartBattle();
         ArmyUnit cart = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).armyType == (CArmyType)(armyId / 100));
         Touch(cart.behavior.transform.position);
@@ -28,8 +28,8 @@ public class SiegeTests : BattleHarness
     static System.Collections.Generic.List<ArmyUnit> Foes() => Units(HubDataCenter.Instance().DefCamp);
     static int Life(ArmyUnit u) => u.GetAttribute<ComAttribute>().lifeValue;
 
-    [Fact] // BAT-35, HUD-8: the catapult's panel readies the throw; a tap on an enemy in range throws at it and two of its
-    // neighbours, the hit enemies lose life, the cart is spent (its crew stops) and its panel no longer shows
+    [Fact] // BAT-35, HUD-8: the catapult's panel readies the throw; its stone dragged onto an enemy in range throws at it and
+    // two of its neighbours, the hit enemies lose life, the cart is spent (its crew stops) and its panel no longer shows
     public void CatapultThrowsAtAnEnemyAndItsNeighbours()
     {
         ArmyUnit cart = CartStepsTo(701, n => Foes().Any(f => Catapult.IsInAttackRange(n.Index(), Cell(f), 2, 4)
@@ -39,7 +39,11 @@ public class SiegeTests : BattleHarness
         ArmyUnit target = Foes().First(f => Catapult.IsInAttackRange(Cell(cart), Cell(f), 2, 4));
         var life = Foes().ToDictionary(f => f, Life);
         UnityEngine.Random.InitState(3); // the two neighbours are picked at random: this seed picks the enemy beside it
-        Touch(target.behavior.transform.position);
+        Vector3 p0 = Camera.main.WorldToScreenPoint(cart.behavior.transform.position), p1 = Camera.main.WorldToScreenPoint(target.behavior.transform.position);
+        Engine.Command("down " + (int)p0.x + " " + (int)p0.y);
+        Engine.Command("move " + (int)p1.x + " " + (int)p1.y);
+        Engine.Command("up");
+        Engine.RunFrames(3);
         Assert.True(RunUntil(Idle));
 
         var thrown = BattleReport.Instance().RoundsList().SelectMany(r => r.lstAttackerCommands).OfType<CatapultAttackCommand>().Single();

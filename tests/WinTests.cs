@@ -45,7 +45,7 @@ public class WinTests : BattleHarness
     public void ATroopDraggedOntoItsTwinMergesAndElsewhereSnapsBack()
     {
         game.City().Research[23] = new research_data { Research_type = 23, Level = 1, Finish_time = new datetime() };
-        game.City().Camps[12] = new attack_camp { Hole_id = 12, Status = camp_status.FULL, Army_id = 101 };
+        SecondCamp();
         StartBattle();
         var mine = Units(HubDataCenter.Instance().AtkCamp).Where(u => Fight(u).belongType == BelongType.Mine).ToList();
         Vector3 home = mine[0].behavior.transform.position, twin = mine[1].behavior.transform.position;

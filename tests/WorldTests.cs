@@ -145,7 +145,7 @@ public class WorldTests : GameHarness
         Click(Util.GetFogTipObject(2));
         Assert.Equal(2, WorldPlanetUtil.lastSelectFogID);
         Assert.Equal("500", WorldPlanetUtil.OperDlg.GetComponent<PlanetOpenFog>().GoldNum.text);
-        Click(WorldPlanetUtil.OperDlg.transform.Find("Open").gameObject);
+        Click(WorldPlanetUtil.OperDlg.transform.Find("BtnOpenFog").gameObject);
         Assert.True(RunUntil(() => Util.IsOpen(231) && tile.fogIsOpen));
         Assert.Equal(gold - 500, player.Gold);
         Assert.Equal(gold - 500, DataManager.Instance().Player.Gold);

@@ -18,15 +18,16 @@ namespace PlaneHexMap
         {
             HexNode t_new = sparse.GetNode(edge.To()) as HexNode;
 
+            // An enemy's hex ends a path (the attack aimed at it, as the A* target): it is reached,
+            // never passed through.
+            if (edge.From() != DataAssits.mSource && IsEnemy(sparse.GetNode(edge.From()) as HexNode))
+                return 0;
             int arm = WorldArmyUtil.GetArmyID(t_new);
-            if (arm != 0)
+            if (arm != 0 && !IsEnemy(t_new))
             {
-                ArmyUnit unit = HubDataUtil.Get_ArmyUnit(DataAssits.mUnitID);
                 ArmyUnit army = HubDataUtil.Get_ArmyUnit(arm);
-                // Enemies block; own units only when they cannot be passed through.
-                if (unit == null || army == null)
-                    return 0;
-                if (unit.GetAttribute<ComAttribute>().isAI != army.GetAttribute<ComAttribute>().isAI)
+                // Own units block when they cannot be passed through.
+                if (HubDataUtil.Get_ArmyUnit(DataAssits.mUnitID) == null || army == null)
                     return 0;
                 if (!army.GetAttribute<FightAttribute>().isTeamPassThrough)
                     return 0;
@@ -51,6 +52,13 @@ namespace PlaneHexMap
                 return step > 0 ? step : 0;
             }
             return HexMapAlgorithms.SearchEdge(ref edge, ref sparse, PathFindDijskraAssists.mLimit, cur);
+        }
+
+        static bool IsEnemy(HexNode node)
+        {
+            ArmyUnit unit = HubDataUtil.Get_ArmyUnit(DataAssits.mUnitID);
+            ArmyUnit army = HubDataUtil.Get_ArmyUnit(WorldArmyUtil.GetArmyID(node));
+            return unit != null && army != null && unit.GetAttribute<ComAttribute>().isAI != army.GetAttribute<ComAttribute>().isAI;
         }
     }
 }

@@ -1,0 +1,69 @@
+using System;
+using Guide;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+// GUIDE-8: the tutorial's world-map steps after the balloon is built (task 201900), as the player meets them.
+[Collection("Engine")]
+public class GuideWorldTests : GameHarness
+{
+    private static GuideManager Manager => Singleton<GuideManager>.Instance;
+
+    // The step's tap once it points at its object.
+    private static void Tap(uint step, string name = null)
+    {
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == step && GameObject.Find(name ?? Manager.GetCurGuide().Name) != null), "step " + step);
+        Engine.RunFrames(30);
+        Engine.Command("click " + (name ?? Manager.GetCurGuide().Name));
+        Engine.Frame();
+    }
+
+    [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barrack full, the fog step opens a radar fog, the
+           // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 226
+           // opens the first battle with the player's own troops (2006), whose landing step points at a spawn per troop
+    public void BalloonTaskOpensTheFogsAndLeadsIntoTheOwnTroopsBattle()
+    {
+        Server.PlayerState player = DevicePlayer(201800, 201804);
+        DateTime now = game.Now;
+        game.construct_building(14, -3, 0, new datetime { Year = now.Year, Month = now.Month, Day = now.Day, Hour = now.Hour, Minute = now.Minute, Second = now.Second },
+            new cost { Wood = 100, Stone = 50 });
+        game.City().Buildings[14].Finish = now;
+        game.City().Camps[11].Army_id = 101;   // the barrack the tutorial filled (200504)
+        game.City().Camps[11].Status = camp_status.FULL;
+        ToTheCity();
+
+        Tap(9801);
+        Tap(201901);
+        Tap(201902);
+        Assert.True(RunUntil(() => game.World().Fogs.Contains(2)));
+        Tap(9801);
+        Tap(201911, "CutsceneMask");
+        Tap(201912);
+        Tap(9801);
+        Tap(201921, "CutsceneMask");
+        int diamonds = player.Diamond;
+        Tap(201922);
+        Assert.True(RunUntil(() => player.GuideSubStep == 201922));
+        Assert.True(player.Diamond > diamonds);
+        Tap(201931, "CutsceneMask");
+        Tap(201941, "CutsceneMask");
+        Tap(201951);
+        Assert.Equal(3, WorldPlanetUtil.lastSelectFogID);
+        Tap(201952);
+        Tap(201953, "CutsceneMask");
+
+        Tap(201961);
+        Assert.True(RunUntil(() => WorldPlanetUtil.OperDlg != null));
+        Assert.Equal(226, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
+        Engine.RunFrames(2);
+        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201963 && GameObject.Find("GuideSpawn") != null, 60));
+        Assert.Equal(2006, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
+        int troops = UnityEngine.Object.FindObjectOfType<EmBattle>().armys.Count;
+        for (int i = 0; i < troops; i++)
+            Tap(201963);
+        Assert.True(RunUntil(() => player.GuideSubStep == 201963));
+        Assert.Equal(troops, HubDataUtil.Get_DictArmyUnits(false).Count);
+    }
+}

@@ -1,0 +1,57 @@
+using System.Linq;
+using Server;
+using Xunit;
+
+// BAT-24 on an island held by a castle, an arrow tower and a wall (level 9400): troops attack them by taps, the tower fires.
+[Collection("Engine")]
+public class TowerTests : BattleHarness
+{
+    static int Life(ArmyUnit u) => u.GetAttribute<ComAttribute>().lifeValue;
+    static ArmyUnit Foe(CArmyType type) => Units(HubDataCenter.Instance().DefCamp).Single(u => Fight(u).armyType == type);
+
+    ArmyUnit Start(int army)
+    {
+        foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
+            boss.Level_player_id = 9400;
+        StartBattle(army);
+        return Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+    }
+
+    // The player's troop strikes a facility by taps; true once the blow has played.
+    static bool Strike(ArmyUnit mine, ArmyUnit foe)
+    {
+        int life = Life(foe);
+        Touch(mine.behavior.transform.position);
+        Touch(foe.behavior.transform.position);
+        return RunUntil(() => Life(foe) < life && Idle());
+    }
+
+    [Fact] // BAT-24, BAT-33: a sword troop walks up to the arrow tower and strikes it (the tower fires back once); its action
+    // spent, the half ends by itself and on the enemy's half the tower fires at a troop of the player's; next round it strikes the wall
+    public void TroopStrikesTheTowerWhichFiresBackAndOnItsTurnThenTheWall()
+    {
+        ArmyUnit mine = Start(101), tower = Foe(CArmyType.Gongjianta), wall = Foe(CArmyType.CityWall);
+        int life = Life(mine);
+        Assert.True(Strike(mine, tower));
+        AttackCommand blow = BattleReport.Instance().RoundsList()[0].lstAttackerCommands.OfType<AttackCommand>().Last();
+        Assert.Equal(life + blow.selfHurtValue, Life(mine));
+        Assert.True(blow.selfHurtValue < 0);
+
+        var lives = Units(HubDataCenter.Instance().AtkCamp).ToDictionary(u => u.GetAttribute<ComAttribute>().clientID, Life);
+        Assert.True(RunUntil(() => roundReady == 2 && Idle(), 60));
+        AttackCommand shot = BattleReport.Instance().RoundsList()[0].lstDefencerCommands.OfType<AttackCommand>()
+            .Single(c => c.actorID == tower.GetAttribute<ComAttribute>().clientID);
+        Assert.True(shot.defHurtValue < 0);
+        Assert.True(Life(HubDataUtil.Get_ArmyUnit(shot.defencerID)) < lives[shot.defencerID]);
+        Assert.True(Strike(mine, wall));
+    }
+
+    [Fact] // BAT-24: archers shoot the tower (a ranged attack on a facility: no return fire)
+    public void ArchersShootTheTower()
+    {
+        ArmyUnit mine = Start(201), tower = Foe(CArmyType.Gongjianta);
+        int life = Life(mine);
+        Assert.True(Strike(mine, tower));
+        Assert.Equal(life, Life(mine));
+    }
+}
