@@ -26,14 +26,13 @@ public class BoomTriDataGenerator : ITriDataGenerator
             triD = new BureTriData(bure.intanceID, bure.objID, 5, 
                                         (int)TrapUtil.GetType(trapTempID),
                                         hNode.Index(), bure.dir);
-            // Huge power is worked out only when the unit cannot disarm.
-            if (!ufa.IsDistarmEnable())
-                triD.CaculateHugePower(uca.clientID);
-
             triD.SetInfluence(influence);
             // Real influence is set to the raw value here; the chest path uses the value returned
             // by UpdateLifeValue instead.
             triD.SetRealInfluence(influence);
+            // Huge power is worked out only when the unit cannot disarm.
+            if (!ufa.IsDistarmEnable())
+                triD.CaculateHugePower(uca.clientID);
             
             PlaneHexMap.WorldPowerKegUtil.RemovePowerKeg(hNode);
 

@@ -4,7 +4,8 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// Siege carts (catapult, ballista) brought from a second full camp into the island battle, aimed through their operate panel.
+// Siege carts (catapult, ballista) brought from a second full camp into the island battle, aimed through their operate panel;
+// the enemy's carts at full rage (level 9950).
 [Collection("Engine")]
 public class SiegeTests : BattleHarness
 {
@@ -97,6 +98,68 @@ public class SiegeTests : BattleHarness
         var read = new Ballista2AttackCommand(LitJson.JsonMapper.ToObject(shot.Serialize().ToJson()));
         Assert.Equal(shot.lockAttackDir, read.lockAttackDir);
         Assert.Equal(shot.lstAtomTarget.Select(a => a.idx + ":" + a.hurtVal + ":" + a.defNexPosIdx), read.lstAtomTarget.Select(a => a.idx + ":" + a.hurtVal + ":" + a.defNexPosIdx));
+    }
+
+    ArmyUnit mine, ally;
+
+    // Level 9950's enemy carts, a catapult and a ballista whose rage rows (anger 9950, 9951) carry the catapult buff (type 7,
+    // started at full rage) and the action-down buff (type 3, put on before a shot at full rage), play the enemy's half at
+    // full rage: it is filled through the game's rage path (UpdateNuqiVal). With `beside`, the troop first steps beside the
+    // ally (on the ballista's line, behind it). The enemy's commands until the half (or `until`) is over.
+    System.Collections.Generic.List<ICommand> CartsAtFullRage(bool beside, System.Func<bool> until = null)
+    {
+        foreach (island_data island in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
+            island.Level_player_id = 9950;
+        StartBattle();
+        mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+        ally = Units(HubDataCenter.Instance().AtkCamp).Single(u => u != mine);
+        if (beside)
+        {
+            PlaneHexMap.HexNode to = WorldUtil.GetNeighborNodes(Cell(ally)).Where(n => !PlaneHexMap.WorldArmyUtil.HasArmy(n))
+                .OrderBy(n => HoneyComb.HexDistances.Distance(n.position, Node(Cell(mine)).position)).First();
+            Touch(mine.behavior.transform.position);
+            Touch(to.terrainObject.position);
+            Assert.True(RunUntil(() => Cell(mine) == to.Index() && Idle()));
+        }
+        foreach (ArmyUnit f in Foes())
+            f.UpdateNuqiVal(1f);
+        Engine.Command("click BattleUI/BottomRightMenu/NextRound");
+        Engine.RunFrames(3);
+        Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(until ?? (() => BattleController.Instance().RoundIndex == 2 && Idle()), 60));
+        return Enemy();
+    }
+
+    static System.Collections.Generic.List<ICommand> Enemy() => BattleReport.Instance().RoundsList().SelectMany(r => r.lstDefencerCommands).ToList();
+
+    [Fact] // BAT-35, BAT-36, BAT-43, BAT-44: the enemy catapult at full rage (its catapult buff on) throws at a troop and every
+    // hex around it, so the troop beside it is hurt too; the ballista's first hit stays put, the hex behind it being held
+    public void AtFullRageTheCatapultHitsAllAroundItsTarget()
+    {
+        var commands = CartsAtFullRage(true);
+        var thrown = commands.OfType<CatapultAttackCommand>().Single();
+        int target = thrown.lstAtomAttack[0].idx;
+        Assert.Equal(new[] { target }.Concat(WorldUtil.GetNeighborNodes(target).Select(n => n.Index())), thrown.lstAtomAttack.Select(a => a.idx));
+        var hit = thrown.lstAtomAttack.Where(a => a.type == editor_object_type.ARMY).ToList();
+        Assert.Equal(new[] { mine, ally }.Select(u => u.GetAttribute<ComAttribute>().clientID).OrderBy(i => i), hit.Select(a => a.clientID).OrderBy(i => i));
+        Assert.All(hit, a => Assert.True(a.hurtVal < 0));
+        Assert.Equal(-1, commands.OfType<Ballista2AttackCommand>().Single().lstAtomTarget.First(a => a.type == editor_object_type.ARMY).defNexPosIdx);
+    }
+
+    [Fact] // BAT-36, BAT-43, BAT-44: the enemy ballista at full rage (its type-3 buff put on before the shot) knocks the first
+    // troop on its line one hex on along the line, the next hex being free: in the logic and on the view (once the shot played)
+    public void AtFullRageTheBallistaKnocksTheFirstTroopBack()
+    {
+        var shot = CartsAtFullRage(false, () => Enemy().OfType<Ballista2AttackCommand>().Any() && !BattleController.Instance().commandScheduler.IsBusyNow())
+            .OfType<Ballista2AttackCommand>().Single();
+        Assert.Contains(shot.dictBuffs[shot.actorID], b => b.id == 20);
+        var line = shot.lstAtomTarget;
+        int first = line.FindIndex(a => a.type == editor_object_type.ARMY);
+        Assert.Equal(line[first + 1].idx, line[first].defNexPosIdx);
+        ArmyUnit knocked = HubDataUtil.Get_ArmyUnit(line[first].clientID);
+        Assert.Equal(line[first].defNexPosIdx, Cell(knocked));
+        Vector2 at = WorldCoordUtil.IdToWorld(Cell(knocked));
+        Assert.True(Mathf.Abs(knocked.behavior.transform.position.x - at.x) < 0.01f && Mathf.Abs(knocked.behavior.transform.position.z - at.y) < 0.01f);
     }
 
     // The first cell (1..4) of the hex line from `from` in direction `dir` that holds an enemy, or 0.

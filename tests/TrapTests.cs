@@ -10,10 +10,10 @@ public class TrapTests : BattleHarness
 {
     static readonly EvtObjectType Keg = EvtObjectType.EvtObj_Type_Bure;
 
-    void TrapBattle(int army = 101)
+    void TrapBattle(int army = 101, int level = 9101)
     {
         foreach (island_data island in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            island.Level_player_id = 9101;
+            island.Level_player_id = level;
         StartBattle(army);
     }
 
@@ -49,6 +49,25 @@ public class TrapTests : BattleHarness
         Assert.Equal(hurt + com.maxLifeValue * 10 / 100, com.lifeValue);
         Assert.False(PlaneHexMap.WorldChestUtil.HasChest(Hex(0, -1)));
         Assert.Null(GameObject.Find("jijiubao"));
+    }
+
+    [Fact] // BAT-31: a huge keg (trap type 3; level 9900 is 9101 with one by the landing) blows the troop stepping on it (here
+    // the ally, as it walks in its part of the first half) and hurts the player's troops beside it by as much, logic and view
+    public void AHugeKegHurtsTheTroopsBesideItToo()
+    {
+        SecondCamp();
+        TrapBattle(101, 9900);
+        TraTriCommand blast = BattleReport.Instance().RoundsList().SelectMany(r => r.lstAssisterCommands).OfType<TraTriCommand>().Single();
+        Assert.Equal(Hex(0, -2).Index(), blast.data.mIdx);
+        ArmyUnit ally = HubDataUtil.Get_ArmyUnit(blast.actorID);
+        Assert.Equal(BelongType.Succor, Fight(ally).belongType);
+        int hurt = ally.GetAttribute<ComAttribute>().maxLifeValue * 30 / 100;
+        Assert.Equal(-hurt, (int)blast.data.GetRealInfluence());
+        var mine = Units(HubDataCenter.Instance().AtkCamp).Where(u => Fight(u).belongType == BelongType.Mine).ToList();
+        Assert.Equal(mine.Select(u => u.GetAttribute<ComAttribute>().clientID).OrderBy(i => i), blast.data.GetRelations().OrderBy(i => i));
+        Assert.All(mine, u => Assert.Equal(u.GetAttribute<ComAttribute>().maxLifeValue - hurt, u.GetAttribute<ComAttribute>().lifeValue));
+        Assert.All(mine, u => Assert.Equal(u.GetAttribute<ComAttribute>().lifeValue, u.behavior.GetAttribute<ComAttribute>().lifeValue));
+        Assert.False(PlaneHexMap.WorldPowerKegUtil.HasPowerKeg(Hex(0, -2)));
     }
 
     [Fact] // BAT-32: a scout reveals the kegs in its sight when the battle starts; walking until it sees the far keg, it
