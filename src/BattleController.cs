@@ -190,9 +190,9 @@ public class BattleController
 
         AIController.Instance().Reset();
         _backTracker.Reset();
-        _commandScheduler.Clear();
-        // A background battle queues nothing; its scheduler only checks, once a frame, whether
-        // the battle is decided.
+        // A background battle keeps the dump's rounds its initializer has just imported.
+        if (!IBtInitializer.IsAmbormal())
+            _commandScheduler.Clear();
         _commandScheduler.asyncSchedule = !IBtInitializer.IsAmbormal() && BattleConf.cmdAsyncSchedule;
         _commandScheduler.SetScheduleTickStart();
         _finishedHandler = CreateFinishedHandler();
@@ -218,7 +218,8 @@ public class BattleController
             return;
         _autoPlay = autoPlay;
         _commandScheduler.SetCoroutineSchedulerEnable(true);
-        if (!IBtInitializer.IsReport() && _roundIndex == 0)
+        // A resumed battle's rounds start with its dump's own round-ready commands.
+        if (!IBtInitializer.IsReport() && IBtInitializer.Type() != InitType.Abnormal && _roundIndex == 0)
         {
             StartRound();
         }

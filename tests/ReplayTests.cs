@@ -72,9 +72,8 @@ public class ReplayTests : GameHarness
 
     private static string Label(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
 
-    [Fact] // RPL-1, RPL-3, RPL-2: a battle is dumped line by line; the game dies in it, and the next start finds the dump
-    // (this player's, commands before any "end") and settles the battle in the background
-    public void CrashedBattleIsSettledAtTheNextStart()
+    // Island 614's battle with one troop landed, up to its first round-ready command in the dump.
+    private PlaneHexMap.BattleData BattleAtIsland614()
     {
         DevicePlayer();
         ToTheCity();
@@ -90,7 +89,14 @@ public class ReplayTests : GameHarness
         PlaneHexMap.BattleData battle = PlaneHexMap.WorldBattle.GetInstance().battleData;
         // The first round begins after the camera's intro: its round-ready command follows the header.
         Assert.True(RunUntil(() => battle.battleID != 0 && Loaded(BattleSceneHandler.sceneName) && File.ReadAllLines(DumpPath).Length > 9));
+        return battle;
+    }
 
+    [Fact] // RPL-1, RPL-3, RPL-2: a battle is dumped line by line; the game dies in it, and the next start finds the dump
+    // (this player's, commands before any "end") and settles the battle in the background
+    public void CrashedBattleIsSettledAtTheNextStart()
+    {
+        PlaneHexMap.BattleData battle = BattleAtIsland614();
         string[] dump = File.ReadAllLines(DumpPath);
         Assert.Equal(new[] { "begin", "{\"pid\":10001}", "{\"id\":" + battle.battleID + "}" }, dump.Take(3));
         Assert.Contains("\"bty\":0", dump[5]);
@@ -101,6 +107,29 @@ public class ReplayTests : GameHarness
         Restart();
         Assert.Contains(game.Battles().Results, r => r.Battle_id == battle.battleID);
         Assert.Empty(File.ReadAllText(DumpPath));
+    }
+
+    [Fact] // BAT-38, BAT-37, RPL-2 (route: a crashed battle's dump): the battle logged a burn on a defender and a defender's
+    // ballista v1 shot at the player's troop as the game logs a built command; the next start settles the dump: its
+    // builders burn the buff's effect value and the rage off the defender and hurt the troop along the shot's direction
+    public void DumpedBlazeAndBallistaAreBuiltAtTheNextStart()
+    {
+        PlaneHexMap.BattleData battle = BattleAtIsland614();
+        ComAttribute mine = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.Single().GetAttribute<ComAttribute>();
+        var foes = HubDataCenter.Instance().DefCamp.Get_DictArmyUnits().Values.Select(u => u.GetAttribute<ComAttribute>()).ToList();
+        Vector3 aim = HoneyComb.HexCoordinates.HexToWorld3D(WorldUtil.GetHexNode(mine.curPosIdx).position)
+            - HoneyComb.HexCoordinates.HexToWorld3D(WorldUtil.GetHexNode(foes[1].curPosIdx).position);
+        DumperManager.Instance().Dumper.Log(new BlazeCommand(foes[0].clientID, 30, 0, -0.5f));
+        DumperManager.Instance().Dumper.Log(new BallisaAttackCommand(foes[1].clientID, new List<AtomAttack> {
+            new AtomAttack(mine.clientID, mine.clientID, mine.curPosIdx, 1, editor_object_type.ARMY) }, new List<Vector3> { aim }, 0, 0, 0));
+
+        Restart();
+        Assert.Contains(game.Battles().Results, r => r.Battle_id == battle.battleID);
+        List<ICommand> built = BattleReport.Instance().GetRoundData(0).lstDefencerCommands;
+        BlazeCommand blaze = built.OfType<BlazeCommand>().Single();
+        Assert.Equal(new object[] { foes[0].clientID, -1, -0.5f }, new object[] { blaze.actorID, blaze.hurtVal, blaze.angerVal });
+        AtomAttack hit = built.OfType<BallisaAttackCommand>().Single().lstAtomTarget.Single();
+        Assert.True(hit.clientID == mine.clientID && hit.hurtVal < 0);
     }
 
     [Fact] // RPL-6, RPL-9, RPL-7, RPL-10: raiders attacked the city while the player was away: the start settles it in the
@@ -130,6 +159,44 @@ public class ReplayTests : GameHarness
 
         game.Battles().Reports.Remove(id);
         ViewTheReport();
+    }
+
+    [Fact] // BAT-38 (route: a replayed report): the castle attack's report, saved again as the game saves one with a burn
+    // built in right after a raider's last action, is viewed from the military log: the burn plays
+    // on the raider, who dies and leaves the field; the raids go on to the result
+    public void ReplayedReportBurnsItsUnit()
+    {
+        PlayerState me = DevicePlayer();
+        me.CreatedAt -= TimeSpan.FromHours(GameServer.MockAttackHours + 1);
+        ToTheCity();
+        long id = GameServer.MockBattleId(me);
+        byte[] uploaded = game.Battles().Reports[id];
+        ReportParserUtil.SetData(new BZip2().DeCompress(Encoding.Default.GetString(uploaded).Substring(3)));
+        new ReportDataImporter().DoImport();
+        // The raider whose part in the battle ends first by an action of its own (alive then); the burn follows that action
+        // and waits for it, as a burn built then would.
+        var played = BattleReport.Instance().RoundsList().SelectMany(r => new[] { r.lstAttackerCommands, r.lstAssisterCommands, r.lstDefencerCommands })
+            .SelectMany(side => side.Select(c => (side, c))).ToList();
+        Func<ICommand, List<int>> units = c => c.GetRelations().Append(((ZentafenCommand)c).actorID).ToList();
+        int last = BattleReport.Instance().RoundsList()[0].lstAttackerCommands.OfType<ZentafenCommand>().Select(c => c.actorID).Where(u => u != 0)
+            .Select(u => (u, i: played.FindLastIndex(p => units(p.c).Contains(u)))).Where(x => ((ZentafenCommand)played[x.i].c).actorID == x.u).Min(x => x.i);
+        var (side, done) = played[last];
+        int raiderId = ((ZentafenCommand)done).actorID;
+        var burn = new BlazeCommand(raiderId, 30, -100000, -0.5f); // a burn beyond its life
+        burn.lstIdDepends.Add(done.Id);
+        side.Insert(side.IndexOf(done) + 1, burn);
+        ReportParserUtil.SaveToServer(id, BattleReport.Instance().ToJson());
+        Assert.True(RunUntil(() => game.Battles().Reports[id] != uploaded));
+        // An earlier view in this process (another test) may have cached the report as it was.
+        File.Delete((string)typeof(ReportParserUtil).GetField("_cachepath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+
+        ToTheWorld();
+        ViewTheReport();
+        GameObject raider = HubDataUtil.Get_ArmyUnit(raiderId).behavior.gameObject;
+        Assert.True(RunUntil(() => GameObject.Find("ReportBattleResult(Clone)") != null, 60), "the replay did not end");
+        Assert.True(BattleReport.Instance().RoundsList().SelectMany(r => r.lstAttackerCommands.Concat(r.lstDefencerCommands)).OfType<BlazeCommand>().Single().isExecuted, "the burn did not play");
+        Assert.Null(HubDataUtil.Get_ArmyUnit(raiderId));
+        Assert.True(RunUntil(() => !raider.activeInHierarchy), "the burnt raider is still on the field");
     }
 
     [Fact] // RPL-11: the castle attack's report is shared to the chat from the military log; the chat's View replays it

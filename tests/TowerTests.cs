@@ -1,20 +1,22 @@
 using System.Linq;
 using Server;
+using UnityEngine.StandIn;
 using Xunit;
 
 // BAT-24 on an island held by a castle, an arrow tower and a wall (level 9400): troops attack them by taps, the tower fires.
+// Level 9401 is that island with a cannon tower (building 1301) in the arrow tower's place and the castle moved out of reach.
 [Collection("Engine")]
 public class TowerTests : BattleHarness
 {
     static int Life(ArmyUnit u) => u.GetAttribute<ComAttribute>().lifeValue;
     static ArmyUnit Foe(CArmyType type) => Units(HubDataCenter.Instance().DefCamp).Single(u => Fight(u).armyType == type);
 
-    ArmyUnit Start(int army)
+    ArmyUnit Start(int army, int level = 9400)
     {
         foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            boss.Level_player_id = 9400;
+            boss.Level_player_id = level;
         StartBattle(army);
-        return Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
+        return Units(HubDataCenter.Instance().AtkCamp).First(u => Fight(u).belongType == BelongType.Mine);
     }
 
     // The player's troop strikes a facility by taps; true once the blow has played.
@@ -53,5 +55,34 @@ public class TowerTests : BattleHarness
         int life = Life(mine);
         Assert.True(Strike(mine, tower));
         Assert.Equal(life, Life(mine));
+    }
+
+    [Fact] // BAT-24, BAT-26: a cannon tower (its fight row splashes all around its target) two hexes from two troops of the player's
+    // side by side; the player ends the half, the tower's shell hits one, the splash the troops beside it, each loses its hurt,
+    // a ground mark plays on every hex shelled and the next half begins
+    public void CannonTowerSplashesTheTroopBesideItsTarget()
+    {
+        SecondCamp();
+        Start(101, 9401);
+        int tower = Foe(CArmyType.Paota).GetAttribute<ComAttribute>().clientID;
+        var lives = Units(HubDataCenter.Instance().AtkCamp).ToDictionary(u => u.GetAttribute<ComAttribute>().clientID, Life);
+        Engine.Command("click BottomRightMenu/NextRound");
+        Engine.RunFrames(2);
+        Engine.Command("click ConfirmDialog(Clone)/Content/Ok"); // troops that could still act: the player confirms
+        var marks = new System.Collections.Generic.HashSet<string>(); // the shells' ground marks (pool instances) seen at once
+        Assert.True(RunUntil(() =>
+        {
+            foreach (UnityEngine.Transform t in Scene.GetPool().group)
+                if (t.gameObject.activeSelf && t.name.StartsWith("tsc_dimianshouji_Pre"))
+                    marks.Add(t.name);
+            return roundReady == 2 && Idle();
+        }, 60));
+        AttackCommand shot = BattleReport.Instance().RoundsList()[0].lstDefencerCommands.OfType<AttackCommand>().Single(c => c.actorID == tower);
+        var splash = shot.aoeData.lstAoeitems.Where(i => i.unitID != 0).ToList();
+        Assert.Contains(splash, i => Fight(HubDataUtil.Get_ArmyUnit(i.unitID)).belongType == BelongType.Mine);
+        var hurts = splash.ToDictionary(i => i.unitID, i => i.hurtVal);
+        hurts.Add(shot.defencerID, shot.defHurtValue);
+        Assert.All(hurts, h => Assert.True(h.Value < 0 && lives[h.Key] + h.Value == Life(HubDataUtil.Get_ArmyUnit(h.Key))));
+        Assert.Equal(shot.aoeData.lstAoeitems.Count + 1, marks.Count);
     }
 }
