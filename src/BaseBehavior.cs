@@ -466,6 +466,6 @@ public class BaseBehavior : MonoBehaviour
     void OnDespawned()
     {
         // Removes only this component, not the pooled GameObject.
-        Destroy(this);
+        UnityEngine.Object.Destroy(this);
     }
 }
