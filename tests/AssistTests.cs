@@ -17,9 +17,7 @@ public class AssistTests : BattleHarness
     {
         game.City().Research[21] = new research_data { Research_type = 21, Level = 1, Finish_time = new datetime() };
         SecondCamp();
-        foreach (island_data island in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            island.Level_player_id = 9500;
-        StartBattle();
+        StartBattle(101, 9500);
         var mine = Units(HubDataCenter.Instance().AtkCamp).Where(u => Fight(u).belongType == BelongType.Mine).OrderByDescending(u => Node(Cell(u)).position.x).ToList();
         ArmyUnit assister = mine[0], foe = Units(HubDataCenter.Instance().DefCamp).Single(u => Cell(u) == Hex(3, -3).Index());
         Touch(assister.behavior.transform.position);

@@ -50,8 +50,12 @@ public abstract class BattleHarness : GameHarness
 
     // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
     // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
-    protected void StartBattle(int army = 101)
+    // A level given is put on the boss islands first (a test map).
+    protected void StartBattle(int army = 101, int level = 0)
     {
+        if (level != 0)
+            foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
+                boss.Level_player_id = level;
         FullCamp(army);
         Engine.Command("click CityUI/ToWorld");
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));

@@ -40,9 +40,7 @@ public class BattleErrorTests : BattleHarness
     [Fact] // BAT-24: the arrow tower (level 9400) given back to the pool by the scouting view comes to the battle without its old behaviour
     public void APooledTowerCarriesOneBehaviour()
     {
-        foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            boss.Level_player_id = 9400;
-        StartBattle();
+        StartBattle(101, 9400);
         Assert.All(HubDataCenter.Instance().DefCamp.Get_DictArmyUnits().Values, u => Assert.Single(u.behavior.GetComponents<BaseBehavior>()));
     }
 }

@@ -108,9 +108,7 @@ public class SiegeTests : BattleHarness
     // ally (on the ballista's line, behind it). The enemy's commands until the half (or `until`) is over.
     System.Collections.Generic.List<ICommand> CartsAtFullRage(bool beside, System.Func<bool> until = null)
     {
-        foreach (island_data island in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            island.Level_player_id = 9950;
-        StartBattle();
+        StartBattle(101, 9950);
         mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).belongType == BelongType.Mine);
         ally = Units(HubDataCenter.Instance().AtkCamp).Single(u => u != mine);
         if (beside)

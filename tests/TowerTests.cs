@@ -13,9 +13,7 @@ public class TowerTests : BattleHarness
 
     ArmyUnit Start(int army, int level = 9400)
     {
-        foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            boss.Level_player_id = level;
-        StartBattle(army);
+        StartBattle(army, level);
         return Units(HubDataCenter.Instance().AtkCamp).First(u => Fight(u).belongType == BelongType.Mine);
     }
 

@@ -10,13 +10,6 @@ public class TrapTests : BattleHarness
 {
     static readonly EvtObjectType Keg = EvtObjectType.EvtObj_Type_Bure;
 
-    void TrapBattle(int army = 101, int level = 9101)
-    {
-        foreach (island_data island in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            island.Level_player_id = level;
-        StartBattle(army);
-    }
-
     static PlaneHexMap.HexNode Hex(int x, int y) => PlaneHexMap.World.GetInstance().hexes[new HoneyComb.Vector3i(x, y, -x - y)];
 
     static void MoveTo(ArmyUnit unit, PlaneHexMap.HexNode to)
@@ -30,7 +23,7 @@ public class TrapTests : BattleHarness
     // onto a keg loses the `trap` table's 15% of its life and the keg is gone; onto the chest, it heals 10% and the chest goes
     public void KegsHurtAndChestsHealTheTroopsThatStepOnThem()
     {
-        TrapBattle();
+        StartBattle(101, 9101);
         BattleEventment events = BattleController.Instance().battleEventment;
         Assert.Equal(2, events.GetObjects(Keg).Count);
         ArmyUnit archer = Units(HubDataCenter.Instance().DefCamp).Single(u => Cell(u) == Hex(1, 2).Index());
@@ -56,7 +49,7 @@ public class TrapTests : BattleHarness
     public void AHugeKegHurtsTheTroopsBesideItToo()
     {
         SecondCamp();
-        TrapBattle(101, 9900);
+        StartBattle(101, 9900);
         TraTriCommand blast = BattleReport.Instance().RoundsList().SelectMany(r => r.lstAssisterCommands).OfType<TraTriCommand>().Single();
         Assert.Equal(Hex(0, -2).Index(), blast.data.mIdx);
         ArmyUnit ally = HubDataUtil.Get_ArmyUnit(blast.actorID);
@@ -74,7 +67,7 @@ public class TrapTests : BattleHarness
     // discovers that one too and the keg shows
     public void AScoutDiscoversTheKegsItSees()
     {
-        TrapBattle(501);
+        StartBattle(501, 9101);
         BattleEventment events = BattleController.Instance().battleEventment;
         BattleObject near = events.Object(Hex(0, -2).Index(), Keg), far = events.Object(Hex(-2, 4).Index(), Keg);
         Assert.True(near.isDiscovered && near.obj.activeSelf);

@@ -20,9 +20,7 @@ public class WinTests : BattleHarness
     // shows the win and its rewards
     public void CastleFallsTheLootFliesAndTheWinIsPaid()
     {
-        foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-            boss.Level_player_id = 9300;
-        StartBattle();
+        StartBattle(101, 9300);
         island_data island = game.World().Islands[PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Island_id];
         int pk = game.Players.Single().Pk + island.Pk;
         Engine.Command("click TopRightMenu/Auto");
