@@ -227,6 +227,7 @@ public class GuideTests : GameHarness
         Tap(200703);
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 60));
         Assert.Equal(2001, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
+        Assert.True(RunUntil(() => HubDataUtil.Get_DictArmyUnits(false).Count == 3));   // the level's own troops land
 
         Tap(200758);
         Tap(200704);
@@ -243,8 +244,11 @@ public class GuideTests : GameHarness
         Tap(200710);
         Tap(200711);
 
-        // The next round's dialog waits for round 2; the last hex step locks the battle's buttons while it points.
+        // The next round's dialog waits for round 2 (ending the half while troops could still act is confirmed); the
+        // last hex step locks the battle's buttons while it points.
         Engine.Command("click BottomRightMenu/NextRound");
+        Assert.True(RunUntil(() => GameObject.Find("ConfirmDialog(Clone)") != null));   // the landed troops could still act
+        Click("ConfirmDialog(Clone)/Content/Ok");
         Tap(200712);
         Assert.Equal(2, BattleController.Instance().RoundIndex);
         Tap(200714);
