@@ -630,7 +630,7 @@ public class Game : Singleton<Game>
                 HideNetLoading();
                 newbie_guide guide_data = RpcResult.getResult<newbie_guide>(mi, obj);
 
-                if(guide_data.Main_task.Main_step == 0)
+                if(guide_data.Main_task.Main_step == (int)GuideStep.GUIDE_STEP_DONE)
 				{
                     LoadingProgress.stop = true;
                     Guide.GuideDataLoad.guide = guide_data;
