@@ -51,11 +51,6 @@ public class Task
         get { return running; }
     }
 
-    public bool Paused
-    {
-        get { return paused; }
-    }
-
     public void Start()
     {
         running = true;

@@ -15,7 +15,6 @@ public partial class GameServer
     public sealed class BattleRecords
     {
         public readonly Dictionary<long, byte[]> Reports = new();
-        public readonly Dictionary<long, string> ReportVersions = new();
         public readonly List<battle_result> Results = new();
         public readonly List<player_battle_info> Statistics = new();
         public readonly Dictionary<long, short> RecommendOpens = new();
@@ -80,14 +79,13 @@ public partial class GameServer
     public override void send_pve_open_recommend_time(long pve_id, short open_recommend_time) =>
         Battles().RecommendOpens[pve_id] = open_recommend_time;
 
-    /// <summary>Keeps the report of a battle this player fought (its id is the battle's), with the client version that wrote it.</summary>
+    /// <summary>Keeps the report of a battle this player fought (its id is the battle's).</summary>
     public override int save_battle_report(long report_id, byte[] content, string report_version)
     {
         BattleRecords r = Battles();
         if (content == null || content.Length == 0 || !r.Results.Any(b => b.Battle_id == report_id))
             throw new battle_exception { Error_code = battle_exception_errcode.OTHERS };
         r.Reports[report_id] = content;
-        r.ReportVersions[report_id] = report_version;
         return 1;
     }
 
