@@ -165,6 +165,33 @@ public class BattleFlowTests : BattleHarness
         Assert.True(Fight(mine[0]).curActionVal < action && Fight(mine[1]).curActionVal < action2);
     }
 
+    [Fact] // WORLD-10: Start refused by the server leaves the player scouting: the island got a new occupant meanwhile (the
+    // warning), the gold was spent elsewhere and no diamonds cover the shortfall (the tip); with diamonds they pay it
+    public void AttackStartRefusedByTheServer()
+    {
+        Scout();
+        PlayerState me = game.Players.Single(p => p.Account == SystemInfo.deviceUniqueIdentifier);
+        island_data island = game.World().Islands[PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Island_id];
+        int gold = me.Gold, diamonds = DataManager.Instance().Player.Diamond;
+        island.Level_player_id++;
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<WarningWindow>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "Error:4") == true));
+        Assert.Equal(gold, me.Gold);
+        Engine.Command("click WarningDialog/Content/Ok");
+
+        island.Level_player_id--;
+        me.Gold = me.Diamond = 0;
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => Tips().Contains(I2.Loc.ScriptLocalization.Get("Exception/ATTACK_NOT_AVAILABLE"))));
+        Assert.True(IBtInitializer.IsInvesigation());
+
+        me.Diamond = 5;
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 30));
+        Assert.Equal(4, me.Diamond);
+        Assert.Equal(diamonds - 1, DataManager.Instance().Player.Diamond);
+    }
+
     [Fact] // BAT-14: one listener per instance, the higher priority first, removal by instance
     public void EventBusOrdersListenersAndRemovesThemByInstance()
     {

@@ -53,6 +53,15 @@ public abstract class BattleHarness : GameHarness
     // A level given is put on the boss islands first (a test map).
     protected void StartBattle(int army = 101, int level = 0)
     {
+        Scout(army, level);
+        Engine.Command("click InvesBotRightMenu/Start");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive, 30));
+        BattleController.Instance().eventSys.RegisterEvent((int)Game_Event.EVENT_ROUND_READY, GetHashCode(), a => roundReady = (int)a.argumets["roundIndex"]);
+        Assert.True(RunUntil(() => roundReady == 1 && Idle(), 30));
+    }
+
+    protected void Scout(int army = 101, int level = 0)
+    {
         if (level != 0)
             foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
                 boss.Level_player_id = level;
@@ -69,11 +78,6 @@ public abstract class BattleHarness : GameHarness
         foreach (HoneyComb.Vector3i landing in PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.Take(deploy.armys.Count))
             Touch(landing.HexToWorld().XZToWorld());
         Assert.All(deploy.armys, a => Assert.Equal(EmBattleArmy.ArmyStatus.Fight, a.Status));
-
-        Engine.Command("click InvesBotRightMenu/Start");
-        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive, 30));
-        BattleController.Instance().eventSys.RegisterEvent((int)Game_Event.EVENT_ROUND_READY, GetHashCode(), a => roundReady = (int)a.argumets["roundIndex"]);
-        Assert.True(RunUntil(() => roundReady == 1 && Idle(), 30));
     }
 
     protected int roundReady;

@@ -99,6 +99,14 @@ public abstract class GameHarness : IDisposable
     protected static bool Loaded(string scene) => SceneManager.Instance.curScene != null
         && SceneManager.Instance.curScene.SceneName == scene && SceneManager.Instance.curScene.state == Scene.LoadState.End;
 
+    /// <summary>The texts the tip line shows now.</summary>
+    protected static System.Collections.Generic.List<string> Tips()
+    {
+        GameObject tip = GameObject.Find("TipShow");
+        var entries = tip == null ? new object[0] : (System.Collections.IEnumerable)typeof(HUDText).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip.GetComponent<HUDText>());
+        return entries.Cast<object>().Select(e => (string)e.GetType().GetField("text").GetValue(e)).ToList();
+    }
+
     // Frames on the virtual clock while the network answers in real time.
     protected static bool RunUntil(Func<bool> done, double seconds = 20)
     {

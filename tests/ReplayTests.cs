@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -45,13 +44,6 @@ public class ReplayTests : GameHarness
         WorldSceneHandler.Run(false);
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName) && WorldPlanetUtil.Instance() != null, 30));
         Engine.RunFrames(2);
-    }
-
-    private static List<string> Tips()
-    {
-        GameObject tip = GameObject.Find("TipShow");
-        var entries = tip == null ? new object[0] : (IEnumerable)typeof(HUDText).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip.GetComponent<HUDText>());
-        return entries.Cast<object>().Select(e => (string)e.GetType().GetField("text").GetValue(e)).ToList();
     }
 
     // The military log's entry of the castle attack.

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -48,15 +47,6 @@ public class SocialTests : GameHarness
     private static string Text(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
 
     private static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
-
-    /// <summary>The texts the tip line shows now.</summary>
-    private static List<string> Tips()
-    {
-        GameObject tip = GameObject.Find("TipShow");
-        if (tip == null) return new List<string>();
-        var entries = (IEnumerable)typeof(HUDText).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip.GetComponent<HUDText>());
-        return entries.Cast<object>().Select(e => (string)e.GetType().GetField("text").GetValue(e)).ToList();
-    }
 
     private static string T(string term) => I2.Loc.ScriptLocalization.Get(term);
 

@@ -95,12 +95,27 @@ public class WorldTests : GameHarness
         Assert.Null(WorldPlanetUtil.OperDlg);
     }
 
-    [Fact] // the server refuses a change before the island's refresh time
+    [Fact] // WORLD-8: before its refresh time a player island offers no change; when the game's clock runs ahead the server
+    // refuses the change and the island stays as it was
     public void ChangeBeforeTheRefreshTimeIsRefused()
     {
-        EnterWorld();
-        Assert.Throws<refresh_island_exception>(() => game.change_island_data(70));
-        Assert.Throws<refresh_island_exception>(() => game.change_island_data(614));
+        island_data pvp = null;
+        EnterWorld(w => (pvp = w.Islands.Values.First(i => i.Enemy_type == enemy_type.Pvp)).Refresh_time = Date(game.Now.AddMinutes(5)));
+        long occupant = pvp.Level_player_id;
+        TapIsland(pvp.Island_id);
+        Assert.Equal("AttackPveOp", Dialog());
+
+        TimeUtil.CalcCSTimeDiff(game.get_server_time_tick() + 10 * 60 * 1000);
+        TapIsland(pvp.Island_id);
+        Assert.Equal("AttackPvPOp", Dialog());
+        bool answered = false;
+        Action<string, long> reply = (call, ms) => answered |= call == "change_island_data";
+        Network.addRpcReturnListener(reply);
+        Click(WorldPlanetUtil.OperDlg.transform.Find("Change").gameObject);
+        Assert.True(RunUntil(() => answered));
+        Network.remomveRpcReturnListener(reply);
+        Assert.Equal(occupant, DataManager.Instance().worldIslands[pvp.Island_id].data.Level_player_id);
+        Assert.Equal(occupant, game.World().Islands[pvp.Island_id].Level_player_id);
     }
 
     [Fact] // WORLD-12: a chest opens once: the server's diamonds, then the chest goes
@@ -117,12 +132,14 @@ public class WorldTests : GameHarness
         Assert.Throws<refresh_island_exception>(() => game.open_treasure_case(711));
     }
 
+    private static datetime Date(DateTime t) =>
+        new datetime { Year = t.Year, Month = t.Month, Day = t.Day, Hour = t.Hour, Minute = t.Minute, Second = t.Second };
+
     // The city's balloon (the world's radar) at level 1, built before the world is entered.
     private void Balloon(GameServer.WorldState w)
     {
         DateTime now = game.Now;
-        game.construct_building(14, -3, 0, new datetime { Year = now.Year, Month = now.Month, Day = now.Day, Hour = now.Hour, Minute = now.Minute, Second = now.Second },
-            new cost { Wood = 100, Stone = 50 });
+        game.construct_building(14, -3, 0, Date(now), new cost { Wood = 100, Stone = 50 });
         game.City().Buildings[14].Finish = now;
         game.City();
     }
@@ -154,15 +171,19 @@ public class WorldTests : GameHarness
         Assert.Throws<KeyNotFoundException>(() => Util.GetFogTipObject(2));
     }
 
-    [Fact] // the server refuses a fog at the wrong price, a free or bought fog, and one the player cannot pay
-    public void FogPurchaseRules()
+    [Fact] // WORLD-7: a fog the game's gold seems to pay, the gold spent elsewhere meanwhile: the server refuses it (the
+    // warning), the fog stays shut and the game's gold as it was
+    public void FogRefusedByTheServerStaysShut()
     {
-        EnterWorld();
-        Assert.Equal(3, Assert.Throws<world_fog_exception>(() => game.open_world_fog(2, new cost { Gold = 1 })).Error_code);
-        Assert.Equal(2, Assert.Throws<world_fog_exception>(() => game.open_world_fog(1, new cost())).Error_code);
-        Assert.Equal(4, Assert.Throws<world_fog_exception>(() => game.open_world_fog(5, new cost { Gold = 5000 })).Error_code);
-        game.open_world_fog(2, new cost { Gold = 500 });
-        Assert.Equal(2, Assert.Throws<world_fog_exception>(() => game.open_world_fog(2, new cost { Gold = 500 })).Error_code);
+        EnterWorld(Balloon);
+        int fog = Util.GetCanOpenFog(), gold = DataManager.Instance().Player.Gold;
+        player.Gold = 0;
+        Click(Util.GetFogTipObject(fog));
+        Click(WorldPlanetUtil.OperDlg.transform.Find("BtnOpenFog").gameObject);
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<WarningWindow>() != null
+            && Label(UnityEngine.Object.FindObjectOfType<WarningWindow>().gameObject, "Des").text == "Error:4"));
+        Assert.False(Util.IsOpen(Util.GetFog(fog).grid_id[0]));
+        Assert.Equal(gold, DataManager.Instance().Player.Gold);
     }
 
     [Fact] // WORLD-6: a drag turns the globe, a pinch zooms, and a focus turns the camera onto an island and calls back
@@ -210,21 +231,6 @@ public class WorldTests : GameHarness
         Assert.Equal(614, game.World().Battles[scouted.battleID]);
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && IBtInitializer.IsNormal() && ISetter.Setter() != null, 30));
         Assert.IsType<NormalSetter>(ISetter.Setter()); // the attack's fog follows its units; the scouting's setter went with the scouting
-    }
-
-    [Fact] // the server refuses an attack on an island whose occupant has changed, and pays a shortfall in diamonds
-    public void AttackRules()
-    {
-        EnterWorld();
-        island_data boss = game.World().Islands[614];
-        Assert.Throws<refresh_island_exception>(() => game.start_battle(boss.Level_player_id + 1, 614, new attacker_forces(), true));
-        player.Gold = 0;
-        Assert.Equal(battle_exception_errcode.ATTACK_NOT_AVAILABLE,
-            Assert.Throws<battle_exception>(() => game.start_battle(boss.Level_player_id, 614, new attacker_forces(), false)).Error_code);
-        int diamonds = player.Diamond;
-        start_battle_res res = game.start_battle(boss.Level_player_id, 614, new attacker_forces(), true);
-        Assert.Equal(1, res.Xcost_diamond);
-        Assert.Equal(diamonds - 1, player.Diamond);
     }
 
     [Fact] // WORLD-13: with the exploring reward due the creature stops and says so; a tile is picked and dug, and its chest
@@ -283,7 +289,7 @@ public class WorldTests : GameHarness
         DateTime end = DateTime.UtcNow.AddHours(1);
         game.News.Add(new news_info { System_news_id = 90, Type = news_type.update_server, Title = "Maintenance", Content = "",
             Send_time = new datetime { Year = 2000, Month = 1, Day = 1 },
-            Dead_line = new datetime { Year = end.Year, Month = end.Month, Day = end.Day, Hour = end.Hour, Minute = end.Minute, Second = end.Second } });
+            Dead_line = Date(end) });
         EnterWorld();
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<WarningWindow>() != null
             && Label(UnityEngine.Object.FindObjectOfType<WarningWindow>().gameObject, "Des").text == "The server is going down for maintenance."));
