@@ -121,11 +121,6 @@ public static class NGUITools
 		return null;
 	}
 
-	public static T FindInParents<T>(Transform trans) where T : Component
-	{
-		return trans == null ? null : FindInParents<T>(trans.gameObject);
-	}
-
 	// The top-most object above go (the object holding the UIRoot for UI objects).
 	public static GameObject GetRoot(GameObject go)
 	{
@@ -264,16 +259,6 @@ public static class NGUIMath
 		float cumulative = 0f;
 		for (int i = 0; i < ms; ++i) cumulative = Mathf.Lerp(cumulative, 1f, deltaTime);
 		return cumulative;
-	}
-
-	public static float SpringLerp(float from, float to, float strength, float deltaTime)
-	{
-		return Mathf.Lerp(from, to, SpringLerp(strength, deltaTime));
-	}
-
-	public static Vector2 SpringLerp(Vector2 from, Vector2 to, float strength, float deltaTime)
-	{
-		return Vector2.Lerp(from, to, SpringLerp(strength, deltaTime));
 	}
 
 	public static Vector3 SpringLerp(Vector3 from, Vector3 to, float strength, float deltaTime)

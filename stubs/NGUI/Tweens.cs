@@ -436,17 +436,4 @@ public class TweenWidth : UITweener
 	{
 		value = Mathf.RoundToInt(from * (1f - factor) + to * factor);
 	}
-
-	public static TweenWidth Begin(UIWidget widget, float duration, int width)
-	{
-		TweenWidth comp = UITweener.Begin<TweenWidth>(widget.gameObject, duration);
-		comp.from = widget.width;
-		comp.to = width;
-		if (duration <= 0f)
-		{
-			comp.Sample(1f, true);
-			comp.enabled = false;
-		}
-		return comp;
-	}
 }

@@ -4,12 +4,7 @@ namespace UnityEngine
     public class AndroidJavaObject : System.IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default(T);
-        public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) => default(T);
-        public T Get<T>(string fieldName) => default(T);
-        public T GetStatic<T>(string fieldName) => default(T);
         public void Dispose() { }
     }
 }

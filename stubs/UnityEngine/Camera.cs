@@ -16,12 +16,8 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public int cullingMask { get; set; } = -1;
-        public int eventMask { get; set; } = -1;
         public float depth { get; set; }
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public bool useOcclusionCulling { get; set; } = true;
-        public bool hdr { get; set; }
 
         float? m_Aspect;
         public float aspect
@@ -29,7 +25,6 @@ namespace UnityEngine
             get => m_Aspect ?? (pixelHeight > 0f ? pixelWidth / pixelHeight : 1f);
             set => m_Aspect = value;
         }
-        public void ResetAspect() => m_Aspect = null;
 
         public Rect pixelRect
         {
@@ -40,24 +35,10 @@ namespace UnityEngine
         public float pixelHeight => pixelRect.height;
 
         public static Camera main => All().FirstOrDefault(c => c.CompareTag("MainCamera"));
-        public static Camera current => null;
         public static Camera[] allCameras => All();
-        public static int allCamerasCount => All().Length;
 
         static Camera[] All() => World.LiveObjects().Where(g => g.activeInHierarchy)
             .SelectMany(g => g.m_Components.OfType<Camera>()).Where(c => c.enabled && !c.m_Destroyed).OrderBy(c => c.depth).ToArray();
-
-        public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix;
-        public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
-        public Matrix4x4 projectionMatrix
-        {
-            get
-            {
-                if (!orthographic) return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-                float h = orthographicSize, w = h * aspect;
-                return Matrix4x4.Ortho(-w, w, -h, h, nearClipPlane, farClipPlane);
-            }
-        }
 
         // Viewport (0..1, 0..1, depth in world units in front of the camera) <-> world.
         public Vector3 ViewportToWorldPoint(Vector3 v)
@@ -91,7 +72,5 @@ namespace UnityEngine
             return new Ray(a, b - a);
         }
         public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
-
-        public void Render() { }
     }
 }

@@ -2,7 +2,6 @@
 // script life cycle (driven by UnityEngine.StandIn.Engine), coroutines, Invoke and messages.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -20,56 +19,23 @@ namespace UnityEngine
             set { if (m_GameObject != null) m_GameObject.name = value; else m_Name = value; }
         }
 
-        public string tag
-        {
-            get => m_GameObject.tag;
-            set => m_GameObject.tag = value;
-        }
-
         public bool CompareTag(string t) => m_GameObject.tag == t;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => m_GameObject.GetComponents(type);
-        public void GetComponents<T>(List<T> results) => m_GameObject.GetComponents(results);
         public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
-        public T GetComponentInChildren<T>(bool includeInactive) => m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type type) => m_GameObject.GetComponentInChildren(type);
-        public Component GetComponentInChildren(Type type, bool includeInactive) => m_GameObject.GetComponentInChildren(type, includeInactive);
         public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => m_GameObject.GetComponentsInChildren(includeInactive, results);
-        public Component[] GetComponentsInChildren(Type type) => m_GameObject.GetComponentsInChildren(type);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => m_GameObject.GetComponentsInChildren(type, includeInactive);
         public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
-        public Component GetComponentInParent(Type type) => m_GameObject.GetComponentInParent(type);
-        public T[] GetComponentsInParent<T>() => m_GameObject.GetComponentsInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject.GetComponentsInParent<T>(includeInactive);
-        public Component[] GetComponentsInParent(Type type, bool includeInactive) => m_GameObject.GetComponentsInParent(type, includeInactive);
 
-        public void SendMessage(string methodName) => m_GameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => m_GameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessage(methodName, value, options);
-        public void SendMessageUpwards(string methodName) => m_GameObject.SendMessageUpwards(methodName);
-        public void SendMessageUpwards(string methodName, object value) => m_GameObject.SendMessageUpwards(methodName, value);
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => m_GameObject.SendMessageUpwards(methodName, value, options);
         public void SendMessageUpwards(string methodName, SendMessageOptions options) => m_GameObject.SendMessageUpwards(methodName, options);
-        public void BroadcastMessage(string methodName) => m_GameObject.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => m_GameObject.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => m_GameObject.BroadcastMessage(methodName, options);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => m_GameObject.BroadcastMessage(methodName, parameter, options);
 
         // Legacy shortcuts (Unity 4).
         public Renderer renderer => GetComponent<Renderer>();
         public Collider collider => GetComponent<Collider>();
-        public Camera camera => GetComponent<Camera>();
         public Light light => GetComponent<Light>();
-        public Animation animation => GetComponent<Animation>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 
         internal override void DestroyNow() => World.DestroyComponent(this);
     }
@@ -96,10 +62,6 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_Started, m_OnEnabled;
 
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) => Debug.Log(message);
-
         // ---- coroutines ----
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -123,9 +85,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) => StartCoroutine(routine);
-        public void StopCoroutine(IEnumerator routine) => Scheduler.Stop(this, c => c.m_Routine == routine);
-        public void StopCoroutine(Coroutine routine) => Scheduler.Stop(this, c => c == routine);
         public void StopCoroutine(string methodName) => Scheduler.Stop(this, c => c.m_MethodName == methodName);
         public void StopAllCoroutines() => Scheduler.Stop(this, c => true);
 
@@ -133,10 +92,7 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) => Scheduler.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Scheduler.AddInvoke(this, methodName, time, repeatRate);
-        public void CancelInvoke() => Scheduler.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Scheduler.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Scheduler.IsInvoking(this, null);
-        public bool IsInvoking(string methodName) => Scheduler.IsInvoking(this, methodName);
     }
 
     public class YieldInstruction { }
@@ -165,9 +121,6 @@ namespace UnityEngine
     {
         internal bool m_Done;
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
-        public int priority { get; set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public abstract class ScriptableObject : Object

@@ -18,7 +18,6 @@ namespace UnityEngine.StandIn
 
         /// <summary>Unscaled seconds one frame advances the clock by.</summary>
         public static float FrameStep { get; set; } = 1f / 30f;
-        public static int FrameCount => Time.frameCount;
         public static RuntimePlatform Platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool QuitRequested { get; set; }
 
@@ -140,8 +139,6 @@ namespace UnityEngine.StandIn
         }
 
         // ---- levels ----
-
-        internal static string LevelName(int index) => index >= 0 && index < Levels.Count ? Levels[index] : index.ToString();
 
         internal static void RequestLevel(string name, AsyncOperation op)
         {

@@ -30,7 +30,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
         public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public bool activeSelf => m_ActiveSelf;
         public bool activeInHierarchy => m_InScene && !m_Destroyed && ActiveInTree;
@@ -46,23 +45,12 @@ namespace UnityEngine
             }
         }
 
-        public bool active
-        {
-            get => activeInHierarchy;
-            set => SetActive(value);
-        }
-
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
             bool before = activeInHierarchy;
             m_ActiveSelf = value;
             if (before != activeInHierarchy) World.ActivationChanged(this, !before);
-        }
-
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in m_Transform.GetComponentsInChildren<Transform>(true)) t.gameObject.SetActive(state);
         }
 
         // ---- components ----
@@ -83,30 +71,17 @@ namespace UnityEngine
             return c;
         }
 
-        public Component AddComponent(string className) => AddComponent(TypeFinder.Find(className));
-
         internal IEnumerable<Component> Live => m_Components.Where(c => !c.m_Destroyed);
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => Live.FirstOrDefault(c => type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => Live.FirstOrDefault(c => TypeFinder.NameMatches(c.GetType(), type));
         public T[] GetComponents<T>() => Live.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => Live.Where(type.IsInstanceOfType).ToArray();
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(Live.OfType<T>()); }
 
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
-        public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         public Component GetComponentInChildren(Type type, bool includeInactive)
             => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren(typeof(T), false).Cast<T>().ToArray();
         public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren(typeof(T), includeInactive).Cast<T>());
-        }
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
         public Component[] GetComponentsInChildren(Type type, bool includeInactive)
         {
             var list = new List<Component>();
@@ -123,8 +98,6 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
         public Component GetComponentInParent(Type type) => GetComponentsInParent(type, false).FirstOrDefault();
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent(typeof(T), false).Cast<T>().ToArray();
-        public T[] GetComponentsInParent<T>(bool includeInactive) => GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray();
         public Component[] GetComponentsInParent(Type type, bool includeInactive)
         {
             var list = new List<Component>();
@@ -134,18 +107,10 @@ namespace UnityEngine
         }
 
         // Legacy shortcuts (Unity 4).
-        public Renderer renderer => GetComponent<Renderer>();
         public Collider collider => GetComponent<Collider>();
-        public Camera camera => GetComponent<Camera>();
-        public Light light => GetComponent<Light>();
-        public Animation animation => GetComponent<Animation>();
-        public AudioSource audio => GetComponent<AudioSource>();
-        public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 
         // ---- messages ----
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -153,8 +118,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
@@ -163,9 +126,6 @@ namespace UnityEngine
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool any = false;

@@ -16,35 +16,20 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
-        public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color cyan => new Color(0f, 1f, 1f, 1f);
-        public static Color magenta => new Color(1f, 0f, 1f, 1f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
         public static Color grey => gray;
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
-
-        public float grayscale => 0.299f * r + 0.587f * g + 0.114f * b;
-
-        public float this[int i]
-        {
-            get => i switch { 0 => r, 1 => g, 2 => b, 3 => a, _ => throw new IndexOutOfRangeException() };
-            set { switch (i) { case 0: r = value; break; case 1: g = value; break; case 2: b = value; break; case 3: a = value; break; default: throw new IndexOutOfRangeException(); } }
-        }
 
         public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return x + (y - x) * t; }
         public static Color LerpUnclamped(Color x, Color y, float t) => x + (y - x) * t;
 
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
         public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
         public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-        public static Color operator *(float d, Color x) => x * d;
         public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
         public static bool operator ==(Color x, Color y) => (Vector4)x == (Vector4)y;
         public static bool operator !=(Color x, Color y) => !(x == y);
         public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
-        public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
 
         public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
         public override bool Equals(object o) => o is Color c && Equals(c);
@@ -61,8 +46,6 @@ namespace UnityEngine
 
         static byte B(float f) => (byte)Mathf.Clamp(Mathf.RoundToInt(f * 255f), 0, 255);
         public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        public static Color32 Lerp(Color32 x, Color32 y, float t) => Color.Lerp(x, y, t);
         public override string ToString() => string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
 
@@ -72,32 +55,21 @@ namespace UnityEngine
         float m_X, m_Y, m_W, m_H;
 
         public Rect(float x, float y, float width, float height) { m_X = x; m_Y = y; m_W = width; m_H = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
         public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 
         public float x { get => m_X; set => m_X = value; }
         public float y { get => m_Y; set => m_Y = value; }
         public float width { get => m_W; set => m_W = value; }
         public float height { get => m_H; set => m_H = value; }
-        public Vector2 position { get => new Vector2(m_X, m_Y); set { m_X = value.x; m_Y = value.y; } }
-        public Vector2 size { get => new Vector2(m_W, m_H); set { m_W = value.x; m_H = value.y; } }
         public Vector2 center { get => new Vector2(m_X + m_W / 2f, m_Y + m_H / 2f); set { m_X = value.x - m_W / 2f; m_Y = value.y - m_H / 2f; } }
-        public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-        public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
         public float xMin { get => Mathf.Min(m_X, m_X + m_W); set { float o = xMax; m_X = value; m_W = o - m_X; } }
         public float yMin { get => Mathf.Min(m_Y, m_Y + m_H); set { float o = yMax; m_Y = value; m_H = o - m_Y; } }
         public float xMax { get => Mathf.Max(m_X, m_X + m_W); set => m_W = value - m_X; }
         public float yMax { get => Mathf.Max(m_Y, m_Y + m_H); set => m_H = value - m_Y; }
 
-        public void Set(float nx, float ny, float w, float h) { m_X = nx; m_Y = ny; m_W = w; m_H = h; }
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-        public bool Contains(Vector3 p) => Contains((Vector2)p);
-        public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 
-        public static bool operator ==(Rect p, Rect q) => p.Equals(q);
-        public static bool operator !=(Rect p, Rect q) => !p.Equals(q);
         public bool Equals(Rect o) => m_X.Equals(o.m_X) && m_Y.Equals(o.m_Y) && m_W.Equals(o.m_W) && m_H.Equals(o.m_H);
         public override bool Equals(object o) => o is Rect r && Equals(r);
         public override int GetHashCode() => m_X.GetHashCode() ^ (m_W.GetHashCode() << 2) ^ (m_Y.GetHashCode() >> 2) ^ (m_H.GetHashCode() >> 1);
@@ -120,21 +92,6 @@ namespace UnityEngine
         public void SetMinMax(Vector3 mn, Vector3 mx) { m_Extents = (mx - mn) * 0.5f; m_Center = mn + m_Extents; }
         public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
         public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-        public void Expand(float amount) => m_Extents += Vector3.one * (amount * 0.5f);
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-        public bool Contains(Vector3 p)
-        {
-            Vector3 a = min, b = max;
-            return p.x >= a.x && p.y >= a.y && p.z >= a.z && p.x <= b.x && p.y <= b.y && p.z <= b.z;
-        }
-        public bool Intersects(Bounds o)
-        {
-            Vector3 a = min, b = max, c = o.min, d = o.max;
-            return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
-        }
-        public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
-        public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
 
         // Slab test; distance is 0 when the origin is inside.
         public bool IntersectRay(Ray ray, out float distance)
@@ -185,10 +142,7 @@ namespace UnityEngine
         public float distance;
 
         public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-        public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
 
-        public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(normal, p) + distance;
-        public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
         public bool Raycast(Ray ray, out float enter)
         {
             float vdot = Vector3.Dot(ray.direction, normal), ndot = -Vector3.Dot(ray.origin, normal) - distance;

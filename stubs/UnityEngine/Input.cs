@@ -37,37 +37,17 @@ namespace UnityEngine
         internal static bool s_ReleaseNext;
         static readonly List<KeyCode> s_ReleaseKeys = new List<KeyCode>();
 
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool mousePresent => true;
-        public static bool touchSupported => true;
-        public static Vector3 mousePosition => s_Mouse;
         public static int touchCount => s_Touch.HasValue ? 1 : 0;
-        public static Touch[] touches => s_Touch.HasValue ? new[] { s_Touch.Value } : new Touch[0];
         public static Touch GetTouch(int index)
         {
             if (index != 0 || !s_Touch.HasValue) throw new ArgumentException("Index out of bounds.");
             return s_Touch.Value;
         }
-        public static bool anyKey => s_Held.Count > 0;
-        public static bool anyKeyDown => s_Down.Count > 0;
-        public static string inputString => "";
 
         public static bool GetKey(KeyCode key) => s_Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_Up.Contains(key);
-        public static bool GetKey(string name) => GetKey(KeyFromName(name));
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-        public static bool GetKeyUp(string name) => GetKeyUp(KeyFromName(name));
-        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
-        public static bool GetButton(string name) => false;
-        public static bool GetButtonDown(string name) => false;
-        public static bool GetButtonUp(string name) => false;
-        public static float GetAxis(string name) => 0f;
-        public static float GetAxisRaw(string name) => 0f;
-        public static void ResetInputAxes() { s_Held.Clear(); s_Down.Clear(); s_Up.Clear(); }
 
         internal static KeyCode KeyFromName(string name)
         {

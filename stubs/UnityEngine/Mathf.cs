@@ -7,35 +7,23 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Tan(float f) => (float)Math.Tan(f);
         public static float Asin(float f) => (float)Math.Asin(f);
         public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Atan(float f) => (float)Math.Atan(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int v) => Math.Abs(v);
         public static float Min(float a, float b) => a < b ? a : b;
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(params float[] v) { float m = v[0]; foreach (var f in v) if (f < m) m = f; return m; }
-        public static int Min(params int[] v) { int m = v[0]; foreach (var f in v) if (f < m) m = f; return m; }
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(params float[] v) { float m = v[0]; foreach (var f in v) if (f > m) m = f; return m; }
-        public static int Max(params int[] v) { int m = v[0]; foreach (var f in v) if (f > m) m = f; return m; }
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Exp(float p) => (float)Math.Exp(p);
-        public static float Log(float f) => (float)Math.Log(f);
-        public static float Log(float f, float p) => (float)Math.Log(f, p);
-        public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
@@ -49,7 +37,6 @@ namespace UnityEngine
         public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
         public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
-        public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
         public static float DeltaAngle(float current, float target)
         {
             float d = Repeat(target - current, 360f);
@@ -64,33 +51,6 @@ namespace UnityEngine
             if (-maxDelta < d && d < maxDelta) return target;
             return MoveTowards(current, current + d, maxDelta);
         }
-        public static float SmoothStep(float from, float to, float t)
-        {
-            t = Clamp01(t);
-            t = -2f * t * t * t + 3f * t * t;
-            return to * t + from * (1f - t);
-        }
-        public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime)
-            => SmoothDamp(current, target, ref velocity, smoothTime, Infinity, Time.deltaTime);
-        public static float SmoothDamp(float current, float target, ref float velocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target, original = target, maxChange = maxSpeed * smoothTime;
-            change = Clamp(change, -maxChange, maxChange);
-            target = current - change;
-            float temp = (velocity + omega * change) * deltaTime;
-            velocity = (velocity - omega * temp) * exp;
-            float result = target + (change + temp) * exp;
-            if (original - current > 0f == result > original) { result = original; velocity = (result - original) / deltaTime; }
-            return result;
-        }
-        public static bool Approximately(float a, float b)
-            => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        public static bool IsPowerOfTwo(int v) => v > 0 && (v & (v - 1)) == 0;
-        public static int NextPowerOfTwo(int v) { int p = 1; while (p < v) p <<= 1; return p; }
-        public static int ClosestPowerOfTwo(int v) { int n = NextPowerOfTwo(v); return n - v > v - n / 2 ? n / 2 : n; }
     }
 
     public static class Random
@@ -113,7 +73,6 @@ namespace UnityEngine
             return min < max ? s_Rng.Next(min, max) : max + 1 + s_Rng.Next(0, min - max);
         }
         public static float RandomRange(float min, float max) => Range(min, max);
-        public static int RandomRange(int min, int max) => Range(min, max);
         public static Vector3 onUnitSphere
         {
             get
@@ -131,6 +90,5 @@ namespace UnityEngine
                 return new Vector2(r * Mathf.Cos(a), r * Mathf.Sin(a));
             }
         }
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 }

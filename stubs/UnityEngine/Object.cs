@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => m_InstanceId;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_Destroyed;
 
         public static bool operator ==(Object a, Object b)
@@ -61,9 +59,6 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
-        public static void DestroyObject(Object obj) => Destroy(obj);
-        public static void DestroyObject(Object obj, float t) => Destroy(obj, t);
-
         internal virtual void DestroyNow() { m_Destroyed = true; }
 
         public static void DontDestroyOnLoad(Object target)
@@ -77,16 +72,9 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
             => Cloner.Instantiate(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-            => Cloner.Instantiate(original, parent, true, position, rotation);
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-            => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Instantiate(original, null, false, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Instantiate(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-            => (T)Cloner.Instantiate(original, parent, false, null, null);
 
         // Plain assets (materials, meshes, textures) are copied member-wise.
         internal virtual Object CloneAsset()
@@ -132,26 +120,17 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0, m_Type1, m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-        public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
     }
 
     [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } public ContextMenu(string itemName, bool isValidateFunction) { } }
+    public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 
     public abstract class PropertyAttribute : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public class Collider : Component
@@ -107,7 +106,6 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         internal override Bounds LocalBounds
         {
             get
@@ -122,7 +120,6 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = -1;
 
         public static bool queriesHitTriggers { get; set; } = true;
 
@@ -137,11 +134,6 @@ namespace UnityEngine
         }
 
         public static RaycastHit[] RaycastAll(Ray ray) => RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance) => RaycastAll(ray, maxDistance, DefaultRaycastLayers);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-            => RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance)
-            => RaycastAll(new Ray(origin, direction), maxDistance, DefaultRaycastLayers);
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
@@ -156,25 +148,11 @@ namespace UnityEngine
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             RaycastHit[] hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray) => Raycast(ray, out _);
-        public static bool Raycast(Ray ray, float maxDistance) => Raycast(ray, out _, maxDistance);
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) => Raycast(ray, out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction) => Raycast(new Ray(origin, direction), out _);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(new Ray(origin, direction), out _, maxDistance);
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-            => Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-            => Raycast(new Ray(origin, direction), out hitInfo);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
     }
 }

@@ -11,12 +11,6 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public float this[int i]
-        {
-            get => i switch { 0 => x, 1 => y, 2 => z, 3 => w, _ => throw new IndexOutOfRangeException() };
-            set { switch (i) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException(); } }
-        }
-
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -25,15 +19,6 @@ namespace UnityEngine
             if (axis.sqrMagnitude < 1E-12f) return identity;
             float h = angle * Mathf.Deg2Rad * 0.5f, s = Mathf.Sin(h);
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(h));
-        }
-
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            if (q.w < 0f) q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-            angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = Mathf.Sqrt(1f - q.w * q.w);
-            axis = s < 1E-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
         }
 
         public static Quaternion Euler(float x, float y, float z)
@@ -74,11 +59,6 @@ namespace UnityEngine
             Vector3 u = Vector3.Cross(f, r);
             return FromAxes(r, u, f);
         }
-
-        public void SetLookRotation(Vector3 view) => this = LookRotation(view);
-        public void SetLookRotation(Vector3 view, Vector3 up) => this = LookRotation(view, up);
-        public void SetFromToRotation(Vector3 from, Vector3 to) => this = FromToRotation(from, to);
-        public void Set(float nx, float ny, float nz, float nw) { x = nx; y = ny; z = nz; w = nw; }
 
         // Rotation whose matrix has the columns r, u, f.
         internal static Quaternion FromAxes(Vector3 r, Vector3 u, Vector3 f)
@@ -131,19 +111,12 @@ namespace UnityEngine
         }
 
         public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float d = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            return d > 0.999999f ? 0f : Mathf.Acos(d) * 2f * Mathf.Rad2Deg;
-        }
 
         public static Quaternion Normalize(Quaternion q)
         {
             float m = Mathf.Sqrt(Dot(q, q));
             return m < 1E-12f ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
         }
-        public void Normalize() => this = Normalize(this);
-        public Quaternion normalized => Normalize(this);
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
@@ -160,11 +133,6 @@ namespace UnityEngine
             float th = Mathf.Acos(d), s = Mathf.Sin(th);
             float wa = Mathf.Sin((1f - t) * th) / s, wb = Mathf.Sin(t * th) / s;
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-        public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegrees)
-        {
-            float angle = Angle(from, to);
-            return angle == 0f ? to : SlerpUnclamped(from, to, Mathf.Min(1f, maxDegrees / angle));
         }
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
@@ -226,9 +194,6 @@ namespace UnityEngine
         public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
 
         public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
-        public Vector4 GetRow(int r) => new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
-        public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
-        public void SetRow(int r, Vector4 v) { this[r, 0] = v.x; this[r, 1] = v.y; this[r, 2] = v.z; this[r, 3] = v.w; }
 
         public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
         public static Matrix4x4 Scale(Vector3 v) { var m = identity; m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; return m; }
@@ -243,29 +208,6 @@ namespace UnityEngine
             return m;
         }
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => Translate(pos) * Rotate(q) * Scale(s);
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) => this = TRS(pos, q, s);
-
-        public static Matrix4x4 Perspective(float fov, float aspect, float near, float far)
-        {
-            float f = 1f / Mathf.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            var m = zero;
-            m.m00 = f / aspect; m.m11 = f;
-            m.m22 = -(far + near) / (far - near); m.m23 = -2f * far * near / (far - near);
-            m.m32 = -1f;
-            return m;
-        }
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float near, float far)
-        {
-            var m = identity;
-            m.m00 = 2f / (right - left); m.m11 = 2f / (top - bottom); m.m22 = -2f / (far - near);
-            m.m03 = -(right + left) / (right - left); m.m13 = -(top + bottom) / (top - bottom); m.m23 = -(far + near) / (far - near);
-            return m;
-        }
-
-        public Matrix4x4 transpose
-        {
-            get { var t = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) t[r, c] = this[c, r]; return t; }
-        }
 
         public Matrix4x4 inverse => Inverse(this);
         public static Matrix4x4 Inverse(Matrix4x4 m)
@@ -304,24 +246,12 @@ namespace UnityEngine
                     r[i, j] = a[i, 0] * b[0, j] + a[i, 1] * b[1, j] + a[i, 2] * b[2, j] + a[i, 3] * b[3, j];
             return r;
         }
-        public static Vector4 operator *(Matrix4x4 m, Vector4 v) => new Vector4(
-            m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
-            m.m10 * v.x + m.m11 * v.y + m.m12 * v.z + m.m13 * v.w,
-            m.m20 * v.x + m.m21 * v.y + m.m22 * v.z + m.m23 * v.w,
-            m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 
-        public Vector3 MultiplyPoint(Vector3 p)
-        {
-            Vector4 r = this * new Vector4(p.x, p.y, p.z, 1f);
-            return r.w != 0f ? new Vector3(r.x / r.w, r.y / r.w, r.z / r.w) : (Vector3)r;
-        }
         public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
             m00 * p.x + m01 * p.y + m02 * p.z + m03, m10 * p.x + m11 * p.y + m12 * p.z + m13, m20 * p.x + m21 * p.y + m22 * p.z + m23);
         public Vector3 MultiplyVector(Vector3 v) => new Vector3(
             m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 
-        public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
-        public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
         public bool Equals(Matrix4x4 o) { for (int i = 0; i < 16; i++) if (!this[i].Equals(o[i])) return false; return true; }
         public override bool Equals(object o) => o is Matrix4x4 m && Equals(m);
         public override int GetHashCode() => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);

@@ -14,13 +14,6 @@ namespace UnityEngine
         [NonSerialized] bool m_Instanced;
 
         public bool enabled { get; set; } = true;
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public bool castShadows { get; set; } = true;
-        public bool receiveShadows { get; set; } = true;
-        public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public int lightmapIndex { get; set; } = -1;
 
         public Material sharedMaterial
         {
@@ -68,10 +61,6 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer
     {
         public Mesh sharedMesh { get; set; }
-        public Transform[] bones { get; set; } = new Transform[0];
-        public Transform rootBone { get; set; }
-        public bool updateWhenOffscreen { get; set; }
-        public Bounds localBounds { get; set; }
     }
 
     public class LineRenderer : Renderer
@@ -81,22 +70,16 @@ namespace UnityEngine
         // A line added by script starts with the engine's default line material, as Unity gives it.
         public LineRenderer() { sharedMaterial = new Material((Shader)null) { name = "Default-Line" }; }
 
-        public bool useWorldSpace { get; set; } = true;
         public float startWidth { get; set; } = 1f;
         public float endWidth { get; set; } = 1f;
-        public Color startColor { get; set; } = Color.white;
-        public Color endColor { get; set; } = Color.white;
         public int positionCount
         {
             get => m_Positions.Length;
             set => Array.Resize(ref m_Positions, value);
         }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
         public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
-        public void SetPositions(Vector3[] positions) => m_Positions = (Vector3[])positions.Clone();
     }
 
     public class MeshFilter : Component
@@ -126,39 +109,13 @@ namespace UnityEngine
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set => m_Vertices = (Vector3[])value.Clone(); }
         public int vertexCount => m_Vertices.Length;
         public Vector3[] normals { get; set; } = new Vector3[0];
-        public Vector4[] tangents { get; set; } = new Vector4[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
-        public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
-        public Color32[] colors32 { get; set; } = new Color32[0];
         public Bounds bounds { get; set; }
         public int[] triangles
         {
             get => m_SubMeshes.SelectMany(t => t).ToArray();
             set { m_SubMeshes = new[] { (int[])value.Clone() }; }
-        }
-        public int subMeshCount
-        {
-            get => m_SubMeshes.Length;
-            set => Array.Resize(ref m_SubMeshes, value);
-        }
-        public int[] GetTriangles(int submesh) => (int[])(m_SubMeshes[submesh] ?? new int[0]).Clone();
-        public void SetTriangles(int[] tris, int submesh) => m_SubMeshes[submesh] = (int[])tris.Clone();
-        public int[] GetIndices(int submesh) => GetTriangles(submesh);
-
-        public void Clear()
-        {
-            m_Vertices = new Vector3[0];
-            m_SubMeshes = new[] { new int[0] };
-            normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; colors32 = new Color32[0];
-        }
-
-        public void RecalculateBounds()
-        {
-            if (m_Vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(m_Vertices[0], Vector3.zero);
-            foreach (Vector3 v in m_Vertices) b.Encapsulate(v);
-            bounds = b;
         }
 
         public void RecalculateNormals()
@@ -173,10 +130,6 @@ namespace UnityEngine
             normals = n.Select(v => v.normalized).ToArray();
         }
 
-        public void Optimize() { }
-        public void MarkDynamic() { }
-        public void UploadMeshData(bool markNoLongerReadable) { }
-
         internal override Object CloneAsset()
         {
             var m = (Mesh)base.CloneAsset();
@@ -190,24 +143,15 @@ namespace UnityEngine
         static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         internal static readonly Dictionary<string, object> s_Globals = new Dictionary<string, object>();
 
-        public int maximumLOD { get; set; } = -1;
-        public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public bool isSupported => true;
-
         public static Shader Find(string name)
         {
             if (!s_Shaders.TryGetValue(name, out Shader s)) s_Shaders[name] = s = new Shader { name = name };
             return s;
         }
 
-        public static int PropertyToID(string name) => name.GetHashCode();
         public static void WarmupAllShaders() { }
         public static void SetGlobalFloat(string name, float value) => s_Globals[name] = value;
         public static void SetGlobalVector(string name, Vector4 value) => s_Globals[name] = value;
-        public static void SetGlobalColor(string name, Color value) => s_Globals[name] = value;
-        public static void SetGlobalTexture(string name, Texture value) => s_Globals[name] = value;
-        public static float GetGlobalFloat(string name) => s_Globals.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public static Vector4 GetGlobalVector(string name) => s_Globals.TryGetValue(name, out object v) && v is Vector4 f ? f : Vector4.zero;
     }
 
     public class Material : Object
@@ -225,41 +169,23 @@ namespace UnityEngine
 
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 2000;
-        public int passCount => 1;
-        public string[] shaderKeywords { get; set; } = new string[0];
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-        public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
 
         T Get<T>(string key, T fallback) => m_Props.TryGetValue(key, out object v) && v is T t ? t : fallback;
 
-        public bool HasProperty(string name) => m_Props.ContainsKey(name) || name == "_Color" || name == "_MainTex";
         public void SetColor(string name, Color value) => m_Props[name] = value;
         public Color GetColor(string name) => Get(name, Color.white);
         public void SetFloat(string name, float value) => m_Props[name] = value;
         public float GetFloat(string name) => Get(name, 0f);
         public void SetInt(string name, int value) => m_Props[name] = (float)value;
-        public int GetInt(string name) => (int)GetFloat(name);
-        public void SetVector(string name, Vector4 value) => m_Props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => m_Props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
-        public void SetTextureOffset(string name, Vector2 value) => m_Props[name + "_ST.offset"] = value;
-        public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
-        public void SetTextureScale(string name, Vector2 value) => m_Props[name + "_ST.scale"] = value;
-        public Vector2 GetTextureScale(string name) => Get(name + "_ST.scale", Vector2.one);
-        public void SetMatrix(string name, Matrix4x4 value) => m_Props[name] = value;
-        public void EnableKeyword(string keyword) => shaderKeywords = shaderKeywords.Union(new[] { keyword }).ToArray();
-        public void DisableKeyword(string keyword) => shaderKeywords = shaderKeywords.Where(k => k != keyword).ToArray();
-        public void CopyPropertiesFromMaterial(Material m) => m_Props = new Dictionary<string, object>(m.m_Props);
 
         internal override Object CloneAsset() => new Material(this);
     }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
 
     public class Texture : Object
@@ -268,10 +194,6 @@ namespace UnityEngine
 
         public virtual int width { get => m_Width; set => m_Width = value; }
         public virtual int height { get => m_Height; set => m_Height = value; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
     }
 
     public sealed class Texture2D : Texture
@@ -286,33 +208,19 @@ namespace UnityEngine
         }
 
         public TextureFormat format { get; private set; }
-        public int mipmapCount => 1;
 
         public Color GetPixel(int x, int y) => m_Pixels[Mathf.Clamp(y, 0, m_Height - 1) * m_Width + Mathf.Clamp(x, 0, m_Width - 1)];
         public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * m_Width), (int)(v * m_Height));
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < m_Width && y < m_Height) m_Pixels[y * m_Width + x] = c; }
-        public Color[] GetPixels() => (Color[])m_Pixels.Clone();
-        public Color[] GetPixels(int x, int y, int w, int h)
-        {
-            var r = new Color[w * h];
-            for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j);
-            return r;
-        }
         public void SetPixels(Color[] colors) => Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
         public void SetPixels(int x, int y, int w, int h, Color[] colors)
         {
             for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]);
         }
-        public Color32[] GetPixels32() => m_Pixels.Select(c => (Color32)c).ToArray();
-        public void SetPixels32(Color32[] colors) => SetPixels(colors.Select(c => (Color)c).ToArray());
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-        public bool Resize(int w, int h) { m_Width = w; m_Height = h; m_Pixels = new Color[w * h]; return true; }
 
         // Nothing is rendered, so the screen reads back blank.
         public void ReadPixels(Rect source, int destX, int destY) => SetPixels(destX, destY, (int)source.width, (int)source.height, new Color[(int)source.width * (int)source.height]);
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) => ReadPixels(source, destX, destY);
 
         // A real PNG of the pixels (RGBA, 8 bits). The stand-in has no JPEG codec, so EncodeToJPG gives the PNG too.
         public byte[] EncodeToPNG()
@@ -338,7 +246,6 @@ namespace UnityEngine
         }
 
         public byte[] EncodeToJPG() => EncodeToPNG();
-        public byte[] EncodeToJPG(int quality) => EncodeToPNG();
 
         static byte[] BigEndian(int v) => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
 
@@ -355,13 +262,6 @@ namespace UnityEngine
                 for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
             }
             s.Write(BigEndian((int)~crc), 0, 4);
-        }
-
-        public bool LoadImage(byte[] data)
-        {
-            Vector2 size = ImageSize(data);
-            Resize((int)size.x, (int)size.y);
-            return true;
         }
 
         // Width and height from a PNG or JPEG header; 2x2 for anything else.
@@ -387,31 +287,13 @@ namespace UnityEngine
         }
     }
 
-    public enum LightType { Spot, Directional, Point, Area }
-    public enum LightShadows { None, Hard, Soft }
-
     public sealed class Light : Behaviour
     {
-        public LightType type { get; set; } = LightType.Point;
-        public Color color { get; set; } = Color.white;
         public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public float spotAngle { get; set; } = 30f;
-        public LightShadows shadows { get; set; }
-        public float shadowStrength { get; set; } = 1f;
-        public int cullingMask { get; set; } = -1;
     }
 
     public sealed class Projector : Behaviour
     {
-        public Material material { get; set; }
-        public float nearClipPlane { get; set; } = 0.1f;
-        public float farClipPlane { get; set; } = 100f;
-        public float fieldOfView { get; set; } = 60f;
-        public float aspectRatio { get; set; } = 1f;
-        public bool orthographic { get; set; }
-        public float orthographicSize { get; set; } = 10f;
-        public int ignoreLayers { get; set; }
     }
 
     public static class Gizmos
@@ -419,24 +301,16 @@ namespace UnityEngine
         public static Color color { get; set; } = Color.white;
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
         public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
         public static void DrawCube(Vector3 center, Vector3 size) { }
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 
     public static class GUI
     {
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static bool enabled { get; set; } = true;
-        public static int depth { get; set; }
         public static bool Button(Rect position, string text) => false;
-        public static void Label(Rect position, string text) { }
-        public static void Box(Rect position, string text) { }
-        public static void DrawTexture(Rect position, Texture image) { }
     }
 
     [Serializable]
@@ -447,14 +321,10 @@ namespace UnityEngine
 
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
 
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_Names, layerName);
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_Names.Length ? s_Names[layer] : "";
 
         public static int GetMask(params string[] layerNames)
         {

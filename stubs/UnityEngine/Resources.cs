@@ -26,14 +26,7 @@ namespace UnityEngine
                 return bom ? Encoding.UTF8.GetString(m_Bytes, 3, m_Bytes.Length - 3) : Encoding.UTF8.GetString(m_Bytes);
             }
         }
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        internal Object m_Asset;
-        public Object asset => m_Asset;
     }
 
     public static class Resources
@@ -122,7 +115,6 @@ namespace UnityEngine
             return o;
         }
 
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -139,12 +131,6 @@ namespace UnityEngine
                 .Where(o => o != null && systemTypeInstance.IsInstanceOfType(o)).Distinct().ToArray();
         }
 
-        public static ResourceRequest LoadAsync(string path) => LoadAsync(path, typeof(Object));
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => LoadAsync(path, typeof(T));
-        public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest { m_Asset = Load(path, type), m_Done = true };
-
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_Done = true };
-        public static Object[] FindObjectsOfTypeAll(Type type) => Object.FindObjectsOfType(type);
     }
 }

@@ -17,11 +17,8 @@ namespace UnityEngine
         public static float time => s_InFixed ? s_FixedTime : s_Time;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
         public static float smoothDeltaTime => s_Delta;
-        public static float unscaledTime => s_Unscaled;
         public static float unscaledDeltaTime => s_UnscaledDelta;
         public static float realtimeSinceStartup => s_Unscaled;
-        public static float fixedTime => s_FixedTime;
-        public static float timeSinceLevelLoad => s_Time - s_LevelLoadTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static int frameCount { get; internal set; }
@@ -34,28 +31,10 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
-
         public static void Log(object message) => Console.Out.WriteLine("[Log] " + message);
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.Out.WriteLine("[Warn] " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Console.Error.WriteLine("[Error] " + message);
-        public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Console.Error.WriteLine("[Error] " + exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
-        public static void Break() => LogWarning("Debug.Break");
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public enum RuntimePlatform
@@ -80,35 +59,24 @@ namespace UnityEngine
         internal static int s_LoadedLevel;
 
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
         public static RuntimePlatform platform => Engine.Platform;
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static string version => "1.0";
-        public static string unityVersion => "4.7.2f1";
         public static string persistentDataPath => Engine.PersistentDataPath;
         public static string temporaryCachePath => Path.Combine(Engine.PersistentDataPath, "Cache");
         public static string streamingAssetsPath => Engine.ResourcesRoot;
         public static string dataPath => Engine.ResourcesRoot;
         public static string loadedLevelName => s_LoadedLevelName;
-        public static int loadedLevel => s_LoadedLevel;
 
         public static void LoadLevel(string name) => Engine.RequestLevel(name, null);
-        public static void LoadLevel(int index) => Engine.RequestLevel(Engine.LevelName(index), null);
         public static AsyncOperation LoadLevelAsync(string name) { var op = new AsyncOperation(); Engine.RequestLevel(name, op); return op; }
-        public static AsyncOperation LoadLevelAsync(int index) => LoadLevelAsync(Engine.LevelName(index));
         public static void Quit() => Engine.QuitRequested = true;
         public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
-    public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
         public const int SystemSetting = -2;
     }
 
@@ -118,13 +86,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 720;
         public static float dpi { get; set; } = 160f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; } = true;
-        public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static bool fullScreen { get; set; }
-        public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
     public static class PlayerPrefs
@@ -150,20 +111,14 @@ namespace UnityEngine
         static void Set(string key, object value) { Data[key] = JsonSerializer.SerializeToElement(value); Save(); }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue)
             => Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue)
-            => Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue)
             => Data.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
         public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-        public static void DeleteAll() { Data.Clear(); Save(); }
 
         public static void Save()
         {
@@ -183,9 +138,6 @@ namespace UnityEngine
                 return PlayerPrefs.GetString(key);
             }
         }
-        public static string deviceModel => "PC";
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => Environment.OSVersion.ToString();
     }
 
     public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
@@ -193,10 +145,6 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static bool PlayFullScreenMovie(string path) => PlayFullScreenMovie(path, Color.black);
-        public static bool PlayFullScreenMovie(string path, Color bgColor) => PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full);
-        public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
-            => PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit);
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
         {
             Debug.Log("PlayFullScreenMovie " + path);

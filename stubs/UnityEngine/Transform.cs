@@ -53,26 +53,12 @@ namespace UnityEngine
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => localToWorldMatrix.MultiplyVector(v);
-        public Vector3 InverseTransformVector(Vector3 v) => worldToLocalMatrix.MultiplyVector(v);
-
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public void Translate(Vector3 t) => Translate(t, Space.Self);
         public void Translate(Vector3 t, Space relativeTo) => position += relativeTo == Space.World ? t : TransformDirection(t);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
 
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
         public void Rotate(Vector3 euler, Space relativeTo) => ApplyRotation(Quaternion.Euler(euler), relativeTo);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
         public void Rotate(Vector3 axis, float angle, Space relativeTo) => ApplyRotation(Quaternion.AngleAxis(angle, axis), relativeTo);
 
         void ApplyRotation(Quaternion q, Space relativeTo)
@@ -89,7 +75,6 @@ namespace UnityEngine
         }
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -105,7 +90,6 @@ namespace UnityEngine
             set => SetParent(value, true);
         }
 
-        public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_Parent) return;
@@ -133,17 +117,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; } }
         public int childCount => m_Children.Count;
         public Transform GetChild(int index) => m_Children[index];
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (t == p) return true; return false; }
-        public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            list.Insert(Mathf.Clamp(index, 0, list.Count), this);
-        }
 
         public void DetachChildren()
         {

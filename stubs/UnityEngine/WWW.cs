@@ -18,7 +18,6 @@ namespace UnityEngine
         string m_Error, m_LocalPath;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -63,11 +62,7 @@ namespace UnityEngine
 
         public string url { get; }
         public bool isDone => m_Done;
-        public float progress => m_Done ? 1f : 0f;
-        public float uploadProgress => m_Done ? 1f : 0f;
-        public string error => m_Done ? m_Error : null;
         public byte[] bytes => m_Done ? m_Bytes : new byte[0];
-        public int bytesDownloaded => bytes.Length;
         public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
         public string text
         {
@@ -79,22 +74,7 @@ namespace UnityEngine
             }
         }
 
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(2, 2);
-                t.LoadImage(bytes);
-                return t;
-            }
-        }
-
-        public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
-
         public AssetBundle assetBundle => m_LocalPath != null && Directory.Exists(m_LocalPath) ? new AssetBundle(m_LocalPath) : null;
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 
         public void Dispose() { }
     }
@@ -105,13 +85,7 @@ namespace UnityEngine
 
         internal AssetBundle(string folder) { m_Folder = folder; name = Path.GetFileName(folder); }
 
-        public Object mainAsset => null;
-        public bool Contains(string assetName) => Load(assetName) != null;
         public Object Load(string assetName) => Load(assetName, typeof(Object));
         public Object Load(string assetName, Type type) => Resources.LoadFrom(m_Folder, assetName, type);
-        public Object LoadAsset(string assetName) => Load(assetName);
-        public Object LoadAsset(string assetName, Type type) => Load(assetName, type);
-        public T LoadAsset<T>(string assetName) where T : Object => Load(assetName, typeof(T)) as T;
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

@@ -282,9 +282,6 @@ namespace UnityEngine.StandIn
         internal static void CancelInvoke(MonoBehaviour owner, string name)
             => s_Invokes.RemoveAll(i => i.owner == (object)owner && (name == null || i.name == name));
 
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-            => s_Invokes.Any(i => i.owner == (object)owner && (name == null || i.name == name));
-
         internal static void Clear() { s_Coroutines.Clear(); s_Invokes.Clear(); }
     }
 
@@ -292,8 +289,6 @@ namespace UnityEngine.StandIn
     internal static class TypeFinder
     {
         static readonly Dictionary<string, Type> s_Cache = new Dictionary<string, Type>();
-
-        internal static bool NameMatches(Type t, string name) => t.Name == name || t.FullName == name;
 
         internal static Type Find(string name)
         {

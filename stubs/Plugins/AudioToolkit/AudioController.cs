@@ -10,7 +10,6 @@ namespace ZentafenAudioToolKit
     {
         static AudioController s_Instance;
 
-        public float Volume = 1f;
         public AudioCategory[] AudioCategories = new AudioCategory[0];
 
         public static AudioController Instance => s_Instance;
@@ -66,7 +65,6 @@ namespace ZentafenAudioToolKit
     public class AudioCategory
     {
         public string Name;
-        public float Volume = 1f;
         public AudioItem[] AudioItems = new AudioItem[0];
     }
 
@@ -83,7 +81,6 @@ namespace ZentafenAudioToolKit
     public class AudioSubItem
     {
         public AudioClip Clip;
-        public float Volume = 1f;
     }
 
     /// <summary>One playing sound. It ends when its clip's length has passed (never when the item loops); a stopped

@@ -13,7 +13,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 
         /// <summary>The tree component running this task.</summary>
         public Behavior Owner { get; internal set; }
-        public GameObject gameObject => Owner.gameObject;
         public Transform transform => Owner.transform;
         public T GetComponent<T>() => Owner.GetComponent<T>();
 
@@ -21,7 +20,6 @@ namespace BehaviorDesigner.Runtime.Tasks
         public virtual void OnStart() { }
         public virtual TaskStatus OnUpdate() => TaskStatus.Success;
         public virtual void OnEnd() { }
-        public virtual void OnReset() { }
 
         internal TaskStatus Run()
         {

@@ -53,8 +53,6 @@ public class SpawnPool : MonoBehaviour
         if (!prefabs.ContainsKey(prefab.name)) prefabs[prefab.name] = prefab;
     }
 
-    public bool IsSpawned(Transform instance) => m_Spawned.Contains(instance);
-
     // ---- spawning ----
 
     public Transform Spawn(string prefabName) => Spawn(prefabName, null, null, null);
@@ -117,8 +115,6 @@ public class SpawnPool : MonoBehaviour
         m_Despawned.Add(instance);
     }
 
-    public void Despawn(Transform instance, float seconds) => Despawn(instance, seconds, null);
-
     public void Despawn(Transform instance, float seconds, Transform parent)
     {
         if (seconds <= 0f) Despawn(instance, parent);
@@ -129,11 +125,5 @@ public class SpawnPool : MonoBehaviour
     {
         yield return new WaitForSeconds(seconds);
         if (instance != null && m_Spawned.Contains(instance)) Despawn(instance, parent);
-    }
-
-    public void DespawnAll()
-    {
-        foreach (Transform t in m_Spawned.ToArray())
-            if (t != null) Despawn(t);
     }
 }
