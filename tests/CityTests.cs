@@ -157,7 +157,7 @@ public partial class CityTests : GameHarness
             Text("BuildingDetailWindow(Clone)/Content/Name"));
     }
 
-    [Fact] // CITY-12, CITY-25: a tree is selected, cut down for gold and its wood flies in
+    [Fact] // CITY-12, CITY-25: a tree is selected, cut down for gold (the top bar shows what is left) and its wood flies in
     public void ReapATree()
     {
         int tree = zentafenConstants.resource_block_instanceid_base + 1;
@@ -168,6 +168,7 @@ public partial class CityTests : GameHarness
         Assert.False(BlockManager.Instance.Contain(tree));
         Assert.Null(ConstructionManager.Instance.GetPlayerModel(tree));
         Assert.Equal(900, Player.Gold);
+        Assert.Equal("900", PlayerRes.Instance.mLableGold.text);
         Assert.Equal(1200, Player.Wood);
         Assert.False(MajorCityMap.Instance().Contain(tree));
     }

@@ -175,6 +175,7 @@ namespace Construction
             }
             else
                 DataManager.Instance().Player.Gold -= config.gold_cost;
+            PlayerRes.RequestPlayerInfo();
 
          
             Network.Client.reap_block(instance_id, new AsyncMethodCallback((MethodInfo mi, object client) =>
