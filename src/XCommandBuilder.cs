@@ -373,7 +373,7 @@ public class XCommandBuilder
                 var hexNode = WorldUtil.GetHexNode(id);
                 return WorldArmyUtil.HasArmy(hexNode);
             });
-            var tarHex = WorldUtil.GetHexNode(tgIdx);
+            var tarHex = tgIdx == -1 ? null : WorldUtil.GetHexNode(tgIdx);
  
             // The stop hex must exist and hold no army (id 0).
             return tarHex != null && WorldArmyUtil.GetArmyID(tarHex) == 0;

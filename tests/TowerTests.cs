@@ -55,6 +55,31 @@ public class TowerTests : BattleHarness
         Assert.Equal(life, Life(mine));
     }
 
+    [Fact] // BAT-22: the ally (a defence troop) stands on the one hex before the cannon tower; a tap on the tower by the troop behind
+    // it finds no hex to strike from: no attack, nothing thrown
+    public void TapOnATowerWhoseWayIsBlockedMakesNoAttack()
+    {
+        SecondCamp();
+        Start(101, 9401);
+        System.Func<int, int, int> hex = (x, y) => PlaneHexMap.World.GetInstance().hexes[new HoneyComb.Vector3i(x, y, -x - y)].Index();
+        ArmyUnit tower = Foe(CArmyType.Paota), mine = Units(HubDataCenter.Instance().AtkCamp).Single(u => Cell(u) == hex(0, -3));
+        Assert.Equal(BelongType.Succor, Fight(Units(HubDataCenter.Instance().AtkCamp).Single(u => Cell(u) == hex(0, -2))).belongType);
+
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter was = System.Console.Error;
+        System.Console.SetError(log);
+        try
+        {
+            Touch(mine.behavior.transform.position);
+            Touch(tower.behavior.transform.position);
+            Engine.RunFrames(10);
+        }
+        finally { System.Console.SetError(was); }
+        Assert.DoesNotContain("Exception", log.ToString());
+        Assert.Empty(BattleReport.Instance().RoundsList()[0].lstAttackerCommands.OfType<AttackCommand>());
+        Assert.Equal(hex(0, -3), Cell(mine));
+    }
+
     [Fact] // BAT-24, BAT-26: a cannon tower (its fight row splashes all around its target) two hexes from two troops of the player's
     // side by side; the player ends the half, the tower's shell hits one, the splash the troops beside it, each loses its hurt,
     // a ground mark plays on every hex shelled and the next half begins
