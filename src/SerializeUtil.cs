@@ -50,7 +50,7 @@ public class SerializeUtil
             data = new JsonData();
             for (int i = 0; i < lstItems.Count; i++)
             {
-                data.Add(lstItems[i]);
+                data.Add((double)lstItems[i]);
             }
         }
         return data;
