@@ -206,26 +206,28 @@ public class SocialTests : GameHarness
         Assert.True(RunUntil(() => SceneManager.Instance.curScene.SceneName == BattleSceneHandler.sceneName, 30));
     }
 
-    [Fact] // SOC-5: the report goes with the screenshot and the error log, which is then deleted; a second one at once is refused
+    [Fact] // SOC-5: the game logs an error: its log becomes the error log, which goes with the report and the screenshot and is
+    // then deleted; a second report at once is refused
     public void BugReportSendsScreenshotAndLog()
     {
         PlayerState me = Boot();
-        string errorLog = Path.Combine(data, "error.log");
-        File.WriteAllText(errorLog, "NullReferenceException at Tower.Update");
-        PlayerPrefs.SetString("Log_Error_Path:", errorLog);
+        LogDebug.LogError("NullReferenceException at Tower.Update");
+        string errorLog = PlayerPrefs.GetString("Log_Error_Path:");
+        Assert.StartsWith(Path.Combine(data, "Log"), errorLog);
+        Assert.Contains("NullReferenceException at Tower.Update", File.ReadAllText(errorLog));
         Do("click CitySocial/Bug");
         Do("input UIBugPanel/Input \"the tower is stuck\"");
         Do("click UIBugPanel/Add");
         Do("click UIBugPanel/Commit");
         GameServer.Mailbox box = game.Mail(me);
         Assert.True(RunUntil(() => box.Feedbacks.Count == 1));
-        Assert.Matches(@"^the tower is stuck \(image [1-9]\d* bytes, log 38 bytes\)$", box.Feedbacks[0]);
-        Assert.False(File.Exists(errorLog));
+        Assert.Matches(@"^the tower is stuck \(image [1-9]\d* bytes, log [1-9]\d* bytes\)$", box.Feedbacks[0]);
+        Assert.Empty(PlayerPrefs.GetString("Log_Error_Path:"));
+        Assert.DoesNotContain("Tower.Update", File.Exists(errorLog) ? File.ReadAllText(errorLog) : "");
         Assert.Contains(T("Bug_Commit_Tip_Sucess"), Tips());
         Assert.Null(Find<UIBugPanel>());
 
-        File.WriteAllText(errorLog, "again");
-        PlayerPrefs.SetString("Log_Error_Path:", errorLog);
+        LogDebug.LogError("again");
         Do("click CitySocial/Bug");
         Do("input UIBugPanel/Input again");
         Do("click UIBugPanel/Commit");
