@@ -41,7 +41,7 @@ public abstract class GameHarness : IDisposable
 
     // The statics a run leaves behind that a new process would not have: the city's tick, camps and event listeners, the
     // tutorial's switches, the shared dialog's level, the simulator's kind, the battle scene's pending arguments, the result
-    // screen's server answer, a world entry left under way, the chat's cache, the map template and the globe.
+    // screen's server answer, a world entry left under way, the chat's cache, the map template, the globe and the language.
     protected static void Afresh()
     {
         const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
@@ -53,6 +53,7 @@ public abstract class GameHarness : IDisposable
             t.GetField("instance", Static).SetValue(null, null);
         typeof(TemplateTerrain).GetField("pvp_template", Static).SetValue(null, null);
         typeof(WorldPlanet).GetField("mPlanet", Static).SetValue(null, null);
+        typeof(I2.Loc.LocalizationManager).GetField("s_Current", Static).SetValue(null, null);
         GarrisonManager.Instance.Clear();
         Guide.GuideManager.Open();
         Guide.GuideManager.Play();

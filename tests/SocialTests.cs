@@ -354,7 +354,8 @@ public class SocialTests : GameHarness
         Assert.Equal("bgm_city", AudioManager.Instance().sceneAudioObject.audioID);
     }
 
-    [Fact] // AUD-3, AUD-5: the language list names each language by its LanguageName term; the version label reads the local version
+    [Fact] // AUD-3, AUD-5: the language list names each language by its LanguageName term; the version label reads the local version;
+    // Chinese chosen and confirmed, the game reconnects in it, a text it lacks reading as in English
     public void LanguageListAndVersionLabel()
     {
         Boot();
@@ -364,10 +365,24 @@ public class SocialTests : GameHarness
         Assert.Same(local, Singleton<Game>.Instance.versionInfo);
 
         Do("click SettingWindow/Content/Main/Language");
-        Assert.Equal(new[] { "English" }, GameObject.Find("SettingWindow/Content/Language/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
+        Assert.Equal(new[] { "English", "中文" }, GameObject.Find("SettingWindow/Content/Language/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
         Do("click SettingWindow/Content/Language/Table/English");
         Assert.True(GameObject.Find("SettingWindow/Content/Main").activeSelf);
         Assert.Equal("English", PlayerPrefs.GetString("I2 Language"));
+
+        Do("click SettingWindow/Content/Main/Language");
+        Do("click SettingWindow/Content/Language/Table/Chinese");
+        Do("click ConfirmDialog(Clone)/Content/Ok", 0);
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30));
+        Assert.Equal("Chinese", PlayerPrefs.GetString("I2 Language"));
+        Do("click CitySocial/Setting");
+        Assert.Equal("中文", Text("SettingWindow/Content/Main/Language/Current"));
+        Do("click SettingWindow/Content/Main/Language");
+        Assert.Equal("选择语言", Text("SettingWindow/Content/Title"));
+        Do("click SettingWindow/Content/Back");
+        Do("click SettingWindow/Content/Main/Credits");
+        Assert.StartsWith("Credits", Text("CreditsPanel(Clone)/Text"));
     }
 
     [Fact] // AUD-2: a scene's audio categories round-trip through the editor's parser and saver

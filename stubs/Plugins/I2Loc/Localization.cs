@@ -1,7 +1,9 @@
 // Stand-in for the I2 Localization plug-in: terms and their translations read from the CSV text asset
 // Resources/I2Languages.csv (header "Key,<language>,<language>..."; one row per term; quoted fields may hold
-// commas, quotes and newlines). The chosen language is kept in PlayerPrefs "I2 Language".
+// commas, quotes and newlines). The chosen language is kept in PlayerPrefs "I2 Language". A view's label carries a
+// Localize component naming its term.
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -9,13 +11,17 @@ namespace I2.Loc
 {
     public static class ScriptLocalization
     {
-        /// <summary>The term in the current language; a term nobody holds comes back as "$term$".</summary>
+        /// <summary>The term in the current language; an empty cell falls back to the first language that has the term
+        /// (I2's fallback for a missing translation); a term nobody holds comes back as "$term$".</summary>
         public static string Get(string term)
         {
             int lang;
             foreach (LanguageSource s in LocalizationManager.Sources)
                 if (s.ContainsTerm(term) && (lang = s.mLanguages.IndexOf(LocalizationManager.CurrentLanguage)) >= 0)
-                    return s.GetTermData(term).Languages[lang];
+                {
+                    string[] texts = s.GetTermData(term).Languages;
+                    return texts[lang].Length > 0 ? texts[lang] : System.Array.Find(texts, t => t.Length > 0) ?? "";
+                }
             return "$" + term + "$";
         }
     }
@@ -72,6 +78,29 @@ namespace I2.Loc
                 }
                 s_Current = value;
                 PlayerPrefs.SetString(PrefsKey, value);
+                foreach (Localize l in Object.FindObjectsOfType<Localize>()) l.OnLocalize();
+            }
+        }
+    }
+
+    /// <summary>Puts its term, in the current language, on the text of the widget beside it (NGUI's label, which the
+    /// plug-in does not know by type) when it is enabled and when the language changes.</summary>
+    public class Localize : MonoBehaviour
+    {
+        public string mTerm;
+
+        void OnEnable() => OnLocalize();
+
+        public void OnLocalize()
+        {
+            foreach (Component c in GetComponents<Component>())
+            {
+                PropertyInfo text = c.GetType().GetProperty("text", typeof(string));
+                if (text != null && text.CanWrite)
+                {
+                    text.SetValue(c, ScriptLocalization.Get(mTerm));
+                    return;
+                }
             }
         }
     }
