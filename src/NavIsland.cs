@@ -105,7 +105,7 @@ public class NavIsland : MonoBehaviour
 			}
 		}
 
-		UISprite[] sprites = GetComponentsInChildren<UISprite>();
+		UISprite[] sprites = GetComponentsInChildren<UISprite>(true);
 		foreach (UISprite sprite in sprites)
 		{
 			if (sprite.name.Equals("headbg"))
@@ -138,7 +138,7 @@ public class NavIsland : MonoBehaviour
                     || island.Enemy_type == enemy_type.Pvp)
 				{
 					// The change marker shows only once the refresh time has passed. Other island
-					// types leave it as the prefab has it.
+					// types leave it as the prefab has it: hidden.
 					NGUITools.SetActive(sprite.gameObject,
                         TimeUtil.Local2GMT() >= TimeUtil.GetDateTime(island.Refresh_time));
 				}

@@ -66,12 +66,13 @@ public class WorldTests : GameHarness
 
     private static UILabel Label(GameObject root, string name) => root.GetComponentsInChildren<UILabel>().First(l => l.name == name);
 
-    [Fact] // WORLD-8: an island's marker names it, and a tap opens the popup for its kind, with the attack cost
+    [Fact] // WORLD-8: an island's marker names it (no change marker on a boss), and a tap opens the popup for its kind, with the attack cost
     public void IslandMarkerOpensThePopupForItsKind()
     {
         EnterWorld();
         GameObject boss = Util.GetIsland(614);
         Assert.Equal("Sea king", Label(boss, "Name").text);
+        Assert.False(boss.transform.Find("OpPanel/Change").gameObject.activeSelf);
         TapIsland(614);
         Assert.Equal("AttackPveOp", Dialog());
         Assert.Equal(614, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
@@ -81,10 +82,11 @@ public class WorldTests : GameHarness
         Assert.Equal("BackHomeOp", Dialog());
     }
 
-    [Fact] // WORLD-8: a player island whose time has come is changed for another occupant (change_island_data)
+    [Fact] // WORLD-8: a player island whose time has come (its marker shows the change mark) is changed for another occupant (change_island_data)
     public void ChangeSwapsThePlayerIsland()
     {
         EnterWorld(w => w.Islands[70].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 });
+        Assert.True(Util.GetIsland(70).transform.Find("OpPanel/Change").gameObject.activeSelf);
         long before = DataManager.Instance().worldIslands[70].data.Level_player_id;
         TapIsland(70);
         Assert.Equal("AttackPvPOp", Dialog());
