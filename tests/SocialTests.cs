@@ -262,6 +262,26 @@ public class SocialTests : GameHarness
         Assert.True(Singleton<Game>.Instance.hasLogined);
     }
 
+    [Fact] // GUIDE-11: the settings' tutorial switch turns the tutorial off (its choice saved; the next login, a reconnect, runs none)
+    // and on again
+    public void TutorialSwitchInTheSettings()
+    {
+        Boot();
+        Do("click CitySocial/Setting");
+        Do("click SettingWindow/Content/Main/Guide");
+        Assert.Equal("开启新手引导", Text("SettingWindow/Content/Main/Guide/Label"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("GuideOpen"));
+        Singleton<Game>.Instance.Reconnect();
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30));
+        Assert.False(Guide.GuideManager.Enabled());
+
+        Do("click CitySocial/Setting");
+        Do("click SettingWindow/Content/Main/Guide");
+        Assert.Equal("关闭新手引导", Text("SettingWindow/Content/Main/Guide/Label"));
+        Assert.True(Guide.GuideManager.mOpen);
+    }
+
     [Fact] // SOC-7: going to the background queues the notices of the work in progress; coming back cancels them
     public void PauseQueuesNotificationsAndResumeClearsThem()
     {
