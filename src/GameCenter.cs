@@ -1,6 +1,7 @@
 /// <summary>
-/// The platform's player account (Google Play games). No such service runs on this device, so
-/// the player is never signed in and isBinded stays false.
+/// The platform's player account (Google Play games): sign-in and sign-out go to the Play
+/// services' connection. No such service runs on this device, so the player is never signed in
+/// and isBinded stays false.
 /// </summary>
 public class GameCenter : Singleton<GameCenter>
 {
@@ -14,11 +15,12 @@ public class GameCenter : Singleton<GameCenter>
 
     public void Authenticate_Google()
     {
-        LogDebug.Log("Google sign-in: no service on this device");
+        GooglePlayConnection.instance.connect();
     }
 
     public void Disconnect_Google()
     {
         isBinded = false;
+        GooglePlayConnection.instance.disconnect();
     }
 }

@@ -262,6 +262,20 @@ public class SocialTests : GameHarness
         Assert.True(Singleton<Game>.Instance.hasLogined);
     }
 
+    [Fact] // SOC-6: the settings' Google sign-in asks the Play services to connect; with none on this device the player stays signed out
+    public void GoogleSignInAsksThePlayServices()
+    {
+        Boot();
+        Do("click CitySocial/Setting");
+        var log = new StringWriter();
+        TextWriter was = Console.Out;
+        Console.SetOut(log);
+        try { Do("click SettingWindow/Content/Main/GoogleSignIn"); }
+        finally { Console.SetOut(was); }
+        Assert.Contains("[GooglePlay] connect failed", log.ToString());
+        Assert.Equal(T("AccountLink/Disconnected"), Text("SettingWindow/Content/Main/GoogleSignIn/Label"));
+    }
+
     [Fact] // GUIDE-11: the settings' tutorial switch turns the tutorial off (its choice saved; the next login, a reconnect, runs none)
     // and on again
     public void TutorialSwitchInTheSettings()

@@ -1,5 +1,5 @@
-// Stand-in for the Google Play services plug-in's sign-in: there is no Play service, so the connection stays
-// disconnected until connect() is called (which then connects at once) and drops again on disconnect().
+// Stand-in for the Google Play services plug-in's sign-in: there is no Play service on this device, so a connect()
+// fails as the plug-in reports a missing service and the connection stays disconnected; disconnect() drops it.
 using UnityEngine;
 
 public enum GPConnectionState { STATE_UNCONFIGURED, STATE_DISCONNECTED, STATE_CONNECTING, STATE_CONNECTED }
@@ -14,8 +14,8 @@ public class GooglePlayConnection
 
     public void connect()
     {
-        state = GPConnectionState.STATE_CONNECTED;
-        Debug.Log("[GooglePlay] connected");
+        state = GPConnectionState.STATE_DISCONNECTED;
+        Debug.Log("[GooglePlay] connect failed: no Play service on this device");
     }
 
     public void disconnect()
