@@ -157,7 +157,7 @@ public partial class CityTests : GameHarness
             Text("BuildingDetailWindow(Clone)/Content/Name"));
     }
 
-    [Fact] // CITY-12, CITY-25: a tree is selected, cut down for gold and its wood flies in
+    [Fact] // CITY-12, CITY-25: a tree is selected, cut down for gold (the top bar shows what is left) and its wood flies in
     public void ReapATree()
     {
         int tree = zentafenConstants.resource_block_instanceid_base + 1;
@@ -168,6 +168,7 @@ public partial class CityTests : GameHarness
         Assert.False(BlockManager.Instance.Contain(tree));
         Assert.Null(ConstructionManager.Instance.GetPlayerModel(tree));
         Assert.Equal(900, Player.Gold);
+        Assert.Equal("900", PlayerRes.Instance.mLableGold.text);
         Assert.Equal(1200, Player.Wood);
         Assert.False(MajorCityMap.Instance().Contain(tree));
     }
@@ -293,12 +294,14 @@ public partial class CityTests : GameHarness
         Assert.Equal(101, GarrisonManager.Instance.Get(13).army_id);
     }
 
-    [Fact] // START-16: the barrack's upgrade window opens from its menu and shows the archers its next level unlocks
+    [Fact] // START-16, CITY-4: the barrack's upgrade window opens from its menu and shows the archers its next level unlocks, badged new
     public void BarrackUpgradeWindowListsTheTypeTheNextLevelUnlocks()
     {
         Tap(11);
         Click("MenuPanel(Clone)/Btn2");
         Assert.Equal(1, GameObject.Find("BuildingUpgradeWindow(Clone)/Content/Unlock/Table").transform.childCount);
+        Assert.Equal("new", Text("BuildingUpgradeWindow(Clone)/Content/Unlock/Table/Item(Clone)/New"));
+        Assert.Null(GameObject.Find("BuildingUpgradeWindow(Clone)/Content/Unlock/Table/Item(Clone)/Amount"));
         Click("BuildingUpgradeWindow(Clone)/Content/Unlock/Table/Item(Clone)");
         Assert.Equal(I2.Loc.ScriptLocalization.Get("ResearchDes/Gongjianshou"), UnityEngine.Object.FindObjectOfType<EditorTooltip>().tipText.text);
     }

@@ -196,26 +196,28 @@ public class SocialTests : GameHarness
         Assert.True(RunUntil(() => SceneManager.Instance.curScene.SceneName == BattleSceneHandler.sceneName, 30));
     }
 
-    [Fact] // SOC-5: the report goes with the screenshot and the error log, which is then deleted; a second one at once is refused
+    [Fact] // SOC-5: the game logs an error: its log becomes the error log, which goes with the report and the screenshot and is
+    // then deleted; a second report at once is refused
     public void BugReportSendsScreenshotAndLog()
     {
         PlayerState me = Boot();
-        string errorLog = Path.Combine(data, "error.log");
-        File.WriteAllText(errorLog, "NullReferenceException at Tower.Update");
-        PlayerPrefs.SetString("Log_Error_Path:", errorLog);
+        LogDebug.LogError("NullReferenceException at Tower.Update");
+        string errorLog = PlayerPrefs.GetString("Log_Error_Path:");
+        Assert.StartsWith(Path.Combine(data, "Log"), errorLog);
+        Assert.Contains("NullReferenceException at Tower.Update", File.ReadAllText(errorLog));
         Do("click CitySocial/Bug");
         Do("input UIBugPanel/Input \"the tower is stuck\"");
         Do("click UIBugPanel/Add");
         Do("click UIBugPanel/Commit");
         GameServer.Mailbox box = game.Mail(me);
         Assert.True(RunUntil(() => box.Feedbacks.Count == 1));
-        Assert.Matches(@"^the tower is stuck \(image [1-9]\d* bytes, log 38 bytes\)$", box.Feedbacks[0]);
-        Assert.False(File.Exists(errorLog));
+        Assert.Matches(@"^the tower is stuck \(image [1-9]\d* bytes, log [1-9]\d* bytes\)$", box.Feedbacks[0]);
+        Assert.Empty(PlayerPrefs.GetString("Log_Error_Path:"));
+        Assert.DoesNotContain("Tower.Update", File.Exists(errorLog) ? File.ReadAllText(errorLog) : "");
         Assert.Contains(T("Bug_Commit_Tip_Sucess"), Tips());
         Assert.Null(Find<UIBugPanel>());
 
-        File.WriteAllText(errorLog, "again");
-        PlayerPrefs.SetString("Log_Error_Path:", errorLog);
+        LogDebug.LogError("again");
         Do("click CitySocial/Bug");
         Do("input UIBugPanel/Input again");
         Do("click UIBugPanel/Commit");
@@ -248,6 +250,40 @@ public class SocialTests : GameHarness
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
         Assert.True(RunUntil(() => DataManager.Instance().Player.Player_id == old.Id && Loaded(MajorCitySceneHandler.sceneName), 30));
         Assert.True(Singleton<Game>.Instance.hasLogined);
+    }
+
+    [Fact] // SOC-6: the settings' Google sign-in asks the Play services to connect; with none on this device the player stays signed out
+    public void GoogleSignInAsksThePlayServices()
+    {
+        Boot();
+        Do("click CitySocial/Setting");
+        var log = new StringWriter();
+        TextWriter was = Console.Out;
+        Console.SetOut(log);
+        try { Do("click SettingWindow/Content/Main/GoogleSignIn"); }
+        finally { Console.SetOut(was); }
+        Assert.Contains("[GooglePlay] connect failed", log.ToString());
+        Assert.Equal(T("AccountLink/Disconnected"), Text("SettingWindow/Content/Main/GoogleSignIn/Label"));
+    }
+
+    [Fact] // GUIDE-11: the settings' tutorial switch turns the tutorial off (its choice saved; the next login, a reconnect, runs none)
+    // and on again
+    public void TutorialSwitchInTheSettings()
+    {
+        Boot();
+        Do("click CitySocial/Setting");
+        Do("click SettingWindow/Content/Main/Guide");
+        Assert.Equal("开启新手引导", Text("SettingWindow/Content/Main/Guide/Label"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("GuideOpen"));
+        Singleton<Game>.Instance.Reconnect();
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30));
+        Assert.False(Guide.GuideManager.Enabled());
+
+        Do("click CitySocial/Setting");
+        Do("click SettingWindow/Content/Main/Guide");
+        Assert.Equal("关闭新手引导", Text("SettingWindow/Content/Main/Guide/Label"));
+        Assert.True(Guide.GuideManager.mOpen);
     }
 
     [Fact] // SOC-7: going to the background queues the notices of the work in progress; coming back cancels them
@@ -342,7 +378,8 @@ public class SocialTests : GameHarness
         Assert.Equal("bgm_city", AudioManager.Instance().sceneAudioObject.audioID);
     }
 
-    [Fact] // AUD-3, AUD-5: the language list names each language by its LanguageName term; the version label reads the local version
+    [Fact] // AUD-3, AUD-5: the language list names each language by its LanguageName term; the version label reads the local version;
+    // Chinese chosen and confirmed, the game reconnects in it, a text it lacks reading as in English
     public void LanguageListAndVersionLabel()
     {
         Boot();
@@ -352,10 +389,24 @@ public class SocialTests : GameHarness
         Assert.Same(local, Singleton<Game>.Instance.versionInfo);
 
         Do("click SettingWindow/Content/Main/Language");
-        Assert.Equal(new[] { "English" }, GameObject.Find("SettingWindow/Content/Language/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
+        Assert.Equal(new[] { "English", "中文" }, GameObject.Find("SettingWindow/Content/Language/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
         Do("click SettingWindow/Content/Language/Table/English");
         Assert.True(GameObject.Find("SettingWindow/Content/Main").activeSelf);
         Assert.Equal("English", PlayerPrefs.GetString("I2 Language"));
+
+        Do("click SettingWindow/Content/Main/Language");
+        Do("click SettingWindow/Content/Language/Table/Chinese");
+        Do("click ConfirmDialog(Clone)/Content/Ok", 0);
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30));
+        Assert.Equal("Chinese", PlayerPrefs.GetString("I2 Language"));
+        Do("click CitySocial/Setting");
+        Assert.Equal("中文", Text("SettingWindow/Content/Main/Language/Current"));
+        Do("click SettingWindow/Content/Main/Language");
+        Assert.Equal("选择语言", Text("SettingWindow/Content/Title"));
+        Do("click SettingWindow/Content/Back");
+        Do("click SettingWindow/Content/Main/Credits");
+        Assert.StartsWith("Credits", Text("CreditsPanel(Clone)/Text"));
     }
 
     [Fact] // AUD-2: a scene's audio categories round-trip through the editor's parser and saver
