@@ -274,7 +274,7 @@ public class SocialTests : GameHarness
         Do("click CitySocial/Setting");
         Do("click SettingWindow/Content/Main/Guide");
         Assert.Equal("开启新手引导", Text("SettingWindow/Content/Main/Guide/Label"));
-        Assert.Equal(-1, PlayerPrefs.GetInt("GuideOpen"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("GuideOpen", 0));
         Singleton<Game>.Instance.Reconnect();
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
         Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30));
