@@ -497,7 +497,8 @@ public partial class CityTests : GameHarness
     [Fact] // CITY-24: a won resource island's boat brings its gold: it sails in and parks with its panel; the collect pays and it sails off
     public void CarrierBoatBringsTheIslandsGold()
     {
-        game.EmptyIsland(615);
+        game.World().Islands[10328].Ext_id = 1; // a gold mine (res_point type 1)
+        game.EmptyIsland(10328);
         DataManager.Instance().GetResCarriers();
         Later(1800);
         CarrierProduct boat = null;
@@ -528,14 +529,14 @@ public partial class CityTests : GameHarness
     public void PlayerAndWorldCachesFollowTheServer()
     {
         Me.Gold = 1234;
-        game.EmptyIsland(615);
+        game.EmptyIsland(10328);
         DataManager.Instance().ClearWorldFog();
         DataManager.Instance().GetPlayer();
         DataManager.Instance().GetWorldData();
         DataManager.Instance().GetWorldFog();
         Assert.True(RunUntil(() => Player.Gold == 1234 && Player.GoldCapcity == 2500 && DataManager.Instance().fogs != null
-            && DataManager.Instance().worldIslands[615].type == Planet.BattleType.ResIslandOwn));
-        Assert.Equal(Planet.BattleType.PVE, DataManager.Instance().worldIslands[614].type);
+            && DataManager.Instance().worldIslands[10328].type == Planet.BattleType.ResIslandOwn));
+        Assert.Equal(Planet.BattleType.PVE, DataManager.Instance().worldIslands[10341].type);
         Assert.Equal(game.World().Fogs.OrderBy(f => f), DataManager.Instance().fogs);
     }
 

@@ -222,6 +222,12 @@ public class GuideTests : GameHarness
         ToTheCity();
         ToWorld();
         Assert.True(RunUntil(() => player.GuideSubStep == 200601));
+        // The home-under-attack step's eleven attackers stand before the home island, facing it.
+        Vector3 home = WorldPlanetUtil.Instance().getIndexPosition(WorldPlanetUtil.Instance().mHomeID);
+        PrewarFight[] attackers = UnityEngine.Object.FindObjectsOfType<PrewarFight>();
+        Assert.Equal(11, attackers.Length);
+        Assert.All(attackers, a => Assert.True(Vector3.Distance(a.transform.position, home) < 1.5f
+            && Vector3.Dot(a.transform.forward, home - a.transform.position) > 0));
         Tap(200701);
         Assert.True(RunUntil(() => player.GuideSubStep == 200702));
         Tap(200703);

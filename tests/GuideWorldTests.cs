@@ -20,7 +20,7 @@ public class GuideWorldTests : GameHarness
     }
 
     [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barrack full, the fog step opens a radar fog, the
-           // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 226
+           // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 363
            // opens the first battle with the player's own troops (2006), whose landing step points at a spawn per troop
     public void BalloonTaskOpensTheFogsAndLeadsIntoTheOwnTroopsBattle()
     {
@@ -55,7 +55,7 @@ public class GuideWorldTests : GameHarness
 
         Tap(201961);
         Assert.True(RunUntil(() => WorldPlanetUtil.OperDlg != null));
-        Assert.Equal(226, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
+        Assert.Equal(363, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
         Engine.RunFrames(2);
         Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
         Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201963 && GameObject.Find("GuideSpawn") != null, 60));

@@ -12,7 +12,7 @@ public class HudTests : GameHarness
 {
     private PlayerState me;
 
-    // The player, with one full camp (army 103: type 1 at level 3), scouts the boss island 614 from the world.
+    // The player, with one full camp (army 103: type 1 at level 3), scouts the boss island 10341 from the world.
     private void Scout()
     {
         me = DevicePlayer();
@@ -63,8 +63,8 @@ public class HudTests : GameHarness
     public void ScoutingScreenDeploysAndStarts()
     {
         Scout();
-        island_data boss = game.World().Islands[614];
-        Assert.Equal("Sea king", Text("BattleUI/InvesTopLeftMenu/Name/Label"));
+        island_data boss = game.World().Islands[10341];
+        Assert.Equal("Storm king", Text("BattleUI/InvesTopLeftMenu/Name/Label"));
         Assert.Equal(boss.Level.ToString(), Text("BattleUI/InvesTopLeftMenu/Name/Level"));
         Assert.Equal(boss.Gold.ToString(), Text("BattleUI/InvesTopLeftMenu/Gold/Count"));
         Assert.Equal(game.AttackCost(me).ToString(), Text("BattleUI/InvesBotRightMenu/Start/Anchor1/GoldNum"));
@@ -106,7 +106,7 @@ public class HudTests : GameHarness
         Do("click BattleUI/InvesBotRightMenu/Start");
         Assert.True(RunUntil(Fighting, 30), "the battle's menus did not come");
         Assert.Equal(gold - game.AttackCost(me), me.Gold);
-        Assert.Equal("Sea king", Text("BattleUI/TopLeftMenu/Name"));
+        Assert.Equal("Storm king", Text("BattleUI/TopLeftMenu/Name"));
     }
 
     [Fact] // HUD-2, HUD-3, HUD-7, HUD-6: in the battle the round shows, the bottom list holds the army, its life bar shows

@@ -72,13 +72,13 @@ public class ReplayTests : GameHarness
 
     private static string Label(string path) => GameObject.Find(path).GetComponent<UILabel>().text;
 
-    // Island 614's battle with one troop landed, up to its first round-ready command in the dump.
+    // Island 10341's battle with one troop landed, up to its first round-ready command in the dump.
     private PlaneHexMap.BattleData BattleAtIsland614()
     {
         DevicePlayer();
         ToTheCity();
         ToTheWorld();
-        Do("click " + PathOf(WorldPlanetUtil.Instance().GetIsland(614).GetComponentInChildren<UIButton>().gameObject));
+        Do("click " + PathOf(WorldPlanetUtil.Instance().GetIsland(10341).GetComponentInChildren<UIButton>().gameObject));
         Do("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName)));
         Do("click ArmyTemplate(Clone)#2");
@@ -100,7 +100,7 @@ public class ReplayTests : GameHarness
         string[] dump = File.ReadAllLines(DumpPath);
         Assert.Equal(new[] { "begin", "{\"pid\":10001}", "{\"id\":" + battle.battleID + "}" }, dump.Take(3));
         Assert.Contains("\"bty\":0", dump[5]);
-        Assert.Contains("\"i\":614", dump[6]);
+        Assert.Contains("\"i\":10341", dump[6]);
         Assert.DoesNotContain("end", dump);
         Assert.True(AbnormalDataParser.Parse());
 

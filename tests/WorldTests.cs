@@ -34,8 +34,8 @@ public class WorldTests : GameHarness
         Assert.All(sent.Where(i => i.Enemy_type != enemy_type.TreasureCase), i => Assert.Equal(i.Island_id,
             Util.GetIsland(i.Island_id).GetComponentInChildren<NavIsland>().IslandID));
         Assert.Equal(90, planet.Planet.Hexes.Count(h => h != null));
-        Assert.Equal(710, Util.mHomeID);
-        GameObject home = Util.GetIsland(710);
+        Assert.Equal(10329, Util.mHomeID);
+        GameObject home = Util.GetIsland(10329);
         Assert.NotNull(home.GetComponent<NavIslandClick>());
         Assert.Equal(0, home.GetComponentInChildren<NavIsland>().IslandID);
         Assert.NotNull(home.transform.Find("building"));
@@ -70,11 +70,11 @@ public class WorldTests : GameHarness
     public void IslandMarkerOpensThePopupForItsKind()
     {
         EnterWorld();
-        GameObject boss = Util.GetIsland(614);
-        Assert.Equal("Sea king", Label(boss, "Name").text);
-        TapIsland(614);
+        GameObject boss = Util.GetIsland(10341);
+        Assert.Equal("Storm king", Label(boss, "Name").text);
+        TapIsland(10341);
         Assert.Equal("AttackPveOp", Dialog());
-        Assert.Equal(614, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
+        Assert.Equal(10341, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
         Assert.Contains(Level_Exp.GetAttackCost(player.Level).ToString(), Label(WorldPlanetUtil.OperDlg, "Cost").text);
 
         TapIsland(Util.mHomeID);
@@ -84,14 +84,14 @@ public class WorldTests : GameHarness
     [Fact] // WORLD-8: a player island whose time has come is changed for another occupant (change_island_data)
     public void ChangeSwapsThePlayerIsland()
     {
-        EnterWorld(w => w.Islands[70].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 });
-        long before = DataManager.Instance().worldIslands[70].data.Level_player_id;
-        TapIsland(70);
+        EnterWorld(w => w.Islands[3398].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 });
+        long before = DataManager.Instance().worldIslands[3398].data.Level_player_id;
+        TapIsland(3398);
         Assert.Equal("AttackPvPOp", Dialog());
         Click(WorldPlanetUtil.OperDlg.transform.Find("Change").gameObject);
-        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[70].data.Level_player_id != before));
-        Assert.Equal(game.World().Islands[70].Level_player_id, DataManager.Instance().worldIslands[70].data.Level_player_id);
-        Assert.NotNull(Util.GetIsland(70));
+        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[3398].data.Level_player_id != before));
+        Assert.Equal(game.World().Islands[3398].Level_player_id, DataManager.Instance().worldIslands[3398].data.Level_player_id);
+        Assert.NotNull(Util.GetIsland(3398));
         Assert.Null(WorldPlanetUtil.OperDlg);
     }
 
@@ -99,8 +99,8 @@ public class WorldTests : GameHarness
     public void ChangeBeforeTheRefreshTimeIsRefused()
     {
         EnterWorld();
-        Assert.Throws<refresh_island_exception>(() => game.change_island_data(70));
-        Assert.Throws<refresh_island_exception>(() => game.change_island_data(614));
+        Assert.Throws<refresh_island_exception>(() => game.change_island_data(3398));
+        Assert.Throws<refresh_island_exception>(() => game.change_island_data(10341));
     }
 
     [Fact] // WORLD-12: a chest opens once: the server's diamonds, then the chest goes
@@ -108,13 +108,13 @@ public class WorldTests : GameHarness
     {
         EnterWorld();
         int diamonds = player.Diamond;
-        WorldChestOpen chest = Util.GetIsland(711).GetComponentInChildren<WorldChestOpen>();
+        WorldChestOpen chest = Util.GetIsland(10296).GetComponentInChildren<WorldChestOpen>();
         Click(chest.gameObject);
         Click(chest.gameObject);
-        Assert.True(RunUntil(() => Util.GetIsland(711) == null));
-        Assert.Equal(diamonds + 2 * 4 + 1, player.Diamond);
-        Assert.Equal(0, game.World().Islands[711].Level_player_id);
-        Assert.Throws<refresh_island_exception>(() => game.open_treasure_case(711));
+        Assert.True(RunUntil(() => Util.GetIsland(10296) == null));
+        Assert.Equal(diamonds + 2 * 1 + 1, player.Diamond);
+        Assert.Equal(0, game.World().Islands[10296].Level_player_id);
+        Assert.Throws<refresh_island_exception>(() => game.open_treasure_case(10296));
     }
 
     // The city's balloon (the world's radar) at level 1, built before the world is entered.
@@ -132,9 +132,9 @@ public class WorldTests : GameHarness
     {
         EnterWorld(Balloon);
         Assert.Equal(1, Util.GetRadarLevel());
-        PlanetIslandTile tile = (PlanetIslandTile)UnityEngine.Object.FindObjectOfType<WorldPlanet>().Planet.Hexes[231];
-        Assert.True(((PlanetIslandTile)tile.Owner.Hexes[710]).fogIsOpen);
-        Assert.False(Util.IsOpen(231));
+        PlanetIslandTile tile = (PlanetIslandTile)UnityEngine.Object.FindObjectOfType<WorldPlanet>().Planet.Hexes[1117];
+        Assert.True(((PlanetIslandTile)tile.Owner.Hexes[10329]).fogIsOpen);
+        Assert.False(Util.IsOpen(1117));
         PlanetOpenFogLimit locked = Util.GetFogTipObject(4).GetComponent<PlanetOpenFogLimit>();
         Assert.False(locked.CanOpen);
         Assert.Equal("Needs balloon level 2", locked.Need.text);
@@ -146,11 +146,11 @@ public class WorldTests : GameHarness
         Assert.Equal(2, WorldPlanetUtil.lastSelectFogID);
         Assert.Equal("500", WorldPlanetUtil.OperDlg.GetComponent<PlanetOpenFog>().GoldNum.text);
         Click(WorldPlanetUtil.OperDlg.transform.Find("BtnOpenFog").gameObject);
-        Assert.True(RunUntil(() => Util.IsOpen(231) && tile.fogIsOpen));
+        Assert.True(RunUntil(() => Util.IsOpen(1117) && tile.fogIsOpen));
         Assert.Equal(gold - 500, player.Gold);
         Assert.Equal(gold - 500, DataManager.Instance().Player.Gold);
         Assert.Contains(2, game.World().Fogs);
-        Assert.True(game.World().Islands.ContainsKey(231));
+        Assert.True(game.World().Islands.ContainsKey(1117));
         Assert.Throws<KeyNotFoundException>(() => Util.GetFogTipObject(2));
     }
 
@@ -180,10 +180,10 @@ public class WorldTests : GameHarness
         Assert.True(RunUntil(() => touch.m_ZoomAmount > 0.5f));
 
         int focused = -1;
-        Vector3 before, after, island = Util.getIndexPosition(614);
+        Vector3 before, after, island = Util.getIndexPosition(10341);
         Assert.True(Util.getPlanetSurfaceForCameraPosition(out before, new Vector3(0.5f, 0.5f, 0)));
-        touch.FocusIsland(614, 0.5f, id => focused = id);
-        Assert.True(RunUntil(() => focused == 614));
+        touch.FocusIsland(10341, 0.5f, id => focused = id);
+        Assert.True(RunUntil(() => focused == 10341));
         Assert.True(Util.getPlanetSurfaceForCameraPosition(out after, new Vector3(0.5f, 0.5f, 0)));
         Assert.True(Vector3.Angle(after, island) < Vector3.Angle(before, island) / 2);
     }
@@ -193,21 +193,21 @@ public class WorldTests : GameHarness
     public void IslandIsScoutedThenAttacked()
     {
         EnterWorld();
-        TapIsland(614);
+        TapIsland(10341);
         Click(WorldPlanetUtil.OperDlg.transform.Find("Attack").gameObject);
         Assert.True(RunUntil(() => SceneManager.Instance.curScene.SceneName == BattleSceneHandler.sceneName));
         PlaneHexMap.BattleData scouted = PlaneHexMap.WorldBattle.GetInstance().battleData;
-        Assert.Equal(614, scouted.island.data.Island_id);
+        Assert.Equal(10341, scouted.island.data.Island_id);
         Assert.False(scouted.normalAttack);
-        Assert.True(IslandReviewRecord.IsReview(614));
+        Assert.True(IslandReviewRecord.IsReview(10341));
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 30));
 
         int gold = player.Gold, cost = game.AttackCost(player);
-        WorldAttack.AttackIsland(614);
+        WorldAttack.AttackIsland(10341);
         Assert.True(RunUntil(() => scouted.battleID != 0 && !WorldAttack.IsWaittingNet()));
         Assert.True(scouted.normalAttack);
         Assert.Equal(gold - cost, player.Gold);
-        Assert.Equal(614, game.World().Battles[scouted.battleID]);
+        Assert.Equal(10341, game.World().Battles[scouted.battleID]);
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && IBtInitializer.IsNormal() && ISetter.Setter() != null, 30));
         Assert.IsType<NormalSetter>(ISetter.Setter()); // the attack's fog follows its units; the scouting's setter went with the scouting
     }
@@ -216,13 +216,13 @@ public class WorldTests : GameHarness
     public void AttackRules()
     {
         EnterWorld();
-        island_data boss = game.World().Islands[614];
-        Assert.Throws<refresh_island_exception>(() => game.start_battle(boss.Level_player_id + 1, 614, new attacker_forces(), true));
+        island_data boss = game.World().Islands[10341];
+        Assert.Throws<refresh_island_exception>(() => game.start_battle(boss.Level_player_id + 1, 10341, new attacker_forces(), true));
         player.Gold = 0;
         Assert.Equal(battle_exception_errcode.ATTACK_NOT_AVAILABLE,
-            Assert.Throws<battle_exception>(() => game.start_battle(boss.Level_player_id, 614, new attacker_forces(), false)).Error_code);
+            Assert.Throws<battle_exception>(() => game.start_battle(boss.Level_player_id, 10341, new attacker_forces(), false)).Error_code);
         int diamonds = player.Diamond;
-        start_battle_res res = game.start_battle(boss.Level_player_id, 614, new attacker_forces(), true);
+        start_battle_res res = game.start_battle(boss.Level_player_id, 10341, new attacker_forces(), true);
         Assert.Equal(1, res.Xcost_diamond);
         Assert.Equal(diamonds - 1, player.Diamond);
     }
@@ -264,14 +264,14 @@ public class WorldTests : GameHarness
     public void WorldRefreshesOnItsTimers()
     {
         EnterWorld();
-        game.EmptyIsland(71);
-        datetime activity = DataManager.Instance().worldIslands[706].data.Refresh_time;
+        game.EmptyIsland(3407);
+        datetime activity = DataManager.Instance().worldIslands[10290].data.Refresh_time;
         int pk = DataManager.Instance().Player.Pk, unread = DataManager.Instance().PlanetMiUnRead;
         Later(TimeSpan.FromMinutes(31));
-        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[706].data.Refresh_time.Minute != activity.Minute
+        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[10290].data.Refresh_time.Minute != activity.Minute
             && DataManager.Instance().PlanetMiUnRead > unread));
-        Assert.Equal(game.World().Islands[71].Level_player_id, DataManager.Instance().worldIslands[71].data.Level_player_id);
-        Assert.NotEqual(0, DataManager.Instance().worldIslands[71].data.Level_player_id);
+        Assert.Equal(game.World().Islands[3407].Level_player_id, DataManager.Instance().worldIslands[3407].data.Level_player_id);
+        Assert.NotEqual(0, DataManager.Instance().worldIslands[3407].data.Level_player_id);
         Assert.Equal(pk - 1, DataManager.Instance().Player.Pk);
         Assert.Equal(unread + 1, DataManager.Instance().PlanetMiUnRead);
         Assert.Equal(2, game.World().Records.Count);
@@ -330,8 +330,8 @@ public class WorldTests : GameHarness
     {
         EnterWorld(w =>
         {
-            w.Islands[70].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 };
-            game.change_island_data(70);
+            w.Islands[3398].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 };
+            game.change_island_data(3398);
         });
         MiEntry entry = UnityEngine.Object.FindObjectOfType<MiEntry>();
         Assert.True(entry.btnEntry.gameObject.activeSelf);
@@ -355,15 +355,15 @@ public class WorldTests : GameHarness
     {
         EnterWorld(w =>
         {
-            w.Islands[615].Enemy_type = enemy_type.ResourcePointOwn;
-            w.ResPointObjects[615] = new List<editor_object> { new editor_object { Object_id = 200000701, Instance_id = 7, Grid_x = 0, Grid_y = 0 } };
+            w.Islands[10328].Enemy_type = enemy_type.ResourcePointOwn;
+            w.ResPointObjects[10328] = new List<editor_object> { new editor_object { Object_id = 200000701, Instance_id = 7, Grid_x = 0, Grid_y = 0 } };
         });
-        TapIsland(615);
+        TapIsland(10328);
         Assert.Equal("OwnIslandOp", Dialog());
         Assert.Equal("Visit", Label(WorldPlanetUtil.OperDlg, "Login").text);
         Click(WorldPlanetUtil.OperDlg.transform.Find("Login").gameObject);
         Assert.True(RunUntil(() => Loaded(ResIslandSceneHandler.sceneName)));
-        Assert.Equal(615, Construction.ResourceLandMap.Instance().island_id);
+        Assert.Equal(10328, Construction.ResourceLandMap.Instance().island_id);
         Assert.True(Construction.ResourceLandMap.Instance().Data.ContainsKey(7));
         Assert.Single(Construction.ConstructionManager.Instance.GetPlayerModels());
         Assert.Equal(4, Construction.ConstructionManager.Instance.GetTemplateModels().Count);
@@ -433,7 +433,7 @@ public class WorldTests : GameHarness
         attacker_forces forces = game.get_forces();
         forces.Own_forces.Add(new force { Army_object_id = 101, Force_class = force_class.OWN_FORCE });
         forces.Own_forces.Add(new force { Army_object_id = 201, Force_class = force_class.OWN_FORCE });
-        window.Fill(DataManager.Instance().worldIslands[614], forces);
+        window.Fill(DataManager.Instance().worldIslands[10341], forces);
         Engine.RunFrames(10);
         Assert.Equal(2, window.FightForces.Count(f => f.isReady));
         Assert.Equal(1, window.Reinforcement);
@@ -491,18 +491,18 @@ public class WorldTests : GameHarness
         walk.fsm = scout.AddComponent<ActionFSM>();
         int arrived = 0;
         walk.finish = () => arrived++;
-        walk.Init(710, 614);
+        walk.Init(10329, 10341);
         Assert.True(RunUntil(() => arrived == 1));
         Engine.RunFrames(10);
         Assert.Equal(1, arrived);
-        Assert.True(Vector3.Distance(scout.transform.position, Util.getIndexPosition(614).normalized * Util.getPlanetRadius()) < 0.5f);
+        Assert.True(Vector3.Distance(scout.transform.position, Util.getIndexPosition(10341).normalized * Util.getPlanetRadius()) < 0.2f);
 
         var mover = new GameObject("mover").AddComponent<PlanetMove>();
-        mover.nInitIndex = 710;
+        mover.nInitIndex = 10329;
         Engine.RunFrames(1);
-        mover.toTarget(Util.getIndexPosition(71));
+        mover.toTarget(Util.getIndexPosition(3407));
         Engine.RunFrames(120);
-        Assert.True(Vector3.Angle(mover.transform.position, Util.getIndexPosition(71)) < 0.5f);
+        Assert.True(Vector3.Angle(mover.transform.position, Util.getIndexPosition(3407)) < 0.5f);
         Assert.Equal(Util.getPlanetRadius() + 0.8f, mover.transform.position.magnitude, 2);
 
         var flock = new GameObject("flock").AddComponent<PlaneFlockController>();
@@ -517,15 +517,15 @@ public class WorldTests : GameHarness
     // time has come, the change button
     public void IslandDetailShowsTheRewards()
     {
-        EnterWorld(w => w.Islands[70].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 });
+        EnterWorld(w => w.Islands[3398].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 });
         var detail = NGUITools.AddChild(NGUITools.GetUIRoot().gameObject, Resources.Load<GameObject>("Prefab/UI/World/IslandDetail")).GetComponent<IslandDetail>();
-        island_data pvp = game.World().Islands[70];
-        detail.IslandID = 70;
+        island_data pvp = game.World().Islands[3398];
+        detail.IslandID = 3398;
         Assert.Equal((pvp.Gold + game.AttackCost(player)).ToString(), detail.RecvGold.text);
         Assert.Equal(pvp.Wood.ToString(), detail.RecvWood.text);
         Assert.True(detail.btnChange.gameObject.activeSelf);
         Assert.Equal("[FFE240]" + game.AttackCost(player), detail.Cost.text);
-        detail.IslandID = 614;
+        detail.IslandID = 10341;
         Assert.False(detail.btnChange.gameObject.activeSelf);
     }
 
@@ -533,15 +533,15 @@ public class WorldTests : GameHarness
     public void ScoutedIslandShowsItsRewardsUntilItChanges()
     {
         EnterWorld();
-        IslandReviewRecord.Review(614);
-        TapIsland(614);
+        IslandReviewRecord.Review(10341);
+        TapIsland(10341);
         Assert.Equal("AttackPveOpWithRes", Dialog());
-        Assert.Equal(game.World().Islands[614].Gold.ToString(), Label(WorldPlanetUtil.OperDlg, "GoldNum").text);
+        Assert.Equal(game.World().Islands[10341].Gold.ToString(), Label(WorldPlanetUtil.OperDlg, "GoldNum").text);
 
-        game.World().Islands[614] = new island_data { Island_id = 614, Enemy_type = enemy_type.Boss, Level_player_id = 1102, Level = 6,
+        game.World().Islands[10341] = new island_data { Island_id = 10341, Enemy_type = enemy_type.Boss, Level_player_id = 1101, Level = 3,
             Name = "", Refresh_time = new datetime() };
         DataManager.Instance().GetWorldData();
-        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[614].data.Level_player_id == 1102));
-        Assert.False(IslandReviewRecord.IsReview(614));
+        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[10341].data.Level_player_id == 1101));
+        Assert.False(IslandReviewRecord.IsReview(10341));
     }
 }

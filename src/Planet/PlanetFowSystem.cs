@@ -25,7 +25,7 @@ namespace Planet
         private static List<Revealer> mRevealers = new List<Revealer>();
         private static bool mDirty;
 
-        public int textureSize = 128;
+        public int textureSize = 512;
         /// <summary>
         /// Area of the globe the camera may look at, as (xMin, width, yMin, height) in UV.
         /// </summary>

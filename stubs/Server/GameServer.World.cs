@@ -57,7 +57,7 @@ public partial class GameServer
     }
 
     /// <summary>
-    /// The tutorial's enemy on tile 226 from its world fights on (guide task 200700) until the last is won (step
+    /// The tutorial's enemy on tile 363 from its world fights on (guide task 200700) until the last is won (step
     /// 201199): the tutorial levels 2002, 2003 and 2004 in turn; then 2006, fought with the player's own troops, once the
     /// balloon is built (201804) until it is won (201969).
     /// </summary>
@@ -65,10 +65,10 @@ public partial class GameServer
     {
         int level = p.GuideMainStep < 200700 ? 0 : p.GuideSubStep < 200899 ? 2002 : p.GuideSubStep < 201099 ? 2003 : p.GuideSubStep < 201199 ? 2004
             : p.GuideSubStep >= 201804 && p.GuideSubStep < 201969 ? 2006 : 0;
-        if (level == 0 || w.Islands.TryGetValue(226, out island_data i) && i.Level_player_id == level)
+        if (level == 0 || w.Islands.TryGetValue(363, out island_data i) && i.Level_player_id == level)
             return;
-        w.Islands[226] = NewIsland(w, 226, enemy_type.Creeps);
-        w.Islands[226].Level_player_id = level;
+        w.Islands[363] = NewIsland(w, 363, enemy_type.Creeps);
+        w.Islands[363].Level_player_id = level;
     }
 
     private static datetime Date(DateTime t) =>
