@@ -431,18 +431,24 @@ public class UtilTests : GameHarness
         Vector4 fog = UnityEngine.Object.FindObjectOfType<Planet.PlanetFowSystem>().fogRect;
         Assert.Equal(fog.w, float.Parse(Json(Path.Combine(data, "Data/planet_fog_reveal.json"))["fowRect"]["w"].ToJson(), System.Globalization.CultureInfo.InvariantCulture), 4);
 
-        UnityEngine.Object.FindObjectOfType<TouchesHandler>().mListExplores.AddRange(new[] { 710, 711, 710 }); // as typed in the inspector
+        // The scene holds the handler's list as the tables have it: a save writes them back unchanged, plus what is added.
         Engine.ResourcesRoot = data; // the editor's project
         Directory.CreateDirectory(Path.Combine(data, "Config/ConfigData"));
+        string[] tables = { "Config/ConfigData/worldmap_initexplore.json", "Config/ConfigData/world_mapping.json" };
         Engine.Command("menu Touches Save Init Explore");
         Engine.Command("menu Touches Save world_mapping");
         Engine.RunFrames(2); // one command a frame
+        Assert.All(tables, t => Assert.Equal(File.ReadAllText(Path.Combine(Root, "Resources", t)), File.ReadAllText(Path.Combine(data, t))));
 
-        LitJson.JsonData explore = Json(Path.Combine(data, "Config/ConfigData/worldmap_initexplore.json"));
-        Assert.Equal(new[] { 710, 711 }, Enumerable.Range(0, explore.Count).Select(i => (int)explore[i]["id"]));
-        LitJson.JsonData mapping = Json(Path.Combine(data, "Config/ConfigData/world_mapping.json"));
+        UnityEngine.Object.FindObjectOfType<TouchesHandler>().mListExplores.AddRange(new[] { 10296, 10329 }); // as typed in the inspector
+        Engine.Command("menu Touches Save Init Explore");
+        Engine.Command("menu Touches Save world_mapping");
+        Engine.RunFrames(2);
+        LitJson.JsonData explore = Json(Path.Combine(data, tables[0]));
+        Assert.Equal(new[] { 10329, 10296 }, Enumerable.Range(0, explore.Count).Select(i => (int)explore[i]["id"]));
+        LitJson.JsonData mapping = Json(Path.Combine(data, tables[1]));
         Assert.Equal(2, (int)mapping[1]["planeid"]);
-        Assert.Equal(711, (int)mapping[1]["planetid"]);
+        Assert.Equal(10296, (int)mapping[1]["planetid"]);
     }
 
     [Fact] // EDIT-1: the battle editor scene opens with its pieces; the scene view's repaint snaps them to their hexes

@@ -414,10 +414,7 @@ public class WorldTests : GameHarness
         Assert.Equal(Util.mCloudRadius - 0.31f, heights.Min(), 2);
         Assert.Equal(Util.mCloudRadius, heights.Max(), 2);
 
-        var water = new GameObject("water").AddComponent<WorldWater>();
-        var chunk = new GameObject("chunk");
-        chunk.AddComponent<MeshFilter>();
-        water.prefabWater = chunk;
+        WorldWater water = UnityEngine.Object.FindObjectOfType<WorldWater>(); // the scene's, with its chunk's prefab
         water.Init(UnityEngine.Object.FindObjectOfType<WorldPlanet>().Planet, new Vector4(0.4f, 0.2f, 0.3f, 0.4f));
         Assert.Equal(4, water.transform.childCount);
         Assert.All(water.GetComponentsInChildren<MeshFilter>(), f => Assert.Equal(65 * 65, f.sharedMesh.vertexCount));
