@@ -53,16 +53,18 @@ namespace UnityEngine.StandIn
 
         // ---- frames ----
 
+        // A frame in the engine's order: the clock, input (the device's command), Update, coroutines, LateUpdate,
+        // then a requested scene load; a coroutine started by the input resumes on a later frame.
         public static void Frame()
         {
-            Input.BeginFrame();
-            RunCommands();
             float step = Mathf.Min(FrameStep, Time.maximumDeltaTime);
             Time.frameCount++;
             Time.s_UnscaledDelta = FrameStep;
             Time.s_Unscaled += FrameStep;
             Time.s_Delta = step * Time.timeScale;
             Time.s_Time += Time.s_Delta;
+            Input.BeginFrame();
+            RunCommands();
 
             RunStarts();
             while (Time.timeScale > 0f && Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time + 1E-5f)
