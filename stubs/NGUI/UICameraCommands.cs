@@ -218,7 +218,7 @@ public partial class UICamera
 
 	// ---- screen ----
 
-	// One line per active object under each UI root, indented by depth, with what it shows.
+	// One line per active object under each UI root, indented by depth, with what it shows (a floating text's live texts too).
 	static string ScreenText()
 	{
 		StringBuilder sb = new StringBuilder();
@@ -227,13 +227,22 @@ public partial class UICamera
 		return sb.ToString();
 	}
 
+	static void Quote(string text, StringBuilder sb)
+	{
+		sb.Append(" \"").Append(text.Replace("\n", "\\n")).Append('"');
+	}
+
 	static void Describe(Transform t, int depth, StringBuilder sb)
 	{
 		GameObject go = t.gameObject;
 		if (!go.activeInHierarchy) return;
 		sb.Append(' ', depth * 2).Append(go.name);
 		UILabel label = go.GetComponent<UILabel>();
-		if (label != null) sb.Append(" \"").Append(label.text.Replace("\n", "\\n")).Append('"');
+		if (label != null) Quote(label.text, sb);
+		HUDText hud = go.GetComponent<HUDText>();
+		if (hud != null) foreach (string text in hud.texts) Quote(text, sb);
+		TT.TText tt = go.GetComponent<TT.TText>();
+		if (tt != null) foreach (TT.TText.Entry e in tt.entries) Quote(e.text, sb);
 		UISprite sprite = go.GetComponent<UISprite>();
 		if (sprite != null && sprite.spriteName.Length > 0) sb.Append(" <").Append(sprite.spriteName).Append('>');
 		UIButton button = go.GetComponent<UIButton>();

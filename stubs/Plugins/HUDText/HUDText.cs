@@ -1,8 +1,9 @@
 // Stand-in for the HUDText plug-in (floating numbers and messages): HUDText keeps each added entry until its stay time
-// plus a fade has passed on the game clock; HUDRoot names the object HUD texts are put under; TFollowTarget (from the
+// plus a fade has passed on the game clock (`screen` lists the live ones); HUDRoot names the object HUD texts are put under; TFollowTarget (from the
 // game maker's variant in namespace TT, declared globally because useHUD.cs uses it without the namespace) keeps its
 // object over a world target as seen by the camera that draws the object's layer.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class HUDText : MonoBehaviour
@@ -17,6 +18,8 @@ public class HUDText : MonoBehaviour
     }
 
     internal readonly List<Entry> entries = new List<Entry>();
+
+    public IEnumerable<string> texts => entries.Select(e => e.text);
 
     public void Add(object obj, Color c, float stayDuration)
     {
