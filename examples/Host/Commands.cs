@@ -1,5 +1,6 @@
 // Typed device commands the host adds to the engine's: `show <path>` prints the object at a hierarchy path (or
-// every scene root with `show /`) and everything under it, with label texts, inactive objects marked.
+// every scene root with `show /`) and everything under it, with label texts, inactive objects marked; `where <path>`
+// prints where an object shows on the screen, in any scene.
 using System;
 using System.Linq;
 using System.Text;
@@ -27,6 +28,16 @@ public static class Commands
                 Describe(go.transform, 0, sb);
             }
             Console.Out.Write(sb.ToString());
+        });
+        // `where <path>`: the screen point (pixels) where the camera that draws an object (the main camera first) shows
+        // it, for `touch` / `down`.
+        Engine.RegisterCommand("where", args =>
+        {
+            GameObject go = GameObject.Find(args.Length > 0 ? args[0] : "") ?? throw new ArgumentException("usage: where <path>");
+            Camera cam = new[] { Camera.main }.Concat(Camera.allCameras.Reverse()).FirstOrDefault(c => c != null && (c.cullingMask & (1 << go.layer)) != 0)
+                ?? throw new InvalidOperationException("no camera draws " + go.name);
+            Vector3 p = cam.WorldToScreenPoint(go.transform.position);
+            Console.WriteLine(go.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
         });
     }
 

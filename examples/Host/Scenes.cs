@@ -82,13 +82,6 @@ public static class Scenes
     {
         GameObject city = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/NewMajorCity"));
         UnderUIRoot(city.transform.Find("CityUI").gameObject);
-        // `where <path>`: the screen point (pixels) where the main camera shows an object, for `touch` / `down`.
-        UnityEngine.StandIn.Engine.RegisterCommand("where", args =>
-        {
-            GameObject go = GameObject.Find(args.Length > 0 ? args[0] : "") ?? throw new ArgumentException("usage: where <path>");
-            Vector3 p = Camera.main.WorldToScreenPoint(go.transform.position);
-            Console.WriteLine(go.name + " at " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));
-        });
     }
 
     // ---- SOCIAL: the city's social buttons (chat, mail, ranking, settings, bug report, contact, friend list) under
