@@ -1,7 +1,7 @@
 // The start of the game outside Unity: sets up the engine stand-in, builds the first scene, optionally starts the
 // stand-in game server in this process, then runs frames at about 30 per second while a thread passes the typed
 // device commands of standard input to the engine.
-//   dotnet run --project examples/Host [-- --no-server] [--data <dir>] [--port <n>]
+//   dotnet run --project examples/Host [-- --no-server] [--data <dir>] [--port <n>] [--platform Android]
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -22,6 +22,9 @@ public static class Program
         Configure(root, data >= 0 && data + 1 < args.Length
             ? Path.GetFullPath(args[data + 1])
             : Path.Combine(Path.GetTempPath(), "GameClient", "persistent"));
+        int platform = Array.IndexOf(args, "--platform");
+        if (platform >= 0 && platform + 1 < args.Length)
+            Engine.Platform = Enum.Parse<UnityEngine.RuntimePlatform>(args[platform + 1], true);
         int port = Array.IndexOf(args, "--port");
         if (port >= 0 && port + 1 < args.Length)
             Scenes.ServerPort = int.Parse(args[port + 1], CultureInfo.InvariantCulture);
