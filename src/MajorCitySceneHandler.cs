@@ -88,11 +88,10 @@ public class MajorCitySceneHandler : MonoBehaviour
         ViewController.GlobalTouchFilter = NewMajorCity.Instance.TouchHandler().MoveViewController;
         MajorCityTick.Instance.Start();
 
-        if (guide_data == null || !guide_data.hide_ui)
-        {
-            GameObject player_info = Scene.GetPool().Spawn("PlayerInfo", NGUITools.GetUIRoot().transform).gameObject;
-            player_info.transform.localScale = Vector3.one;
-        }
+        // The city holds its top bar; a guide that hides the UI (the story's entry) hides it.
+        GameObject player_info = Scene.GetPool().Spawn("PlayerInfo", NGUITools.GetUIRoot().transform).gameObject;
+        player_info.transform.localScale = Vector3.one;
+        player_info.SetActive(guide_data == null || !guide_data.hide_ui);
         guide_data = null;
 
         DailyAwardBoat boat = FindObjectOfType<DailyAwardBoat>();

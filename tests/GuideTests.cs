@@ -309,10 +309,12 @@ public class GuideTests : GameHarness
     }
 
     [Fact] // GUIDE-9: the barrack step narrows the city's taps to the barrack: a tap elsewhere is taken and the step
-           // stays; the tap on the barrack selects it, ends the step and uploads it; then the menu and recruit steps
+           // stays; the tap on the barrack selects it, ends the step and uploads it; then the menu and recruit steps. The
+           // city entered from the story (its UI hidden) holds its top bar hidden, and the recruit's reply updates it
     public void BarrackStepEndsOnTheTapOnTheBarrack()
     {
         player = DevicePlayer(200400, 200401);
+        MajorCitySceneHandler.guide_data = new Guide.GuideData { hide_loading = true, hide_ui = true };
         ToTheCity();
         Tap(200501, "CutsceneMask");
         Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 200502 && GameObject.Find("guide_tip") != null));
@@ -330,9 +332,14 @@ public class GuideTests : GameHarness
         Tap(200503);
         Assert.True(RunUntil(() => Manager.GetCurGuide().ID == 200504 && GameObject.Find("Contain") != null));
         Engine.RunFrames(30);
+        int gold = DataManager.Instance().Player.Gold;
         Click("BarrackWindow(Clone)/Content/Container/army_1/Contain");
         Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11).status == camp_status.RECRUITING));
         Assert.Equal(200503, player.GuideSubStep);
+        Assert.True(RunUntil(() => DataManager.Instance().Player.Gold < gold));
+        Engine.RunFrames(2);
+        Assert.Equal(DataManager.Instance().Player.Gold.ToString(), PlayerRes.Instance.mLableGold.text);
+        Assert.False(PlayerRes.Instance.gameObject.activeSelf);
     }
 
     // The guided island's tap and the popup's Attack, then the landing step's taps (one per troop) and Start.
