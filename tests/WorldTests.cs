@@ -277,14 +277,16 @@ public class WorldTests : GameHarness
         Assert.Equal(2, game.World().Records.Count);
     }
 
-    [Fact] // WORLD-14: a maintenance notice among the news takes the player back through a reconnect
+    [Fact] // WORLD-14: a maintenance notice among the news takes the player back through a reconnect (it shows in the
+           // scene the login leads to, the city)
     public void MaintenanceNoticeReconnects()
     {
         DateTime end = DateTime.UtcNow.AddHours(1);
         game.News.Add(new news_info { System_news_id = 90, Type = news_type.update_server, Title = "Maintenance", Content = "",
             Send_time = new datetime { Year = 2000, Month = 1, Day = 1 },
             Dead_line = new datetime { Year = end.Year, Month = end.Month, Day = end.Day, Hour = end.Hour, Minute = end.Minute, Second = end.Second } });
-        EnterWorld();
+        player = DevicePlayer();
+        ToTheCity();
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<WarningWindow>() != null
             && Label(UnityEngine.Object.FindObjectOfType<WarningWindow>().gameObject, "Des").text == "The server is going down for maintenance."));
         Engine.Command("click WarningDialog/Content/Ok");

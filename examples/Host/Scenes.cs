@@ -1,6 +1,8 @@
 // The scenes' root objects, built when the game loads a scene by name (what Unity's scene files would hold). Each
 // area adds its scene in its own function below; a scene with no builder loads empty.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host;
@@ -13,8 +15,9 @@ public static class Scenes
 
     public static void Build(string scene)
     {
-        if (sceneUI != null)
-            UnityEngine.Object.DestroyImmediate(sceneUI);
+        if (builtScene != First && builtScene != "Loading")
+            ClearSceneUI();
+        builtScene = scene;
         switch (scene)
         {
             case First:
@@ -51,6 +54,8 @@ public static class Scenes
         GameObject ui = UIRoot("UI Root");
         UnityEngine.Object.DontDestroyOnLoad(ui);
         Child(ui, "GlobalPool", 5).AddComponent<SpawnPool>();
+        keptUI = ui;
+        keptParts = ui.transform.Cast<Transform>().ToList();
 
         Game game = new GameObject("Game").AddComponent<Game>();
         game.ip = ServerHost;
@@ -98,17 +103,35 @@ public static class Scenes
         UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/BattleEditor"));
     }
 
-    // The scene's own UI sits under the kept UI root, as under the UI root of Unity's scene (where the tutorial's finder
-    // looks for a step's button), and goes with its scene: it is removed when the next scene is built.
-    private static GameObject sceneUI;
+    // The kept UI root stands for the UI root of Unity's scene: the scene's own UI sits under it (where the tutorial's
+    // finder looks for a step's button), and what the scene and its code put there (the top bar, the guide's view,
+    // dialogs and windows) goes with its scene when the next scene is built, a pooled object back to its pool. Its
+    // cameras and the shared pool stay. The start and the Loading scene between two scenes have no UI of their own: what
+    // opens while they show (a notice after the login) stays for the scene they lead to.
+    private static string builtScene;
+    private static GameObject keptUI;
+    private static List<Transform> keptParts;
 
     private static void UnderUIRoot(GameObject ui)
     {
         ui.transform.SetParent(NGUITools.GetUIRoot().transform, false);
-        sceneUI = ui;
     }
 
-    /// <summary>A UI root (with its panel, as NGUI makes one) with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer).</summary>
+    private static void ClearSceneUI()
+    {
+        if (keptUI == null)
+            return;
+        foreach (Transform t in keptUI.transform.Cast<Transform>().Except(keptParts).ToList())
+        {
+            if (Scene.GetPool().IsSpawned(t))
+                Scene.GetPool().Despawn(t);
+            else
+                UnityEngine.Object.DestroyImmediate(t.gameObject);
+        }
+    }
+
+    /// <summary>A UI root (with its panel, as NGUI makes one) with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer),
+    /// both drawing in front of the scene's cameras; as in NGUI, their view is two units high, which the root's scale (2 / height) fills.</summary>
     public static GameObject UIRoot(string name)
     {
         var root = new GameObject(name) { layer = LayerMask.NameToLayer("UI") };
@@ -116,10 +139,13 @@ public static class Scenes
         root.AddComponent<UIPanel>();
         Camera cam = Child(root, "Camera", root.layer).AddComponent<Camera>();
         cam.orthographic = true;
+        cam.orthographicSize = 1f;
+        cam.depth = 1;
         cam.cullingMask = LayerMask.GetMask("UI", "GUI");
         cam.gameObject.AddComponent<UICamera>();
         Camera model = Child(root, "ModelCamera", LayerMask.NameToLayer("ModelLayer")).AddComponent<Camera>();
         model.orthographic = true;
+        model.orthographicSize = cam.orthographicSize;
         model.depth = 10;
         model.cullingMask = LayerMask.GetMask("ModelLayer");
         model.gameObject.AddComponent<UICamera>();
