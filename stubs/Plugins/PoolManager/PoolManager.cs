@@ -53,6 +53,8 @@ public class SpawnPool : MonoBehaviour
         if (!prefabs.ContainsKey(prefab.name)) prefabs[prefab.name] = prefab;
     }
 
+    public bool IsSpawned(Transform instance) => m_Spawned.Contains(instance);
+
     // ---- spawning ----
 
     public Transform Spawn(string prefabName) => Spawn(prefabName, null, null, null);
