@@ -97,7 +97,7 @@ public abstract class GameHarness : IDisposable
         Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 60), "the city was not reached");
     }
 
-    protected static bool Loaded(string scene) => SceneManager.Instance.curScene != null
+    protected static bool Loaded(string scene) => Application.loadedLevelName == scene && SceneManager.Instance.curScene != null
         && SceneManager.Instance.curScene.SceneName == scene && SceneManager.Instance.curScene.state == Scene.LoadState.End;
 
     /// <summary>The texts the tip line shows now.</summary>

@@ -316,6 +316,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName), 60));
         Assert.Equal(2005, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
         Assert.Equal(201702, player.GuideSubStep);
+        Assert.True(RunUntil(() => HubDataUtil.Get_DictArmyUnits(false).Count == 3));   // the level's own defenders
     }
 
     [Fact] // GUIDE-9: the barrack step narrows the city's taps to the barrack: a tap elsewhere is taken and the step
