@@ -103,7 +103,7 @@ public class SecureChannelTests
         return server;
     }
 
-    private static (TSecureTransport, BufferQueue, Exception) Connect(JsonElement host, int port, string pin)
+    internal static (TSecureTransport, BufferQueue, Exception) Connect(JsonElement host, int port, string pin)
     {
         TSecureSocket.StaticAesKey = host.GetProperty("aesKey").GetString();
         TSecureSocket.StaticAesIV = host.GetProperty("aesIV").GetString();
@@ -119,7 +119,7 @@ public class SecureChannelTests
         return (transport, queue, error);
     }
 
-    private static void Pump(BufferQueue queue, CallbackManager callbacks, NotificationManager notifications, Func<bool> until)
+    internal static void Pump(BufferQueue queue, CallbackManager callbacks, NotificationManager notifications, Func<bool> until)
     {
         var clock = Stopwatch.StartNew();
         while (!until() && clock.Elapsed < TimeSpan.FromSeconds(10))

@@ -199,13 +199,41 @@ public class StartTests : GameHarness
     {
         Boot();
         Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
-        server.Push(new another_device_logined { Device = "other" });
+        // The other device in this process: the client keeps one connection's AES (a static of TSecureTransport), the game's is put back.
+        FieldInfo aes = typeof(Thrift.Transport.TSecureTransport).GetField("aes", BindingFlags.NonPublic | BindingFlags.Static);
+        object games = aes.GetValue(null);
+        var settings = System.Text.Json.JsonDocument.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Root, "examples/Host/settings.json"))).RootElement;
+        var (other, queue, _) = SecureChannelTests.Connect(settings, server.Port, settings.GetProperty("publicKeyPin").GetString());
+        var callbacks = new Thrift.Async.CallbackManager();
+        var device = new ZentafenRpc.AsyncClient(new Thrift.Protocol.TBinaryProtocol(other), callbacks);
+        other.StartReadProtocol();
+        long id = 0;
+        device.login(game.ProtocolVersion, SystemInfo.deviceUniqueIdentifier, "", (mi, o) => id = RpcResult.getResult<long>(mi, o));
+        SecureChannelTests.Pump(queue, callbacks, new Thrift.Async.NotificationManager(), () => id != 0);
+        aes.SetValue(null, games);
+        Assert.Equal(game.Players.Single().Id, id);
         Assert.True(RunUntil(() => Dialog() != null));
         Assert.Equal(I2.Loc.ScriptLocalization.Get("KickedOut"), Dialog());
+        Engine.RunFrames(30);
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("KickedOut"), Dialog()); // the end of the old link that follows stays silent
 
         Click("ModelDialog/Button");
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading" && !Singleton<Game>.Instance.hasLogined));
         Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
         Assert.Single(game.Players);
+        other.Close();
+    }
+
+    [Fact] // START-3: the operator's notice to every game (normal_notice, a text key) opens the notice dialog; one that asks
+    // for a restart reconnects on its button
+    public void ServerNoticeOpensTheDialog()
+    {
+        Boot();
+        Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
+        server.Push(new normal_notice { Msg = "ServerBreakOff", Need_restart = true, Open_url = "" });
+        Assert.True(RunUntil(() => Dialog() != null));
+        Assert.Equal(I2.Loc.ScriptLocalization.Get("ServerBreakOff"), Dialog());
+        Click("ModelDialog/Button");
+        Assert.True(RunUntil(() => Application.loadedLevelName == "Loading" && !Singleton<Game>.Instance.hasLogined));
     }
 }

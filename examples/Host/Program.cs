@@ -1,7 +1,8 @@
 // The start of the game outside Unity: sets up the engine stand-in, builds the first scene, optionally starts the
 // stand-in game server in this process, then runs frames at about 30 per second while a thread passes the typed
-// device commands of standard input to the engine.
-//   dotnet run --project examples/Host [-- --no-server] [--data <dir>] [--port <n>]
+// device commands of standard input to the engine. With --server-only it runs the stand-in server alone, keeping its world
+// while games (started with --no-server) come and go; its standard input takes "notice <text>" for every connected game.
+//   dotnet run --project examples/Host [-- --no-server] [--data <dir>] [--port <n>] [--server-only]
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -26,6 +27,8 @@ public static class Program
         if (port >= 0 && port + 1 < args.Length)
             Scenes.ServerPort = int.Parse(args[port + 1], CultureInfo.InvariantCulture);
 
+        if (Array.IndexOf(args, "--server-only") >= 0)
+            return ServeAlone(root);
         Server.RpcServer rpc = null;
         if (Array.IndexOf(args, "--no-server") < 0)
         {
@@ -76,6 +79,22 @@ public static class Program
         game.Notifier = rpc;
         rpc.Start();
         return rpc;
+    }
+
+    // The operator's commands: "notice <text>" sends the notice (a text key of I2Languages) to every connected game, "quit"
+    // ends; without standard input the server runs until it is stopped.
+    private static int ServeAlone(string root)
+    {
+        Server.RpcServer rpc = StartServer(root, new Server.GameServer(), Scenes.ServerPort);
+        Console.WriteLine("[Host] stand-in game server alone on " + Scenes.ServerHost + ":" + Scenes.ServerPort);
+        string line;
+        while ((line = Console.In.ReadLine()) != null && line.Trim() != "quit")
+            if (line.StartsWith("notice "))
+                rpc.Push(new normal_notice { Msg = line.Substring(7).Trim(), Open_url = "" });
+        if (line == null)
+            Thread.Sleep(Timeout.Infinite);
+        rpc.Stop();
+        return 0;
     }
 
     // One command per line; "wait <n>s" waits n seconds (the engine's own wait counts frames).

@@ -920,7 +920,7 @@ public partial class GameServer
             if (t.Completed_num >= row.Int("need_num"))
             {
                 t.Status = 1;
-                Notifier?.Push(new complete_todo_list { Data = t });
+                Notifier?.PushTo(LoggedIn().Id, new complete_todo_list { Data = t });
             }
         }
         foreach (int type in Tables.Rows("achievement").Where(r => r.Int("type") % 10 == kind).Select(r => r.Int("type")).Distinct())
@@ -930,7 +930,7 @@ public partial class GameServer
             if (value == a.Value)
                 continue;
             a.Value = value;
-            Notifier?.Push(new new_achievement { Data = a });
+            Notifier?.PushTo(LoggedIn().Id, new new_achievement { Data = a });
         }
     }
 

@@ -285,7 +285,7 @@ public partial class GameServer
                 Defender_get_diamond_settled = 0, Create_time = Date(Now),
             };
             m.Defences.Add(info);
-            Notifier?.Push(new new_enemy_activity_notify { New_activity_count = 1 });
+            Notifier?.PushTo(defender_id, new new_enemy_activity_notify { New_activity_count = 1 });
             return info;
         }
     }

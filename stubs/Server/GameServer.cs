@@ -40,7 +40,8 @@ public partial class GameServer : ServerBase
 
     /// <summary>
     /// The account is the device id (or an account name) with an optional password: an unknown account gets a new
-    /// player, a known one its own player back. A missing or malformed id is refused, as is an old protocol.
+    /// player, a known one its own player back. A missing or malformed id is refused, as is an old protocol. The player's
+    /// connection from before (another device) is told so.
     /// </summary>
     public override long login(int pro_ver, string account, string password)
     {
@@ -48,9 +49,10 @@ public partial class GameServer : ServerBase
             throw new account_exception { Msg = "malformed account" };
         if (pro_ver != ProtocolVersion)
             throw new version_exception { Msg = "protocol " + pro_ver + " is not " + ProtocolVersion };
+        PlayerState p;
         lock (gate)
         {
-            if (!accounts.TryGetValue(account, out PlayerState p))
+            if (!accounts.TryGetValue(account, out p))
             {
                 p = new PlayerState { Id = nextPlayerId++, Account = account, CreatedAt = Now };
                 p.Name = "Lord" + p.Id;
@@ -59,8 +61,9 @@ public partial class GameServer : ServerBase
             p.Online = true;
             p.LastHeartbeat = Now;
             session = lastLoggedIn = p;
-            return p.Id;
         }
+        Notifier?.LoggedIn(p.Id, account);
+        return p.Id;
     }
 
     public override void logout()

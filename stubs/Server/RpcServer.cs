@@ -1,7 +1,9 @@
 // Stand-in game server: listens on the loopback address, runs the secure handshake for each client on its own
-// thread and serves ZentafenRpc.Processor over it; Push sends a Notification message to every connected client.
+// thread and serves ZentafenRpc.Processor over it; Push sends a Notification message to every connected client, PushTo
+// to the connection a player last logged in on (a login elsewhere tells the old connection so and closes it).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -16,6 +18,8 @@ public sealed class RpcServer
     private readonly int port;
     private readonly ServerSettings settings;
     private readonly List<SecureServerTransport> clients = new();
+    /// <summary>The player logged in on each connection.</summary>
+    private readonly Dictionary<SecureServerTransport, long> players = new();
     private TcpListener listener;
 
     public RpcServer(ZentafenRpc.Iface handler, int port, ServerSettings settings)
@@ -42,6 +46,7 @@ public sealed class RpcServer
             foreach (var client in clients)
                 client.Dispose();
             clients.Clear();
+            players.Clear();
         }
     }
 
@@ -49,10 +54,51 @@ public sealed class RpcServer
     [ThreadStatic] private static SecureServerTransport caller;
 
     /// <summary>As Push, but not to the client whose call is running (news of its own act).</summary>
-    public void PushToOthers<T>(T notification) where T : TBase => Push(notification, caller);
+    public void PushToOthers<T>(T notification) where T : TBase => Send(Message(notification), c => c != caller);
 
-    /// <summary>Sends notification to every connected client: message name typeof(T).ToString(), the struct in field 0.</summary>
-    public void Push<T>(T notification, SecureServerTransport except = null) where T : TBase
+    /// <summary>Sends notification to every connected client.</summary>
+    public void Push<T>(T notification) where T : TBase => Send(Message(notification), c => true);
+
+    /// <summary>Sends notification to the connection the player is logged in on, if any.</summary>
+    public void PushTo<T>(long player, T notification) where T : TBase =>
+        Send(Message(notification), c => players.TryGetValue(c, out long id) && id == player);
+
+    /// <summary>
+    /// The calling connection now serves the player: another connection the player was logged in on is told that
+    /// another device logged in (another_device_logined), then its end of the stream, and gets no more pushes.
+    /// </summary>
+    public void LoggedIn(long player, string device)
+    {
+        if (caller == null)
+            return;
+        List<SecureServerTransport> old;
+        lock (clients)
+        {
+            old = players.Where(kv => kv.Value == player && kv.Key != caller).Select(kv => kv.Key).ToList();
+            foreach (var c in old)
+            {
+                players.Remove(c);
+                clients.Remove(c);
+            }
+            players[caller] = player;
+        }
+        byte[] kick = Message(new another_device_logined { Device = device });
+        foreach (var c in old)
+        {
+            try
+            {
+                c.WriteMessage(kick);
+                c.EndWrites();
+            }
+            catch (Exception e) when (e is System.IO.IOException or SocketException or ObjectDisposedException)
+            {
+                // gone meanwhile: nobody to tell
+            }
+        }
+    }
+
+    /// <summary>A notification message: name typeof(T).ToString(), the struct in field 0.</summary>
+    private static byte[] Message<T>(T notification) where T : TBase
     {
         var buffer = new TMemoryBuffer();
         var protocol = new TBinaryProtocol(buffer);
@@ -64,11 +110,15 @@ public sealed class RpcServer
         protocol.WriteFieldStop();
         protocol.WriteStructEnd();
         protocol.WriteMessageEnd();
-        byte[] message = buffer.GetBuffer();
+        return buffer.GetBuffer();
+    }
+
+    private void Send(byte[] message, Func<SecureServerTransport, bool> to)
+    {
         lock (clients)
         {
             foreach (var client in clients)
-                if (client != except)
+                if (to(client))
                     client.WriteMessage(message);
         }
     }
@@ -125,7 +175,10 @@ public sealed class RpcServer
         finally
         {
             lock (clients)
+            {
                 clients.Remove(connection);
+                players.Remove(connection);
+            }
             connection.Dispose();
         }
     }

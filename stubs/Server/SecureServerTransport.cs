@@ -104,6 +104,13 @@ public sealed class SecureServerTransport : IDisposable
         stream.Write(frame, 0, frame.Length);
     }
 
+    /// <summary>Ends the writes: what was written still arrives, then the client reads the end of the stream.</summary>
+    public void EndWrites()
+    {
+        lock (writeLock)
+            client.Client.Shutdown(SocketShutdown.Send);
+    }
+
     public void Dispose()
     {
         session?.Dispose();
