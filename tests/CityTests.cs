@@ -564,7 +564,7 @@ public partial class CityTests : GameHarness
         DataManager.Instance().GetDailyReward();
         Assert.True(RunUntil(() => DataManager.Instance().HasDailyReward() && DataManager.Instance().exploreReward.Diamonds == 7
             && Math.Abs((TimeUtil.Local2GMT() - game.Now).TotalSeconds) < 1));
-        server.Push(new new_explore_data_notify { Reward_data = new explore_reward { Enable = true, Diamonds = 9, Award_time = game.get_explore_reward().Award_time } });
-        Assert.True(RunUntil(() => DataManager.Instance().exploreReward.Diamonds == 9));
+        game.open_world_fog(2, new cost { Gold = 500 }); // more of the world to explore: a bigger find, pushed
+        Assert.True(RunUntil(() => DataManager.Instance().exploreReward.Diamonds == 2 * GameServer.ExploreDiamondsPerFog));
     }
 }

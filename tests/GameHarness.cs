@@ -96,6 +96,15 @@ public abstract class GameHarness : IDisposable
         Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 60), "the city was not reached");
     }
 
+    /// <summary>The texts the tip line shows now.</summary>
+    protected static System.Collections.Generic.List<string> Tips()
+    {
+        GameObject tip = GameObject.Find("TipShow");
+        if (tip == null) return new System.Collections.Generic.List<string>();
+        var entries = (System.Collections.IEnumerable)typeof(HUDText).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip.GetComponent<HUDText>());
+        return entries.Cast<object>().Select(e => (string)e.GetType().GetField("text").GetValue(e)).ToList();
+    }
+
     protected static bool Loaded(string scene) => SceneManager.Instance.curScene != null
         && SceneManager.Instance.curScene.SceneName == scene && SceneManager.Instance.curScene.state == Scene.LoadState.End;
 

@@ -49,15 +49,6 @@ public class SocialTests : GameHarness
 
     private static T Find<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
-    /// <summary>The texts the tip line shows now.</summary>
-    private static List<string> Tips()
-    {
-        GameObject tip = GameObject.Find("TipShow");
-        if (tip == null) return new List<string>();
-        var entries = (IEnumerable)typeof(HUDText).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip.GetComponent<HUDText>());
-        return entries.Cast<object>().Select(e => (string)e.GetType().GetField("text").GetValue(e)).ToList();
-    }
-
     private static string T(string term) => I2.Loc.ScriptLocalization.Get(term);
 
     [Fact] // SOC-1: the history loads at login, a message is sent, another player's arrives, and the log is kept on pause
@@ -160,7 +151,8 @@ public class SocialTests : GameHarness
         Assert.Single(Find<MailWindow>().table.GetChildList());
     }
 
-    [Fact] // SOC-3: the military log lists the defences newest first and a held castle's diamonds are paid once
+    [Fact] // SOC-3: the military log lists the defences newest first, a day's count of the castle's attacks and falls, and a
+    // held castle's diamonds are paid once
     public void MilitaryLogListsDefencesAndPaysTheAward()
     {
         PlayerState me = Boot();
@@ -177,6 +169,9 @@ public class SocialTests : GameHarness
         Engine.RunFrames(5);
         Assert.True(Row("WorldPlanet/MiDefense").transform.localPosition.y > Row("WorldPlanet/MiExploited").transform.localPosition.y);
         Assert.True(Row("WorldPlanet/MiDefense").mDiamond.gameObject.activeSelf);
+        LogSummaryItemDialog[] days = dialog.mLogTable.GetComponentsInChildren<LogSummaryItemDialog>();
+        Assert.Equal(2, days.Sum(d => int.Parse(d.mAttack.text)));
+        Assert.Equal(1, days.Sum(d => int.Parse(d.mEliminate.text)));
 
         int diamonds = me.Diamond;
         Do("click " + PathOf(Row("WorldPlanet/MiDefense").gameObject));
@@ -188,10 +183,12 @@ public class SocialTests : GameHarness
 
     private static string PathOf(GameObject go) => go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
 
-    [Fact] // SOC-4: the ranking lists players by cups; visiting another player's castle opens its city in a visit battle
+    [Fact] // SOC-4: the ranking lists players by cups, the national tab those of the player's country; visiting another
+    // player's castle opens its city in a visit battle
     public void RankingListsPlayersAndVisitsACastle()
     {
         PlayerState champion = Other("champion", 90);
+        champion.Area = "US";
         PlayerState me = Boot();
         Do("click CitySocial/Rank");
         RankWindowSP window = RankWindowSP.dlgRank;
@@ -199,6 +196,12 @@ public class SocialTests : GameHarness
         List<RankListItem> rows = window.tableList.GetChildList().Select(t => t.GetComponent<RankListItem>()).ToList();
         Assert.Equal(new[] { "1st", "2nd" }, rows.Select(r => r.labelRankIndex.text));
         Assert.Equal(new[] { champion.Name, me.Name }, rows.Select(r => r.labelName.text));
+
+        Do("toggle RankWindow/Content/TabNative");
+        Assert.True(RunUntil(() => window.tableList.GetChildList().Count == 1));
+        Assert.Equal(me.Name, window.tableList.GetChildList()[0].GetComponent<RankListItem>().labelName.text);
+        Do("toggle RankWindow/Content/TabGlobal");
+        Assert.True(RunUntil(() => window.tableList.GetChildList().Count == 2));
 
         Do("click RankWindow/Content/Scroll/Table/1/Visit");
         Assert.Contains(T("VisitSelfCastleError"), Tips());

@@ -103,7 +103,8 @@ public class WorldTests : GameHarness
         Assert.Throws<refresh_island_exception>(() => game.change_island_data(614));
     }
 
-    [Fact] // WORLD-12: a chest opens once: the server's diamonds, then the chest goes
+    [Fact] // WORLD-12: a chest opens once: the server's diamonds, then the chest goes; its return is no refresh (no cup off,
+    // nothing in the military log) and shows in the next world data
     public void ChestGivesDiamondsOnce()
     {
         EnterWorld();
@@ -115,6 +116,15 @@ public class WorldTests : GameHarness
         Assert.Equal(diamonds + 2 * 4 + 1, player.Diamond);
         Assert.Equal(0, game.World().Islands[711].Level_player_id);
         Assert.Throws<refresh_island_exception>(() => game.open_treasure_case(711));
+
+        int pk = DataManager.Instance().Player.Pk, unread = DataManager.Instance().PlanetMiUnRead;
+        Later(TimeSpan.FromMinutes(11));
+        Assert.True(RunUntil(() => !game.World().Respawn.ContainsKey(711), 30));
+        Engine.RunFrames(10);
+        Assert.Equal(pk, DataManager.Instance().Player.Pk);
+        Assert.Equal(unread, DataManager.Instance().PlanetMiUnRead);
+        DataManager.Instance().GetWorldData();
+        Assert.True(RunUntil(() => DataManager.Instance().worldIslands[711].data.Level_player_id != 0));
     }
 
     // The city's balloon (the world's radar) at level 1, built before the world is entered.
@@ -350,7 +360,8 @@ public class WorldTests : GameHarness
         Assert.Equal("A new lord has settled an island.", Label(WorldPlanetUtil.OperDlg, "Detail").text);
     }
 
-    [Fact] // WORLD-15: the player's own resource island opens in its scene: its map, the island's terrain and its buildings
+    [Fact] // WORLD-15: the player's own resource island opens in its scene: its map, the island's terrain and its buildings,
+    // each told of when it is new since the player's last look
     public void OwnResourceIslandOpensItsScene()
     {
         EnterWorld(w =>
@@ -367,6 +378,7 @@ public class WorldTests : GameHarness
         Assert.True(Construction.ResourceLandMap.Instance().Data.ContainsKey(7));
         Assert.Single(Construction.ConstructionManager.Instance.GetPlayerModels());
         Assert.Equal(4, Construction.ConstructionManager.Instance.GetTemplateModels().Count);
+        Assert.True(RunUntil(() => Tips().Contains("New on the island: Gold Vault (level 1)"))); // new since the last look
     }
 
     [Fact] // WORLD-3, WORLD-21: the globe's tiles and triangles, each tile found again from its centre, and its flat mesh data

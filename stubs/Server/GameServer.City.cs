@@ -64,28 +64,26 @@ public partial class GameServer
     public CityState City()
     {
         PlayerState p = LoggedIn();
+        CityState c = CityOf(p);
         lock (cities)
         {
-            if (!cities.TryGetValue(p.Id, out CityState c))
-            {
-                c = NewCity();
-                cities[p.Id] = c;
-            }
             Settle(p, c, Now);
             UpdateCapacity(p, c);
             return c;
         }
     }
 
-    private CityState NewCity()
+    /// <summary>A new city: the StartBuildings (each in its first slot), or every slot of castle level 1 for a raider's castle.</summary>
+    private CityState NewCity(bool raider = false)
     {
         var c = new CityState();
         JsonElement template = Template();
         var used = new HashSet<(int, int)>(template.GetProperty("birth_place").EnumerateArray().Select(e => (e.Int("x"), e.Int("y"))));
-        foreach (int type in StartBuildings)
+        IEnumerable<JsonElement> slots = raider ? Tables.Rows("city").Where(r => r.Int("stronghold_level") <= 1)
+            : StartBuildings.Select(type => Tables.Rows("city").Where(r => r.Int("building_type") == type).OrderBy(r => r.Int("hole_id")).First());
+        foreach (JsonElement slot in slots)
         {
-            JsonElement slot = Tables.Rows("city").Where(r => r.Int("building_type") == type).OrderBy(r => r.Int("hole_id")).First();
-            int hole = slot.Int("hole_id"), id = type * 100 + 1;
+            int hole = slot.Int("hole_id"), id = slot.Int("building_type") * 100 + 1;
             c.Buildings[hole] = new CityBuilding { Id = id, Finish = Now };
             AddObject(c, hole, (int)editor_object_type.BUILDING * ObjectTypeCast + id, slot.Int("init_X"), slot.Int("init_Y"));
             used.Add((slot.Int("init_X"), slot.Int("init_Y")));
@@ -105,6 +103,24 @@ public partial class GameServer
             c.Research[r.Int("research_type")] = new research_data { Research_type = r.Int("research_type"), Level = 1, Finish_time = Date(NoTime) };
         return c;
     }
+
+    /// <summary>A player's city as it stands, made on first use.</summary>
+    private CityState CityOf(PlayerState p)
+    {
+        lock (cities)
+        {
+            if (!cities.TryGetValue(p.Id, out CityState c))
+                cities[p.Id] = c = NewCity();
+            return c;
+        }
+    }
+
+    /// <summary>A raider's castle: each building of castle level 1 in its slot (towers and walls too), the defence camp manned.</summary>
+    private CityState RaiderCity() => NewCity(true);
+
+    /// <summary>Each defence camp's troop stands on its camp's hex, where the camp (building type 29) sends it out.</summary>
+    private static List<force> GarrisonForces(CityState c) => c.Garrisons.Select(g => new force { Army_object_id = ObjectTypeCast + g.Value,
+        Anger_id = g.Value, Grid_x = c.Objects[g.Key].Grid_x, Grid_y = c.Objects[g.Key].Grid_y, Ext_id = g.Key }).ToList();
 
     private static JsonElement Template() =>
         JsonDocument.Parse(File.ReadAllText(Path.Combine(UnityEngine.StandIn.Engine.ResourcesRoot, "Config/ConfigData/battlefield.json"))).RootElement;

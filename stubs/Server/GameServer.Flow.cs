@@ -1,6 +1,7 @@
 // Stand-in game server: the battle's end and its records. A battle the world part started (start_battle) is settled
-// here: a win takes the island's loot (up to the storage capacity) and empties the island; the attacker's fallen
-// units go to the city part (ForcesLost). Reports are kept as the client uploads them, the statistics as sent.
+// here: a win takes the island's loot (up to the storage capacity; from another player's castle what its owner holds)
+// and empties the island; a battle against another player's castle goes into that player's military log; the
+// attacker's fallen units go to the city part (ForcesLost). Reports are kept as the client uploads them, the statistics as sent.
 // A day after the account began, raiders attack the city once ("castle attacked"): until then get_mock_battle
 // plans it, afterwards it hands over the battle for the client to compute in the background and report; the
 // settled attack goes into the player's military log with its report.
@@ -61,14 +62,22 @@ public partial class GameServer
             return 0;
         w.Battles.Remove(battle_result.Battle_id);
         island_data island = Island(island_id);
+        PlayerState defender = island.Enemy_type == enemy_type.Pvp ? Players.FirstOrDefault(o => o.Id == island.Level_player_id) : null;
+        var loot = new cost { Gold = island.Gold, Wood = island.Wood, Stone = island.Stone };
+        if (defender != null)
+            loot = new cost { Gold = Math.Min(loot.Gold, defender.Gold), Wood = Math.Min(loot.Wood, defender.Wood), Stone = Math.Min(loot.Stone, defender.Stone) };
         if (battle_result.Is_attacker_won == 1)
         {
-            p.Gold = Math.Min(p.GoldCapacity, p.Gold + island.Gold);
-            p.Wood = Math.Min(p.WoodCapacity, p.Wood + island.Wood);
-            p.Stone = Math.Min(p.StoneCapacity, p.Stone + island.Stone);
+            p.Gold = Math.Min(p.GoldCapacity, p.Gold + loot.Gold);
+            p.Wood = Math.Min(p.WoodCapacity, p.Wood + loot.Wood);
+            p.Stone = Math.Min(p.StoneCapacity, p.Stone + loot.Stone);
             p.Pk += island.Pk;
             EmptyIsland(island_id);
+            if (defender != null)
+                Pay(defender, loot);
         }
+        if (defender != null)
+            RecordDefence(defender.Id, battle_result.Battle_id, p.Name, p.Level, p.Pk, battle_result.Is_attacker_won == 1, loot);
         if (battle_result.Attacker_loses != null && battle_result.Attacker_loses.Own_forces != null)
             ForcesLost(battle_result.Attacker_loses.Own_forces.ToList());
         Battles().Results.Add(battle_result);
@@ -139,9 +148,7 @@ public partial class GameServer
             Battle_data = new pvp_battle_data
             {
                 Defender_editor_objects = get_player_editor_objects(),
-                // Each defence camp's troop stands on its camp's hex, where the camp (building type 29) sends it out.
-                Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = City().Garrisons.Select(g => new force { Army_object_id = ObjectTypeCast + g.Value,
-                    Anger_id = g.Value, Grid_x = City().Objects[g.Key].Grid_x, Grid_y = City().Objects[g.Key].Grid_y, Ext_id = g.Key }).ToList() },
+                Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = GarrisonForces(City()) },
                 Attacker_tactics = new(), Defender_tactics = get_tactics(), Attacker_addition = new attacker_addition(),
                 Defender_addition = new defender_addition(), Constructing_buildings = new(), Auto_fight_level = 0, Reward_pk = 0,
             },

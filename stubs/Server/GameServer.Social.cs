@@ -1,6 +1,7 @@
 // Stand-in game server, the social part: the world chat (one list for everybody, new messages pushed to the other
-// clients), the ranking by cups, feedback, linking a device by a code, the system news and each player's mail
-// (a welcome award and one login award a day), and the defenders' awards of the battles fought against a player.
+// clients), the ranking by cups (everybody's or a country's), feedback, linking a device by a code, the system news and
+// each player's mail (a welcome award and one login award a day), and the defenders' awards of the battles fought against
+// a player and the looks at the player's castle.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +16,8 @@ public partial class GameServer
     {
         public readonly List<email> Mails = new();
         public readonly List<battle_info> Defences = new();
+        /// <summary>When another player looked at the castle (a scouting or a visit).</summary>
+        public readonly List<DateTime> Spied = new();
         public readonly List<string> Feedbacks = new();
         public DateTime LastFeedback = DateTime.MinValue;
         public DateTime LastChat = DateTime.MinValue;
@@ -123,13 +126,17 @@ public partial class GameServer
 
     // ---- ranking ----
 
-    /// <summary>Players by cups, then level; "0" is everybody, any other area nobody the server knows of.</summary>
+    /// <summary>
+    /// Players by cups, then level: "0" is everybody, another area (a country code) its players. A game asks for the
+    /// national list of its own country, which the server keeps as its player's area.
+    /// </summary>
     public override ranking_list get_ranking_list(string area)
     {
-        LoggedIn();
-        List<PlayerState> ranked = area == "0"
-            ? Players.OrderByDescending(p => p.Pk).ThenByDescending(p => p.Level).ThenBy(p => p.Id).Take(RankingSize).ToList()
-            : new List<PlayerState>();
+        PlayerState me = LoggedIn();
+        if (area != "0")
+            me.Area = area;
+        List<PlayerState> ranked = Players.Where(p => area == "0" || p.Area == area)
+            .OrderByDescending(p => p.Pk).ThenByDescending(p => p.Level).ThenBy(p => p.Id).Take(RankingSize).ToList();
         return new ranking_list
         {
             Top_ranking_list = ranked.Select((p, i) => new ranking_info
@@ -139,14 +146,13 @@ public partial class GameServer
         };
     }
 
-    /// <summary>A castle visit (island 0): the visited player's city as it stands, its troops at home.</summary>
+    /// <summary>A castle visit (island 0): the visited player's city as it stands, its troops at home; the host is told of the look.</summary>
     private pvp_battle_data Visit(long player_id)
     {
         PlayerState host = Players.FirstOrDefault(p => p.Id == player_id) ?? throw new raw_exception { Msg = "no player " + player_id };
-        CityState c;
-        lock (cities)
-            if (!cities.TryGetValue(host.Id, out c))
-                cities[host.Id] = c = NewCity();
+        CityState c = CityOf(host);
+        if (host != LoggedIn())
+            Spy(host);
         return new pvp_battle_data
         {
             Defender_editor_objects = new player_editor_objects { Player_id = host.Id, Objects = c.Objects.Values.ToList() },
@@ -299,6 +305,22 @@ public partial class GameServer
             List<battle_info> fresh = m.Defences.Where(d => Time(d.Create_time) > since).ToList();
             return (fresh.Count(d => d.Is_attacker_won == 1), fresh.Count(d => d.Is_attacker_won != 1));
         }
+    }
+
+    /// <summary>Another player looks at the player's castle.</summary>
+    private void Spy(PlayerState p)
+    {
+        Mailbox m = Mail(p);
+        lock (m)
+            m.Spied.Add(Now);
+    }
+
+    /// <summary>When the calling player's castle was looked at.</summary>
+    public List<DateTime> Spied()
+    {
+        Mailbox m = Mail(LoggedIn());
+        lock (m)
+            return m.Spied.ToList();
     }
 
     /// <summary>The calling player's defence records, newest first.</summary>

@@ -20,6 +20,8 @@ public partial class GameServer
         public readonly Dictionary<int, int> Generation = new();
         public readonly List<island_refresh_record> Records = new();
         public readonly Dictionary<int, List<editor_object>> ResPointObjects = new();
+        /// <summary>A resource island's objects (instance to object id) as the player last saw them.</summary>
+        public readonly Dictionary<int, Dictionary<int, int>> ResPointSeen = new();
         public readonly Dictionary<long, int> Battles = new();
         public List<force> Mercenaries = new();
         public int MercenaryRefreshes = 3;
@@ -29,6 +31,7 @@ public partial class GameServer
     public const int IslandRespawnMinutes = 10;
     public const int ChangeHours = 1;
     public const int ExploreHours = 6;
+    public const int ExploreDiamondsPerFog = 5;
 
     private readonly Dictionary<long, WorldState> worlds = new();
     private long nextBattleId = 1;
@@ -42,13 +45,13 @@ public partial class GameServer
             if (!worlds.TryGetValue(p.Id, out WorldState w))
             {
                 w = new WorldState();
-                w.Explore = new explore_reward { Enable = true, Award_time = Date(p.CreatedAt), Diamonds = 5 };
                 worlds[p.Id] = w;
                 foreach (JsonElement fog in Tables.Rows("world_fog").Where(f => f.Int("gold") == 0))
                 {
                     w.Fogs.Add(fog.Int("fog_id"));
                     Populate(w, fog);
                 }
+                w.Explore = new explore_reward { Enable = true, Award_time = Date(p.CreatedAt), Diamonds = ExploreDiamondsPerFog * w.Fogs.Count };
                 w.Mercenaries = PickMercenaries(p);
             }
             TutorialIsland(w, p);
@@ -117,9 +120,11 @@ public partial class GameServer
                     island.Refresh_time = Date(Now.AddMinutes(30));
                 break;
             case enemy_type.Pvp:
-                island.Level_player_id = 900000 + tile * 10 + gen % 10;
-                island.Name = "Raider" + (tile * 10 + gen % 10);
-                island.Level = Math.Max(1, p.Level + gen % 3 - 1);
+                List<PlayerState> others = Players.Where(o => o.Id != p.Id).OrderBy(o => o.Id).ToList();
+                PlayerState other = gen % (others.Count + 1) < others.Count ? others[gen % (others.Count + 1)] : null;
+                island.Level_player_id = other?.Id ?? 900000 + tile * 10 + gen % 10;
+                island.Name = other?.Name ?? "Raider" + (tile * 10 + gen % 10);
+                island.Level = other?.Level ?? Math.Max(1, p.Level + gen % 3 - 1);
                 island.Gold = 300 * island.Level;
                 island.Wood = 200 * island.Level;
                 island.Stone = 100 * island.Level;
@@ -168,7 +173,10 @@ public partial class GameServer
 
     public override island_data get_island_data(int island_id) => Island(island_id);
 
-    /// <summary>The emptied islands whose time has come get their new occupant.</summary>
+    /// <summary>
+    /// The emptied islands whose time has come get their new occupant; each but an event island takes a cup off the
+    /// player (as the client counts them). A chest comes back quietly, in the next world data.
+    /// </summary>
     public override List<island_data> refresh_world()
     {
         WorldState w = World();
@@ -177,8 +185,12 @@ public partial class GameServer
         {
             w.Respawn.Remove(id);
             island_data island = w.Islands[id] = NewIsland(w, id, w.Islands[id].Enemy_type);
+            if (island.Enemy_type == enemy_type.TreasureCase)
+                continue;
             Record(w, island);
             refreshed.Add(island);
+            if (island.Enemy_type != enemy_type.Activity)
+                LoggedIn().Pk--;
         }
         return refreshed;
     }
@@ -207,11 +219,20 @@ public partial class GameServer
         return island;
     }
 
+    /// <summary>The military log: a day's count of the castle's scoutings, attacks and falls, each defence, the refreshes.</summary>
     public override enemy_activity_bag get_enemy_activities()
     {
         WorldState w = World();
-        var today = new enemy_activity_daily { Report_time = Date(Now.Date), Spied_times = 0, Attacked_times = 0, Lost_times = 0 };
-        return new enemy_activity_bag { Dailies = new() { today }, Battle_infos = Defences(), Island_refresh_records = w.Records.ToList() };
+        List<battle_info> defences = Defences();
+        List<DateTime> spied = Spied();
+        List<enemy_activity_daily> days = defences.Select(d => Time(d.Create_time).Date).Concat(spied.Select(t => t.Date)).Distinct()
+            .Select(day => new enemy_activity_daily
+            {
+                Report_time = Date(day), Spied_times = spied.Count(t => t.Date == day),
+                Attacked_times = defences.Count(d => Time(d.Create_time).Date == day),
+                Lost_times = defences.Count(d => Time(d.Create_time).Date == day && d.Is_attacker_won == 1),
+            }).ToList();
+        return new enemy_activity_bag { Dailies = days, Battle_infos = defences, Island_refresh_records = w.Records.ToList() };
     }
 
     public override unread_enemy_activity_data get_unread_enemy_activities_count(datetime last_read_time)
@@ -245,6 +266,8 @@ public partial class GameServer
         p.Gold -= gold;
         w.Fogs.Add(fog_id);
         Populate(w, fog);
+        w.Explore.Diamonds = ExploreDiamondsPerFog * w.Fogs.Count;
+        Notifier?.PushTo(p.Id, new new_explore_data_notify { Reward_data = w.Explore });
         return new open_world_fog_data { Fog_id = fog_id, Cost = new cost { Gold = gold } };
     }
 
@@ -262,7 +285,10 @@ public partial class GameServer
 
     public override explore_reward get_explore_reward() => World().Explore;
 
-    /// <summary>The due exploring reward: the client must expect its diamonds; the next one comes ExploreHours later.</summary>
+    /// <summary>
+    /// The due exploring reward, ExploreDiamondsPerFog for each open fog (the explored world): the client must expect its
+    /// diamonds; the next one comes ExploreHours later.
+    /// </summary>
     public override int take_explore_reward(datetime client_now, int expect_diamonds)
     {
         explore_reward reward = World().Explore;
@@ -376,13 +402,25 @@ public partial class GameServer
         };
     }
 
-    public override pvp_battle_data get_pvp_battle_data(long defender_id, int island_id) =>
-        island_id == 0 ? Visit(defender_id) : Defender(defender_id, island_id, new());
+    /// <summary>
+    /// A castle visit (island 0), or the castle of a PvP island: another player's city as it stands (its scouting, before
+    /// the battle starts, the player is told of), or a raider's.
+    /// </summary>
+    public override pvp_battle_data get_pvp_battle_data(long defender_id, int island_id)
+    {
+        if (island_id == 0)
+            return Visit(defender_id);
+        PlayerState defender = Players.FirstOrDefault(o => o.Id == defender_id);
+        if (defender != null && Island(island_id).Level_player_id == defender_id && !World().Battles.ContainsValue(island_id))
+            Spy(defender);
+        CityState castle = defender != null ? CityOf(defender) : RaiderCity();
+        return Defender(defender_id, island_id, castle.Objects.Values.ToList(), GarrisonForces(castle));
+    }
 
     public override pvp_battle_data get_pvr_battle_data(long resource_point_id, int island_id) =>
-        Defender(resource_point_id, island_id, ResPoint(island_id));
+        Defender(resource_point_id, island_id, ResPoint(island_id), new());
 
-    private pvp_battle_data Defender(long defender_id, int island_id, List<editor_object> objects)
+    private pvp_battle_data Defender(long defender_id, int island_id, List<editor_object> objects, List<force> garrisons)
     {
         island_data island = Island(island_id);
         if (island.Level_player_id != defender_id)
@@ -390,9 +428,10 @@ public partial class GameServer
         return new pvp_battle_data
         {
             Defender_editor_objects = new player_editor_objects { Player_id = defender_id, Objects = objects.ToList() },
-            Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = new() },
+            Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = garrisons },
             Attacker_tactics = get_tactics(), Defender_tactics = new(), Attacker_addition = new attacker_addition(),
             Defender_addition = new defender_addition(), Constructing_buildings = new(), Auto_fight_level = island.Level, Reward_pk = island.Pk,
+            Defender_level = island.Level,
         };
     }
 
@@ -410,11 +449,17 @@ public partial class GameServer
         return new player_editor_objects { Player_id = LoggedIn().Id, Objects = ResPoint(IslandID).ToList() };
     }
 
-    /// <summary>Nothing on a resource island grows by itself here, so there is nothing to report.</summary>
+    /// <summary>What stands on the resource island that was not there, or stood a level lower, at the player's last look.</summary>
     public override List<res_point_upgrade_item> get_res_point_upgrade_info(int IslandID)
     {
         Island(IslandID);
-        return new List<res_point_upgrade_item>();
+        WorldState w = World();
+        Dictionary<int, int> seen = w.ResPointSeen.TryGetValue(IslandID, out var s) ? s : new();
+        List<res_point_upgrade_item> changed = ResPoint(IslandID).Where(o => !seen.TryGetValue(o.Instance_id, out int before) || before != o.Object_id)
+            .Select(o => new res_point_upgrade_item { Instance_id = o.Instance_id, Object_id = o.Object_id,
+                Type = seen.ContainsKey(o.Instance_id) ? res_point_item_upgrade_type.UPGRADE : res_point_item_upgrade_type.ADD }).ToList();
+        w.ResPointSeen[IslandID] = ResPoint(IslandID).ToDictionary(o => o.Instance_id, o => o.Object_id);
+        return changed;
     }
 
     public override int save_res_point_editor_objects(int island_id, List<editor_object> editor_objects)
@@ -433,8 +478,10 @@ public partial class GameServer
     public override int swap_res_editor_objects_location(int island_id, int instance_id1, int instance_id2)
     {
         List<editor_object> objects = ResPoint(island_id);
-        editor_object a = objects.First(o => o.Instance_id == instance_id1), b = objects.First(o => o.Instance_id == instance_id2);
+        editor_object a = objects.FirstOrDefault(o => o.Instance_id == instance_id1), b = objects.FirstOrDefault(o => o.Instance_id == instance_id2);
+        if (a == null || b == null)
+            return 0;
         (a.Grid_x, b.Grid_x, a.Grid_y, b.Grid_y) = (b.Grid_x, a.Grid_x, b.Grid_y, a.Grid_y);
-        return 0;
+        return 1;
     }
 }

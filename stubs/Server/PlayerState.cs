@@ -23,6 +23,8 @@ public sealed class PlayerState
     public DateTime CreatedAt;
     public DateTime LastHeartbeat;
     public bool Online;
+    /// <summary>The player's country code, as the game asks for its national ranking; null until then.</summary>
+    public string Area;
 
     // The tutorial's progress: the main task's step and sub-step and the trigger tasks by id.
     public int GuideMainStep;
