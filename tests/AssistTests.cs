@@ -3,7 +3,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 
-// ASSIST jobs: siege assist attacks in a normal island battle. The boss island holds level 9500, whose map (Pve/9500) has a
+// ASSIST jobs: siege assist attacks in a normal island battle. The world's island of level 9500 (Shield bay), whose map (Pve/9500) has a
 // lone enemy sword troop two hexes from the landing, away from the ally's way to the castle.
 [Collection("Engine")]
 public class AssistTests : BattleHarness

@@ -48,19 +48,31 @@ public abstract class BattleHarness : GameHarness
     protected void SecondCamp(int army = 101) =>
         game.City().Camps[12] = new attack_camp { Hole_id = 12, Status = camp_status.FULL, Army_id = army, Finish_time = game.City().Camps[11].Finish_time };
 
-    // From the city: the world, the boss island's popup, its scouting (Attack); the troops are placed on two landing hexes by
+    // From the city: the world, the island's popup, its scouting (Attack); the troops are placed on two landing hexes by
     // taps and Start pays and opens the battle; the player's first half begins once its round-ready command has played.
-    // A level given is put on the boss islands first (a test map).
+    // The island is the boss's, or the one of the world that holds the level given (a battle feature's map), the fogs
+    // before it bought first.
     protected void StartBattle(int army = 101, int level = 0)
     {
-        if (level != 0)
-            foreach (island_data boss in game.World().Islands.Values.Where(i => i.Enemy_type == enemy_type.Boss))
-                boss.Level_player_id = level;
+        foreach (System.Text.Json.JsonElement fog in Tables.Rows("world_fog"))
+            if (level != 0 && game.World().Islands.Values.All(i => i.Level_player_id != level) && !game.World().Fogs.Contains(fog.Int("fog_id")))
+            {
+                game.LoggedIn().Gold += fog.Int("gold");
+                game.open_world_fog(fog.Int("fog_id"), new cost { Gold = fog.Int("gold") });
+            }
         FullCamp(army);
         Engine.Command("click CityUI/ToWorld");
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
         Engine.RunFrames(2);
-        Engine.Command("click WorldBuildBoss(Clone)/OpPanel/Button");
+        if (level == 0)
+            Engine.Command("click WorldBuildBoss(Clone)/OpPanel/Button");
+        else
+        {
+            int tile = game.World().Islands.Values.First(i => i.Level_player_id == level).Island_id;
+            Transform island = WorldPlanetUtil.Instance().GetIsland(World_Map_Template.GetPlanetID(tile)).transform;
+            var twins = island.parent.Cast<Transform>().Where(t => t.name == island.name && t.gameObject.activeSelf).ToList();
+            Engine.Command("click " + island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1));
+        }
         Engine.RunFrames(2);
         Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<EmBattle>() != null, 30));

@@ -3,7 +3,7 @@ using Server;
 using UnityEngine;
 using Xunit;
 
-// TRAPS jobs: powder kegs and chests in a normal island battle. The boss island holds level 9101, whose map (Pve/9101) has a
+// TRAPS jobs: powder kegs and chests in a normal island battle. The world's island of level 9101 (Powder cove), whose map (Pve/9101) has a
 // keg and a chest on the way from the landing, a keg under an enemy archer and a keg far off by the enemy's castle side.
 [Collection("Engine")]
 public class TrapTests : BattleHarness

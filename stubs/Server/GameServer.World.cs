@@ -1,6 +1,8 @@
 // Stand-in game server: the world planet. Each player's world is made from the tables world_map (a tile's grid_type
 // 1..7 is the enemy type of the island standing there, 99 the home), world_fog (free fogs are open, the others are
-// bought) and level / res_point / mercenary / reinforcement / level_exp; islands stand only under open fogs.
+// bought) and level / res_point / mercenary / reinforcement / level_exp; islands stand only under open fogs. The battle
+// features' levels (level_type 0 with a map of their own) stand on the creeps islands after the first, in the order of
+// world_fog's tiles; a PvP island is another player's castle, or a raider's laid out from the city table.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,7 +111,7 @@ public partial class GameServer
             case enemy_type.Activity:
                 int levelType = type == enemy_type.Creeps ? 1 : type == enemy_type.Boss ? 2 : 4;
                 List<JsonElement> levels = Tables.Rows("level").Where(l => l.Int("level_type") == levelType).ToList();
-                JsonElement level = levels[(tile + gen) % levels.Count];
+                JsonElement level = Feature(tile) ?? levels[(tile + gen) % levels.Count];
                 island.Level_player_id = level.Int("id");
                 island.Level = level.Int("level");
                 island.Gold = level.Int("gold_award");
@@ -145,6 +147,19 @@ public partial class GameServer
                 break;
         }
         return island;
+    }
+
+    /// <summary>
+    /// The battle feature's level a creeps tile holds: the features (level_type 0 with a map of their own) in id order go
+    /// to the creeps tiles of world_fog after its first.
+    /// </summary>
+    private static JsonElement? Feature(int tile)
+    {
+        List<int> creeps = Tables.Rows("world_fog").SelectMany(f => f.Ints("grid_id"))
+            .Where(t => Tables.Row("world_map", t)?.Int("grid_type") == (int)enemy_type.Creeps).ToList();
+        List<JsonElement> features = Tables.Rows("level").Where(l => l.Int("level_type") == 0 && l.Int("map_tplt_id") == l.Int("id")).ToList();
+        int i = creeps.IndexOf(tile) - 1;
+        return i >= 0 && i < features.Count ? features[i] : null;
     }
 
     private island_data Island(int island_id) =>
