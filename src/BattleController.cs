@@ -277,6 +277,7 @@ public class BattleController
     {
         Stop();
         _isPaused = false;
+        _isReportFinished = false;
         isStory = false;
         _commandScheduler.Clear();
         if (IBtInitializer.IsAmbormal())
