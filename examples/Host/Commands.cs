@@ -33,7 +33,7 @@ public static class Commands
         // it, for `touch` / `down`.
         Engine.RegisterCommand("where", args =>
         {
-            GameObject go = GameObject.Find(args.Length > 0 ? args[0] : "") ?? throw new ArgumentException("usage: where <path>");
+            GameObject go = (args.Length > 0 ? GameObject.Find(args[0]) : null) ?? throw new ArgumentException(args.Length > 0 ? "no active object at " + args[0] : "usage: where <path>");
             Camera cam = new[] { Camera.main }.Concat(Camera.allCameras.Reverse()).FirstOrDefault(c => c != null && (c.cullingMask & (1 << go.layer)) != 0)
                 ?? throw new InvalidOperationException("no camera draws " + go.name);
             Vector3 p = cam.WorldToScreenPoint(go.transform.position);

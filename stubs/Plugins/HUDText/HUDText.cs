@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class HUDText : MonoBehaviour
 {
-    const float FadeTime = 1f;
+    const float FadeTime = 3f;
 
     internal sealed class Entry
     {
