@@ -40,6 +40,7 @@ public class RetreatBackAction : Action
 					{
 						flag = false;
 					}
+					AIController.Instance ().AlgorithmSearch (curUnit);
 					XCommandBuilder.Instance ().MakeMove (comAttri.clientID, targetIdx, flag);
 				}
 			}
