@@ -174,19 +174,19 @@ public class BattleFlowTests : BattleHarness
         island_data island = game.World().Islands[PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Island_id];
         int gold = me.Gold, diamonds = DataManager.Instance().Player.Diamond;
         island.Level_player_id++;
-        Engine.Command("click InvesBotRightMenu/Start");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<WarningWindow>()?.GetComponentsInChildren<UILabel>().Any(l => l.text == "Error:4") == true));
         Assert.Equal(gold, me.Gold);
         Engine.Command("click WarningDialog/Content/Ok");
 
         island.Level_player_id--;
         me.Gold = me.Diamond = 0;
-        Engine.Command("click InvesBotRightMenu/Start");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => Tips().Contains(I2.Loc.ScriptLocalization.Get("Exception/ATTACK_NOT_AVAILABLE"))));
         Assert.True(IBtInitializer.IsInvesigation());
 
         me.Diamond = 5;
-        Engine.Command("click InvesBotRightMenu/Start");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 30));
         Assert.Equal(4, me.Diamond);
         Assert.Equal(diamonds - 1, DataManager.Instance().Player.Diamond);

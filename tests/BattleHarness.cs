@@ -55,7 +55,7 @@ public abstract class BattleHarness : GameHarness
     protected void StartBattle(int army = 101, int level = 0)
     {
         Scout(army, level);
-        Engine.Command("click InvesBotRightMenu/Start");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive, 30));
         BattleController.Instance().eventSys.RegisterEvent((int)Game_Event.EVENT_ROUND_READY, GetHashCode(), a => roundReady = (int)a.argumets["roundIndex"]);
         Assert.True(RunUntil(() => roundReady == 1 && Idle(), 30));

@@ -302,7 +302,7 @@ public class GuideTests : GameHarness
             Tap(200807);
         Assert.True(RunUntil(() => player.GuideSubStep == 200807));
         Assert.Equal(3, HubDataUtil.Get_DictArmyUnits(false).Count);
-        Engine.Command("click InvesBotRightMenu/Start");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
     }
 
@@ -363,7 +363,7 @@ public class GuideTests : GameHarness
         for (int i = 0; i < 3; i++)
             Tap(landing);
         Assert.True(RunUntil(() => player.GuideSubStep == landing));
-        Engine.Command("click InvesBotRightMenu/Start");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
     }
 

@@ -22,6 +22,7 @@ public class GuideWorldTests : GameHarness
     [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barrack full, the fog step opens a radar fog, the
            // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 363
            // opens the first battle with the player's own troops (2006), whose landing step points at a spawn per troop
+           // and whose start step at the scouting's start button
     public void BalloonTaskOpensTheFogsAndLeadsIntoTheOwnTroopsBattle()
     {
         Server.PlayerState player = DevicePlayer(201800, 201804);
@@ -65,5 +66,7 @@ public class GuideWorldTests : GameHarness
             Tap(201963);
         Assert.True(RunUntil(() => player.GuideSubStep == 201963));
         Assert.Equal(troops, HubDataUtil.Get_DictArmyUnits(false).Count);
+        Tap(201964);   // the scouting's start button, which the step names
+        Assert.True(RunUntil(() => player.GuideSubStep == 201964 && !IBtInitializer.IsInvesigation()));
     }
 }

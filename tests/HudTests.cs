@@ -67,7 +67,7 @@ public class HudTests : GameHarness
         Assert.Equal("Storm king", Text("BattleUI/InvesTopLeftMenu/Name/Label"));
         Assert.Equal(boss.Level.ToString(), Text("BattleUI/InvesTopLeftMenu/Name/Level"));
         Assert.Equal(boss.Gold.ToString(), Text("BattleUI/InvesTopLeftMenu/Gold/Count"));
-        Assert.Equal(game.AttackCost(me).ToString(), Text("BattleUI/InvesBotRightMenu/Start/Anchor1/GoldNum"));
+        Assert.Equal(game.AttackCost(me).ToString(), Text("BattleUI/InvesBotRightMenu/BtnAttack/Anchor1/GoldNum"));
         Assert.All(new[] { "TopLeftMenu", "TopRightMenu", "VisitTopLeftMenu", "ReportExitMenu" }, m => Assert.False(Menu(m).activeSelf));
 
         Assert.Equal("Recommended", Text("BattleUI/RecoUnits/Recommend/Label"));
@@ -103,7 +103,7 @@ public class HudTests : GameHarness
         Assert.Equal(spawns[1], HexOf(mine));
 
         int gold = me.Gold;
-        Do("click BattleUI/InvesBotRightMenu/Start");
+        Do("click BattleUI/InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(Fighting, 30), "the battle's menus did not come");
         Assert.Equal(gold - game.AttackCost(me), me.Gold);
         Assert.Equal("Storm king", Text("BattleUI/TopLeftMenu/Name"));
@@ -115,7 +115,7 @@ public class HudTests : GameHarness
     {
         Scout();
         Do("touch " + At(PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.First()));
-        Do("click BattleUI/InvesBotRightMenu/Start");
+        Do("click BattleUI/InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => Fighting() && Text("BattleUI/TopCenterMenu/Round") == "Round 1", 30), "the first round did not come");
         ArmyUnit mine = HubDataUtil.Get_DictArmyUnits(false).Values.Single();
         int id = mine.GetAttribute<ComAttribute>().clientID;
@@ -191,7 +191,7 @@ public class HudTests : GameHarness
         Scout();
         Vector3i landing = PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.OrderBy(h => HubDataUtil.Get_DictArmyUnits(true).Values.Min(f => HexDistances.Distance(h, HexOf(f)))).First();
         Do("touch " + At(landing));
-        Do("click BattleUI/InvesBotRightMenu/Start");
+        Do("click BattleUI/InvesBotRightMenu/BtnAttack");
         // While the camera moves in, a tap on the troop picks nothing; the move's end starts the first round and leaves
         // the view free within the island's bounds.
         Assert.True(RunUntil(() => Fighting() && BCameraTransController.IsLoading(), 30), "the battle did not come");

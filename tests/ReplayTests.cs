@@ -77,7 +77,7 @@ public class ReplayTests : GameHarness
         Vector3 spawn = PlaneHexMap.WorldBattle.GetInstance().spawns.Keys
             .Select(k => Camera.main.WorldToScreenPoint(HoneyComb.HexCoordinates.HexToWorld3D(k))).First(p => p.z > 0);
         Do("touch " + (int)spawn.x + " " + (int)spawn.y);
-        Do("click InvesBotRightMenu/Start");
+        Do("click InvesBotRightMenu/BtnAttack");
         PlaneHexMap.BattleData battle = PlaneHexMap.WorldBattle.GetInstance().battleData;
         // The first round begins after the camera's intro: its round-ready command follows the header.
         Assert.True(RunUntil(() => battle.battleID != 0 && Loaded(BattleSceneHandler.sceneName) && File.ReadAllLines(DumpPath).Length > 9));

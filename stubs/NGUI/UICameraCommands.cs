@@ -198,7 +198,7 @@ public partial class UICamera
 		if (!t.gameObject.activeInHierarchy) return;
 		Transform p = t;
 		bool ok = true;
-		for (int i = parts.Length - 1; i >= 0 && ok; --i, p = p.parent)
+		for (int i = parts.Length - 1; i >= 0 && ok; --i, p = p?.parent)
 			ok = p != null && SameName(p.name, parts[i]);
 		if (ok) matches.Add(t.gameObject);
 		for (int i = 0; i < t.childCount; ++i) Collect(t.GetChild(i), parts, matches);
