@@ -104,8 +104,7 @@ public abstract class GameHarness : IDisposable
     protected static System.Collections.Generic.List<string> Tips()
     {
         GameObject tip = GameObject.Find("TipShow");
-        var entries = tip == null ? new object[0] : (System.Collections.IEnumerable)typeof(HUDText).GetField("entries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip.GetComponent<HUDText>());
-        return entries.Cast<object>().Select(e => (string)e.GetType().GetField("text").GetValue(e)).ToList();
+        return tip == null ? new System.Collections.Generic.List<string>() : tip.GetComponent<HUDText>().texts.ToList();
     }
 
     // Frames on the virtual clock while the network answers in real time.
