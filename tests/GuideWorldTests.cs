@@ -69,4 +69,24 @@ public class GuideWorldTests : GameHarness
         Tap(201964);   // the scouting's start button, which the step names
         Assert.True(RunUntil(() => player.GuideSubStep == 201964 && !IBtInitializer.IsInvesigation()));
     }
+
+    [Fact] // GUIDE-8: a player back in the task once both its fogs are open begins it again at its head; the fog steps, with no
+           // tip left to point at, pass with their Open, and the task goes on in the city and on to its second fog step
+    public void TaskBegunAgainOnceItsFogsAreOpenPassesTheFogSteps()
+    {
+        DevicePlayer(201900, 201953);
+        game.World().Fogs.UnionWith(new[] { 2, 3 });
+        ToTheCity();
+
+        Tap(9801);
+        Tap(9801);
+        Tap(201911, "CutsceneMask");
+        Tap(201912);
+        Tap(9801);
+        Tap(201921, "CutsceneMask");
+        Tap(201922);
+        Tap(201931, "CutsceneMask");
+        Tap(201941, "CutsceneMask");
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201953));
+    }
 }

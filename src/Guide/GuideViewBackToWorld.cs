@@ -401,6 +401,7 @@ namespace Guide
     {
         protected GameObject objectFogTip;
         protected BoxCollider colliderIsland;
+        internal static bool FogPassed;
 
         public GuideWorldSelectFog(GuideEnum ID) : base((uint)ID)
         {
@@ -414,6 +415,8 @@ namespace Guide
             Guide g = Singleton<GuideManager>.Instance.GetGuide(GuideID);
             int centerIndex = int.Parse(g.Param1);
             objectFogTip = WorldPlanetUtil.Instance().GetFogTipObject(centerIndex);
+            // A task begun again once its fog is open (a return, a lost battle) has no tip to point at: the step and its Open pass.
+            if (objectFogTip == null) { GuideWorldSelectFog.FogPassed = true; base.OnClick(null); return; }
             SetArrowPos(objectFogTip.transform.position);
             objectArrow.transform.up = objectFogTip.transform.position.normalized;
             colliderIsland = objectFogTip.GetComponent<BoxCollider>();
@@ -471,6 +474,7 @@ namespace Guide
 
         public override void OnUpdate()
         {
+            if (GuideWorldSelectFog.FogPassed) { GuideWorldSelectFog.FogPassed = false; FinishGuide(); return; }
             base.OnUpdate();
             if (gameObjectParent == null)
             {
@@ -497,6 +501,8 @@ namespace Guide
 
             int centerIndex = WorldPlanetUtil.Instance().GetCanOpenFog();
             objectFogTip = WorldPlanetUtil.Instance().GetFogTipObject(centerIndex);
+            // A task begun again once its fog is open (a return, a lost battle) has no tip to point at: the step and its Open pass.
+            if (objectFogTip == null) { GuideWorldSelectFog.FogPassed = true; base.OnClick(null); return; }
             SetArrowPos(objectFogTip.transform.position);
             objectArrow.transform.up = objectFogTip.transform.position.normalized;
             colliderIsland = objectFogTip.GetComponent<BoxCollider>();

@@ -143,9 +143,11 @@ public class WorldPlanetUtil : MonoBehaviour
 	/// <param name="id">fogID</param>
 	public GameObject GetFogTipObject(int id)
 	{
-		// Throws if the fog has no tip object. Tips exist only for radar-unlockable fogs that are
+		// Null if the fog has no tip object. Tips exist only for radar-unlockable fogs that are
 		// still closed.
-		return mFogGo[id];
+		GameObject go;
+		mFogGo.TryGetValue(id, out go);
+		return go;
 	}
 	
 	/// <summary>
