@@ -168,7 +168,7 @@ public class WorldTests : GameHarness
         Assert.False(locked.CanOpen);
         Assert.Equal("Needs balloon level 2", locked.Need.text);
         Assert.False(locked.GetComponent<BoxCollider>().enabled);
-        Assert.Throws<KeyNotFoundException>(() => Util.GetFogTipObject(5));
+        Assert.Null(Util.GetFogTipObject(5));
 
         int gold = player.Gold;
         Click(Util.GetFogTipObject(2));
@@ -180,7 +180,7 @@ public class WorldTests : GameHarness
         Assert.Equal(gold - 500, DataManager.Instance().Player.Gold);
         Assert.Contains(2, game.World().Fogs);
         Assert.True(game.World().Islands.ContainsKey(1117));
-        Assert.Throws<KeyNotFoundException>(() => Util.GetFogTipObject(2));
+        Assert.Null(Util.GetFogTipObject(2));
     }
 
     [Fact] // WORLD-7: a fog the game's gold seems to pay, the gold spent elsewhere meanwhile: the server refuses it (the
