@@ -106,8 +106,8 @@ public static class Scenes
     // The kept UI root stands for the UI root of Unity's scene: the scene's own UI sits under it (where the tutorial's
     // finder looks for a step's button), and what the scene and its code put there (the top bar, the guide's view,
     // dialogs and windows, also those put under its cameras) goes with its scene when the next scene is built, a pooled
-    // object back to its pool. Its cameras and the shared pool stay. The start and the Loading scene between two scenes have no UI of their own: what
-    // opens while they show (a notice after the login) stays for the scene they lead to.
+    // object back to its pool. Its cameras and the shared pool stay. The start and the Loading scene between two scenes
+    // have no UI of their own: what opens while they show (a notice after the login) stays for the scene they lead to.
     private static string builtScene;
     private static GameObject keptUI;
     private static List<Transform> keptParts;
