@@ -87,9 +87,10 @@ public abstract class BattleHarness : GameHarness
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<EmBattle>() != null, 30));
         Engine.RunFrames(10);
         EmBattle deploy = UnityEngine.Object.FindObjectOfType<EmBattle>();
-        foreach (HoneyComb.Vector3i landing in PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.Take(deploy.armys.Count))
+        var troops = deploy.armys.Where(a => a.Status != EmBattleArmy.ArmyStatus.Empty).ToList();   // not the empty barracks
+        foreach (HoneyComb.Vector3i landing in PlaneHexMap.WorldBattle.GetInstance().spawns.Keys.Take(troops.Count))
             Touch(landing.HexToWorld().XZToWorld());
-        Assert.All(deploy.armys, a => Assert.Equal(EmBattleArmy.ArmyStatus.Fight, a.Status));
+        Assert.All(troops, a => Assert.Equal(EmBattleArmy.ArmyStatus.Fight, a.Status));
     }
 
     protected int roundReady;

@@ -62,7 +62,7 @@ public partial class CityTests : GameHarness
     [Fact] // CITY-1, CITY-2, CITY-11, CITY-12, CITY-16: the city's data, models, blocks and base terrain
     public void CityLoadsItsBuildingsAndBlocks()
     {
-        Assert.Equal(4, BuildingManager.Instance.Get().Count);
+        Assert.Equal(5, BuildingManager.Instance.Get().Count);
         Assert.Equal(1, BuildingManager.Instance.GetCastle().level);
         foreach (BuildingData b in BuildingManager.Instance.Get())
             Assert.NotNull(b.behavior);

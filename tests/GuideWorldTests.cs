@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Guide;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -19,10 +20,10 @@ public class GuideWorldTests : GameHarness
         Engine.Frame();
     }
 
-    [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barrack full, the fog step opens a radar fog, the
+    [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barracks full, the fog step opens a radar fog, the
            // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 363
            // opens the first battle with the player's own troops (2006), whose landing step points at a spawn per troop
-           // and whose start step at the scouting's start button
+           // and whose start step at the scouting's start button; the tutorial's two troops win it
     public void BalloonTaskOpensTheFogsAndLeadsIntoTheOwnTroopsBattle()
     {
         Server.PlayerState player = DevicePlayer(201800, 201804);
@@ -30,8 +31,11 @@ public class GuideWorldTests : GameHarness
         game.construct_building(14, -3, 0, new datetime { Year = now.Year, Month = now.Month, Day = now.Day, Hour = now.Hour, Minute = now.Minute, Second = now.Second },
             new cost { Wood = 100, Stone = 50 });
         game.City().Buildings[14].Finish = now;
-        game.City().Camps[11].Army_id = 101;   // the barrack the tutorial filled (200504)
-        game.City().Camps[11].Status = camp_status.FULL;
+        foreach (int hole in new[] { 11, 12 })   // the barracks the tutorial filled (200504, 200507)
+        {
+            game.City().Camps[hole].Army_id = 101;
+            game.City().Camps[hole].Status = camp_status.FULL;
+        }
         ToTheCity();
 
         Tap(9801);
@@ -68,6 +72,13 @@ public class GuideWorldTests : GameHarness
         Assert.Equal(troops, HubDataUtil.Get_DictArmyUnits(false).Count);
         Tap(201964);   // the scouting's start button, which the step names
         Assert.True(RunUntil(() => player.GuideSubStep == 201964 && !IBtInitializer.IsInvesigation()));
+
+        // The two troops and the ally win it on auto play; the win ends the battle step and the task's last story step follows.
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && BattleController.Instance().isMyOperation && BattleHarness.Idle(), 30));
+        Engine.Command("click TopRightMenu/Auto");
+        Assert.True(RunUntil(() => player.GuideSubStep == 201969, 120));
+        Assert.Equal(1, game.Battles().Results.Single().Is_attacker_won);
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201971, 60));
     }
 
     [Fact] // GUIDE-8: a player back in the task once both its fogs are open begins it again at its head; the fog steps, with no

@@ -48,8 +48,8 @@ public partial class GameServer
     public const int ObjectTypeCast = 100000000;
     public const int Constructing = (int)building_time_type.CONSTRUCTING;
     public const int Upgrading = (int)building_time_type.UPGRADING;
-    /// <summary>The buildings a new city starts with, by building type.</summary>
-    public static readonly int[] StartBuildings = { 1, 2, 4, 10 };
+    /// <summary>The buildings a new city starts with, by building type: two barracks, for the tutorial's two recruits.</summary>
+    public static readonly int[] StartBuildings = { 1, 2, 4, 10, 10 };
     /// <summary>How far apart the client's clock and the server's may be for a time the client sends.</summary>
     public static readonly TimeSpan ClockTolerance = TimeSpan.FromSeconds(60);
     /// <summary>The finish time of a research not running (the client's TimeUtil.FinishTime).</summary>
@@ -73,14 +73,15 @@ public partial class GameServer
         }
     }
 
-    /// <summary>A new city: the StartBuildings (each in its first slot), or every slot of castle level 1 for a raider's castle.</summary>
+    /// <summary>A new city: the StartBuildings (in the first slots of their type), or every slot of castle level 1 for a raider's castle.</summary>
     private CityState NewCity(bool raider = false)
     {
         var c = new CityState();
         JsonElement template = Template();
         var used = new HashSet<(int, int)>(template.GetProperty("birth_place").EnumerateArray().Select(e => (e.Int("x"), e.Int("y"))));
         IEnumerable<JsonElement> slots = raider ? Tables.Rows("city").Where(r => r.Int("stronghold_level") <= 1)
-            : StartBuildings.Select(type => Tables.Rows("city").Where(r => r.Int("building_type") == type).OrderBy(r => r.Int("hole_id")).First());
+            : StartBuildings.GroupBy(type => type).SelectMany(type => Tables.Rows("city").Where(r => r.Int("building_type") == type.Key)
+                .OrderBy(r => r.Int("hole_id")).Take(type.Count()));
         foreach (JsonElement slot in slots)
         {
             int hole = slot.Int("hole_id"), id = slot.Int("building_type") * 100 + 1;
