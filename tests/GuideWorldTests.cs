@@ -31,9 +31,11 @@ public class GuideWorldTests : GameHarness
         game.construct_building(14, -3, 0, new datetime { Year = now.Year, Month = now.Month, Day = now.Day, Hour = now.Hour, Minute = now.Minute, Second = now.Second },
             new cost { Wood = 100, Stone = 50 });
         game.City().Buildings[14].Finish = now;
-        foreach (int hole in new[] { 11, 12 })   // the barracks the tutorial filled (200504, 200507)
+        // The barracks the tutorial filled (200504, 200507), with level 3 troops: the battle's rolls are seeded by the clock,
+        // and the tutorial's level 1 troops lose it on auto about once in eight.
+        foreach (int hole in new[] { 11, 12 })
         {
-            game.City().Camps[hole].Army_id = 101;
+            game.City().Camps[hole].Army_id = 103;
             game.City().Camps[hole].Status = camp_status.FULL;
         }
         ToTheCity();
