@@ -371,7 +371,7 @@ public class WorldTests : GameHarness
     }
 
     [Fact] // WORLD-15: the player's own resource island opens in its scene: its map, the island's terrain and its buildings,
-    // each told of when it is new since the player's last look
+    // each told of when it is new since the player's last look; its button goes back to the world
     public void OwnResourceIslandOpensItsScene()
     {
         EnterWorld(w =>
@@ -389,6 +389,8 @@ public class WorldTests : GameHarness
         Assert.Single(Construction.ConstructionManager.Instance.GetPlayerModels());
         Assert.Equal(4, Construction.ConstructionManager.Instance.GetTemplateModels().Count);
         Assert.True(RunUntil(() => Tips().Contains("New on the island: Gold Vault (level 1)"))); // new since the last look
+        Engine.Command("click ResourceLandUI/ToWorld");   // and its button leads back to the world
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
     }
 
     [Fact] // WORLD-3, WORLD-21: the globe's tiles and triangles, each tile found again from its centre, and its flat mesh data

@@ -29,7 +29,7 @@ public static class Scenes
                 BuildWorld();
                 break;
             case "ResourceLand":
-                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/ResourceLand"));
+                UnderUIRoot(UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/ResourceLand")).transform.Find("ResourceLandUI").gameObject);
                 break;
             case BattleSceneHandler.sceneName:
                 BuildBattle();
@@ -65,7 +65,7 @@ public static class Scenes
 
     // ---- WORLD: the globe scene: its root objects are the children of the scene prefab Scenes/WorldPlanet. The terrain
     // atlas's texture is blank art of the atlas's size (the terrain UVs are cut from that size). A resource island's scene
-    // ("ResourceLand") is the children of Scenes/ResourceLand. ----
+    // ("ResourceLand") is the children of Scenes/ResourceLand, its UI (the way back to the world) under the UI root. ----
     private static void BuildWorld()
     {
         GameObject world = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/WorldPlanet"));
