@@ -23,7 +23,7 @@ public class GuideWorldTests : GameHarness
     [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barracks full, the fog step opens a radar fog, the
            // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 363
            // opens the first battle with the player's own troops (2006), whose landing step points at a spawn per troop
-           // and whose start step at the scouting's start button; the tutorial's two troops win it
+           // and whose start step at the scouting's start button; the two troops win it
     public void BalloonTaskOpensTheFogsAndLeadsIntoTheOwnTroopsBattle()
     {
         Server.PlayerState player = DevicePlayer(201800, 201804);
