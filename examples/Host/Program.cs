@@ -56,6 +56,8 @@ public static class Program
         }
         Engine.Quit();
         rpc?.Stop();
+        // The engine's player ends its process on quit, whatever threads the game still runs (its link's reader).
+        Environment.Exit(0);
         return 0;
     }
 
