@@ -214,9 +214,9 @@ public class DragRecognizer : GestureRecognizer<DragGesture>
         else if (fingers.Count == 1 && fingers[0] == m_Finger)
         {
             Vector2 d = m_Finger.Position - g.Position;
+            g.DeltaMove = d;
             if (d.sqrMagnitude <= 0f) return;
             g.Position = m_Finger.Position;
-            g.DeltaMove = d;
             g.Phase = ContinuousGesturePhase.Updated;
         }
         else
