@@ -294,11 +294,14 @@ public partial class CityTests : GameHarness
         Assert.Equal(101, GarrisonManager.Instance.Get(13).army_id);
     }
 
-    [Fact] // START-16, CITY-4: the barrack's upgrade window opens from its menu and shows the archers its next level unlocks, badged new
+    [Fact] // START-16, CITY-4: the barrack's upgrade window opens from a touch on its menu's button and shows the archers its
+           // next level unlocks, badged new
     public void BarrackUpgradeWindowListsTheTypeTheNextLevelUnlocks()
     {
         Tap(11);
-        Click("MenuPanel(Clone)/Btn2");
+        Vector3 button = Camera.main.WorldToScreenPoint(GameObject.Find("MenuPanel(Clone)/Btn2").transform.position);
+        Engine.Command("touch " + button.x + " " + button.y);
+        Frames(3);
         Assert.Equal(1, GameObject.Find("BuildingUpgradeWindow(Clone)/Content/Unlock/Table").transform.childCount);
         Assert.Equal("new", Text("BuildingUpgradeWindow(Clone)/Content/Unlock/Table/Item(Clone)/New"));
         Assert.Null(GameObject.Find("BuildingUpgradeWindow(Clone)/Content/Unlock/Table/Item(Clone)/Amount"));

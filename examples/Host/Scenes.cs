@@ -131,7 +131,7 @@ public static class Scenes
         }
     }
 
-    /// <summary>A UI root (with its panel, as NGUI makes one) with the UI camera (layers UI and GUI) and the dialog camera (layer ModelLayer),
+    /// <summary>A UI root (with its panel, as NGUI makes one) with the UI camera (layer UI) and the dialog camera (layer ModelLayer),
     /// both drawing in front of the scene's cameras; as in NGUI, their view is two units high, which the root's scale (2 / height) fills.</summary>
     public static GameObject UIRoot(string name)
     {
@@ -142,7 +142,7 @@ public static class Scenes
         cam.orthographic = true;
         cam.orthographicSize = 1f;
         cam.depth = 1;
-        cam.cullingMask = LayerMask.GetMask("UI", "GUI");
+        cam.cullingMask = LayerMask.GetMask("UI");
         cam.gameObject.AddComponent<UICamera>();
         Camera model = Child(root, "ModelCamera", LayerMask.NameToLayer("ModelLayer")).AddComponent<Camera>();
         model.orthographic = true;
