@@ -89,9 +89,10 @@ public class BCameraTransController : MonoBehaviour
                     Vector3 targetPoint = new Vector3(targetCenterPoint.x, 3.94766f, targetCenterPoint.z);
 
                     Ray r = camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
-                    // Backs off along the view ray from the target so the force sits at the screen
-                    // centre, then fixes the height to the same 3.94766 as the target row.
-                    Vector3 offsetPos = targetPoint + r.direction * -3.94766f;
+                    // Backs off along the view ray as far as the ray falls over the height 3.94766,
+                    // then takes that height: the ray from there meets the ground at the force, at
+                    // the screen centre.
+                    Vector3 offsetPos = targetPoint + r.direction * (3.94766f / r.direction.y);
                     offsetPos.y = 3.94766f;
 
                     tmpT.to = offsetPos;

@@ -165,6 +165,35 @@ public class BattleFlowTests : BattleHarness
         Assert.True(Fight(mine[0]).curActionVal < action && Fight(mine[1]).curActionVal < action2);
     }
 
+    // Start on the scouting of the PvP island (a raider's castle) with the row's troops landed; the camera's opening move
+    // (BCameraTransController.AdjustView2) has played once the battle no longer loads.
+    private void StartPvP()
+    {
+        Scout(() => "WorldBuildPvP(Clone)/OpPanel/Button");
+        Engine.Command("click InvesBotRightMenu/BtnAttack");
+        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive
+            && !BCameraTransController.IsLoading(), 30), "the battle did not open");
+    }
+
+    private static bool OnScreen(ArmyUnit u)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(u.behavior.transform.position);
+        return p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+    }
+
+    [Fact] // HUD-9, BAT-3: a PvP castle's battle opens with the camera looking at the first troop landed, the castle and every
+    // landed troop on the screen
+    public void PvPBattleOpensWithTheCastleAndTheLandedTroopsOnTheScreen()
+    {
+        SecondCamp();
+        FullCamp();
+        StartPvP();
+        var landed = Units(HubDataCenter.Instance().AtkCamp);
+        Assert.Equal(3, landed.Count);   // the two barracks' troops and the ally
+        Assert.True(OnScreen(HubDataUtil.Get_CityArmyUnit()), "the castle is off the screen");
+        Assert.All(landed, u => Assert.True(OnScreen(u), "a troop is off the screen"));
+    }
+
     [Fact] // WORLD-10: Start refused by the server leaves the player scouting: the island got a new occupant meanwhile (the
     // warning), the gold was spent elsewhere and no diamonds cover the shortfall (the tip); with diamonds they pay it
     public void AttackStartRefusedByTheServer()

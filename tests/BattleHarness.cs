@@ -70,18 +70,24 @@ public abstract class BattleHarness : GameHarness
                 game.open_world_fog(fog.Int("fog_id"), new cost { Gold = fog.Int("gold") });
             }
         FullCamp(army);
-        Engine.Command("click CityUI/ToWorld");
-        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
-        Engine.RunFrames(2);
-        if (level == 0)
-            Engine.Command("click WorldBuildBoss(Clone)/OpPanel/Button");
-        else
+        Scout(() =>
         {
+            if (level == 0)
+                return "WorldBuildBoss(Clone)/OpPanel/Button";
             int tile = game.World().Islands.Values.First(i => i.Level_player_id == level).Island_id;
             Transform island = WorldPlanetUtil.Instance().GetIsland(World_Map_Template.GetPlanetID(tile)).transform;
             var twins = island.parent.Cast<Transform>().Where(t => t.name == island.name && t.gameObject.activeSelf).ToList();
-            Engine.Command("click " + island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1));
-        }
+            return island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1);
+        });
+    }
+
+    // The scouting of the island whose marker button the world shows at the path given, the barracks as they are.
+    protected void Scout(System.Func<string> island)
+    {
+        Engine.Command("click CityUI/ToWorld");
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
+        Engine.RunFrames(2);
+        Engine.Command("click " + island());
         Engine.RunFrames(2);
         Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<EmBattle>() != null, 30));
