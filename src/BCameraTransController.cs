@@ -82,8 +82,10 @@ public class BCameraTransController : MonoBehaviour
                 }
                 else
                 {
-                    // Only the first own force is used; an empty list throws here.
-                    force myForce = WorldBattle.GetInstance().battleData.forces.Own_forces[0];
+                    // The first force landed: an own force, else a mercenary, else the support
+                    // (BattleData.HasArmy starts a battle with any of them).
+                    attacker_forces forces = WorldBattle.GetInstance().battleData.forces;
+                    force myForce = forces.Own_forces.Count > 0 ? forces.Own_forces[0] : forces.Mercenaries.Count > 0 ? forces.Mercenaries[0] : forces.Support[0];
                     // Cube hex coordinates need x + y + z = 0, hence z = -x - y.
                     Vector3 targetCenterPoint = HexCoordinates.HexToWorld3D(new Vector3i(myForce.Grid_x, myForce.Grid_y, -myForce.Grid_x - myForce.Grid_y));
                     Vector3 targetPoint = new Vector3(targetCenterPoint.x, 3.94766f, targetCenterPoint.z);

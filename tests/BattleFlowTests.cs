@@ -194,6 +194,15 @@ public class BattleFlowTests : BattleHarness
         Assert.All(landed, u => Assert.True(OnScreen(u), "a troop is off the screen"));
     }
 
+    [Fact] // HUD-9, BAT-3: with both barracks empty the ally alone attacks a PvP castle: the battle opens on it
+    public void PvPBattleOfTheAllyAloneOpensOnIt()
+    {
+        StartPvP();
+        ArmyUnit ally = Units(HubDataCenter.Instance().AtkCamp).Single();
+        Assert.True(Fight(ally).isSuccorUnit);
+        Assert.True(OnScreen(ally));
+    }
+
     [Fact] // WORLD-10: Start refused by the server leaves the player scouting: the island got a new occupant meanwhile (the
     // warning), the gold was spent elsewhere and no diamonds cover the shortfall (the tip); with diamonds they pay it
     public void AttackStartRefusedByTheServer()
