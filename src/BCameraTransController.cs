@@ -82,16 +82,19 @@ public class BCameraTransController : MonoBehaviour
                 }
                 else
                 {
-                    // Only the first own force is used; an empty list throws here.
-                    force myForce = WorldBattle.GetInstance().battleData.forces.Own_forces[0];
+                    // The first force landed: an own force, else a mercenary, else the support
+                    // (BattleData.HasArmy starts a battle with any of them).
+                    attacker_forces forces = WorldBattle.GetInstance().battleData.forces;
+                    force myForce = forces.Own_forces.Count > 0 ? forces.Own_forces[0] : forces.Mercenaries.Count > 0 ? forces.Mercenaries[0] : forces.Support[0];
                     // Cube hex coordinates need x + y + z = 0, hence z = -x - y.
                     Vector3 targetCenterPoint = HexCoordinates.HexToWorld3D(new Vector3i(myForce.Grid_x, myForce.Grid_y, -myForce.Grid_x - myForce.Grid_y));
                     Vector3 targetPoint = new Vector3(targetCenterPoint.x, 3.94766f, targetCenterPoint.z);
 
                     Ray r = camera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0.0f));
-                    // Backs off along the view ray from the target so the force sits at the screen
-                    // centre, then fixes the height to the same 3.94766 as the target row.
-                    Vector3 offsetPos = targetPoint + r.direction * -3.94766f;
+                    // Backs off along the view ray as far as the ray falls over the height 3.94766,
+                    // then takes that height: the ray from there meets the ground at the force, at
+                    // the screen centre.
+                    Vector3 offsetPos = targetPoint + r.direction * (3.94766f / r.direction.y);
                     offsetPos.y = 3.94766f;
 
                     tmpT.to = offsetPos;
