@@ -12,9 +12,13 @@ public class ChestMiningSystem : Singleton<ChestMiningSystem>
         mChestMining = PoolManager.Pools["Global"].Spawn("ChestMining").gameObject.GetComponent<ChestMining>();
     }
 
+    /// <summary>
+    /// Hides the creature when the world quits; it stays in the shared pool, which outlives the
+    /// world, until Run shows it again.
+    /// </summary>
     public void Reset()
     {
-
+        NGUITools.SetActive(mChestMining.gameObject, false);
     }
 
     public bool Run(PlanetIsland planet, int srcIdx)

@@ -39,6 +39,14 @@ public class DailyAwardBoat : MonoBehaviour
         transform.forward = (tp.to - tp.from).normalized;
     }
 
+    // The panel comes from the shared pool, which outlives the city: it goes back to the pool when
+    // the boat goes with its scene.
+    void OnDestroy()
+    {
+        if (interfaceTrans != null && Scene.GetPool().IsSpawned(interfaceTrans))
+            Scene.GetPool().Despawn(interfaceTrans);
+    }
+
     [ContextMenu("Move Boat")]
     private void MoveBoat()
     {

@@ -114,6 +114,7 @@ public class WorldSceneHandler : MonoBehaviour
 	}
 	
 	public void QuitEventHandler(Scene curScene) {
+		ChestMiningSystem.Instance.Reset();
 		Destroy(this);
 
 		curScene.ClearHandler();

@@ -204,11 +204,18 @@ public partial class CityTests : GameHarness
         Assert.Equal(0, DataManager.Instance().GetProduceInfo(4).Temp_depot);
     }
 
-    [Fact] // CITY-29: the daily award boat docks; its gold is taken from the award window
+    [Fact] // CITY-29: the daily award boat docks; its panel goes with the city (none in the world, one on the return); its
+    // gold is taken from the award window
     public void TakeTheDailyAward()
     {
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<DailyAwardInterface>() != null, 30));
+        Click("CityUI/ToWorld");
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
+        Assert.Null(UnityEngine.Object.FindObjectOfType<DailyAwardInterface>());
+        Click("WorldUI/ToMajorCity");
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName) && UnityEngine.Object.FindObjectOfType<DailyAwardInterface>() != null, 30));
         Frames(2);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<DailyAwardInterface>());
         Click(UnityEngine.Object.FindObjectOfType<DailyAwardInterface>().name + "/Btn");
         Click("DailyAwardWindow(Clone)/Content/Item1/Get");
         Assert.True(RunUntil(() => Me.Gold == 1100 && Player.Gold == 1100));

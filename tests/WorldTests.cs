@@ -270,6 +270,19 @@ public class WorldTests : GameHarness
         Assert.Equal(1, Assert.Throws<take_explore_reward_exception>(() => game.take_explore_reward(new datetime(), 5)).Error_code);
     }
 
+    [Fact] // WORLD-13: the explorer is the world's: the city hides it, the next world shows it again
+    public void ExplorerStaysInTheWorld()
+    {
+        EnterWorld();
+        ChestMining creature = UnityEngine.Object.FindObjectOfType<ChestMining>();
+        Engine.Command("click WorldUI/ToMajorCity");
+        Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName)));
+        Assert.False(creature.gameObject.activeInHierarchy);
+        WorldSceneHandler.Run();
+        Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
+        Assert.True(creature.gameObject.activeInHierarchy);
+    }
+
     // The server's clock moves on, and the game's clock with it (as its time check at login would find).
     private void Later(TimeSpan time)
     {
