@@ -63,12 +63,14 @@ public static class Scenes
         new GameObject("Splash").AddComponent<Splash>();
     }
 
-    // ---- WORLD: the globe scene: its root objects are the children of the scene prefab Scenes/WorldPlanet. The terrain
-    // atlas's texture is blank art of the atlas's size (the terrain UVs are cut from that size). A resource island's scene
-    // ("ResourceLand") is the children of Scenes/ResourceLand, its UI (the way back to the world) under the UI root. ----
+    // ---- WORLD: the globe scene: its root objects are the children of the scene prefab Scenes/WorldPlanet, its UI
+    // (WorldUI) under the UI root. The terrain atlas's texture is blank art of the atlas's size (the terrain UVs are cut
+    // from that size). A resource island's scene ("ResourceLand") is the children of Scenes/ResourceLand, its UI (the way
+    // back to the world) under the UI root. ----
     private static void BuildWorld()
     {
         GameObject world = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/WorldPlanet"));
+        UnderUIRoot(world.transform.Find("WorldUI").gameObject);
         Material atlas = new Material(Shader.Find("Unlit/Transparent Colored")) { mainTexture = new Texture2D(1280, 256) };
         world.GetComponentInChildren<UIAtlas>().spriteMaterial = atlas;
     }
