@@ -64,7 +64,8 @@ public abstract class BattleHarness : GameHarness
     protected void Scout(int army = 101, int level = 0)
     {
         foreach (System.Text.Json.JsonElement fog in Tables.Rows("world_fog"))
-            if (level != 0 && game.World().Islands.Values.All(i => i.Level_player_id != level) && !game.World().Fogs.Contains(fog.Int("fog_id")))
+            if (level != 0 && !game.World().Fogs.Any(f => Tables.Row("world_fog", f).Value.Ints("grid_id").Contains(
+                    game.World().Islands.Values.First(i => i.Level_player_id == level).Island_id)) && !game.World().Fogs.Contains(fog.Int("fog_id")))
             {
                 game.LoggedIn().Gold += fog.Int("gold");
                 game.open_world_fog(fog.Int("fog_id"), new cost { Gold = fog.Int("gold") });

@@ -58,8 +58,14 @@ public class WorldTests : GameHarness
         Engine.RunFrames(2);
     }
 
-    // The island's marker button, as a player taps it.
-    private static void TapIsland(int id) => Click(Util.GetIsland(id).GetComponentInChildren<UIButton>().gameObject);
+    // The island's marker button, as a player taps it (islands of one kind share a name: the n-th as BuildRoot lists it).
+    private static void TapIsland(int id)
+    {
+        Transform island = Util.GetIsland(id).transform;
+        var twins = island.parent.Cast<Transform>().Where(t => t.name == island.name && t.gameObject.activeSelf).ToList();
+        Engine.Command("click " + island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1));
+        Engine.RunFrames(2);
+    }
 
     // The open popup's prefab (pool instances are numbered).
     private static string Dialog() => WorldPlanetUtil.OperDlg.name.TrimEnd("0123456789".ToCharArray());
@@ -156,7 +162,7 @@ public class WorldTests : GameHarness
         game.City();
     }
 
-    [Fact] // WORLD-7: the radar shows the fogs it can open (and the next level's, locked); a fog is bought and opened
+    [Fact] // WORLD-7: the radar shows the fogs it can open (and the next level's, locked); a fog is bought and opened, its islands shown at once
     public void RadarFogIsBoughtAndOpened()
     {
         EnterWorld(Balloon);
@@ -179,7 +185,7 @@ public class WorldTests : GameHarness
         Assert.Equal(gold - 500, player.Gold);
         Assert.Equal(gold - 500, DataManager.Instance().Player.Gold);
         Assert.Contains(2, game.World().Fogs);
-        Assert.True(game.World().Islands.ContainsKey(1117));
+        Assert.NotNull(Util.GetIsland(1117));   // the fog's islands show at once: the world sent held them, hidden by the fog
         Assert.Null(Util.GetFogTipObject(2));
     }
 

@@ -1,6 +1,7 @@
 // Stand-in game server: the world planet. Each player's world is made from the tables world_map (a tile's grid_type
 // 1..7 is the enemy type of the island standing there, 99 the home), world_fog (free fogs are open, the others are
-// bought) and level / res_point / mercenary / reinforcement / level_exp; islands stand only under open fogs. The battle
+// bought) and level / res_point / mercenary / reinforcement / level_exp; islands stand under every fog from the start, a
+// closed fog hiding its own (the game draws what the world sends and only reveals a fog's tiles once bought). The battle
 // features' levels (level_type 0 with a map of their own) stand on the creeps islands after the first, in the order of
 // world_fog's tiles; a PvP island is another player's castle, or a raider's laid out from the city table.
 using System;
@@ -48,9 +49,10 @@ public partial class GameServer
             {
                 w = new WorldState();
                 worlds[p.Id] = w;
-                foreach (JsonElement fog in Tables.Rows("world_fog").Where(f => f.Int("gold") == 0))
+                foreach (JsonElement fog in Tables.Rows("world_fog"))
                 {
-                    w.Fogs.Add(fog.Int("fog_id"));
+                    if (fog.Int("gold") == 0)
+                        w.Fogs.Add(fog.Int("fog_id"));
                     Populate(w, fog);
                 }
                 w.Explore = new explore_reward { Enable = true, Award_time = Date(p.CreatedAt), Diamonds = ExploreDiamondsPerFog * w.Fogs.Count };
@@ -280,7 +282,6 @@ public partial class GameServer
             throw new world_fog_exception { Error_code = 4 };
         p.Gold -= gold;
         w.Fogs.Add(fog_id);
-        Populate(w, fog);
         w.Explore.Diamonds = ExploreDiamondsPerFog * w.Fogs.Count;
         Notifier?.PushTo(p.Id, new new_explore_data_notify { Reward_data = w.Explore });
         return new open_world_fog_data { Fog_id = fog_id, Cost = new cost { Gold = gold } };
