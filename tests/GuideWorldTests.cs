@@ -83,12 +83,14 @@ public class GuideWorldTests : GameHarness
         Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201971, 60));
     }
 
-    [Fact] // GUIDE-8: a player back in the task once both its fogs are open begins it again at its head; the fog steps, with no
-           // tip left to point at, pass with their Open, and the task goes on in the city and on to its second fog step
-    public void TaskBegunAgainOnceItsFogsAreOpenPassesTheFogSteps()
+    [Fact] // GUIDE-8: a player back in the task once both its fogs are open and its chest taken (back only after its refresh)
+           // begins it again at its head; the fog steps, with no tip left to point at, pass with their Open, the chest step
+           // with no chest passes too, and the task goes on in the city and on to its second fog step
+    public void TaskBegunAgainOnceItsFogsAreOpenAndItsChestTakenPassesThoseSteps()
     {
         DevicePlayer(201900, 201953);
         game.World().Fogs.UnionWith(new[] { 2, 3 });
+        game.open_treasure_case(10296);
         ToTheCity();
 
         Tap(9801);
@@ -97,7 +99,6 @@ public class GuideWorldTests : GameHarness
         Tap(201912);
         Tap(9801);
         Tap(201921, "CutsceneMask");
-        Tap(201922);
         Tap(201931, "CutsceneMask");
         Tap(201941, "CutsceneMask");
         Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201953));

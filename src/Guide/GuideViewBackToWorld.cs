@@ -342,6 +342,8 @@ namespace Guide
             objectIsland = WorldPlanetUtil.Instance().GetIslandByID(localID);
             if (objectIsland == null)
             {
+                // A task begun again once its chest is taken (a return, a lost battle) has no chest until the world loaded after its refresh: the step passes.
+                FinishGuide();
                 return null;
             }
             colliderIsland = objectIsland.GetComponentInChildren<BoxCollider>();
