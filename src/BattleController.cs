@@ -413,8 +413,9 @@ public class BattleController
     {
         _roundIndex++;
         SetCurOperation(Operation.Mine);
-        XCommandBuilder.Instance().MakeRoundReady(CaculatorConf.increaseNuqiValOnRoundStart_Con, CaculatorConf.increateCityHurtValOnRoundStart_Con);
+        // The camps' new troops come first: the round-ready command waits for them to play, and counts them in.
         CamGeController.Instance().Generator();
+        XCommandBuilder.Instance().MakeRoundReady(CaculatorConf.increaseNuqiValOnRoundStart_Con, CaculatorConf.increateCityHurtValOnRoundStart_Con);
         // A played battle starts the half when the round-ready command has played.
         if (!IBtInitializer.IsNormal())
         {

@@ -194,13 +194,27 @@ public class BattleFlowTests : BattleHarness
         Assert.All(landed, u => Assert.True(OnScreen(u), "a troop is off the screen"));
     }
 
-    [Fact] // HUD-9, BAT-3: with both barracks empty the ally alone attacks a PvP castle: the battle opens on it
+    [Fact] // HUD-9, BAT-3, BAT-1: with both barracks empty the ally alone attacks a PvP castle: the battle opens on it, plays
+    // its rounds (the raider's defence camp puts out its troop beside the ally at a round's start) and Retreat loses it
     public void PvPBattleOfTheAllyAloneOpensOnIt()
     {
         StartPvP();
         ArmyUnit ally = Units(HubDataCenter.Instance().AtkCamp).Single();
         Assert.True(Fight(ally).isSuccorUnit);
         Assert.True(OnScreen(ally));
+
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && BattleController.Instance().isMyOperation && Idle(), 30), "the first round did not start");
+        Engine.Command("click BottomRightMenu/NextRound");
+        Engine.RunFrames(2);
+        if (GameObject.Find("ConfirmDialog(Clone)/Content/Ok") != null)
+            Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 2 && BattleController.Instance().isMyOperation && Idle(), 60), "the second round did not start");
+        Assert.Contains(Units(HubDataCenter.Instance().DefCamp), u => u.behavior.adapter != null && Fight(u).belongType == BelongType.Unknown);   // the camp's troop
+        Engine.Command("click TopRightMenu/Retreat");
+        Engine.RunFrames(2);
+        Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+        Assert.True(RunUntil(() => BattleResultShow.bServerFinishback && UnityEngine.Object.FindObjectOfType<BattleResultShow>() != null, 60), "the retreat did not end");
+        Assert.Equal(ResultCode.Lositive, BattleReport.Instance().Result().resultCode);
     }
 
     [Fact] // WORLD-10: Start refused by the server leaves the player scouting: the island got a new occupant meanwhile (the
