@@ -169,7 +169,7 @@ public class BattleFlowTests : BattleHarness
     // (BCameraTransController.AdjustView2) has played once the battle no longer loads.
     private void StartPvP()
     {
-        Scout(() => "WorldBuildPvP(Clone)/OpPanel/Button");
+        Scout(() => "WorldBuildPvP(Clone)/OpPanel/Button#1");
         Engine.Command("click InvesBotRightMenu/BtnAttack");
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && Loaded(BattleSceneHandler.sceneName) && BattleController.Instance().isActive
             && !BCameraTransController.IsLoading(), 30), "the battle did not open");
