@@ -215,7 +215,7 @@ public class GuideTests : GameHarness
     [Fact] // GUIDE-8, GUIDE-7: the city's arrow leads to the world, where the home-under-attack and scouting steps end on
            // their own and the island's arrow opens the first tutorial battle; there each hex step points at its hex and
            // takes the tap, the captain's report holds the battle until read, and the steps of round 2 follow; each step
-           // is uploaded
+           // is uploaded; its win is settled, paid and shown
     public void WorldStepsLeadIntoTheTutorialBattleAndItsSteps()
     {
         player = DevicePlayer(200500, 200509);
@@ -265,6 +265,17 @@ public class GuideTests : GameHarness
         Assert.Equal(LayerMask.GetMask("UI"), (int)ui.eventReceiverMask);
         Assert.True(RunUntil(() => player.GuideSubStep == 200715));
         Assert.Equal(200700, player.GuideMainStep);
+
+        // Its last enemy falls (its behaviour tells the battle it is won): the server settles the guide's own battle
+        // (battle 0) and pays the level's award and the attack's cost, the result screen shows, and its tap leads on to
+        // the tutorial's next step in the world
+        int gold = player.Gold;
+        ArmyUnit foe = HubDataCenter.Instance().DefCamp.Get_DictArmyUnits().Values.First();
+        ((FightUnitBehavior)foe.behavior).DoNotifyControllerBattleFinished(1);
+        Assert.True(RunUntil(() => BattleResultShow.bServerFinishback && UnityEngine.Object.FindObjectOfType<BattleResultShow>() != null));
+        Assert.Equal(gold + 100 + game.AttackCost(player), player.Gold);
+        Click("BattleResult001/Mask");
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 200801 && Loaded(WorldSceneHandler.sceneName), 60));
     }
 
     [Fact] // GUIDE-6: the fog's story step plays its video in the city; the video's end finishes and uploads the step

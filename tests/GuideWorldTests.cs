@@ -60,6 +60,19 @@ public class GuideWorldTests : GameHarness
         Tap(201952);
         Tap(201953, "CutsceneMask");
 
+        AttackTheIsland(player);
+
+        // The two troops and the ally win it on auto play; the win ends the battle step and the task's last story step follows.
+        Engine.Command("click TopRightMenu/Auto");
+        Assert.True(RunUntil(() => player.GuideSubStep == 201969, 120));
+        Assert.Equal(1, game.Battles().Results.Single().Is_attacker_won);
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201971, 60));
+    }
+
+    // The island step on tile 363 opens level 2006 with the player's own troops; the landing step points at a spawn per
+    // troop, the start step at the scouting's start button, which starts the battle.
+    private void AttackTheIsland(Server.PlayerState player)
+    {
         Tap(201961);
         Assert.True(RunUntil(() => WorldPlanetUtil.OperDlg != null));
         Assert.Equal(363, WorldPlanetUtil.OperDlg.GetComponent<PlanetOp>().IslandID);
@@ -74,23 +87,23 @@ public class GuideWorldTests : GameHarness
         Assert.Equal(troops, HubDataUtil.Get_DictArmyUnits(false).Count);
         Tap(201964);   // the scouting's start button, which the step names
         Assert.True(RunUntil(() => player.GuideSubStep == 201964 && !IBtInitializer.IsInvesigation()));
-
-        // The two troops and the ally win it on auto play; the win ends the battle step and the task's last story step follows.
         Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && BattleController.Instance().isMyOperation && BattleHarness.Idle(), 30));
-        Engine.Command("click TopRightMenu/Auto");
-        Assert.True(RunUntil(() => player.GuideSubStep == 201969, 120));
-        Assert.Equal(1, game.Battles().Results.Single().Is_attacker_won);
-        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201971, 60));
     }
 
     [Fact] // GUIDE-8: a player back in the task once both its fogs are open and its chest taken (back only after its refresh)
            // begins it again at its head; the fog steps, with no tip left to point at, pass with their Open, the chest step
-           // with no chest passes too, and the task goes on in the city and on to its second fog step
+           // with no chest passes too, and the task goes on in the city and on to its second fog step; level 2006 lost (each
+           // round ended untouched) begins the task again, and the barracks keep their troops for it
     public void TaskBegunAgainOnceItsFogsAreOpenAndItsChestTakenPassesThoseSteps()
     {
-        DevicePlayer(201900, 201953);
+        Server.PlayerState player = DevicePlayer(201900, 201953);
         game.World().Fogs.UnionWith(new[] { 2, 3 });
         game.open_treasure_case(10296);
+        foreach (int hole in new[] { 11, 12 })
+        {
+            game.City().Camps[hole].Army_id = 101;
+            game.City().Camps[hole].Status = camp_status.FULL;
+        }
         ToTheCity();
 
         Tap(9801);
@@ -102,5 +115,24 @@ public class GuideWorldTests : GameHarness
         Tap(201931, "CutsceneMask");
         Tap(201941, "CutsceneMask");
         Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201953));
+
+        Tap(201953, "CutsceneMask");
+        AttackTheIsland(player);
+        for (int round = 1; !BattleResultShow.bServerFinishback; round++)
+        {
+            Assert.True(round < 20 && RunUntil(() => BattleResultShow.bServerFinishback || BattleController.Instance().isMyOperation
+                && BattleHarness.Idle() && GameObject.Find("BottomRightMenu/NextRound") != null, 60));
+            if (BattleResultShow.bServerFinishback)
+                break;
+            Engine.Command("click BottomRightMenu/NextRound");
+            RunUntil(() => !BattleController.Instance().isMyOperation || GameObject.Find("ConfirmDialog(Clone)") != null, 5);
+            if (GameObject.Find("ConfirmDialog(Clone)") != null)
+                Engine.Command("click ConfirmDialog(Clone)/Content/Ok");
+            RunUntil(() => !BattleController.Instance().isMyOperation, 5);
+        }
+        Assert.Equal(0, game.Battles().Results.Single().Is_attacker_won);
+        Assert.NotEmpty(game.Battles().Results.Single().Attacker_loses.Own_forces);
+        Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 201901));
+        Assert.All(new[] { 11, 12 }, hole => Assert.Equal(camp_status.FULL, game.City().Camps[hole].Status));
     }
 }

@@ -1,7 +1,8 @@
-// Stand-in game server: the battle's end and its records. A battle the world part started (start_battle) is settled
-// here: a win takes the island's loot (up to the storage capacity; from another player's castle what its owner holds)
-// and empties the island; a battle against another player's castle goes into that player's military log; the
-// attacker's fallen units go to the city part (ForcesLost). Reports are kept as the client uploads them, the statistics as sent.
+// Stand-in game server: the battle's end and its records. A battle the world part started (start_battle), or a tutorial
+// level's that the guide started itself, is settled here: a win takes the island's loot (up to the storage capacity;
+// from another player's castle what its owner holds) and empties the island; a battle against another player's castle
+// goes into that player's military log; the attacker's fallen units go to the city part (ForcesLost), but for a lost
+// tutorial level's. Reports are kept as the client uploads them, the statistics as sent.
 // A day after the account began, raiders attack the city once ("castle attacked"): until then get_mock_battle
 // plans it, afterwards it hands over the battle for the client to compute in the background and report; the
 // settled attack goes into the player's military log with its report.
@@ -42,8 +43,8 @@ public partial class GameServer
     partial void ForcesLost(List<force> lost);
 
     /// <summary>
-    /// Settles a battle this player started: 1 when accepted, 0 for a battle the server does not know (already settled,
-    /// or never started).
+    /// Settles a battle this player started (or the guide, battle 0 of a tutorial level): 1 when accepted, 0 for a
+    /// battle the server does not know (already settled, or never started).
     /// </summary>
     public override int finish_battle(battle_result battle_result)
     {
@@ -57,6 +58,8 @@ public partial class GameServer
             RecordDefence(p.Id, battle_result.Battle_id, raider.Name, raider.Level, raider.Pk, battle_result.Is_attacker_won == 1, new cost());
             return 1;
         }
+        if (battle_result != null && battle_result.Battle_id == 0 && TutorialLevel(battle_result.Defender_id))
+            return GuideBattle(p, battle_result);
         if (battle_result == null || !w.Battles.TryGetValue(battle_result.Battle_id, out int island_id) || island_id != battle_result.Island_id)
             return 0;
         w.Battles.Remove(battle_result.Battle_id);
@@ -77,8 +80,34 @@ public partial class GameServer
         }
         if (defender != null)
             RecordDefence(defender.Id, battle_result.Battle_id, p.Name, p.Level, p.Pk, battle_result.Is_attacker_won == 1, loot);
-        if (battle_result.Attacker_loses != null && battle_result.Attacker_loses.Own_forces != null)
+        if (battle_result.Attacker_loses != null && battle_result.Attacker_loses.Own_forces != null
+            && (battle_result.Is_attacker_won == 1 || !TutorialLevel(island.Level_player_id)))
             ForcesLost(battle_result.Attacker_loses.Own_forces.ToList());
+        Battles().Results.Add(battle_result);
+        return 1;
+    }
+
+    /// <summary>
+    /// The tutorial's levels (2001 to 2006, the client's Level_Static). The guide plays a lost one again
+    /// (GuideFinishBattleTask), with no step to recruit, so its loss costs no troops.
+    /// </summary>
+    private static bool TutorialLevel(long level) => level >= 2001 && level <= 2006;
+
+    /// <summary>
+    /// A tutorial level's battle the guide started itself (battle 0, on the level's own troops): a win pays what its
+    /// result screen shows, the level's award and the attack's cost, once.
+    /// </summary>
+    private int GuideBattle(PlayerState p, battle_result battle_result)
+    {
+        if (Battles().Results.Any(b => b.Battle_id == 0 && b.Defender_id == battle_result.Defender_id && b.Is_attacker_won == 1))
+            return 0;
+        if (battle_result.Is_attacker_won == 1)
+        {
+            var level = Tables.Row("level", (int)battle_result.Defender_id).Value;
+            p.Gold = Math.Min(p.GoldCapacity, p.Gold + level.Int("gold_award") + AttackCost(p));
+            p.Wood = Math.Min(p.WoodCapacity, p.Wood + level.Int("wood_award"));
+            p.Stone = Math.Min(p.StoneCapacity, p.Stone + level.Int("stone_award"));
+        }
         Battles().Results.Add(battle_result);
         return 1;
     }
