@@ -76,9 +76,7 @@ public abstract class BattleHarness : GameHarness
             if (level == 0)
                 return "WorldBuildBoss(Clone)/OpPanel/Button";
             int tile = game.World().Islands.Values.First(i => i.Level_player_id == level).Island_id;
-            Transform island = WorldPlanetUtil.Instance().GetIsland(World_Map_Template.GetPlanetID(tile)).transform;
-            var twins = island.parent.Cast<Transform>().Where(t => t.name == island.name && t.gameObject.activeSelf).ToList();
-            return island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1);
+            return IslandButton(WorldPlanetUtil.Instance().GetIsland(World_Map_Template.GetPlanetID(tile)).transform);
         });
     }
 

@@ -107,6 +107,17 @@ public abstract class GameHarness : IDisposable
         return tip == null ? new System.Collections.Generic.List<string>() : tip.GetComponent<HUDText>().texts.ToList();
     }
 
+    // A typed path names the object from below any root whose name has a space (a path's tail is enough).
+    protected static string PathOf(GameObject go) =>
+        go.transform.parent == null || go.transform.parent.name.Contains(' ') ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+
+    // An island's marker button as a typed path: islands of one kind share a name, so the n-th as BuildRoot lists it.
+    protected static string IslandButton(Transform island)
+    {
+        var twins = island.parent.Cast<Transform>().Where(t => t.name == island.name && t.gameObject.activeSelf).ToList();
+        return island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1);
+    }
+
     // Frames on the virtual clock while the network answers in real time.
     protected static bool RunUntil(Func<bool> done, double seconds = 20)
     {

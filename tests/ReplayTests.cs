@@ -25,8 +25,6 @@ public class ReplayTests : GameHarness
         Engine.RunFrames(3);
     }
 
-    private static string PathOf(GameObject go) => go.transform.parent == null || go.transform.parent.name.Contains(' ') ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
-
     // The game dies without quitting; the device starts it again on the same folder.
     private void Restart()
     {

@@ -180,8 +180,6 @@ public class SocialTests : GameHarness
         Assert.False(Row("WorldPlanet/MiDefense").mDiamond.gameObject.activeSelf);
     }
 
-    private static string PathOf(GameObject go) => go.transform.parent == null || go.transform.parent.name.Contains(' ') ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
-
     [Fact] // SOC-4: the ranking lists players by cups, the national tab those of the player's country; visiting another
     // player's castle opens its city in a visit battle
     public void RankingListsPlayersAndVisitsACastle()

@@ -45,10 +45,6 @@ public class WorldTests : GameHarness
 
     private static WorldPlanetUtil Util => WorldPlanetUtil.Instance();
 
-    // A typed path names the object from below any root whose name has a space (a path's tail is enough).
-    private static string PathOf(GameObject go) =>
-        go.transform.parent == null || go.transform.parent.name.Contains(' ') ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
-
     // Same-named siblings are told apart by their order (#n).
     private static void Click(GameObject go)
     {
@@ -58,12 +54,10 @@ public class WorldTests : GameHarness
         Engine.RunFrames(2);
     }
 
-    // The island's marker button, as a player taps it (islands of one kind share a name: the n-th as BuildRoot lists it).
+    // The island's marker button, as a player taps it.
     private static void TapIsland(int id)
     {
-        Transform island = Util.GetIsland(id).transform;
-        var twins = island.parent.Cast<Transform>().Where(t => t.name == island.name && t.gameObject.activeSelf).ToList();
-        Engine.Command("click " + island.name + "/OpPanel/Button#" + (twins.IndexOf(island) + 1));
+        Engine.Command("click " + IslandButton(Util.GetIsland(id).transform));
         Engine.RunFrames(2);
     }
 

@@ -70,9 +70,7 @@ public partial class GameServer
             loot = new cost { Gold = Math.Min(loot.Gold, defender.Gold), Wood = Math.Min(loot.Wood, defender.Wood), Stone = Math.Min(loot.Stone, defender.Stone) };
         if (battle_result.Is_attacker_won == 1)
         {
-            p.Gold = Math.Min(p.GoldCapacity, p.Gold + loot.Gold);
-            p.Wood = Math.Min(p.WoodCapacity, p.Wood + loot.Wood);
-            p.Stone = Math.Min(p.StoneCapacity, p.Stone + loot.Stone);
+            Earn(p, loot);
             p.Pk += island.Pk;
             EmptyIsland(island_id);
             if (defender != null)
@@ -104,12 +102,19 @@ public partial class GameServer
         if (battle_result.Is_attacker_won == 1)
         {
             var level = Tables.Row("level", (int)battle_result.Defender_id).Value;
-            p.Gold = Math.Min(p.GoldCapacity, p.Gold + level.Int("gold_award") + AttackCost(p));
-            p.Wood = Math.Min(p.WoodCapacity, p.Wood + level.Int("wood_award"));
-            p.Stone = Math.Min(p.StoneCapacity, p.Stone + level.Int("stone_award"));
+            Earn(p, new cost { Gold = level.Int("gold_award") + AttackCost(p), Wood = level.Int("wood_award"), Stone = level.Int("stone_award") });
         }
         Battles().Results.Add(battle_result);
         return 1;
+    }
+
+    /// <summary>Adds a gain to the player's stock: each resource up to its storage capacity, the diamonds whole.</summary>
+    private static void Earn(PlayerState p, cost gain)
+    {
+        p.Gold = Math.Min(p.GoldCapacity, p.Gold + gain.Gold);
+        p.Wood = Math.Min(p.WoodCapacity, p.Wood + gain.Wood);
+        p.Stone = Math.Min(p.StoneCapacity, p.Stone + gain.Stone);
+        p.Diamond += gain.Diamond;
     }
 
     public override void send_battle_info(player_battle_info battle_info) => Battles().Statistics.Add(battle_info);

@@ -260,10 +260,7 @@ public partial class GameServer
                 reward = new cost { Diamond = day?.Int("diamond") ?? 0 };
             }
             m.Mails.Remove(mail);
-            p.Gold = Math.Min(p.GoldCapacity, p.Gold + reward.Gold);
-            p.Wood = Math.Min(p.WoodCapacity, p.Wood + reward.Wood);
-            p.Stone = Math.Min(p.StoneCapacity, p.Stone + reward.Stone);
-            p.Diamond += reward.Diamond;
+            Earn(p, reward);
             return new email_reward { Email_id = email_id, Reward = reward };
         }
     }
