@@ -293,28 +293,44 @@ public class GuideTests : GameHarness
 
     [Fact] // GUIDE-8, GUIDE-7: the next world step brings the tutorial's enemy island out, points at it, and the guided tap
            // opens the island's popup (SLIPS: the tap was sent as a message nothing receives); then its attack's landing
-           // step
+           // step; the battle lost, the task begins again: the island comes out again and the hex step waits for the battle
     public void IslandStepComesOutAndItsTapOpensTheIsland()
     {
         player = DevicePlayer(200700, 200799);
         ToTheCity();
         ToWorld();
-        Tap(200801);
-        Assert.True(RunUntil(() => player.GuideSubStep == 200802));
-        Tap(200803);
-        Tap(200804);
-        Assert.True(RunUntil(() => player.GuideSubStep == 200804));
-        Assert.NotNull(WorldPlanetUtil.OperDlg);
+        for (int run = 0; run < 2; run++)
+        {
+            Tap(200801);
+            Assert.True(RunUntil(() => player.GuideSubStep == 200802));
+            Tap(200803);
+            Tap(200804);
+            Assert.True(RunUntil(() => player.GuideSubStep == 200804));
+            Assert.NotNull(WorldPlanetUtil.OperDlg);
 
-        // GUIDE-7: the attack's landing step points at a landing hex and ends on its tap (one per troop).
-        Tap(200806, "CutsceneMask");
-        Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
-        for (int i = 0; i < 3; i++)   // DEPLOY: each tap lands one of the level's three troops on its hex
-            Tap(200807);
-        Assert.True(RunUntil(() => player.GuideSubStep == 200807));
-        Assert.Equal(3, HubDataUtil.Get_DictArmyUnits(false).Count);
-        Engine.Command("click InvesBotRightMenu/BtnAttack");
-        Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
+            // GUIDE-7: the attack's landing step points at a landing hex and ends on its tap (one per troop).
+            Tap(200806, "CutsceneMask");
+            Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
+            for (int i = 0; i < 3; i++)   // DEPLOY: each tap lands one of the level's three troops on its hex
+                Tap(200807);
+            Assert.True(RunUntil(() => player.GuideSubStep == 200807));
+            Assert.Equal(3, HubDataUtil.Get_DictArmyUnits(false).Count);
+            Engine.RunFrames(30);
+            Assert.Null(GameObject.Find("GuideHex"));   // the hex step waits for the battle
+            Engine.Command("click InvesBotRightMenu/BtnAttack");
+            Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive
+                && !BCameraTransController.IsLoading(), 60));
+            Tap(200809);
+            if (run == 1)
+                break;
+            Tap(200811);
+            Tap(200815);
+            ArmyUnit own = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.First();
+            ((FightUnitBehavior)own.behavior).DoNotifyControllerBattleFinished(0);
+            Assert.True(RunUntil(() => BattleResultShow.bServerFinishback && UnityEngine.Object.FindObjectOfType<BattleResultShow>() != null));
+            Click("BattleResult001/Mask");
+            Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 200801 && Loaded(WorldSceneHandler.sceneName), 60));
+        }
     }
 
     [Fact] // GUIDE-8: the home-under-attack step turns to the home island and opens the tutorial's defence battle (2005)

@@ -55,6 +55,7 @@ namespace Guide
 		public override void OnBegin()
 		{
 			// Runs as a coroutine so the real begin waits until the battle is normal and active.
+			mbStarted = false;   // a task begun again (Reuse) waits for its battle again
 			new Task(WaitforActiveBattle());
 		}
 

@@ -182,6 +182,7 @@ namespace Guide
         public override void OnBegin()
         {
             base.OnBegin();
+            running = false;   // a task begun again (Reuse) looks for the island again
         }
     }
 
