@@ -41,7 +41,8 @@ public abstract class GameHarness : IDisposable
 
     // The statics a run leaves behind that a new process would not have: the city's tick, camps and event listeners, the
     // tutorial's switches, the shared dialog's level, the simulator's kind, the battle scene's pending arguments, the result
-    // screen's server answer, a world entry left under way, the chat's cache, the map template, the globe and the language.
+    // screen's server answer, level 2004's keg found, a world entry left under way, the chat's cache, the map template, the
+    // globe and the language.
     protected static void Afresh()
     {
         const BindingFlags Static = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static;
@@ -63,6 +64,8 @@ public abstract class GameHarness : IDisposable
         BattleController.Instance().Exit(); // a battle a test left running ends as its scene's quit ends it
         BattleSceneHandler.SetArgs(null);
         BattleResultShow.bServerFinishback = false;
+        NewbiewLevelUtil.SetDiscoverBure(false);
+        NewbiewLevelUtil._trigger2004Discover = false;
         WorldSceneHandler.isRuninng = false;
         BBChat.lastMsgId = -1;
         BBChat.msgChatQueue.Clear();

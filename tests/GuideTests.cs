@@ -481,6 +481,59 @@ public class GuideTests : GameHarness
         Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_11_003"), bubble);
     }
 
+    [Fact] // GUIDE-12, GUIDE-8: level 2004 played head-on (each troop at its nearest enemy, each round): the scout's walk
+           // toward its enemy sees the map's hidden keg in the first round, the keg step's line holds the battle until read,
+           // the battle goes on to its end, and the tutorial to the next task
+    public void Level2004PlayedHeadOnFindsTheKegAndGoesOn()
+    {
+        player = DevicePlayer(201000, 201099);
+        ToTheCity();
+        ToWorld();
+        Tap(201102, "CutsceneMask");
+        AttackByTheGuide(201103, 201105);
+        BattleController battle = BattleController.Instance();
+        Func<ArmyUnit, HoneyComb.Vector3i> hex = u => WorldUtil.GetHexNode(u.GetAttribute<ComAttribute>().curPosIdx).position;
+        Action<ArmyUnit> touch = u =>
+        {
+            Vector3 p = Camera.main.WorldToScreenPoint(u.behavior.transform.position);
+            Engine.Command("touch " + (int)p.x + " " + (int)p.y);
+            Engine.RunFrames(3);
+        };
+        int lineRound = 0;
+        while (battle.isActive && battle.RoundIndex < 10)
+        {
+            Assert.True(RunUntil(() => !battle.isActive || battle.isMyOperation && !battle.isPaused && !BCameraTransController.IsLoading()
+                && !InterludeAnimation.IsActiveNow() && BattleHarness.Idle(), 60));
+            foreach (ArmyUnit mine in HubDataUtil.Get_DictArmyUnits(false).Values.Where(u => !u.IsDestroied()).ToList())
+            {
+                ArmyUnit foe = HubDataUtil.Get_DictArmyUnits(true).Values.Where(u => !u.IsDestroied())
+                    .OrderBy(u => HoneyComb.HexDistances.Distance(hex(mine), hex(u))).FirstOrDefault();
+                if (!battle.isActive || foe == null || mine.IsDestroied())
+                    break;
+                touch(mine);
+                touch(foe);
+                Assert.True(RunUntil(() => Line() != null || !battle.isPaused && BattleHarness.Idle(), 30));
+                if (Line() == null)
+                    continue;
+                Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_11_002"), Line());
+                Assert.True(battle.isPaused);
+                lineRound = battle.RoundIndex;
+                Tap(201107, "CutsceneMask");
+                Assert.True(RunUntil(() => player.GuideSubStep == 201107 && !battle.isPaused && BattleHarness.Idle()));
+            }
+            Engine.Command("click BottomRightMenu/NextRound");
+            Engine.RunFrames(5);
+            if (GameObject.Find("ConfirmDialog(Clone)") != null)
+                Click("ConfirmDialog(Clone)/Content/Ok");
+            Assert.True(RunUntil(() => !battle.isActive || battle.isEnemyOperation, 30));
+        }
+        Assert.Equal(1, lineRound);
+        Assert.True(RunUntil(() => BattleResultShow.bServerFinishback && UnityEngine.Object.FindObjectOfType<BattleResultShow>() != null,
+            60));
+        Click("BattleResult001/Mask");
+        Assert.True(RunUntil(() => player.GuideSubStep == 201199 && Manager.Cur.ID == 201200, 60));
+    }
+
     [Fact] // SLIPS: two full archer camps end the recruit speed-up step once (one upload), not once per camp
     public void RecruitSpeedupStepEndsOnceForTwoFullCamps()
     {
