@@ -22,7 +22,7 @@ public abstract class BattleHarness : GameHarness
     protected static int Cell(ArmyUnit u) => u.GetAttribute<ComAttribute>().curPosIdx;
 
     // A tap where the battle camera shows a point of the map (what `where` prints for an object).
-    protected static void Touch(Vector3 world)
+    internal static void Touch(Vector3 world)
     {
         Vector3 p = Camera.main.WorldToScreenPoint(world);
         Engine.Command("touch " + Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y));

@@ -464,7 +464,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && !BattleController.Instance().commandScheduler.IsBusyNow()));
         ArmyUnit scout = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.Single(u => u.GetAttribute<FightAttribute>().armyType == CArmyType.Zhenchabing);
         Func<int, int, Vector3> hex = (x, y) => PlaneHexMap.World.GetInstance().hexes[new HoneyComb.Vector3i(x, y, -x - y)].terrainObject.position;
-        Action<Vector3> touch = w => { Vector3 p = Camera.main.WorldToScreenPoint(w); Engine.Command("touch " + (int)p.x + " " + (int)p.y); Engine.RunFrames(3); };
+        Action<Vector3> touch = BattleHarness.Touch;
         touch(scout.behavior.transform.position);
         touch(hex(0, -1));
         Assert.True(RunUntil(() => Line() == I2.Loc.ScriptLocalization.Get("newbie_guide_11_002")));
@@ -493,12 +493,6 @@ public class GuideTests : GameHarness
         AttackByTheGuide(201103, 201105);
         BattleController battle = BattleController.Instance();
         Func<ArmyUnit, HoneyComb.Vector3i> hex = u => WorldUtil.GetHexNode(u.GetAttribute<ComAttribute>().curPosIdx).position;
-        Action<ArmyUnit> touch = u =>
-        {
-            Vector3 p = Camera.main.WorldToScreenPoint(u.behavior.transform.position);
-            Engine.Command("touch " + (int)p.x + " " + (int)p.y);
-            Engine.RunFrames(3);
-        };
         int lineRound = 0;
         while (battle.isActive && battle.RoundIndex < 10)
         {
@@ -510,8 +504,8 @@ public class GuideTests : GameHarness
                     .OrderBy(u => HoneyComb.HexDistances.Distance(hex(mine), hex(u))).FirstOrDefault();
                 if (!battle.isActive || foe == null || mine.IsDestroied())
                     break;
-                touch(mine);
-                touch(foe);
+                BattleHarness.Touch(mine.behavior.transform.position);
+                BattleHarness.Touch(foe.behavior.transform.position);
                 Assert.True(RunUntil(() => Line() != null || !battle.isPaused && BattleHarness.Idle(), 30));
                 if (Line() == null)
                     continue;
