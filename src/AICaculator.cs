@@ -126,9 +126,9 @@ public class AICaculator
 
 	/// <summary>
 	/// Chooses the turn's stance. Value is 50 for each ratio point, so two ratios of 1 give 100.
-	/// Attack weight is 3*|115-Value| and retreat weight is 3*|Value-110|, each capped at 100.
-	/// Defense gets whatever is left below 100. For example, Value 100 gives attack 45, retreat 30
-	/// and defense 25.
+	/// Attack weight is 3*(115-Value) and retreat weight is 3*(Value-110), each kept within 0..100.
+	/// Defense gets whatever is left below 100. For example, Value 100 gives attack 45, retreat 0
+	/// and defense 55.
 	/// </summary>
 	public static AI_Strategy GetStartegy()
 	{
@@ -139,9 +139,9 @@ public class AICaculator
 		float damageRatio = DamageRatio();
 
 		float Value = (forceRatio + damageRatio) * 50f;
-		float attackvalue = Mathf.Max(0f, Mathf.Abs(115f - Value) * 3f);
+		float attackvalue = Mathf.Max(0f, (115f - Value) * 3f);
 		attackvalue = attackvalue > 100f ? 100f :attackvalue;
-		float retreatvalue = Mathf.Max(0f, Mathf.Abs(Value - 110f) * 3f);
+		float retreatvalue = Mathf.Max(0f, (Value - 110f) * 3f);
 		retreatvalue = retreatvalue > 100f ? 100f : retreatvalue;
 		float defensevalue = Mathf.Max(0f,100f - attackvalue - retreatvalue);
 

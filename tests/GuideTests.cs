@@ -494,7 +494,7 @@ public class GuideTests : GameHarness
         BattleController battle = BattleController.Instance();
         Func<ArmyUnit, HoneyComb.Vector3i> hex = u => WorldUtil.GetHexNode(u.GetAttribute<ComAttribute>().curPosIdx).position;
         int lineRound = 0;
-        while (battle.isActive && battle.RoundIndex < 10)
+        while (battle.isActive && battle.RoundIndex < 20)
         {
             Assert.True(RunUntil(() => !battle.isActive || battle.isMyOperation && !battle.isPaused && !BCameraTransController.IsLoading()
                 && !InterludeAnimation.IsActiveNow() && BattleHarness.Idle(), 60));
@@ -506,7 +506,7 @@ public class GuideTests : GameHarness
                     break;
                 BattleHarness.Touch(mine.behavior.transform.position);
                 BattleHarness.Touch(foe.behavior.transform.position);
-                Assert.True(RunUntil(() => Line() != null || !battle.isPaused && BattleHarness.Idle(), 30));
+                Assert.True(RunUntil(() => !battle.isActive || Line() != null || !battle.isPaused && BattleHarness.Idle(), 30));
                 if (Line() == null)
                     continue;
                 Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_11_002"), Line());
