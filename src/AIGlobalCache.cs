@@ -170,7 +170,7 @@ public class HasAttackTarget : BehaviorDesigner.Runtime.Tasks.Conditional {
 				}
 				else // 以固定单位为中心寻找目标
 				{
-					// Success is decided by this list, while the target is picked from the tiles
+					// Success needs this list to be non-empty, while the target is picked from the tiles
 					// in arr. The two can disagree.
 					attackableArmys = AICaculator.GetCanAttackEnemys1(ownerArmy);
 
@@ -179,9 +179,9 @@ public class HasAttackTarget : BehaviorDesigner.Runtime.Tasks.Conditional {
 				}
 			}
 
-			// Success depends only on the enemy list. A Success with no picked target leaves the
-			// previous globals in place.
-			ret = (attackableArmys != null && attackableArmys.Count > 0) ? true : false;
+			// Success needs a non-empty enemy list and a picked target, so a Success always
+			// writes the picked target to the globals.
+			ret = (attackableArmys != null && attackableArmys.Count > 0 && null != attackWorthArmy) ? true : false;
 
 			if (null != attackWorthArmy)
 			{
