@@ -84,6 +84,7 @@ public class ArmyInspectorUtil
                     // Option label is the level plus "级". For example, level 5 gives "5级".
                     string strOption =armyLevel+ "级";
                     dictLevelInfo[(CArmyType)type].lstLevels.Add(armyLevel);
+                    dictLevelInfo[(CArmyType)type].lstAngers.Add(armyLevel);
                     dictLevelInfo[(CArmyType)type].lstAngersOption.Add(strOption);
                     dictLevelInfo[(CArmyType)type].lstLevelsOption.Add(strOption);
 					
@@ -95,7 +96,8 @@ public class ArmyInspectorUtil
 					}
 					else
 					{
-						minLevel = armyLevel;
+						if(armyLevel < minLevel)
+							minLevel = armyLevel;
 					}
 					// Min and max are written on every row, so the last group is complete without
 					// a flush after the loop.
