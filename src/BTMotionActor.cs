@@ -72,10 +72,11 @@ public class BTMotionActor : MonoBehaviour
 
     public void Play(OnVoidHandler handler)
     {
-        // With nothing queued, the handler runs at once, and again after the delay below.
+        // With nothing queued, the handler runs at once and no delay follows.
         if (mMotions.Count == 0 && handler != null)
         {
             handler();
+            return;
         }
         OnFinishedHandler = handler;
         Vector3 sourcePos = Vector3.zero;
