@@ -145,6 +145,8 @@ public class BallistaAttackBuilder : IBuildHandler, ICmdBuilder
             attacker.UpdateNuqiVal(nuqiVal);
             attacker.state = attackerFatt.curActionVal > 0f ? State.Idle : State.Attacked;
 
+            cmd.CaculateDependID();
+
             OnBuildSuccess(cmd);
         }
 
@@ -205,6 +207,9 @@ public class BallistaAttackBuilder : IBuildHandler, ICmdBuilder
         // stops there, so later entries stay as they are.
         foreach (var lst in dictAtomAttacks)
         {
+            if (lst.Value == null)
+                continue;
+
             bool find = false;
             for (int i = 0; i < lst.Value.Count;)
             {
@@ -259,7 +264,7 @@ public class BallistaAttackBuilder : IBuildHandler, ICmdBuilder
 
             // A unit killed by this hit is cleared from its hex and gives up its vision, so it
             // neither blocks the tile nor keeps revealing fog.
-            if (beUnit.IsDestroied())
+            if (!MyLifeValueRecord && beUnit.IsDestroied())
             {
                 ComAttribute bcomAtt = beUnit.GetAttribute<ComAttribute>();
                 FightAttribute bfightAtt = beUnit.GetAttribute<FightAttribute>();
