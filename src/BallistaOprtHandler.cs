@@ -58,8 +58,8 @@ public class BallistaOprtHandler : IUITouchHandler
 
     public void OnUITouchDrag(GameObject obj, Vector2 delta)
     {
-        // Both axes must pass 5 at once, so a drag along only one axis never counts as a drag.
-        if (Mathf.Abs(delta.x) > 5f && Mathf.Abs(delta.y) > 5f)
+        // Either axis passing 5 counts as a drag, so a drag along only one axis also moves the map.
+        if (Mathf.Abs(delta.x) > 5f || Mathf.Abs(delta.y) > 5f)
         {
             bDragMoving = true;
         }
