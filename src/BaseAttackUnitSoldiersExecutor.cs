@@ -13,6 +13,7 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
     /// once per finished soldier attack.
     /// </summary>
     protected int iAttackerActiveCounter = 0;
+    private bool bBackMoveStarted = false;
     protected BaseAttackUnitSoldiersExecutor(BaseBehavior attacker, BaseBehavior defencer, ZentafenCommand command) : base(attacker, defencer, command, 0.0f)
     {
 
@@ -58,6 +59,7 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
     {
         base.MovingStartBeforAttack(lstPath);
         iAttackerActiveCounter = _atkBehavior.director3D.lstLiveSoldiers.Count;
+        bBackMoveStarted = false;
         MatchSoldierforAttack(lstPath);
     }
 
@@ -67,6 +69,7 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
     /// </summary>
     private void OnSoldierAttackFinishedCallback(ExecuteArgs args)
     {
+        if (bBackMoveStarted) return;
         iAttackerActiveCounter -= 1;
         DoAttackAoeHurtUpdate(0f);
         // When the list is empty the check passes, so the back move starts at once.
@@ -81,6 +84,7 @@ public class BaseAttackUnitSoldiersExecutor : Base3DAttackExcutor
             }
         }
         if (!breakout) return;
+        bBackMoveStarted = true;
         // After a remote attack the defenders only go back to idle. After a melee attack both
         // sides' life bars are updated from each soldier's allotted hurt value.
         if (_atkBehavior.GetAttackType() == AttackType.AttackType_Remote)
