@@ -182,11 +182,11 @@ public class BaseBehavior : MonoBehaviour
 
     private void SplashSoldiers(bool splash, float val = 50)
     {
-        // Every soldier, live or not, has its splash turned off whatever the splash argument says.
+        // Every soldier, live or not, has its splash set from the splash argument.
         List<Soldier> lstLive = director3D.lstAllSoldiers;
         for (int i = 0; i < lstLive.Count; i++)
         {
-            lstLive[i].Splash(false, 50f);
+            lstLive[i].Splash(splash, val);
         }
     }
 
