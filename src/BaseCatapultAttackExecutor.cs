@@ -160,6 +160,13 @@ public class BaseCatapultAttackExecutor : CmdExecutor
             return true;
 
         ArmyUnit cmdUnit = HubDataUtil.Get_ArmyUnit(command.actorID);
+        if (cmdUnit == null)
+        {
+            // A command whose actor no longer exists is dropped from the scheduler so the queue
+            // can move on.
+            BattleController.Instance().commandScheduler.RemoveCommand(command.Id);
+            return false;
+        }
         bool isDestroied = cmdUnit.behavior.IsDestroied();
         CatapultAttackCommand atkCommand = (CatapultAttackCommand)this.command;
         // Waits until the attacker is still alive and none of the related units is busy in another
