@@ -33,13 +33,13 @@ public class BaseMergeExecutor : CmdExecutor
     }
 
     /// <summary>
-    /// srcUnit is not checked for null; only the destination is.
+    /// Both the source and the destination must still exist for the merge to run.
     /// </summary>
     protected void DataMerge(MergeCommand mCommand)
     {
         ArmyUnit dstUnit = HubDataUtil.Get_ArmyUnit(mCommand.actorID);
         ArmyUnit srcUnit = HubDataUtil.Get_ArmyUnit(mCommand.srcUnitID);
-        if (dstUnit != null)
+        if (dstUnit != null && srcUnit != null)
         {
             ComAttribute srcComAttr = srcUnit.behavior.GetAttribute<ComAttribute>();
             FightAttribute srcFgtAttr = srcUnit.behavior.GetAttribute<FightAttribute>();
