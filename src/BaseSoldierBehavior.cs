@@ -58,8 +58,8 @@ public class BaseSoldierBehavior : FightUnitBehavior
 
     public override void Splash(bool splash, float val = 50, float during = 0)
     {
-        // Passes during in the val slot, so the base class gets the duration, not the strength.
-        base.Splash(splash, during);
+        // Passes the strength and the duration on to the base class.
+        base.Splash(splash, val, during);
         List<Soldier> lsAllS = director3D.lstAllSoldiers;
         for (int i = 0; i < lsAllS.Count; ++i)
             lsAllS[i].Splash(splash, val);
@@ -158,8 +158,14 @@ public class BaseSoldierBehavior : FightUnitBehavior
             temL.Add(i);
         }
         // Counts soldiers still moving. The handler runs once, when the last soldier's callback
-        // brings it to zero. With no soldiers it never runs.
+        // brings it to zero. With no soldiers it runs at once.
         int iCounter = lstS.Count;
+        if (iCounter <= 0)
+        {
+            if (handler != null)
+                handler(this);
+            yield break;
+        }
         for (int i = 0; i < lstS.Count; ++i)
         {
             Soldier s = lstS[i];
