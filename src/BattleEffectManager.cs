@@ -1,9 +1,11 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 public class BattleEffectManager : MonoBehaviour
 {
     private static BattleEffectManager instance = null;
+    private static Dictionary<ParticleSystem, float> baseStartSizes = new Dictionary<ParticleSystem, float>();
     public static BattleEffectManager Instance()
     {
         if (instance == null)
@@ -75,9 +77,15 @@ public class BattleEffectManager : MonoBehaviour
         for (int i = 0; i < pss.Length; ++i )
         {
             pss[i].loop = true;
-            // startSize is multiplied on a pooled object, so reusing the same instance compounds
-            // the scale each time.
-            pss[i].startSize *= scale;
+            // startSize is set from the size first seen on each pooled system, so reusing the same
+            // instance does not compound the scale.
+            float baseSize;
+            if (!baseStartSizes.TryGetValue(pss[i], out baseSize))
+            {
+                baseSize = pss[i].startSize;
+                baseStartSizes[pss[i]] = baseSize;
+            }
+            pss[i].startSize = baseSize * scale;
         }
     }
 }
