@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 using HoneyComb;
 using PlaneHexMap;
 
@@ -95,11 +96,11 @@ public class BattleUtil
             t = GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.normal_atk_time];
         }
         string[] ts = t.Split(',');
-        float time = float.Parse(ts[0]);
+        float time = float.Parse(ts[0], CultureInfo.InvariantCulture);
         // The comma-separated timing list is indexed by area, falling back to the first entry.
         if (ts.Length > areaSwap)
         {
-            time = float.Parse(ts[areaSwap]);
+            time = float.Parse(ts[areaSwap], CultureInfo.InvariantCulture);
         }
 
         return time;
@@ -115,10 +116,10 @@ public class BattleUtil
         int type = (int)army_type;
         string t = GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.hurt_act_time];
         string[] ts = t.Split(',');
-        float time = float.Parse(ts[0]);
+        float time = float.Parse(ts[0], CultureInfo.InvariantCulture);
         if (ts.Length > areaSwap)
         {
-            time = float.Parse(ts[areaSwap]);
+            time = float.Parse(ts[areaSwap], CultureInfo.InvariantCulture);
         }
         return time;
     }
@@ -131,7 +132,7 @@ public class BattleUtil
     public static float GetIdleTime(CArmyType army_type)
     {
         int type = (int)army_type;
-        float time = float.Parse(GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.idle_act_time]);
+        float time = float.Parse(GameConfig.GeneralConfig[ConfigTableName.Battle_Deploy][type.ToString()][Battle_Deploy.idle_act_time], CultureInfo.InvariantCulture);
         return time;
     }
 

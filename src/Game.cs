@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
+using System.Globalization;
 using System.Collections;
 using UnityEngine;
 
@@ -143,6 +144,8 @@ public class Game : Singleton<Game>
 	public void Setup() 
 	{ 
         Application.targetFrameRate = 45;
+        // Config tables write decimals with a dot, whatever the device's locale.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
 		GameConfig.LoadConfigs ();
 		Singleton<GameLanguage>.Instance.LoadLanguage ();
