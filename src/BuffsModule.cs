@@ -251,7 +251,7 @@ public class CliGlobalBuff
     }
     public void Run() 
     {
-        if (_buff != null)
+        if (_buff != null && _buff.IsRunRound())
             _buff.roundCounter--;
     }
 
@@ -346,7 +346,8 @@ public class GlobalBuffs
                         lstInvalid.Add(it.Current.Key);
                 }
                 else {
-                    buff.roundCounter--;
+                    if (buff.IsRunRound())
+                        buff.roundCounter--;
                     j++;
                 }
             }   

@@ -323,6 +323,12 @@ public class RulesTests : GameHarness
         unit.nuQiSkill.Run();
         Assert.Equal(0f, fa.attackFactorBuffVal);
         Assert.Null(unit.nuQiSkill.GetBuffs());
+        // A cell effect of round count -1 (buff 26) never counts down.
+        var cells = new GlobalBuffs();
+        cells.dictBuffs[Idx(0, 0)] = new List<Buff> { new Buff(26) };
+        cells.Run();
+        cells.Run();
+        Assert.True(cells.dictBuffs[Idx(0, 0)].Single().IsValid());
 
         // The clone keeps the base values and its own buffs once.
         fa.FlushLimitIncActionBuffVal(2);
