@@ -614,7 +614,7 @@ public class BackTrapBuilder : IBuildHandler, ICmdBuilder
 		BackTrapCommand cmd = null;
 		// _data must have been set by a Set call; if Set returned early on a dead unit, _data is
 		// still null here.
-		if(_dictBackStepFunc.ContainsKey(_data.subType))
+		if(_data != null && _dictBackStepFunc.ContainsKey(_data.subType))
 		{
 			cmd = _dictBackStepFunc[_data.subType].Invoke();
 			
@@ -902,7 +902,7 @@ public class Ballista2AttackBuilder : IBuildHandler, ICmdBuilder
 						// 2.	击飞索引目标是否被阻塞不可站立了
 						// 3.	下一次的攻击是不是建筑
 						
-						bool isMutex = ConstructionExclusion.IsMutex(defencer.GetAttribute<ComAttribute>().objID, nextNode.terrainObjectID);
+						bool isMutex = nextNode == null || ConstructionExclusion.IsMutex(defencer.GetAttribute<ComAttribute>().objID, nextNode.terrainObjectID);
 						// Knockback only lands if the next cell is neither blocked for this unit's
 						// object type nor occupied by an army; otherwise nextPos stays -1 and the
 						// unit takes the bonus factor instead of moving.
