@@ -244,9 +244,9 @@ public class BuildProduct : MonoBehaviour
         ProduceInfo ppInfo = DataManager.Instance().GetProduceInfo(hole_id);
         if (ppInfo != null)
         {
-            // This returns true when broke() is false, so it is the opposite of what the summary
+            // This returns true when broke() is true, as the summary
             // says.
-            return !ppInfo.broke();
+            return ppInfo.broke();
         }
         return false;
     }
