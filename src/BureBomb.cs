@@ -210,5 +210,6 @@ public class BureBomb : MonoBehaviour {
 				Flyoff.FlyOutofField(sr.trans.gameObject);
 			}
 		}
+		lstDeathSoldiers.Clear();
 	}
 }
