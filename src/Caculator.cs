@@ -21,8 +21,9 @@ public class Caculator
         // 骑兵技能消耗体力减少1
         if (attackAtt.isCavalryUnit)
         {
-            // Cavalry always costs exactly 1 action (++ret on 0) whatever curActionVal holds.
-            return ++ret;
+            // Cavalry costs one action less than curActionVal, but never less than 1.
+            ret = Mathf.Max(1f, attackAtt.curActionVal - 1);
+            return ret;
         }
         return attackAtt.curActionVal;
     }

@@ -281,6 +281,10 @@ public class RulesTests : GameHarness
         Assert.InRange(hurt, rf.minAttackVal * 1.5f * 1.1f, rf.maxAttackVal * 1.5f * 1.1f);
         // counter: random min..max x 0.5 x defence factors of their own tables (0.5 and 0.3)
         Assert.InRange(self, ff.minAttackVal * 0.5f * 0.5f * 0.3f - 0.001f, ff.maxAttackVal * 0.5f * 0.5f * 0.3f);
+        // An attack spends the footman's whole action and one less of the rider's.
+        rf.curActionVal = ff.curActionVal = 3;
+        Assert.Equal(3f, Caculator.CalAttackAction(footman));
+        Assert.Equal(2f, Caculator.CalAttackAction(rider));
 
         // Moves take the table's step time, halved while the battle is sped up.
         BattleConf.InitCreateConf();
