@@ -195,9 +195,16 @@ public class CaculatorConf
 
 			ballisaLevel4Factor = float.Parse(conf [CaculatorConfConst.ballisa_level4_factor].ToString ());
 
-            // This field is the JSON array itself, so it is rebuilt as a List<float> indexed by
-            // level rather than read as a single float.
-            ballista2LevelFactor = JsonMapper.ToObject<List<float>>(conf[CaculatorConfConst.ballista2_level_factor].ToString());
+            // This field is a JSON array, or its text as the stored table has it, so it is rebuilt
+            // as a List<float> indexed by level rather than read as a single float.
+            JsonData ballista2Data = conf[CaculatorConfConst.ballista2_level_factor];
+            if (ballista2Data.IsString)
+                ballista2Data = JsonMapper.ToObject(ballista2Data.ToString());
+            ballista2LevelFactor = new List<float>();
+            for (int i = 0; i < ballista2Data.Count; i++)
+            {
+                ballista2LevelFactor.Add(float.Parse(ballista2Data[i].ToString()));
+            }
 
 			siegeAttackFactor = float.Parse(conf [CaculatorConfConst.siege_attack_factor].ToString ());
 
