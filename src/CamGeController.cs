@@ -231,6 +231,8 @@ public class CamGeController
                         return canJudge;
 
                     });
+
+                    waiting = false;
                 }
 
                 if (tempFind)
