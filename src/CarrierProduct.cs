@@ -245,6 +245,8 @@ public class CarrierProduct : BuildProduct {
     {
 		//从左边出发,逆时针方向 , 
         mCacheTrans.position = Vector3.one*-999;
+        HideCarry();
+        ShowCarry();
 
 		//运动一段距离,再转向目标地点
 
