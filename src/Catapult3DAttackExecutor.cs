@@ -125,9 +125,9 @@ public class Catapult3DAttackExecutor : BaseCatapultAttackExecutor
 
             if (!bSoldierDeath) return;
 
-            // Dictionary.Add throws if the same army is hit twice in one strike with deaths both
-            // times.
-            dicTem.Add(insID, false);
+            // The same army may be hit twice in one strike with deaths both times; its entry is
+            // then reset until the latest refresh finishes.
+            dicTem[insID] = false;
             unit.behavior.RefreshUnitMovingPerfomImmediately(false, 0.8f, (bBhv) =>
             {
                 dicTem[bBhv.GetAttribute<ComAttribute>().clientID] = true;
