@@ -75,7 +75,7 @@ namespace Construction
         {
             // While the city hides upgrade markers, the marker is switched off and the
             // availability check is skipped for that frame.
-            if (NewMajorCity.Instance.HideUpgrade && upgrade_tip.activeSelf)
+            if (NewMajorCity.Instance.HideUpgrade)
             {
                 upgrade_tip.SetActive(false);
                 return;
