@@ -52,6 +52,9 @@ namespace Construction{
 				NewMajorCity.Instance.select_event.Remove(BuildingHelp.Instance.Select);
 			}
             
+            BuildingSpeedup.AfterToServer -= GarrisonManager.Instance.HandleBuildComplete;
+            BuildingSpeedup.AfterToServer -= BarrackManager.Instance.HandleBuildComplete;
+
             BuildingCancel.AfterToServer -= Singleton<ProductSys>.Instance.UpdateProduct;
             BuildingSpeedup.AfterToServer -= Singleton<ProductSys>.Instance.UpdateProduct;
             BuildingAtOnce.BeforeToServer -= Singleton<ProductSys>.Instance.ReceiveProduce;
