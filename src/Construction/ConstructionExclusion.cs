@@ -1,11 +1,16 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using HoneyComb;
 
 namespace Construction
 {
     public class ConstructionExclusion : IExclusion
     {
+        private static bool ListsId(string list, int id)
+        {
+            return Regex.IsMatch(list, "(?<!\\d)" + Regex.Escape(id.ToString()) + "(?!\\d)");
+        }
 
         /// <summary>
         /// Two objects of the same editor type always conflict. Objects of different types conflict
@@ -25,9 +30,9 @@ namespace Construction
 
                 string fst_to_nxt = GameConfig.GeneralConfig[ConfigTableName.Mutex][id_mutex_fst.ToString()][Obejct_Mutex.mutex_object];
                 string nxt_to_fst = GameConfig.GeneralConfig[ConfigTableName.Mutex][id_mutex_nxt.ToString()][Obejct_Mutex.mutex_object];
-                // This is a substring test on the config string, so an id such as 1 also matches
-                // 12 or 21 in the list.
-                if (fst_to_nxt.Contains(id_mutex_nxt.ToString()) || nxt_to_fst.Contains(id_mutex_fst.ToString()) || id_mutex_fst == id_mutex_nxt)
+                // This matches whole numbers in the config string, so an id such as 1 does not
+                // match 12 or 21 in the list.
+                if (ListsId(fst_to_nxt, id_mutex_nxt) || ListsId(nxt_to_fst, id_mutex_fst) || id_mutex_fst == id_mutex_nxt)
                 {
                     return true;
                 }
