@@ -614,6 +614,7 @@ namespace Construction
             if (Model != null) Model.SetActive(true);
             // Assumes PlayRebirth ran before, since _ruins is despawned without a null check.
             Scene.GetPool().Despawn(_ruins.transform, Scene.GetPool().transform);
+            _ruins = null;
         }
 
         void Recover()
