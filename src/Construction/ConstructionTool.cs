@@ -67,7 +67,7 @@ namespace Construction
         {
             if (!Contain(idx))
             {
-                layerData.Add(idx, model);
+                layerData[idx] = model;
                 return true;
             }
             return false;
