@@ -301,6 +301,18 @@ public partial class CityTests : GameHarness
         Assert.Equal(101, GarrisonManager.Instance.Get(13).army_id);
     }
 
+    [Fact] // CITY-13: the camps asked for again before the first answer are listed once
+    public void DefenceCampsAskedForTwiceAreListedOnce()
+    {
+        game.City().Garrisons[13] = 501;
+        GarrisonManager.Instance.Clear();
+        GarrisonManager.Instance.Init();
+        GarrisonManager.Instance.Init();
+        Assert.True(RunUntil(() => GarrisonManager.Instance.Ready()));
+        Frames(10);
+        Assert.Single(GarrisonManager.Instance.Get());
+    }
+
     [Fact] // START-16, CITY-4: the barrack's upgrade window opens from a touch on its menu's button and shows the archers its
            // next level unlocks, badged new
     public void BarrackUpgradeWindowListsTheTypeTheNextLevelUnlocks()

@@ -94,6 +94,8 @@ namespace Construction
                     (MethodInfo mi, object o) => {
                         try {
                             var result = RpcResult.getResult<List<garrison_camp>>(mi, o);
+                            // Replies to overlapping requests each replace the lists rather than append.
+                            Clear();
                            
                             for(int i = 0; i < result.Count ; ++i)
                             {
