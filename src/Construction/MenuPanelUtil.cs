@@ -259,12 +259,13 @@ namespace Construction
                 }
             }
             menuPanel.SetDiamond(num);
-            if ((BuildingConfig.IsTypeInHole(building_type.MINFANG, holeId)) ||
+            if (!IsOperating(holeId) &&
+                ((BuildingConfig.IsTypeInHole(building_type.MINFANG, holeId)) ||
                 (BuildingConfig.IsTypeInHole(building_type.JUMUCHANG, holeId)) ||
-                (BuildingConfig.IsTypeInHole(building_type.CAISHICHANG, holeId)))
+                (BuildingConfig.IsTypeInHole(building_type.CAISHICHANG, holeId))))
             {
-                // Btn3 is the collect button for resource buildings and follows whether a collect
-                // is available.
+                // Btn3 is the collect button for idle resource buildings and follows whether a
+                // collect is available.
                 if (ProductSys.Instance.HasResRecv(holeId))
                 {
                     menuPanel.Btn3.SetState(UIButtonColor.State.Normal, true);
@@ -273,6 +274,10 @@ namespace Construction
                 {
                     menuPanel.Btn3.SetState(UIButtonColor.State.Disabled, true);
                 }
+            }
+            else
+            {
+                menuPanel.Btn3.SetState(UIButtonColor.State.Normal, true);
             }
         }
         /// <summary>
