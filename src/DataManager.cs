@@ -158,10 +158,10 @@ public class DataManager
         else if (data.Enemy_type == enemy_type.Pvp)
         {
             worldIsland.type = Planet.BattleType.PVP;
-            // Compared against local DateTime.Now. pvpCanChange is left unset when the refresh
+            // Compared against the current GMT time. pvpCanChange is left unset when the refresh
             // time is not valid.
             if (WorldPlanetUtil.isDateTimeValid(data.Refresh_time))
-                worldIsland.pvpCanChange = DateTime.Now >= TimeUtil.GetDateTime(data.Refresh_time);
+                worldIsland.pvpCanChange = TimeUtil.Local2GMT() >= TimeUtil.GetDateTime(data.Refresh_time);
         }
         else if (data.Enemy_type == enemy_type.ResourcePoint)
         {
