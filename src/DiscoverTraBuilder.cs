@@ -53,9 +53,10 @@ public class DiscoverTraBuilder : IBuildHandler, ICmdBuilder {
                 continue;
             }
 
-            // Kegs already discovered are added to the list again, so it can include tiles found
+            // Only kegs not yet discovered are added to the list, so it holds no tiles found
             // earlier.
-            if (be.Contains(bure.intanceID, EvtObjectType.EvtObj_Type_Bure)) {
+            if (be.Contains(bure.intanceID, EvtObjectType.EvtObj_Type_Bure) &&
+                !be.Object(bure.intanceID, EvtObjectType.EvtObj_Type_Bure).isDiscovered) {
                 be.Object(bure.intanceID, EvtObjectType.EvtObj_Type_Bure).isDiscovered = true;
                 trs.Add(new BTriData(bure.objID, idx, 5, 1));
             }

@@ -64,7 +64,7 @@ public class TrapTests : BattleHarness
     }
 
     [Fact] // BAT-32: a scout reveals the kegs in its sight when the battle starts; walking until it sees the far keg, it
-    // discovers that one too and the keg shows
+    // discovers that one too and the keg shows, and its discovery names that keg alone
     public void AScoutDiscoversTheKegsItSees()
     {
         StartBattle(501, 9101);
@@ -75,5 +75,7 @@ public class TrapTests : BattleHarness
 
         MoveTo(Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).armyType == CArmyType.Zhenchabing), Hex(-2, 1));
         Assert.True(far.isDiscovered && far.obj.activeSelf);
+        Assert.Equal(new[] { Hex(-2, 4).Index() }, BattleReport.Instance().RoundsList().SelectMany(r => r.lstAttackerCommands)
+            .OfType<DisTraTriCommand>().SelectMany(c => c.lstTridatas).Select(t => t.mIdx));
     }
 }
