@@ -128,7 +128,8 @@ public class DynBattleResLoader
             {
                 Asset.AddPrefabTo(Scene.GetPool(), Asset.Get<GameObject>(lst[i]), 1);
             }
-            callback();
+            if (callback != null)
+                callback();
         });
     }
 
