@@ -100,6 +100,12 @@ public class EditorTooltip : MonoBehaviour
 
     void AutoHide(GameObject o)
     {
+        // HideTooltip clears _instance, so a mismatch means this bubble's hide tween is still running.
+        if (_instance != this)
+        {
+            bHidded = true;
+            bHidding = false;
+        }
         Destroy(gameObject);
     }
     bool validEnable = false;

@@ -335,6 +335,19 @@ public class UtilTests : GameHarness
         Engine.RunFrames(30);
         Assert.True(EditorTooltip.IsHidded());
         Assert.True(bubble == null);
+
+        // A tap elsewhere while a bubble fades takes it at once; the next bubble still fades by itself
+        bubble = EditorTooltip.GetTooltip();
+        bubble.ShowTooltip("Gold 300", new Vector3(300, 200, 0), true);
+        Assert.True(RunUntil(() => EditorTooltip.IsHidding()));
+        Engine.Command("click Elsewhere");
+        Engine.RunFrames(2);
+        Assert.True(bubble == null);
+        bubble = EditorTooltip.GetTooltip();
+        bubble.ShowTooltip("Gold 300", new Vector3(300, 200, 0), true);
+        Engine.RunFrames(80);
+        Assert.True(EditorTooltip.IsHidded());
+        Assert.True(bubble == null);
     }
 
     [Fact] // UTIL-8: a button shrinks and tints while pressed; the fades, the dandelions and the kept objects follow their state
