@@ -195,6 +195,8 @@ public class EventManager
 			EventListener listener = evts[i];
 			if(listener != null){
 				listener.ReceiveNotify (args);
+				int idx = evts.IndexOf (listener);
+				i = idx >= 0 ? idx : i - 1;
 			}
 		}
 	}

@@ -258,6 +258,11 @@ public class BattleFlowTests : BattleHarness
         bus.RemoveAllEventsOnListener(2);
         bus.OnEvent(new ZentafenEventArgs((int)BattleViewHandlerEvent.Load_Complete));
         Assert.Equal("high;normal;normal;", heard);
+
+        // A listener that removes itself while it hears the event does not keep the next one from hearing it
+        Assert.True(bus.RegisterEvent(1004, 3, a => { heard += "once;"; bus.RemoveListenerOnEvent(1004, 3); }, ListenerPriority.Priority_Hight));
+        bus.OnEvent(new ZentafenEventArgs(BattleEvents.UIINITSTART));
+        Assert.Equal("high;normal;normal;once;normal;", heard);
     }
 
     [Fact] // RPL-6, RPL-4, RPL-5, AI-1..AI-5, BAT-33: a day after the account began, raiders attack the city; the battle is computed in the background
