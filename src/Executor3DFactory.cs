@@ -97,8 +97,13 @@ public class Executor3DFactory : ExecutorFactory
     protected override Executor DoCatapultAttackExecutorGeneral(ICommand cmd)
     {
         CatapultAttackCommand command = cmd as CatapultAttackCommand;
-        // Unlike the move and attack handlers, this one does not check for a missing actor.
+        // Like the attack handler, a missing actor drops the command, so it is not retried.
         ArmyUnit actor = HubDataUtil.Get_ArmyUnit(command.actorID);
+        if (actor == null)
+        {
+            BattleController.Instance().commandScheduler.RemoveCommand(command.Id);
+            return null;
+        }
         Catapult3DAttackExecutor executor = new Catapult3DAttackExecutor(actor.behavior, command, 0f);
         return executor;
     }

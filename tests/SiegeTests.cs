@@ -63,6 +63,18 @@ public class SiegeTests : BattleHarness
         Assert.Null(GameObject.Find("ArmyOperatePanel(Clone)/Attack"));
     }
 
+    [Fact] // BAT-35: a throw queued for a catapult already removed from the battle is dropped, so the queue empties
+    public void AThrowOfARemovedCatapultIsDropped()
+    {
+        SecondCamp(701);
+        StartBattle();
+        ArmyUnit cart = Units(HubDataCenter.Instance().AtkCamp).Single(u => Fight(u).armyType == CArmyType.Toushiche);
+        int id = cart.GetAttribute<ComAttribute>().clientID;
+        cart.Destroy(0f);
+        BattleController.Instance().AddCommand(new CatapultAttackCommand(id, 1f, Vector3.zero, new System.Collections.Generic.List<AtomAttack>()));
+        Assert.True(RunUntil(Idle));
+    }
+
     [Fact] // BAT-36, HUD-8: the ballista's panel readies it; pressed on its hex and drawn back away from an enemy on a hex
     // line, its release shoots along that line: every cell of the line is in the command, the enemy on it loses life,
     // the command reads back from its record as made
