@@ -22,8 +22,8 @@ public class FightUnit2DAdapter : FightUnitAdapter
 
         Ballista ballista = mBehavior.transform.GetComponent<Ballista>();
         // A Nuche gets the ballista model with a direction marker and four range markers named "1"
-        // to "4". A Toushiche gets no child model, so childObject stays null and the texture line
-        // below throws for it.
+        // to "4". A Toushiche gets no child model, so childObject stays null and the texture and
+        // position lines below are skipped for it.
         if (mBehavior.GetAttribute<FightAttribute>().armyType == CArmyType.Nuche)
         {
 			string path = PathConst.ResModelRoot + "nuche2d";
@@ -69,9 +69,11 @@ public class FightUnit2DAdapter : FightUnitAdapter
             iconPath += "_flag";
         }
 
-        childObject.transform.renderer.material.mainTexture = Resources.Load(iconPath) as Texture;
+        if (childObject != null)
+            childObject.transform.renderer.material.mainTexture = Resources.Load(iconPath) as Texture;
        
-        childObject.transform.position = new Vector3(mBehavior.transform.position.x, 0.3f, mBehavior.transform.position.z);
+        if (childObject != null)
+            childObject.transform.position = new Vector3(mBehavior.transform.position.x, 0.3f, mBehavior.transform.position.z);
 
         // No mounter is made during scouting, so mounter methods that dereference it without a
         // check will throw there.
