@@ -208,12 +208,12 @@ public class FightUnit3DAdapter:FightUnitAdapter
         // name. An empty name hides the current effect.
         if (_transDefAddi == null || (beff.Length>0 && _transDefAddi.name != beff)) 
 		{
-            if (beff.Length > 0)
+            if (beff.Length > 0 && mBehavior.adapter.GetArmyMounter() != null)
             {
                 HideDefendAdditionalEff();
 				Vector3 offset = BattleDeployTrapUtil.Get3DOffset(terrainID);
-                // Positioned from the mounter, so the mounter must exist when the terrain has an
-                // effect.
+                // Positioned from the mounter, so no effect is shown while the mounter does not
+                // exist.
                 Vector3 pos = ((Component)mBehavior.adapter.GetArmyMounter()).transform.position + offset; 
 				_transDefAddi = BattleEffectManager.Instance().LoadEff(beff,pos,1,mBehavior.transform).transform;
                 SetTransActive(_transDefAddi, mBehavior.IsVisible());
@@ -225,7 +225,7 @@ public class FightUnit3DAdapter:FightUnitAdapter
 				}
             }
         }
-		else 
+		else if (beff.Length == 0)
 			HideDefendAdditionalEff();
 	}
 	
