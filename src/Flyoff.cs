@@ -96,7 +96,9 @@ public class Flyoff : MonoBehaviour
     {
         if(mFunc != null)
         {
-            mFunc(null);
+            Executor.OnExecuteFinishCallback func = mFunc;
+            mFunc = null;
+            func(null);
         }
         Destroy(gameObject);
     }
@@ -105,7 +107,9 @@ public class Flyoff : MonoBehaviour
     {
         if (mFunc != null)
         {
-            mFunc(null);
+            Executor.OnExecuteFinishCallback func = mFunc;
+            mFunc = null;
+            func(null);
         }
         Scene.GetPool().Despawn(transform, Scene.GetPool().transform);
     }
