@@ -79,14 +79,15 @@ public class GenArmy3DExecutor : BaseGenArmyExecutor
 
     public void PlayEndRecruitEffect(Transform parent)
     {
-        // The effect is spawned once. Later recruits replay its particle systems where the effect
-        // first spawned, not at the new parent.
+        // The effect is spawned once. Later recruits move it to the new parent's position and
+        // replay its particle systems there.
         if (null == zhaomuwancheng)
         {
             zhaomuwancheng = Scene.GetPool().Spawn("zhaomuwancheng", parent.position, Quaternion.identity);
         }
         else
         {
+            zhaomuwancheng.position = parent.position;
             ParticleSystem[] lstPs = zhaomuwancheng.GetComponentsInChildren<ParticleSystem>();
             for (int i = 0; i < lstPs.Length; i++)
             {
