@@ -74,7 +74,7 @@ namespace Guide
 		}
 		public void FinishGuide(uint guideID)
 		{
-			if(Cur.ID != guideID)
+			if(Cur == null || Cur.ID != guideID)
 			{
 				return;
 			}
