@@ -13,6 +13,7 @@ public class GuideSwitch : MonoBehaviour
 	void Start () 
     {
         open = PlayerPrefs.GetInt(key, 1);
+        UpdateGuide();
         EventDelegate.Add(btnGuide.onClick, () => 
         {
             // open toggles between 1 and -1; the stored value is read again in Start with 1 as

@@ -170,6 +170,12 @@ public class GuideTests : GameHarness
         Enter(MajorCitySceneHandler.sceneName);
         Engine.RunFrames(30);
         Assert.Null(Line());
+        // Opened again, a switch shows the stored choice.
+        GuideSwitch again = UiObject("Settings2").AddComponent<GuideSwitch>();
+        again.btnGuide = UiObject("BtnGuide2").AddComponent<UIButton>();
+        again.lblGuide = UiObject("LblGuide2").AddComponent<UILabel>();
+        Engine.Frame();
+        Assert.Equal("开启新手引导", again.lblGuide.text);
 
         Click("BtnGuide");
         Assert.Equal(1, PlayerPrefs.GetInt("GuideOpen", 1));
