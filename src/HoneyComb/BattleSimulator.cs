@@ -474,7 +474,7 @@ namespace HoneyComb
     {
         public BSHandlerArgs DoInitializer(SimulatorInitializer initializer, Construction.TemplateTerrain tt)
         {
-            if (!initializer.IsForceArmyValid())
+            if (initializer == null || !initializer.IsForceArmyValid())
             {
                 Debug.LogError("必须要先出兵！");
                 return null;
