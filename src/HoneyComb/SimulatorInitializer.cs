@@ -177,6 +177,8 @@ namespace HoneyComb
             // Reads the remembered setup path from the cache and writes the current setup back to
             // that file; with an empty cache nothing is saved.
             string path = PathConst.OSPersistDataPath() + "data/sim_logcache.json";
+            if (!FileHelper.isFileExists(path))
+                return;
             StreamReader sr = new StreamReader(path);
             string json = sr.ReadLine();
             if (string.IsNullOrEmpty(json))
