@@ -21,7 +21,7 @@ public class HorziScrollViewUtil : MonoBehaviour
         // Corner 0 is the panel's bottom-left, so this is the panel's left edge in local space.
         float start_x = panel.localCorners[0].x;
 
-        if (panel.transform.childCount <= 0)
+        if (CountActiveChildren(panel.transform) <= 0)
         {
             // The first item is placed with its centre half a width in from the left edge.
             start_x += child_item.width / 2;
@@ -69,6 +69,25 @@ public class HorziScrollViewUtil : MonoBehaviour
         return child.GetComponent<UIWidget>();
     }
 
+    private int CountActiveChildren(Transform parent)
+    {
+        int count = 0;
+        for (int i = 0; i != parent.childCount; ++i)
+        {
+            if (parent.GetChild(i).gameObject.activeSelf)
+            {
+                ++count;
+            }
+        }
+        return count;
+    }
+
+    private Vector3 TargetPosition(Transform t)
+    {
+        TweenPosition tween = t.GetComponent<TweenPosition>();
+        return (tween != null && tween.enabled) ? tween.to : t.localPosition;
+    }
+
     public void RemoveItem(UIWidget item)
     {
 
@@ -107,9 +126,9 @@ public class HorziScrollViewUtil : MonoBehaviour
                 if (item.transform != loop_item)
                 {
                     // Only items to its right move, each by one item width, over 0.08 seconds.
-                    if (loop_item.localPosition.x > item.transform.localPosition.x)
+                    if (TargetPosition(loop_item).x > TargetPosition(item.transform).x)
                     {
-                        TweenPosition.Begin(loop_item.gameObject, 0.08f, loop_item.localPosition + Vector3.left * item.width);
+                        TweenPosition.Begin(loop_item.gameObject, 0.08f, TargetPosition(loop_item) + Vector3.left * item.width);
                     }
                 }
 
