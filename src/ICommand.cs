@@ -91,7 +91,7 @@ public class ICommand
         _type = (CommandType)(int.Parse(data["e"].ToString()));
         // "di" is an array when there were several dependencies, a single number when there was
         // one, and absent when there were none; ListToJsonData returns null for an empty list.
-        if (data["di"] != null)
+        if (((IDictionary)data).Contains("di") && data["di"] != null)
         {
             if (data["di"].IsArray)
             {

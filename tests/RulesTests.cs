@@ -445,7 +445,8 @@ public class RulesTests : GameHarness
         Assert.True(soldier.bRealforDeath);
     }
 
-    [Fact] // BAT-17: each command type's JSON ("oi", "e", "di" and its own keys, buffs and AoE included) reads back into the same command
+    [Fact] // BAT-17: each command type's JSON ("oi", "e", "di" and its own keys, buffs and AoE included) reads back into the same command;
+    // one without "di" reads back with no dependencies
     public void CommandsRoundTripThroughTheirJson()
     {
         world.CreateGraph(Disc(2), Plain);
@@ -472,6 +473,9 @@ public class RulesTests : GameHarness
         }
         Assert.Equal(Enum.GetValues(typeof(CommandType)).Length, commands.Select(c => c.type).Distinct().Count());
         Assert.Equal(new List<int> { commands[0].Id }, ((AttackCommand)new ReportCmdConvert().Convert(attack.Serialize())).lstIdDepends);
+        LitJson.JsonData noDepends = commands[0].Serialize();
+        ((System.Collections.IDictionary)noDepends).Remove("di"); // a save with no dependencies may lack "di"
+        Assert.Empty(new ReportCmdConvert().Convert(noDepends).lstIdDepends);
     }
 
     [Fact] // BAT-12: an island level's battle takes the enemy's tactics from its level row and the player's from the server; the dump's
