@@ -95,7 +95,7 @@ public class InvesSTouch : IBSceneTouch
             {
                 // With nothing picked and setup unfinished, the tap places the current army on the
                 // tapped hex.
-                if (!emBattle.FinishEmBattle)
+                if (emBattle != null && !emBattle.FinishEmBattle)
                 {
                     emBattle.SetArmyPosition(emBattle.currentArmy.ArmyInstanceID, node.position);
                     ArmyUnit unit = HubDataUtil.Get_ArmyUnit(PlaneHexMap.WorldArmyUtil.GetArmyID(node));
