@@ -181,8 +181,11 @@ public class LevelExtensionTool
         ConfigTable dict = GameConfig.GeneralConfig[ConfigTableName.Level_Extension];
         foreach (var v in dict)
         {
+			// Older rows may not have a level_name cell.
+			if(!v.Value.ContainsKey(Level_Extension.level_name))
+				continue;
 	     	string ln = v.Value[Level_Extension.level_name];
-			if(ln.Equals(name)){
+			if(string.Equals(ln, name)){
 				val = long.Parse(v.Key);
 				
 			}
