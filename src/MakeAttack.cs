@@ -75,6 +75,12 @@ public class MakeAttack : Action
         ArmyUnit targetUnit = HubDataUtil.Get_ArmyUnit(targetID);
 
 
+        // If the target unit is missing, no command is sent.
+        if (targetUnit == null)
+        {
+            return;
+        }
+
         //1、计算攻击弩车的角度
         Vector3 targetDir = targetUnit.behavior.transform.position - attacker.behavior.transform.position;
         // The direction runs from the attacker to the target in world space. It is normalized
