@@ -98,6 +98,12 @@ public class Mercenaries : MonoBehaviour {
         }
         else
         {
+            for (int i = 0; i < items.Count; ++i)
+            {
+                items[i].collider.enabled = false;
+                items[i].Mecenary_id = -1;
+                items[i].IsReady = false;
+            }
             // With no mercenaries, the dice moves to the table, given in world space.
             TweenPosition.Begin(diceObj, 0.2f, merTable.transform.position, true).AddOnFinished(()=>{
             });
