@@ -48,8 +48,11 @@ public class MoveBuilder : IBuildHandler, ICmdBuilder {
             return cmd;
         }
 
-        // Reads the last step of _movePath; a build with only a zooid node and no path would fail
-        // here.
+        // Reads the last step of _movePath; a build with only a zooid node and no path ends here.
+        if (_movePath == null || _movePath.Count == 0) {
+            Clear();
+            return cmd;
+        }
         int dstPosIdx = _movePath[_movePath.Count - 1];
 
         FightAttribute fAttr = unit.GetAttribute<FightAttribute>();
