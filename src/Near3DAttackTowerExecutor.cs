@@ -34,9 +34,8 @@ public class Near3DAttackTowerExecutor : Base3DAttackExcutor
     {
         base.MovingStartBeforAttack(lstPath);
 
-        // This counts soldiers not marked for death, while one executor is started per live
-        // soldier. Back move can therefore start once this smaller count reaches zero.
-        activityCount = _atkBehavior.director3D.lstNoReadyforDeathSoldiers.Count;
+        // This counts live soldiers, matching the one executor started per live soldier.
+        activityCount = _atkBehavior.director3D.lstLiveSoldiers.Count;
 
         //设置防提攻方血量
         AllockUnitHurtValues(_defBehavior, defencerLoseHurtValue);
