@@ -39,9 +39,9 @@ public class NearAttackCastleExecutor : Base3DAttackExcutor {
 
         //移动行为特殊处理
         List<Soldier> lstSoldiers = _atkBehavior.director3D.lstLiveSoldiers;
-		// Counts soldiers not ready for death, while the loop below starts one executor per live
-		// soldier; the idle wait treats the count reaching zero as every attack having ended.
-		mActivityCount = _atkBehavior.director3D.lstNoReadyforDeathSoldiers.Count;
+		// Counts live soldiers, matching the one executor per live soldier started below; the
+		// idle wait treats the count reaching zero as every attack having ended.
+		mActivityCount = lstSoldiers.Count;
         AllockSoldiersHurtValues(lstSoldiers, attackerLoseHurtValue);
         AllockUnitHurtValues(_defBehavior, defencerLoseHurtValue);
 
