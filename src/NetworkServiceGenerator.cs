@@ -29,6 +29,7 @@ public class NetworkServiceGenerator
 
 
         string ret = Build(ms);        
+        File.WriteAllText(Path.Combine(Path.GetDirectoryName(filepath), "NetworkAdapter.cs"), ret);
     }
 
     private string Build(List<M> ms)
