@@ -25,7 +25,7 @@ public class NodeDiscoverPowerExecutor : INodeExecutor {
 
 			List<Soldier> lss = _behavior.director3D.lstLiveSoldiers;
 			// Counts the callbacks still to come. With no live soldiers no callback ever fires, so
-			// OnFinished is never reached.
+			// the markers show and the node finishes directly below.
 			_activityCount = lss.Count;
 			for(int i = 0; i < lss.Count; i++)
 			{
@@ -57,6 +57,16 @@ public class NodeDiscoverPowerExecutor : INodeExecutor {
 			
 			_behavior.adapter.GetArmyMounter().SetDiscoverActive();
 			_behavior.PlaySound(ArmyUtil.GetInvesSound(_behavior.GetAttribute<FightAttribute>().armyType));
+			
+			if(lss.Count == 0){
+				NewbiewLevelUtil.DiscoverBure(true, 1.3f);
+				for(int j = 0; j < _lstTridatas.Count; j++){
+					if(_lstTridatas[j].mStype == 1){
+						_Eventment.ShowObjectBures(_lstTridatas[j].mIdx);
+					}
+				}
+				OnFinished();
+			}
 			
 			return true;
 		}
