@@ -114,6 +114,7 @@ public class NormalNetwork : INetwork
 		if (DataManager.Instance().Player != null)
 		{
 			UM.SignOff();
+			if (client != null)
 			client.logout((mi, obj) => 
 			{
 			});
