@@ -92,8 +92,10 @@ public class ClientNuQiSkill : BaseNuQiSkill
             for (int i = 0; i < buff.Count; i++) {
                 AtomicBuff buf = buff[i];
                 // CreateClient may return null, for example when the type is unregistered. In that
-                // case a null value is stored under the id.
-                dictBuff[buf.id] = ClientBuffFactory.CreateClient(behavior, buf.id, buf.roundCounter);
+                // case nothing is stored under the id.
+                var created = ClientBuffFactory.CreateClient(behavior, buf.id, buf.roundCounter);
+                if (created != null)
+                    dictBuff[buf.id] = created;
             }
         }
     }
