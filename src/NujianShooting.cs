@@ -114,22 +114,22 @@ public class NujianShooting : MonoBehaviour
 
     /// <summary>
     /// Checks at most one entry per frame. A -1 entry fires no hit, but the index still advances
-    /// past it. The finish callback and destroy happen only when the last entry is a real hit.
+    /// past it. The finish callback and destroy happen once the last entry has been checked.
     /// </summary>
     private void Update()
     {
         if (bFinished) return;
         if ((Time.time - startTimeStamp) >= curDeltaTime)
         {
-            if (curDeltaTime != -1f)
+            if (lstDelayTime[iCheckIndex] != -1f)
             {
                 OnHitTargetCallback();
-                if (iCheckIndex >= lstDelayTime.Count-1)
-                {
-                    bFinished = true;
-                    OnFinishedCallback();
-                    Destroy(this.gameObject);
-                }
+            }
+            if (iCheckIndex >= lstDelayTime.Count-1)
+            {
+                bFinished = true;
+                OnFinishedCallback();
+                Destroy(this.gameObject);
             }
             UpdateNextDeltaTimeStamp();
         }
