@@ -94,9 +94,13 @@ namespace PlaneHexMap
             }
 
             // The counter starts at the number of tiles and del runs only when the last tween
-            // finishes. LoadTerrain must have filled SpawnActionTrans with at least one landform
-            // for del to be reached.
+            // finishes. When LoadTerrain collected no landform, del runs at once.
             actionspawns = SpawnActionTrans.Count;
+            if (actionspawns == 0)
+            {
+                del();
+                return;
+            }
             float offset = 0.0f;
 
             foreach (Transform trans in SpawnActionTrans)
