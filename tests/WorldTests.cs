@@ -416,6 +416,9 @@ public class WorldTests : GameHarness
         // found again away from the UV seam and the poles (the tile test is made in UV space)
         Assert.All(planet.Hexes.Where(t => Mathf.Abs(planet.PosToUv(t.position).x - 0.5f) < 0.35f && Mathf.Abs(planet.PosToUv(t.position).y - 0.5f) < 0.35f),
             t => Assert.Equal(t.id, planet.getHexIndexFromPoint(t.position)));
+        // and on the seam too, its corners on both ends of u
+        Assert.All(planet.Hexes.Where(t => Mathf.Abs(planet.PosToUv(t.position).x - 0.5f) >= 0.35f && Mathf.Abs(planet.PosToUv(t.position).y - 0.5f) < 0.35f),
+            t => Assert.Equal(t.id, planet.getHexIndexFromPoint(t.position)));
         Assert.All(planet.Hexes, t => Assert.InRange(planet.GetNeighbors(t.id).Count, 5, 6));
         Vector3 hit;
         Assert.True(planet.rayHitPlanet(new Vector3(20, 0, 0), Vector3.left, out hit));

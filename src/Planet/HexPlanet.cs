@@ -500,13 +500,19 @@ namespace Planet
                 List<Vector3> _hexPoly = Hexes[found].poly;
                 Vector2[] _hexPolyUtil = new Vector2[_hexPoly.Count];
                 List<Vector2> _hexPolyList = new List<Vector2>();
+                Vector2 _spUv = PosToUv(sp);
                 for (int k = 0; k < _hexPoly.Count; ++k)
                 {
                     _hexPolyUtil[k] = PosToUv(_hexPoly[k]);
+                    // Keep corners on the same side of the u seam as the query point.
+                    if (_hexPolyUtil[k].x - _spUv.x > 0.5f)
+                        _hexPolyUtil[k].x -= 1.0f;
+                    else if (_spUv.x - _hexPolyUtil[k].x > 0.5f)
+                        _hexPolyUtil[k].x += 1.0f;
                     _hexPolyList.Add(_hexPolyUtil[k]);
                 }
                 
-                if (HexMapUtil.IntersectPolygon(_hexPolyList.ToArray(), PosToUv(sp)))
+                if (HexMapUtil.IntersectPolygon(_hexPolyList.ToArray(), _spUv))
                 {
                     return found;
                 }
