@@ -242,6 +242,11 @@ public class WorldPlanetUtil : MonoBehaviour
 			   ||item.gold == 0)
 			{
 				OpenFogs(islandIDS);
+				foreach(int planetID in islandIDS)
+				{
+					if(!DataManager.Instance().worldOpenPlanets.Contains(planetID))
+						DataManager.Instance().worldOpenPlanets.Add(planetID);
+				}
 			}
 			else
 			{
