@@ -94,29 +94,29 @@ public class PlanetOp : MonoBehaviour
 				// Yellow when the player can afford the attack cost, red when not.
 				label.text = DataManager.Instance().Player.Gold >= cost? string.Format(@"[FFE240]{0}", cost) : string.Format(@"[F70000]{0}", cost);
 			}
-			else if (label.name.Equals("GoldNum"))
+			else if (label.name.Equals("GoldNum") && data != null)
 			{				
 				int level = DataManager.Instance().Player.Level;
-				// data stays null when IslandID is missing from worldIslands, so these resource
-				// labels require the island to be loaded.
+				// data stays null when IslandID is missing from worldIslands; these resource labels
+				// are then left as they are.
 				int num = data.Gold;
 				label.text = "" + num;
 			}
-			else if (label.name.Equals("WoodNum"))
+			else if (label.name.Equals("WoodNum") && data != null)
 			{				
 				label.text = "" + data.Wood;
 			}
-			else if (label.name.Equals("StoneNum"))
+			else if (label.name.Equals("StoneNum") && data != null)
 			{
 				label.text = "" + data.Stone;
 			}
-			else if (label.name.Equals("SpeedTip"))
+			else if (label.name.Equals("SpeedTip") && data != null)
 			{
 				// The production speed tip is shown only for resource points, owned or not.
 				NGUITools.SetActive(label.gameObject, (data.Enemy_type==enemy_type.ResourcePoint || data.Enemy_type==enemy_type.ResourcePointOwn));
 				label.text = I2.Loc.ScriptLocalization.Get("WorldPlanet/ResProductSpeed");
 			}
-			else if (label.name.Equals("Speed"))
+			else if (label.name.Equals("Speed") && data != null)
 			{
 				label.text = ResPoint.GetProduceSpeed(data.Ext_id).ToString();
 			}
