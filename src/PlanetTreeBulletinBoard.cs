@@ -34,7 +34,7 @@ public class PlanetTreeBulletinBoard : MonoBehaviour
             xff.Normalize();
             // Turns the tree so its negative up axis faces that tangent direction.
             Quaternion quanew = Quaternion.FromToRotation(-item.transform.up, xff);
-            item.transform.rotation = qua * quanew;
+            item.transform.rotation = quanew * qua;
         }
 	}
 	
