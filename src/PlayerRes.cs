@@ -35,6 +35,10 @@ public class PlayerRes : MonoBehaviour
     public UIButton btnPrize;
     public UIButton btnIAP;
 
+    bool mGoldTweenHooked;
+    bool mWoodTweenHooked;
+    bool mStoneTweenHooked;
+
 	/// <summary>
 	/// Static entry point for a refresh; it does nothing while no PlayerRes exists.
 	/// </summary>
@@ -279,10 +283,14 @@ public class PlayerRes : MonoBehaviour
             tween.value = pre;
         tween.from = tween.value;
         tween.to = now;
-        tween.notifyUpdate += () =>
+        if (!mGoldTweenHooked)
         {
-            SetSlider(mSilderGold, tween.value, DataManager.Instance().Player.GoldCapcity);
-        };
+            mGoldTweenHooked = true;
+            tween.notifyUpdate += () =>
+            {
+                SetSlider(mSilderGold, tween.value, DataManager.Instance().Player.GoldCapcity);
+            };
+        }
         UIPlayTween play = mLableGold.GetComponent<UIPlayTween>();
         play.resetOnPlay = true;
         play.Play(true);
@@ -297,10 +305,14 @@ public class PlayerRes : MonoBehaviour
             tween.value = pre;
         tween.from = tween.value;
         tween.to = now;
-        tween.notifyUpdate += () =>
+        if (!mWoodTweenHooked)
         {
-            SetSlider(mSliderWood, tween.value, DataManager.Instance().Player.WoodCapcity);
-        };
+            mWoodTweenHooked = true;
+            tween.notifyUpdate += () =>
+            {
+                SetSlider(mSliderWood, tween.value, DataManager.Instance().Player.WoodCapcity);
+            };
+        }
         UIPlayTween play = mLableWood.GetComponent<UIPlayTween>();
         play.resetOnPlay = true;
         play.Play(true);
@@ -315,10 +327,14 @@ public class PlayerRes : MonoBehaviour
             tween.value = pre;
         tween.from = tween.value;
         tween.to = now;
-        tween.notifyUpdate += () =>
+        if (!mStoneTweenHooked)
         {
-            SetSlider(mSliderStone, tween.value, DataManager.Instance().Player.StoneCapcity);
-        };
+            mStoneTweenHooked = true;
+            tween.notifyUpdate += () =>
+            {
+                SetSlider(mSliderStone, tween.value, DataManager.Instance().Player.StoneCapcity);
+            };
+        }
         UIPlayTween play = mLableStone.GetComponent<UIPlayTween>();
         play.resetOnPlay = true;
         play.Play(true);
