@@ -31,15 +31,15 @@ public class ProduceInfo {
 		Player player = DataManager.Instance().Player;
 		if (Produce_type == resource_type.GOLD)
 		{
-			Temp_depot = BackRes(player.Gold + recv, getGoldMax());
+			Temp_depot = Mathf.Min(recv, BackRes(player.Gold + recv, getGoldMax()));
 		}
 		else if (Produce_type == resource_type.WOOD)
 		{
-			Temp_depot = BackRes(player.Wood + recv, getWoodMax());
+			Temp_depot = Mathf.Min(recv, BackRes(player.Wood + recv, getWoodMax()));
 		}
 		else if (Produce_type == resource_type.STONE)
 		{
-			Temp_depot = BackRes(player.Stone + recv, getStoneMax());
+			Temp_depot = Mathf.Min(recv, BackRes(player.Stone + recv, getStoneMax()));
 		}
 		produce = 0;
 		Finish_time = now;

@@ -204,6 +204,22 @@ public partial class CityTests : GameHarness
         Assert.Equal(0, DataManager.Instance().GetProduceInfo(4).Temp_depot);
     }
 
+    [Fact] // CITY-22: with gold already past the capacity, a collect keeps the gold house's whole output in its depot
+    public void CollectPastTheCapacityKeepsTheOutput()
+    {
+        int gold = Me.Gold = Player.Gold = Player.GoldCapcity + 500;
+        Later(600);
+        DataManager.Instance().GetProductionBuild(4);
+        Assert.True(RunUntil(() => DataManager.Instance().GetProduceInfo(4).produce > 0));
+        ProduceInfo info = DataManager.Instance().GetProduceInfo(4);
+        int produce = info.produce;
+        Singleton<ProductSys>.Instance.ReceiveProduce(4);
+        Assert.InRange(info.Temp_depot, produce, produce + 1);
+        Frames(10);
+        Assert.Equal(gold, Player.Gold);
+        Assert.Equal(gold, Me.Gold);
+    }
+
     [Fact] // CITY-29: the daily award boat docks; its panel goes with the city (none in the world, one on the return); its
     // gold is taken from the award window
     public void TakeTheDailyAward()
