@@ -66,9 +66,10 @@ public class RankListItem : MonoBehaviour
             spStr = "level2";
         else if (championTime > 0)
             spStr = "level1";
-        // This unconditional assignment overrides every branch above, so the sprite is always
+        // With no champion time the sprite falls back to
         // level0.
-        spStr = "level0";
+        else
+            spStr = "level0";
         levelBackgroundSprite.spriteName = spStr;
     }
 
