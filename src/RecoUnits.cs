@@ -299,12 +299,14 @@ public class RecoUnits : MonoBehaviour {
                         }
                         lstLevel.Add (maxLevel);
                         // Stops after the first matching research row for each army. A candidate
-                        // with no match adds no level, so lstLevel can be shorter than lstAt and
-                        // the two lists lose index alignment.
+                        // with no match gets level 0 below, so lstLevel stays aligned with
+                        // lstAt.
                         break;
                     }
                 }
             }
+            if (lstLevel.Count <= i)
+                lstLevel.Add (0);
         }
 
         //添加到列表
