@@ -197,7 +197,7 @@ public class RefreshIslands : Singleton<RefreshIslands>
         continue;
       }
 
-      if(TimeUtil.Local2GMT(TimeUtil.GetDateTime(n.n.Dead_line)) > now)
+      if(TimeUtil.GetDateTime(n.n.Dead_line) > now)
       {
         n.active = false;
         BreakOffSever();
