@@ -65,10 +65,10 @@ public class SDPanel : BaseWindow {
         }
 
 
-        // Any dialog after the shown node is destroyed, so only one forward step is kept.
-        if (node.Nxt != null) {
+        // Any dialog after the shown node is destroyed, so no forward step is kept.
+        while (node.Nxt != null) {
             NGUITools.Destroy(node.Nxt.Dialog);
-            node.Nxt = null;
+            node.Nxt = node.Nxt.Nxt;
         }
     }
 
