@@ -52,8 +52,8 @@ public class SceneUITouchHandler : MonoBehaviour
         {
             BattleTouchHandler touchHandle = TouchManager.Instance.GetTouchHandler() as BattleTouchHandler;
             // The drag is passed to the per-type handler only when the battle touch handler
-            // accepts it. Unlike the press path, this does not check touchHandle for null.
-            if (touchHandle.DoDrag(obj, delta))
+            // accepts it. Like the press path, the drag is ignored when touchHandle is null.
+            if (touchHandle != null && touchHandle.DoDrag(obj, delta))
             {
                 handler.OnUITouchDrag(obj, delta);
             }
