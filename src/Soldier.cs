@@ -236,17 +236,17 @@ public class Soldier
 		{
             if (_stateMachine.currentState == null || (_stateMachine.currentState != null && _stateMachine.currentState.state != SoldierState.HURTED))
 			{
-                if (IsDeathState() || _stateMachine.currentState.state == SoldierState.STRIKE)
+                if (IsDeathState() || (_stateMachine.currentState != null && _stateMachine.currentState.state == SoldierState.STRIKE))
 				{
 					return;
 				}
 
-				if(_stateMachine.currentState.state == SoldierState.STRIKE)
+				if(_stateMachine.currentState != null && _stateMachine.currentState.state == SoldierState.STRIKE)
 				{
 					return ;
 				}
 
-				if(controller.isAttacker && _stateMachine.currentState.state == SoldierState.ATTACK)
+				if(controller.isAttacker && _stateMachine.currentState != null && _stateMachine.currentState.state == SoldierState.ATTACK)
 				{
 					return ;
 				}
