@@ -141,6 +141,10 @@ public class SoldierAttackFacilityExecutor : Executor
 		{
 	        DoAttack();
 		}
+		else
+		{
+			ExecuteFinishCallback();
+		}
     }
 
     void OnBehaviorAttackFinishNotify(Soldier soldier)
