@@ -57,9 +57,9 @@ public static class StringFormatUtil
 
     public static string NumberToString(long num)
     {
-        // Positive values get a leading plus and group separators; zero takes the negative section
+        // Positive values get a leading plus and group separators; zero takes its own section
         // and prints "0".
-        return num.ToString("+#,#;-#,#,0");
+        return num.ToString("+#,#;-#,#,0;0");
     }
 
     public static string WipeoffColor(string str)
