@@ -99,17 +99,20 @@ namespace Thrift.Async
 
 
         /// <summary>
-        /// Reads without taking the lock that Register and DelCallback use.
+        /// Reads under the same lock that Register and DelCallback use.
         /// </summary>
         public CallbackInfo GetCallback(string funName, int seqId)
         {
             String key = funName + seqId;
-            if (!_callbacks.ContainsKey(key))
+            lock (_callbacks)
             {
-                throw new Exception("找不到对应的callback, fun:" + funName + ",seqId:" + seqId);
-            }
+                if (!_callbacks.ContainsKey(key))
+                {
+                    throw new Exception("找不到对应的callback, fun:" + funName + ",seqId:" + seqId);
+                }
                                  
-            return _callbacks[key];
+                return _callbacks[key];
+            }
         }
 
         public bool DelCallback(string funName, int seqId)
