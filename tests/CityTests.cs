@@ -470,6 +470,17 @@ public partial class CityTests : GameHarness
         Assert.True(RunUntil(() => todo.award_show));
         Assert.False(todo.task_window.activeSelf);
         Assert.NotEmpty(todo.award_table.GetChildList());
+
+        // Asked for while the city's UI is hidden, the list comes up when it shows, and not again once closed.
+        todo.HideAwardWindow();
+        todo.gameObject.SetActive(false);
+        todo.ShowAwardWindow();
+        todo.gameObject.SetActive(true);
+        Assert.True(todo.award_show);
+        todo.HideAwardWindow();
+        todo.gameObject.SetActive(false);
+        todo.gameObject.SetActive(true);
+        Assert.False(todo.award_show);
     }
 
     [Fact] // SCI-3, SCI-4, SCI-5: a castle level is an achievement star: banner, badge, then its award from the window

@@ -229,6 +229,7 @@ namespace TodoSystem
             // Completes a show request that arrived while this object was inactive.
             if (intendToShow)
             {
+                intendToShow = false;
                 ShowAwardWindow();
             }
         }
