@@ -7,7 +7,7 @@ class TransParserUtil {
     public static List<tactics_data> ParseTacticsData(LitJson.JsonData data) {
         List<tactics_data> retList = new List<tactics_data>();
         // Non-array input gives an empty list, not null.
-        if (data.IsArray) {
+        if (data != null && data.IsArray) {
             for (int index = 0; index < data.Count; ++index) {
                 tactics_data tacData = new tactics_data();
                 tacData.Tactics_type = (sbyte)(int.Parse(data[index]["t"].ToString()));

@@ -108,6 +108,25 @@ public class AITests : GameHarness
         Assert.All(far, u => Assert.True(after.ToCity[u] < before.ToCity[u], "unit " + u + " did not fall back"));
     }
 
+    [Fact] // AI-6: a dumped battle on a player's island whose PvP block has null tactics entries reads them as no tactics
+    public void DumpedPvpBlockWithNullTacticsIsRead()
+    {
+        JsonData pvp = TransSerializeUtil.SerializeToPVP(new pvp_battle_data { Defender_editor_objects = new player_editor_objects { Player_id = 5 },
+            Defender_forces = new defender_forces { Own_forces = new(), Garrison_forces = new() }, Attacker_addition = new attacker_addition(),
+            Defender_addition = new defender_addition(), Constructing_buildings = new() });
+        pvp["at"] = null;
+        pvp["dt"] = null;
+        var island = new Planet.WorldIslandData { type = Planet.BattleType.PVP, data = new island_data { Island_id = 614, Enemy_type = enemy_type.Pvp, Level_player_id = 5, Level = 1, Name = "" } };
+        var af = new attacker_forces { Own_forces = new(), Mercenaries = new(), Support = new() };
+        string path = Path.Combine(data, "null_tactics_dump.log");
+        File.WriteAllLines(path, new[] { IDumper.flagStart, "{\"pid\":1}", "{\"id\":1}", "{\"seed\":7}", new JsonData { ["af"] = TransSerializeUtil.SerializeToAttackerForce(af) }.ToJson(),
+            "{\"bty\":1}", TransSerializeUtil.SerializeToWorldIsland(island).ToJson(), pvp.ToJson(), "{\"m\":\"\"}", "{\"a\":{\"d\":0},\"d\":{\"c\":0,\"t\":0}}" });
+        var dump = new DumpDataImporter(path);
+        dump.DoImport();
+        Assert.Empty(dump.GetPVPData().Attacker_tactics);
+        Assert.Empty(dump.GetPVPData().Defender_tactics);
+    }
+
     [Fact] // AI-3: the attack-worth mark fails while no target is marked (0) and succeeds once one is
     public void AttackWorthMarkNeedsAMarkedTarget()
     {
