@@ -165,11 +165,14 @@ namespace UIFramework
         {
             int depth = GetHighestDepth();
             UIPanel[] panels = window.GetComponentsInChildren<UIPanel>(true);
+            int lowest = int.MaxValue;
+            for (int i = 0; i < panels.Length; i++)
+                lowest = Mathf.Min(lowest, panels[i].depth);
             for (int i = 0; i < panels.Length; i++)
             {
-                // Depth is added to each panel, not set, so it keeps growing every time the window
-                // is brought to the front.
-                panels[i].depth += depth;
+                // Panels are moved so the lowest one sits at depth, keeping their order within
+                // the window.
+                panels[i].depth = depth + panels[i].depth - lowest;
             }
         }
 
