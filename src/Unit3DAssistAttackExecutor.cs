@@ -26,8 +26,13 @@ public class Unit3DAssistAttackExecutor : UnitAssistAttackExecutor
 		
 		List<Soldier> lstSoldiers = assister.director3D.lstNoReadyforDeathSoldiers;
 		// One report is expected per soldier. An empty list starts no soldier executors, so
-		// nothing here triggers the walk back.
+		// the walk back is started directly.
 		iActiveCounter = lstSoldiers.Count;
+		if(lstSoldiers.Count == 0)
+		{
+			OnSoldierAssistAttackFinishCallback(null);
+			return;
+		}
 		for(int i=0;i<lstSoldiers.Count;i++)
 		{
 			Soldier soldier = lstSoldiers[i];
