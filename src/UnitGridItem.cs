@@ -216,8 +216,8 @@ public class UnitGridItem : MonoBehaviour
         else
         {
             ArmyUnit unit = HubDataUtil.Get_ArmyUnit(unitID);
-            // Checks death first, which covers a null unit before its attributes are read.
-            if ( IsDeath(unit, IsMerged()) )
+            // Checks for a null unit and death before its attributes are read.
+            if ( unit == null || IsDeath(unit, IsMerged()) )
             {
                 iconBloodSprite.enabled = false;
             }
