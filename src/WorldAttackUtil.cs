@@ -316,12 +316,12 @@ public class WorldAttackUtil
     List<int> result = new List<int>();
     int iArmyID = WorldArmyUtil.GetArmyID(WorldUtil.GetHexNode(iSource));
     ArmyUnit pArmyUnit = HubDataUtil.Get_ArmyUnit(iArmyID);
-    if (pArmyUnit == null)
+    if (pArmyUnit == null || search == null)
     {
       return result;
     }
     FightAttribute fightAtt = pArmyUnit.GetAttribute<FightAttribute>();
-    // search must not be null even though it defaults to null; it is dereferenced without a check.
+    // search defaults to null; with no search there are no targets to return.
     Dictionary<int, List<int>> regions = search.GetFarRegion();
     foreach (var item in regions)
     {
