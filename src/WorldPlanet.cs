@@ -261,6 +261,7 @@ public class WorldPlanet : MonoBehaviour
         {
             string showType = i.Value[World_Map_Template.show_type];
             Planet.PlanetIslandTile tile = Planet.Hexes[int.Parse(i.Value[World_Map_Template.id])] as Planet.PlanetIslandTile;
+            tile.TerrainName = showType;
             // The radius offset depends on terrain type, while the thickness from GetTerrainHeight
             // is the same for every type.
             GameObject go = CreateHex(tile, global::Planet.PlanetIslandTile.GetTerrainRadiusOffset(showType), GetTerrainHeight(showType));
