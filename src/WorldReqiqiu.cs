@@ -86,11 +86,14 @@ public class WorldReqiqiu:MonoBehaviour
 		rotateTime = 0;
 
 		dis = Vector3.Distance(origin_pos,target_pos);
-		// Targets closer than 0.1 are picked again so the flight never has to divide by a
-		// near-zero distance.
+		// Targets closer than 0.1 are picked again when more than one island is open; otherwise the
+		// distance is held at 0.1. Either way the flight never has to divide by a near-zero distance.
 		if (dis < 0.1f)
 		{
-			BeginMove ();
+			if (planetIDs.Count > 1)
+				BeginMove ();
+			else
+				dis = 0.1f;
 		}
 	}
 	void FixedUpdate()
