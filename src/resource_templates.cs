@@ -208,7 +208,7 @@ public class World_Map_Level
 
     public static int GetPerformance(int id)
     {
-        return int.Parse(GameConfig.GeneralConfig[ConfigTableName.World_Level_Template][id][performance]);
+        return int.Parse(GameConfig.GeneralConfig[ConfigTableName.World_Level_Template][id.ToString()][performance]);
     }
 }
 
