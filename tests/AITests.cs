@@ -5,7 +5,7 @@ using BehaviorDesigner.Runtime.Tasks;
 using LitJson;
 using Xunit;
 
-// AI jobs (AI-1..AI-6): the enemy's side played by AIController. A battle the game was closed in leaves its dump behind;
+// AI jobs: the enemy's side played by AIController. A battle the game was closed in leaves its dump behind;
 // at the next start the game plays it on in the background, both sides by their behaviour trees.
 [Collection("Engine")]
 public class AITests : GameHarness
@@ -48,7 +48,7 @@ public class AITests : GameHarness
         finally { GameConfig.GeneralConfig[ConfigTableName.World_Level_Template]["1101"][World_Map_Level.ai_type] = "0"; }
     }
 
-    [Fact] // AI-2..AI-5: in each enemy half its units move up to the player's and attack them, each action ends by event 0
+    [Fact] // In each enemy half its units move up to the player's and attack them, each action ends by event 0
     public void EnemyPlaysItsTurnAgainstThePlayersUnits()
     {
         DevicePlayer();
@@ -69,7 +69,7 @@ public class AITests : GameHarness
         Assert.NotEqual(ResultCode.Unknown, BattleReport.Instance().Result().resultCode);
     }
 
-    [Fact] // AI-1: the level's ai_type fixes the enemy's stance (2 Retreat, 4 Defense) or draws it by weight (0); the player's side always attacks
+    [Fact] // The level's ai_type fixes the enemy's stance (2 Retreat, 4 Defense) or draws it by weight (0); the player's side always attacks
     public void EnemyStanceFollowsTheLevelsAiType()
     {
         DevicePlayer();
@@ -85,7 +85,7 @@ public class AITests : GameHarness
         Assert.Contains(AI_Strategy.Retreat, drawn);
     }
 
-    [Fact] // AI-6: on a player's island, a retreating enemy unit far from its castle falls back toward it
+    [Fact] // On a player's island, a retreating enemy unit far from its castle falls back toward it
     public void RetreatingEnemyFallsBackTowardItsCastle()
     {
         DevicePlayer();
@@ -108,7 +108,7 @@ public class AITests : GameHarness
         Assert.All(far, u => Assert.True(after.ToCity[u] < before.ToCity[u], "unit " + u + " did not fall back"));
     }
 
-    [Fact] // AI-6: a dumped battle on a player's island whose PvP block has null tactics entries reads them as no tactics
+    [Fact] // A dumped battle on a player's island whose PvP block has null tactics entries reads them as no tactics
     public void DumpedPvpBlockWithNullTacticsIsRead()
     {
         JsonData pvp = TransSerializeUtil.SerializeToPVP(new pvp_battle_data { Defender_editor_objects = new player_editor_objects { Player_id = 5 },
@@ -127,7 +127,7 @@ public class AITests : GameHarness
         Assert.Empty(dump.GetPVPData().Defender_tactics);
     }
 
-    [Fact] // AI-3: the attack-worth mark fails while no target is marked (0) and succeeds once one is
+    [Fact] // The attack-worth mark fails while no target is marked (0) and succeeds once one is
     public void AttackWorthMarkNeedsAMarkedTarget()
     {
         var mark = new MarkTargetByAttackWorth();

@@ -10,10 +10,10 @@ public class AssistTests : BattleHarness
 {
     static PlaneHexMap.HexNode Hex(int x, int y) => PlaneHexMap.World.GetInstance().hexes[new HoneyComb.Vector3i(x, y, -x - y)];
 
-    [Fact] // BAT-25, BAT-22, BAT-23: with the surround tactics researched, a troop moved beside the enemy assists the next troop's
+    [Fact] // With the surround tactics researched, a troop moved beside the enemy assists the next troop's
     // attack on it: the command names it, it walks in showing the siege tip, its soldiers strike, it walks back to its cell and
     // can be picked again; the enemy loses the command's hurt (the assister's part included) and the assister gains its rage;
-    // RPL-1, RPL-8: the battle's report, as an upload sends it, carries that rage and is read back with it
+    // The battle's report, as an upload sends it, carries that rage and is read back with it
     public void ATroopBesideTheEnemyAssistsTheAttackOnIt()
     {
         game.City().Research[21] = new research_data { Research_type = 21, Level = 1, Finish_time = new datetime() };

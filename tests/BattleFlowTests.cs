@@ -6,12 +6,12 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// FLOW jobs (BAT-1..BAT-39, BAT-61..BAT-63 and the owners RPL/AI/HUD rest on): battles as the game runs them, from a
+// FLOW jobs: battles as the game runs them, from a
 // logged-in game in the city against the stand-in server in this process.
 [Collection("Engine")]
 public class BattleFlowTests : BattleHarness
 {
-    [Fact] // BAT-1..BAT-5, BAT-7, BAT-9, BAT-10, BAT-15, BAT-16, BAT-18..BAT-20, BAT-22, BAT-27, BAT-33, BAT-34, BAT-61..BAT-63: an island attack
+    [Fact] // An island attack
     // from the world to its result: taps select, move and attack, the enemy plays its half, retreat loses, finish_battle
     // reports it and the result screen's tap returns to the world
     public void IslandBattleIsPlayedByTapsToItsResultAndBackToTheWorld()
@@ -80,7 +80,7 @@ public class BattleFlowTests : BattleHarness
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
     }
 
-    [Fact] // BAT-15, BAT-19, BAT-30: a tap on a hex taken or out of reach moves nothing; step back (confirmed) undoes a move,
+    [Fact] // A tap on a hex taken or out of reach moves nothing; step back (confirmed) undoes a move,
     // its action and cell, up to battle_conf's three steps a battle
     public void MovesAreCheckedAndUndoneByStepBackUpToTheLimit()
     {
@@ -120,7 +120,7 @@ public class BattleFlowTests : BattleHarness
         Assert.NotEqual(home, Cell(mine));
     }
 
-    [Fact] // BAT-18, BAT-22, BAT-34: an enemy out of reach is not attacked (no action spent, nothing queued); a retreat sends
+    [Fact] // An enemy out of reach is not attacked (no action spent, nothing queued); a retreat sends
     // each troop back to the hex it landed on, the game playing them off (auto play) at double speed
     public void AttackOutOfReachIsRefusedAndRetreatSendsTheTroopsHome()
     {
@@ -146,7 +146,7 @@ public class BattleFlowTests : BattleHarness
         Assert.All(troops, u => Assert.Equal(u.GetAttribute<ComAttribute>().originalPosIdx, Fight(u).retreatTargetIdx));
     }
 
-    [Fact] // BAT-29: two troops of the player's side by side (two full camps): the selected one's Swap button, then a
+    [Fact] // Two troops of the player's side by side (two full camps): the selected one's Swap button, then a
     // tap on the other, exchanges their cells
     public void SwapExchangesTwoTroopsSideBySide()
     {
@@ -181,7 +181,7 @@ public class BattleFlowTests : BattleHarness
         return p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
     }
 
-    [Fact] // HUD-9, BAT-3: a PvP castle's battle opens with the camera looking at the first troop landed, the castle and every
+    [Fact] // A PvP castle's battle opens with the camera looking at the first troop landed, the castle and every
     // landed troop on the screen
     public void PvPBattleOpensWithTheCastleAndTheLandedTroopsOnTheScreen()
     {
@@ -194,7 +194,7 @@ public class BattleFlowTests : BattleHarness
         Assert.All(landed, u => Assert.True(OnScreen(u), "a troop is off the screen"));
     }
 
-    [Fact] // HUD-9, BAT-3, BAT-1: with both barracks empty the ally alone attacks a PvP castle: the battle opens on it, plays
+    [Fact] // With both barracks empty the ally alone attacks a PvP castle: the battle opens on it, plays
     // its rounds (the raider's defence camp puts out its troop beside the ally at a round's start) and Retreat loses it
     public void PvPBattleOfTheAllyAloneOpensOnIt()
     {
@@ -217,7 +217,7 @@ public class BattleFlowTests : BattleHarness
         Assert.Equal(ResultCode.Lositive, BattleReport.Instance().Result().resultCode);
     }
 
-    [Fact] // WORLD-10: Start refused by the server leaves the player scouting: the island got a new occupant meanwhile (the
+    [Fact] // Start refused by the server leaves the player scouting: the island got a new occupant meanwhile (the
     // warning), the gold was spent elsewhere and no diamonds cover the shortfall (the tip); with diamonds they pay it
     public void AttackStartRefusedByTheServer()
     {
@@ -244,7 +244,7 @@ public class BattleFlowTests : BattleHarness
         Assert.Equal(diamonds - 1, DataManager.Instance().Player.Diamond);
     }
 
-    [Fact] // BAT-14: one listener per instance, the higher priority first, removal by instance
+    [Fact] // One listener per instance, the higher priority first, removal by instance
     public void EventBusOrdersListenersAndRemovesThemByInstance()
     {
         var bus = new EventManager(true);
@@ -265,7 +265,7 @@ public class BattleFlowTests : BattleHarness
         Assert.Equal("high;normal;normal;once;normal;", heard);
     }
 
-    [Fact] // RPL-6, RPL-4, RPL-5, AI-1..AI-5, BAT-33: a day after the account began, raiders attack the city; the battle is computed in the background
+    [Fact] // A day after the account began, raiders attack the city; the battle is computed in the background
     public void CastleAttackedBattleIsPlayedInTheBackgroundAndReported()
     {
         PlayerState me = game.Players.Single();
@@ -291,7 +291,7 @@ public class BattleFlowTests : BattleHarness
         Assert.Empty(AbBattleMocker.Instance().data_list);
     }
 
-    [Fact] // RPL-8: a saved report reads back into the same rounds, commands and result
+    [Fact] // A saved report reads back into the same rounds, commands and result
     public void ReportRoundTripsThroughItsJson()
     {
         string story = new GameConfigs.OtherConfigurationReader().GetConfigText(ConfigTableName.Start_GreatWar);

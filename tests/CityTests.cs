@@ -59,7 +59,7 @@ public partial class CityTests : GameHarness
     }
     private static Player Player => DataManager.Instance().Player;
 
-    [Fact] // CITY-1, CITY-2, CITY-11, CITY-12, CITY-16: the city's data, models, blocks and base terrain
+    [Fact] // The city's data, models, blocks and base terrain
     public void CityLoadsItsBuildingsAndBlocks()
     {
         Assert.Equal(5, BuildingManager.Instance.Get().Count);
@@ -70,7 +70,7 @@ public partial class CityTests : GameHarness
         Assert.NotNull(ConstructionManager.Instance.GetPlayerModel(BlockManager.Instance.Get()[0].instance_id).transform.Find("cut_tree_panel"));
     }
 
-    [Fact] // CITY-3, CITY-8, CITY-18: a lumber yard from the build list; it finishes on the city's tick
+    [Fact] // A lumber yard from the build list; it finishes on the city's tick
     public void ConstructFromTheBuildListThenFinishOnTheTick()
     {
         Click("OpenBuildingList");
@@ -90,7 +90,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(501, yard.building_id);
     }
 
-    [Fact] // CITY-10, CITY-4, CITY-27: the castle's menu opens its upgrade window; the upgrade starts and shows its bar
+    [Fact] // The castle's menu opens its upgrade window; the upgrade starts and shows its bar
     public void UpgradeTheCastleFromItsMenu()
     {
         Tap(1);
@@ -106,7 +106,7 @@ public partial class CityTests : GameHarness
         Assert.Equal("cancel", GameObject.Find("MenuPanel(Clone)/Btn1").GetComponent<UIButton>().normalSprite);
     }
 
-    [Fact] // CITY-6: the running upgrade is finished for diamonds from the menu
+    [Fact] // The running upgrade is finished for diamonds from the menu
     public void SpeedUpTheUpgradeForDiamonds()
     {
         BuildingUpgrade.RequestUpgrade(1);
@@ -120,7 +120,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(20, Player.Experience);
     }
 
-    [Fact] // CITY-7: a construction is cancelled after the confirm; half its wood and stone come back
+    [Fact] // A construction is cancelled after the confirm; half its wood and stone come back
     public void CancelAConstruction()
     {
         BuildingConstruct.RequestConstruct(5, new HoneyComb.Vector2i(-1, -1));
@@ -134,7 +134,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(950, Player.Wood);
     }
 
-    [Fact] // CITY-5: the next level at once from the upgrade window, for diamonds only
+    [Fact] // The next level at once from the upgrade window, for diamonds only
     public void InstantUpgradeFromTheUpgradeWindow()
     {
         BuildingUpgradeWindow.GetWindow().ShowUpgradeWindow(1);
@@ -148,7 +148,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(Me.Experience, Player.Experience);
     }
 
-    [Fact] // CITY-9: the detail window of a selected building
+    [Fact] // The detail window of a selected building
     public void DetailWindowOfTheCastle()
     {
         Tap(1);
@@ -157,7 +157,7 @@ public partial class CityTests : GameHarness
             Text("BuildingDetailWindow(Clone)/Content/Name"));
     }
 
-    [Fact] // CITY-12, CITY-25: a tree is selected, cut down for gold (the top bar shows what is left) and its wood flies in
+    [Fact] // A tree is selected, cut down for gold (the top bar shows what is left) and its wood flies in
     public void ReapATree()
     {
         int tree = zentafenConstants.resource_block_instanceid_base + 1;
@@ -173,7 +173,7 @@ public partial class CityTests : GameHarness
         Assert.False(MajorCityMap.Instance().Contain(tree));
     }
 
-    [Fact] // CITY-14: the selected barrack is dragged to a free cell and the move is saved
+    [Fact] // The selected barrack is dragged to a free cell and the move is saved
     public void MoveABuilding()
     {
         Tap(11);
@@ -191,7 +191,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(new HoneyComb.Vector2i(0, 3), ConstructionManager.Instance.GetPlayerModel(11).GridXY);
     }
 
-    [Fact] // CITY-21, CITY-22, CITY-23: ten minutes of the gold house's gold are collected from its panel
+    [Fact] // Ten minutes of the gold house's gold are collected from its panel
     public void CollectTheGoldHouse()
     {
         Later(600);
@@ -204,7 +204,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(0, DataManager.Instance().GetProduceInfo(4).Temp_depot);
     }
 
-    [Fact] // CITY-22: with gold already past the capacity, a collect keeps the gold house's whole output in its depot
+    [Fact] // With gold already past the capacity, a collect keeps the gold house's whole output in its depot
     public void CollectPastTheCapacityKeepsTheOutput()
     {
         int gold = Me.Gold = Player.Gold = Player.GoldCapcity + 500;
@@ -220,7 +220,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(gold, Me.Gold);
     }
 
-    [Fact] // CITY-29: the daily award boat docks; its panel goes with the city (none in the world, one on the return); its
+    [Fact] // The daily award boat docks; its panel goes with the city (none in the world, one on the return); its
     // gold is taken from the award window
     public void TakeTheDailyAward()
     {
@@ -240,7 +240,7 @@ public partial class CityTests : GameHarness
         Assert.Empty(game.get_daily_reward().Reward_list);
     }
 
-    [Fact] // CITY-28: diamond prices of time and of lacking resources
+    [Fact] // Diamond prices of time and of lacking resources
     public void DiamondPrices()
     {
         Assert.Equal(45, ResourceConvert.TimeToDiamondsInRecruit(60, 120));
@@ -251,7 +251,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(GameServer.ResourceToDiamondsInBuilding(Me, resource_type.STONE, 900), ResourceConvert.ResourceToDiamondsInBuilding(resource_type.STONE, 900));
     }
 
-    [Fact] // CITY-31: a reply that does not match what the client paid shows the building error and reconnects
+    [Fact] // A reply that does not match what the client paid shows the building error and reconnects
     public void MismatchingReplyShowsTheErrorAndReconnects()
     {
         Me.Wood = 50;
@@ -263,7 +263,7 @@ public partial class CityTests : GameHarness
         Assert.True(RunUntil(() => !Singleton<Game>.Instance.isConnected || Application.loadedLevelName == "Loading"));
     }
 
-    [Fact] // CITY-31: a speed-up the player cannot pay opens the recharge prompt and sends nothing
+    [Fact] // A speed-up the player cannot pay opens the recharge prompt and sends nothing
     public void ShortOfDiamondsOpensTheRechargePrompt()
     {
         BuildingUpgrade.RequestUpgrade(1);
@@ -276,7 +276,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(100, Me.Diamond);
     }
 
-    [Fact] // CITY-20: pushed mail and news are cached once, newest first
+    [Fact] // Pushed mail and news are cached once, newest first
     public void PushedMailIsCachedOnce()
     {
         var mail = new email { Email_id = 7, Type = email_type.EMAIL_TYPE_NOTICE, Title = "t", Content = "c", Send_time = TimeUtil.GetDateTime(TimeUtil.Local2GMT().AddMinutes(-1)) };
@@ -289,7 +289,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(unread + 1, DataManager.Instance().GetMailsUnReadCount());
     }
 
-    [Fact] // CITY-13: a finished defence camp gets its troops, and the garrison window changes them
+    [Fact] // A finished defence camp gets its troops, and the garrison window changes them
     public void DefenceCampKeepsTheTroopsPicked()
     {
         BuildingConstruct.RequestConstruct(29, new HoneyComb.Vector2i(3, -2));
@@ -317,7 +317,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(101, GarrisonManager.Instance.Get(13).army_id);
     }
 
-    [Fact] // CITY-13: the camps asked for again before the first answer are listed once
+    [Fact] // The camps asked for again before the first answer are listed once
     public void DefenceCampsAskedForTwiceAreListedOnce()
     {
         game.City().Garrisons[13] = 501;
@@ -329,7 +329,7 @@ public partial class CityTests : GameHarness
         Assert.Single(GarrisonManager.Instance.Get());
     }
 
-    [Fact] // START-16, CITY-4: the barrack's upgrade window opens from a touch on its menu's button and shows the archers its
+    [Fact] // The barrack's upgrade window opens from a touch on its menu's button and shows the archers its
            // next level unlocks, badged new
     public void BarrackUpgradeWindowListsTheTypeTheNextLevelUnlocks()
     {
@@ -344,7 +344,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(I2.Loc.ScriptLocalization.Get("ResearchDes/Gongjianshou"), UnityEngine.Object.FindObjectOfType<EditorTooltip>().tipText.text);
     }
 
-    [Fact] // CITY-32: the name button opens the name window; the server takes the new name
+    [Fact] // The name button opens the name window; the server takes the new name
     public void RenameThePlayer()
     {
         Click("CityUI/Nick");
@@ -354,7 +354,7 @@ public partial class CityTests : GameHarness
         Assert.Equal("Ragnar", Me.Name);
     }
 
-    [Fact] // REC-1, REC-2: troops recruited from the barrack's window, then finished for diamonds from its menu
+    [Fact] // Troops recruited from the barrack's window, then finished for diamonds from its menu
     public void RecruitThenSpeedUp()
     {
         Tap(11);
@@ -374,7 +374,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(Me.Diamond, Player.Diamond);
     }
 
-    [Fact] // REC-1: a recruit is cancelled for its gold back; another finishes on the barrack's tick
+    [Fact] // A recruit is cancelled for its gold back; another finishes on the barrack's tick
     public void CancelARecruitThenFinishOneOnTheTick()
     {
         RecruitSystem.RecruitManager.Instance.Recruit(11, army_type.WU);
@@ -392,7 +392,7 @@ public partial class CityTests : GameHarness
         Assert.True(RunUntil(() => RecruitSystem.BarrackManager.Instance.Get(11).Full() && game.City().Camps[11].Status == camp_status.FULL));
     }
 
-    [Fact] // REC-1: the one-key button finishes every recruiting camp for their diamonds together
+    [Fact] // The one-key button finishes every recruiting camp for their diamonds together
     public void OneKeySpeedupFinishesTheRecruiting()
     {
         RecruitSystem.RecruitManager.Instance.Recruit(11, army_type.WU);
@@ -404,7 +404,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(99, Me.Diamond);
     }
 
-    [Fact] // SCI-1: research started from the war academy's screens, then finished for diamonds from its menu
+    [Fact] // Research started from the war academy's screens, then finished for diamonds from its menu
     public void ResearchThenSpeedUp()
     {
         // The academy's "research ready" bubble opens its screens.
@@ -426,7 +426,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(Me.Experience, Player.Experience);
     }
 
-    [Fact] // SCI-1: a research bought outright, and one that finishes on the city's tick
+    [Fact] // A research bought outright, and one that finishes on the city's tick
     public void ResearchAtOnceAndOnTheTick()
     {
         ScienceSys.CreateDlg();
@@ -446,7 +446,7 @@ public partial class CityTests : GameHarness
         Assert.True(RunUntil(() => ScienceSys.Instance().Level(1) == 2 && game.City().Research[1].Level == 2));
     }
 
-    [Fact] // SCI-2: a finished lumber yard completes a to-do task by notification; its award is taken from the list
+    [Fact] // A finished lumber yard completes a to-do task by notification; its award is taken from the list
     public void ToDoTaskCompletesAndPays()
     {
         BuildingConstruct.RequestConstruct(5, new HoneyComb.Vector2i(-1, -1));
@@ -460,7 +460,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(TodoSystem.TodoState.INVALID, TodoSystem.TodoManager.Instance.Get(1).state);
     }
 
-    [Fact] // SCI-2: the task list opens from its button; when a guide step closes it, the award list comes up 0.8 s later
+    [Fact] // The task list opens from its button; when a guide step closes it, the award list comes up 0.8 s later
     public void ClosedTaskListBringsUpTheAwards()
     {
         Click("CityUI/Todo/Tasks");
@@ -483,7 +483,7 @@ public partial class CityTests : GameHarness
         Assert.False(todo.award_show);
     }
 
-    [Fact] // SCI-3, SCI-4, SCI-5: a castle level is an achievement star: banner, badge, then its award from the window
+    [Fact] // A castle level is an achievement star: banner, badge, then its award from the window
     public void AchievementStarIsClaimed()
     {
         BuildingAtOnce.UpgradeAtOnce(1);
@@ -498,7 +498,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(0, DataManager.Instance().mAchievement.newsAchievementCount);
     }
 
-    [Fact] // CITY-15: the balloon lifts off and tours; its menu flies the camera with it, "city" restores the view; an upgrade lands it
+    [Fact] // The balloon lifts off and tours; its menu flies the camera with it, "city" restores the view; an upgrade lands it
     public void BalloonToursWithTheCameraAndLandsForItsUpgrade()
     {
         BuildingConstruct.RequestConstruct(31, new HoneyComb.Vector2i(-3, 0));
@@ -527,7 +527,7 @@ public partial class CityTests : GameHarness
         Assert.True(Vector3.Distance(BuildingManager.Instance.Get(14).behavior.gameObject.transform.position + balloon.land_local_pos, balloon.transform.position) < 0.01f);
     }
 
-    [Fact] // CITY-16: two walls side by side are joined by one edge between their cells
+    [Fact] // Two walls side by side are joined by one edge between their cells
     public void WallsSideBySideAreJoined()
     {
         BuildingConstruct.RequestConstruct(19, new HoneyComb.Vector2i(1, 0));
@@ -546,7 +546,7 @@ public partial class CityTests : GameHarness
         Assert.Equal("chengqiang_edge", edge.name.Substring(0, 15));
     }
 
-    [Fact] // CITY-24: a won resource island's boat brings its gold: it sails in and parks with its panel; the collect pays and it sails off
+    [Fact] // A won resource island's boat brings its gold: it sails in and parks with its panel; the collect pays and it sails off
     public void CarrierBoatBringsTheIslandsGold()
     {
         game.World().Islands[10328].Ext_id = 1; // a gold mine (res_point type 1)
@@ -562,7 +562,7 @@ public partial class CityTests : GameHarness
         Assert.True(RunUntil(() => !boat.gameObject.activeInHierarchy));
     }
 
-    [Fact] // CITY-17: the city stands on the map template of battlefield.json (ground, birth places, fixed rocks); a broken map is refused
+    [Fact] // The city stands on the map template of battlefield.json (ground, birth places, fixed rocks); a broken map is refused
     public void CityStandsOnTheBattlefieldTemplate()
     {
         TemplateTerrain map = TemplateTerrain.PvPTemplate();
@@ -577,7 +577,7 @@ public partial class CityTests : GameHarness
         Assert.Throws<IOException>(() => TemplateTerrain.ReadJson("{\"data\": 5}"));
     }
 
-    [Fact] // CITY-19: the caches follow the server: the player and its storage, the world's islands by kind (a won resource island is the player's), the fogs
+    [Fact] // The caches follow the server: the player and its storage, the world's islands by kind (a won resource island is the player's), the fogs
     public void PlayerAndWorldCachesFollowTheServer()
     {
         Me.Gold = 1234;
@@ -592,7 +592,7 @@ public partial class CityTests : GameHarness
         Assert.Equal(game.World().Fogs.OrderBy(f => f), DataManager.Instance().fogs);
     }
 
-    [Fact] // CITY-26: the top bar counts up to a new amount with its storage bar; its tip tells the gold speed and the storage
+    [Fact] // The top bar counts up to a new amount with its storage bar; its tip tells the gold speed and the storage
     public void TopBarCountsUpAndTellsTheGoldSpeed()
     {
         PlayerRes bar = PlayerRes.Instance;
@@ -606,7 +606,7 @@ public partial class CityTests : GameHarness
         Assert.Equal("Gold 600/h (city 600, 0 islands 0); storage 2500, protected 0", Text("tooltip/Container/Text"));
     }
 
-    [Fact] // CITY-30: the server's clock, the exploring reward (asked for and pushed) and the daily reward are kept as the server tells them
+    [Fact] // The server's clock, the exploring reward (asked for and pushed) and the daily reward are kept as the server tells them
     public void ServerClockAndRewardsAreKept()
     {
         game.ClockOffset += TimeSpan.FromHours(1);

@@ -10,7 +10,7 @@ using Xunit;
 [Collection("Engine")]
 public class ErrorTests : GameHarness
 {
-    [Fact] // RPL-4, RPL-6, CITY-26: a castle attack settled in the background at the start fetches the player anew; the city
+    [Fact] // A castle attack settled in the background at the start fetches the player anew; the city
     // waits for it, so its top bar shows the player's resources and level (frames run at once, before the server answers)
     public void CastleAttackSettledAtTheStartLeavesTheTopBarRight()
     {
@@ -29,7 +29,7 @@ public class ErrorTests : GameHarness
 [Collection("Engine")]
 public class BattleErrorTests : BattleHarness
 {
-    [Fact] // BAT-61: in auto play a fallen soldier plays its death (the hit effect, its last hurts on the life bar) and sinks
+    [Fact] // In auto play a fallen soldier plays its death (the hit effect, its last hurts on the life bar) and sinks
     public void AFallenSoldierSinks()
     {
         StartBattle();
@@ -37,7 +37,7 @@ public class BattleErrorTests : BattleHarness
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectsOfType<SoldierController>().Any(s => s.transform.position.y < -0.5f), 60));
     }
 
-    [Fact] // BAT-24: the arrow tower (level 9400) given back to the pool by the scouting view comes to the battle without its old behaviour
+    [Fact] // The arrow tower (level 9400) given back to the pool by the scouting view comes to the battle without its old behaviour
     public void APooledTowerCarriesOneBehaviour()
     {
         StartBattle(101, 9400);

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// GUIDE-9: the tutorial's city tasks after the naming (a building built, then one built and sped up), as the player
+// The tutorial's city tasks after the naming (a building built, then one built and sped up), as the player
 // meets them.
 [Collection("Engine")]
 public class GuideCityTests : GameHarness
@@ -29,7 +29,7 @@ public class GuideCityTests : GameHarness
         Tap(okStep, "ConstructPanel(Clone)/Ok");
     }
 
-    [Fact] // GUIDE-9, GUIDE-3: task 201600's build steps point at the build list, the support tab and the wood store, then
+    [Fact] // Task 201600's build steps point at the build list, the support tab and the wood store, then
            // at the placed model's OK; the tap builds it in its hole (9) and the step waits for the building to finish
     public void BuildStepsBuildTheWoodStoreAndWaitForIt()
     {
@@ -50,7 +50,7 @@ public class GuideCityTests : GameHarness
         Assert.False(Construction.BuildingManager.Instance.Get(9).Constructing());
     }
 
-    [Fact] // GUIDE-9, GUIDE-3: task 202000 builds the stone store (hole 10) and ends on the OK; task 202100 points at the
+    [Fact] // Task 202000 builds the stone store (hole 10) and ends on the OK; task 202100 points at the
            // store under construction, then at its menu's speed-up and the diamond dialog's OK, which finishes it; the
            // finished store starts the war academy's trigger task (22): the academy's tap, its research button and the
            // first research, whose upgrade dialog opens, and the task is uploaded as over

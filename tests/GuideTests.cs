@@ -74,7 +74,7 @@ public class GuideTests : GameHarness
 
     private static string Line() => UnityEngine.Object.FindObjectOfType<CutsceneDialog>()?.dialog_text.text;
 
-    [Fact] // GUIDE-1, GUIDE-2, GUIDE-3, GUIDE-5, GUIDE-10: after the opening story the first city step's dialog advances on
+    [Fact] // After the opening story the first city step's dialog advances on
            // taps, then the step is finished and uploaded and the chain moves on
     public void FirstCityStepShowsItsDialogAndUploadsProgress()
     {
@@ -96,7 +96,7 @@ public class GuideTests : GameHarness
         Assert.Equal(200500u, Manager.Cur.ID);
     }
 
-    [Fact] // GUIDE-1: trigger tasks (< 9000) stand apart from the main chain, and one the server has as over is dropped
+    [Fact] // Trigger tasks (< 9000) stand apart from the main chain, and one the server has as over is dropped
     public void TriggerTasksAreHighAndFinishedOnesAreDropped()
     {
         Login(200300, 200301, 10);
@@ -107,7 +107,7 @@ public class GuideTests : GameHarness
         Assert.Equal(200500u, Manager.Tasks[200400].TaskNxt.ID);
     }
 
-    [Fact] // GUIDE-1: progress saved inside a task restarts that task at its first step; at its last step the next task runs
+    [Fact] // Progress saved inside a task restarts that task at its first step; at its last step the next task runs
     public void ProgressInsideATaskRestartsItAndAtItsEndMovesOn()
     {
         Login(200500, 200503);
@@ -118,7 +118,7 @@ public class GuideTests : GameHarness
         Assert.Equal(200600u, Manager.Cur.ID);
     }
 
-    [Fact] // GUIDE-2: while a step waits for its own target, a tap elsewhere is swallowed and the step stays
+    [Fact] // While a step waits for its own target, a tap elsewhere is swallowed and the step stays
     public void TapElsewhereIsSwallowedDuringAStep()
     {
         Login(200300, 200301);
@@ -135,7 +135,7 @@ public class GuideTests : GameHarness
         Assert.Equal(200401u, Manager.GetCurGuide().ID);
     }
 
-    [Fact] // GUIDE-1, GUIDE-4: a step of another scene first gets a scene-switch step (9800), which points at the way there
+    [Fact] // A step of another scene first gets a scene-switch step (9800), which points at the way there
            // and is not uploaded
     public void StepOfAnotherSceneInsertsTheSceneSwitchStep()
     {
@@ -155,7 +155,7 @@ public class GuideTests : GameHarness
         Assert.Equal(200509, player.GuideSubStep);
     }
 
-    [Fact] // GUIDE-11: the tutorial switch turned off keeps the steps from running after login; on again, they run
+    [Fact] // The tutorial switch turned off keeps the steps from running after login; on again, they run
     public void TutorialSwitchTurnsTheStepsOffAndOn()
     {
         GuideSwitch sw = UiObject("Settings").AddComponent<GuideSwitch>();
@@ -183,7 +183,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => Line() != null));
     }
 
-    [Fact] // GUIDE-9: the naming step opens the name window, lets the tap on OK through and ends once the server took the name
+    [Fact] // The naming step opens the name window, lets the tap on OK through and ends once the server took the name
     public void NamingStepEndsWhenTheNameIsTaken()
     {
         Login(201300, 201301);
@@ -218,7 +218,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 60), "the world was not reached");
     }
 
-    [Fact] // GUIDE-8, GUIDE-7: the city's arrow leads to the world, where the home-under-attack and scouting steps end on
+    [Fact] // The city's arrow leads to the world, where the home-under-attack and scouting steps end on
            // their own and the island's arrow opens the first tutorial battle; there each hex step points at its hex and
            // takes the tap, the captain's report holds the battle until read, and the steps of round 2 follow; each step
            // is uploaded; its win is settled, paid and shown
@@ -284,7 +284,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => Manager.GetCurGuide()?.ID == 200801 && Loaded(WorldSceneHandler.sceneName), 60));
     }
 
-    [Fact] // GUIDE-6: the fog's story step plays its video in the city; the video's end finishes and uploads the step
+    [Fact] // The fog's story step plays its video in the city; the video's end finishes and uploads the step
     public void StoryVideoStepEndsWithTheVideo()
     {
         player = DevicePlayer(201200, 201201);
@@ -297,8 +297,8 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => Manager.Cur.ID == 201400));
     }
 
-    [Fact] // GUIDE-8, GUIDE-7: the next world step brings the tutorial's enemy island out, points at it, and the guided tap
-           // opens the island's popup (SLIPS: the tap was sent as a message nothing receives); then its attack's landing
+    [Fact] // The next world step brings the tutorial's enemy island out, points at it, and the guided tap
+           // opens the island's popup (the tap was once sent as a message nothing receives); then its attack's landing
            // step; the battle lost, the task begins again: the island comes out again and the hex step waits for the battle
     public void IslandStepComesOutAndItsTapOpensTheIsland()
     {
@@ -314,7 +314,7 @@ public class GuideTests : GameHarness
             Assert.True(RunUntil(() => player.GuideSubStep == 200804));
             Assert.NotNull(WorldPlanetUtil.OperDlg);
 
-            // GUIDE-7: the attack's landing step points at a landing hex and ends on its tap (one per troop).
+            // The attack's landing step points at a landing hex and ends on its tap (one per troop).
             Tap(200806, "CutsceneMask");
             Engine.Command("click " + WorldPlanetUtil.OperDlg.name + "/Attack");
             for (int i = 0; i < 3; i++)   // DEPLOY: each tap lands one of the level's three troops on its hex
@@ -339,7 +339,7 @@ public class GuideTests : GameHarness
         }
     }
 
-    [Fact] // GUIDE-8: the home-under-attack step turns to the home island and opens the tutorial's defence battle (2005)
+    [Fact] // The home-under-attack step turns to the home island and opens the tutorial's defence battle (2005)
     public void HomeAttackStepOpensTheDefenceBattle()
     {
         player = DevicePlayer(201600, 201604);
@@ -352,7 +352,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => HubDataUtil.Get_DictArmyUnits(false).Count == 3));   // the level's own defenders
     }
 
-    [Fact] // GUIDE-9: the barrack step narrows the city's taps to the barrack: a tap elsewhere is taken and the step
+    [Fact] // The barrack step narrows the city's taps to the barrack: a tap elsewhere is taken and the step
            // stays; the tap on the barrack selects it, ends the step and uploads it; then the menu and recruit steps. The
            // city entered from the story (its UI hidden) holds its top bar hidden, and the recruit's reply updates it
     public void BarrackStepEndsOnTheTapOnTheBarrack()
@@ -400,7 +400,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => IBtInitializer.IsNormal() && BattleController.Instance().isActive, 60));
     }
 
-    [Fact] // GUIDE-12, GUIDE-8, GUIDE-7, BAT-35: the next world step points at the tutorial's island on an empty island; its
+    [Fact] // The next world step points at the tutorial's island on an empty island; its
            // attack opens level 2003 with the level's script loaded; its hex steps point at the catapult, which they pick and
            // ready, and the script's hint asks for the stone drag (a tap is not one)
     public void Level2003OpensFromTheGuideWithItsScript()
@@ -419,7 +419,7 @@ public class GuideTests : GameHarness
         ArmyUnit cart = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.Single(u => u.GetAttribute<FightAttribute>().armyType == CArmyType.Toushiche);
         Assert.Equal(135, cart.GetAttribute<ComAttribute>().curPosIdx);
 
-        // GUIDE-12: the steps are tapped through to the stone-drag hint; the stone dragged onto the sword men throws, the
+        // The steps are tapped through to the stone-drag hint; the stone dragged onto the sword men throws, the
         // catapult's lines show and the hint goes; the script's swap line waits for the end of the player's turn, holds
         // the enemy's half while it shows, and the battle goes on to round 2 once it is read
         Assert.True(RunUntil(() => !BCameraTransController.IsLoading()));
@@ -453,7 +453,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 2 && BattleController.Instance().isMyOperation, 30));
     }
 
-    [Fact] // GUIDE-12, GUIDE-8: after level 2003 the island comes out again and the guide's attack opens level 2004, whose
+    [Fact] // After level 2003 the island comes out again and the guide's attack opens level 2004, whose
            // trap script loads
     public void Level2004OpensFromTheGuideAndItsTrapScriptLoads()
     {
@@ -465,7 +465,7 @@ public class GuideTests : GameHarness
         Assert.Equal(2004, PlaneHexMap.WorldBattle.GetInstance().battleData.island.data.Level_player_id);
         Assert.NotNull(GameObject.Find("TrapChecerHandler"));
 
-        // GUIDE-12: the scout walks until it sees the map's hidden keg: the keg step's line holds the battle until read,
+        // The scout walks until it sees the map's hidden keg: the keg step's line holds the battle until read,
         // and the turn goes on; stepping onto the keg shows the trap bubble over the scout
         Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && !BattleController.Instance().commandScheduler.IsBusyNow()));
         ArmyUnit scout = HubDataCenter.Instance().AtkCamp.Get_DictArmyUnits().Values.Single(u => u.GetAttribute<FightAttribute>().armyType == CArmyType.Zhenchabing);
@@ -487,7 +487,7 @@ public class GuideTests : GameHarness
         Assert.Equal(I2.Loc.ScriptLocalization.Get("newbie_guide_11_003"), bubble);
     }
 
-    [Fact] // GUIDE-12, GUIDE-8: level 2004 played head-on (each troop at its nearest enemy, each round): the scout's walk
+    [Fact] // Level 2004 played head-on (each troop at its nearest enemy, each round): the scout's walk
            // toward its enemy sees the map's hidden keg in the first round, the keg step's line holds the battle until read,
            // the battle goes on to its end, and the tutorial to the next task
     public void Level2004PlayedHeadOnFindsTheKegAndGoesOn()
@@ -534,7 +534,7 @@ public class GuideTests : GameHarness
         Assert.True(RunUntil(() => player.GuideSubStep == 201199 && Manager.Cur.ID == 201200, 60));
     }
 
-    [Fact] // SLIPS: two full archer camps end the recruit speed-up step once (one upload), not once per camp
+    [Fact] // Two full archer camps end the recruit speed-up step once (one upload), not once per camp
     public void RecruitSpeedupStepEndsOnceForTwoFullCamps()
     {
         Login(200400, 200401);

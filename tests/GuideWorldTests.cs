@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// GUIDE-8: the tutorial's world-map steps after the balloon is built (task 201900), as the player meets them.
+// The tutorial's world-map steps after the balloon is built (task 201900), as the player meets them.
 [Collection("Engine")]
 public class GuideWorldTests : GameHarness
 {
@@ -20,7 +20,7 @@ public class GuideWorldTests : GameHarness
         Engine.Frame();
     }
 
-    [Fact] // GUIDE-8, GUIDE-7: with the balloon built (201802) and the barracks full, the fog step opens a radar fog, the
+    [Fact] // With the balloon built (201802) and the barracks full, the fog step opens a radar fog, the
            // to-do and chest steps take their taps, the next fog is picked for the player, and the island step on tile 363
            // opens the first battle with the player's own troops (2006), whose landing step points at a spawn per troop
            // and whose start step at the scouting's start button; the two troops win it
@@ -90,7 +90,7 @@ public class GuideWorldTests : GameHarness
         Assert.True(RunUntil(() => BattleController.Instance().RoundIndex == 1 && BattleController.Instance().isMyOperation && BattleHarness.Idle(), 30));
     }
 
-    [Fact] // GUIDE-8: a player back in the task once both its fogs are open and its chest taken (back only after its refresh)
+    [Fact] // A player back in the task once both its fogs are open and its chest taken (back only after its refresh)
            // begins it again at its head; the fog steps, with no tip left to point at, pass with their Open, the chest step
            // with no chest passes too, and the task goes on in the city and on to its second fog step; level 2006 lost (each
            // round ended untouched) begins the task again, and the barracks keep their troops for it

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-// HUD jobs (HUD-1..HUD-20): the battle's screens as a player past the tutorial meets them, through typed device
+// HUD jobs: the battle's screens as a player past the tutorial meets them, through typed device
 // commands (`click`, `touch`, `down`/`move`/`up`) against the stand-in server in this process.
 [Collection("Engine")]
 public class HudTests : GameHarness
@@ -57,7 +57,7 @@ public class HudTests : GameHarness
 
     private static Vector3i HexOf(ArmyUnit unit) => HexCoordinates.GetHexCoordAt(unit.behavior.transform.position);
 
-    [Fact] // HUD-18, HUD-19, HUD-17, HUD-16, HUD-1: the scouting screen shows the island, the cost and the recommended
+    [Fact] // The scouting screen shows the island, the cost and the recommended
     // troops; a tap on a defender shows its panel, a tap on a spawn hex places the army, a drag moves it, and Start
     // pays and slides the battle's menus in
     public void ScoutingScreenDeploysAndStarts()
@@ -109,7 +109,7 @@ public class HudTests : GameHarness
         Assert.Equal("Storm king", Text("BattleUI/TopLeftMenu/Name"));
     }
 
-    [Fact] // HUD-2, HUD-3, HUD-7, HUD-6: in the battle the round shows, the bottom list holds the army, its life bar shows
+    [Fact] // In the battle the round shows, the bottom list holds the army, its life bar shows
     // over it, the info button opens its popup (the arrow turns to the second page), and auto/manual switch over
     public void BattleMenusShowTheArmyAndItsInfo()
     {
@@ -122,7 +122,7 @@ public class HudTests : GameHarness
         Assert.Equal(id, GameObject.Find("BattleUI/BottomMenu/Grids/Unit1").GetComponent<UnitGridItem>().unitID);
         Assert.Equal(0, GameObject.Find("BattleUI/BottomMenu/Grids/Unit2").GetComponent<UnitGridItem>().unitID);
 
-        // HUD-7: over the troop, its life bar, full and green.
+        // Over the troop, its life bar, full and green.
         LifeBar bar = Object.FindObjectsOfType<LifeBar>().Single();
         Assert.Equal(mine.GetAttribute<ComAttribute>().lifeValue, bar.curBlood);
         Assert.Equal("hp_green1", bar.spriteBar.spriteName);
@@ -155,7 +155,7 @@ public class HudTests : GameHarness
         Assert.False(BattleController.Instance().autoPlay);
     }
 
-    [Fact] // HUD-1, HUD-2, HUD-16: visiting a ranked player's castle shows only the visit menus (the player's level, name and
+    [Fact] // Visiting a ranked player's castle shows only the visit menus (the player's level, name and
     // cups); a tap on a building shows its panel, and Back returns to the city
     public void VisitShowsTheCastleAndGoesBack()
     {
@@ -182,7 +182,7 @@ public class HudTests : GameHarness
         Assert.True(RunUntil(() => Loaded(MajorCitySceneHandler.sceneName), 30), "the city did not come back");
     }
 
-    [Fact] // HUD-14, HUD-9, HUD-11, HUD-10: taps are ignored while the camera moves in, whose end starts the battle; a move's
+    [Fact] // Taps are ignored while the camera moves in, whose end starts the battle; a move's
     // tap marks its hex, the mark put back after its 0.9 s; Next round plays the enemy's turn banner, then its callback
     // starts the enemy's half, and the player's banner comes before round 2; a troop at full rage strikes: time slows,
     // the kill shot portrait slides in, and time is restored once it has played

@@ -82,7 +82,7 @@ public class ReplayTests : GameHarness
         return battle;
     }
 
-    [Fact] // RPL-1, RPL-3, RPL-2: a battle is dumped line by line; the game dies in it, and the next start finds the dump
+    [Fact] // A battle is dumped line by line; the game dies in it, and the next start finds the dump
     // (this player's, commands before any "end") and settles the battle in the background
     public void CrashedBattleIsSettledAtTheNextStart()
     {
@@ -99,7 +99,7 @@ public class ReplayTests : GameHarness
         Assert.Empty(File.ReadAllText(DumpPath));
     }
 
-    [Fact] // BAT-38, BAT-37, RPL-2 (route: a crashed battle's dump): the battle logged a burn on a defender and a defender's
+    [Fact] // (route: a crashed battle's dump): the battle logged a burn on a defender and a defender's
     // ballista v1 shot at the player's troop as the game logs a built command; the next start settles the dump: its
     // builders burn the buff's effect value and the rage off the defender and hurt the troop along the shot's direction
     public void DumpedBlazeAndBallistaAreBuiltAtTheNextStart()
@@ -122,7 +122,7 @@ public class ReplayTests : GameHarness
         Assert.True(hit.clientID == mine.clientID && hit.hurtVal < 0);
     }
 
-    [Fact] // RPL-6, RPL-9, RPL-7, RPL-10: raiders attacked the city while the player was away: the start settles it in the
+    [Fact] // Raiders attacked the city while the player was away: the start settles it in the
     // background and uploads its report (BZip2, "##1"); the military log's entry fetches it (get_battle_report) and replays
     // it round by round to its result: the players, the speed button, replay, exit; a second view comes from the cache
     public void CastleAttackIsReplayedFromTheMilitaryLog()
@@ -151,7 +151,7 @@ public class ReplayTests : GameHarness
         ViewTheReport();
     }
 
-    [Fact] // BAT-38 (route: a replayed report): the castle attack's report, saved again as the game saves one with a burn
+    [Fact] // (route: a replayed report): the castle attack's report, saved again as the game saves one with a burn
     // built in right after a raider's last action, is viewed from the military log: the burn plays
     // on the raider, who dies and leaves the field; the raids go on to the result
     public void ReplayedReportBurnsItsUnit()
@@ -189,7 +189,7 @@ public class ReplayTests : GameHarness
         Assert.True(RunUntil(() => !raider.activeInHierarchy), "the burnt raider is still on the field");
     }
 
-    [Fact] // RPL-11: the castle attack's report is shared to the chat from the military log; the chat's View replays it
+    [Fact] // The castle attack's report is shared to the chat from the military log; the chat's View replays it
     public void ReportIsSharedToChatAndViewedThere()
     {
         PlayerState me = DevicePlayer();
@@ -211,7 +211,7 @@ public class ReplayTests : GameHarness
         Assert.True(RunUntil(() => Loaded(BattleSceneHandler.sceneName) && IBtInitializer.IsReport()));
     }
 
-    [Fact] // RPL-9: a report the server does not hold, or one written by a newer version, is not replayed; a tip says why
+    [Fact] // A report the server does not hold, or one written by a newer version, is not replayed; a tip says why
     public void MissingOrNewerReportIsNotReplayed()
     {
         PlayerState me = DevicePlayer();
@@ -231,7 +231,7 @@ public class ReplayTests : GameHarness
         Assert.True(Loaded(WorldSceneHandler.sceneName));
     }
 
-    [Fact] // SLIPS (AttackCommand.cs): a replayed attack keeps the cooldowns its report recorded (written and read as "lr")
+    [Fact] // AttackCommand.cs: a replayed attack keeps the cooldowns its report recorded (written and read as "lr")
     public void ReplayedAttackKeepsItsCooldowns()
     {
         DevicePlayer();

@@ -8,7 +8,7 @@ using Xunit;
 // The game keeps its state in statics (singletons, the engine's world, the channel's keys): tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// START-9 (struct codec) and START-8 (generated client/processor codec).
+// The RPC struct codec and the generated client/processor codec.
 public class RpcCodecTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using PlaneHexMap;
 using UnityEngine.StandIn;
 using Xunit;
 
-// RULES jobs (BAT-6, BAT-13, BAT-40..BAT-60): the battle rules driven the way the battle drives them,
+// RULES jobs: the battle rules driven the way the battle drives them,
 // on a small hex map with the shipped tables.
 [Collection("Engine")]
 public class RulesTests : GameHarness
@@ -58,7 +58,7 @@ public class RulesTests : GameHarness
         return unit;
     }
 
-    [Fact] // BAT-6
+    [Fact]
     public void BattleGraphIsBuiltFromCubeCoordinates()
     {
         world.CreateGraph(Disc(2), Plain);
@@ -80,7 +80,7 @@ public class RulesTests : GameHarness
         }
     }
 
-    [Fact] // BAT-13
+    [Fact]
     public void SeededRandomRepeatsItsSequenceWithinRange()
     {
         IRandomUtil.Init(42);
@@ -94,7 +94,7 @@ public class RulesTests : GameHarness
         Assert.InRange(IRandomUtil.RangeI(2, 5), 2, 4);
     }
 
-    [Fact] // BAT-52, BAT-53
+    [Fact]
     public void GraphKeepsReverseEdgesAndAStarFindsTheLine()
     {
         var graph = new GraphSparse(false);
@@ -115,7 +115,7 @@ public class RulesTests : GameHarness
         Assert.False(new Graph_SearchAStar(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => 1f, 0, 4).Found());
     }
 
-    [Fact] // BAT-55
+    [Fact]
     public void AreaSearchFixesEachNodeInTheRingThatFirstReachesIt()
     {
         // 0-1 costs 5; 0-2-1 costs 1+1; 1-3 costs 1.
@@ -140,7 +140,7 @@ public class RulesTests : GameHarness
         Assert.Equal(new List<int> { 0, 1, 2 }, reached);
     }
 
-    [Fact] // BAT-54, BAT-56
+    [Fact]
     public void ReachSearchPricesTerrainAndRounds()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -162,7 +162,7 @@ public class RulesTests : GameHarness
         Assert.Equal(new List<int> { Idx(0, 0), Idx(1, -1), Idx(2, -1) }, world.search.GetPathToTarget(Idx(2, -1), out cost));
     }
 
-    [Fact] // BAT-56
+    [Fact]
     public void AiSearchPicksTilesAroundEachEnemy()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -179,7 +179,7 @@ public class RulesTests : GameHarness
         Assert.Contains(enemyID, WorldAttackUtil.GetCanAttackEnemys(Idx(0, 0), world.search));
     }
 
-    [Fact] // BAT-57
+    [Fact]
     public void MoveRegionStopsAtEnemiesAndObstacles()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -201,7 +201,7 @@ public class RulesTests : GameHarness
         Assert.False(WorldMoveUtil.TargetAllowMove(id, Idx(0, 0), Idx(2, -1), 3));
     }
 
-    [Fact] // BAT-58
+    [Fact]
     public void PathsAreMadeWithinTheActionLeft()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -223,7 +223,7 @@ public class RulesTests : GameHarness
         Assert.Null(PathUtil.MakePath(id, Idx(3, 0), ref cost));
     }
 
-    [Fact] // BAT-59
+    [Fact]
     public void RangesAreRingsAndOutlinesCloseRoundThem()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -240,7 +240,7 @@ public class RulesTests : GameHarness
         Assert.Equal(18, outline.Distinct().Count());
     }
 
-    [Fact] // BAT-60
+    [Fact]
     public void FogOpensByVisionAndFollowsMoves()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -265,7 +265,7 @@ public class RulesTests : GameHarness
         Assert.False(WorldFogUtil.IsVisible(Idx(-1, 0)));
     }
 
-    [Fact] // BAT-40, BAT-41, BAT-42
+    [Fact]
     public void DamageFollowsRestraintTerrainAndCounterTables()
     {
         world.CreateGraph(Disc(2), Plain);
@@ -302,7 +302,7 @@ public class RulesTests : GameHarness
         Assert.Equal(0f, self);
     }
 
-    [Fact] // BAT-43, BAT-44, BAT-45
+    [Fact]
     public void BuffsApplyTickAndExpire()
     {
         world.CreateGraph(Disc(2), Plain);
@@ -342,7 +342,7 @@ public class RulesTests : GameHarness
         Assert.Equal(fa.curActionVal, copy.curActionVal);
     }
 
-    [Fact] // BAT-48
+    [Fact]
     public void TowersMarkTheirReloadAndTheFallenCastleEndsTheBattle()
     {
         world.CreateGraph(Disc(2), Plain);
@@ -378,7 +378,7 @@ public class RulesTests : GameHarness
         Assert.True(castle.behavior.transform.position.y < -1f);
     }
 
-    [Fact] // BAT-49
+    [Fact]
     public void AnimationCommandFollowsTheRequestedState()
     {
         var model = new UnityEngine.GameObject("soldier");
@@ -402,7 +402,7 @@ public class RulesTests : GameHarness
         Assert.Equal(0, animator.GetInteger("TransCommand"));
     }
 
-    [Fact] // BAT-50
+    [Fact]
     public void ArchersCannotShootOverHigherGround()
     {
         world.CreateGraph(Disc(3), Plain);
@@ -418,7 +418,7 @@ public class RulesTests : GameHarness
         Assert.DoesNotContain(Idx(0, 0), range.getAttackRegion(Idx(0, 0)));
     }
 
-    [Fact] // BAT-46, BAT-47
+    [Fact]
     public void UnitsStandUpWithSoldiersThatFollowTheirStates()
     {
         world.CreateGraph(Disc(2), Plain);
@@ -445,7 +445,7 @@ public class RulesTests : GameHarness
         Assert.True(soldier.bRealforDeath);
     }
 
-    [Fact] // BAT-17: each command type's JSON ("oi", "e", "di" and its own keys, buffs and AoE included) reads back into the same command;
+    [Fact] // Each command type's JSON ("oi", "e", "di" and its own keys, buffs and AoE included) reads back into the same command;
     // one without "di" reads back with no dependencies
     public void CommandsRoundTripThroughTheirJson()
     {
@@ -478,7 +478,7 @@ public class RulesTests : GameHarness
         Assert.Empty(new ReportCmdConvert().Convert(noDepends).lstIdDepends);
     }
 
-    [Fact] // BAT-12: an island level's battle takes the enemy's tactics from its level row and the player's from the server; the dump's
+    [Fact] // An island level's battle takes the enemy's tactics from its level row and the player's from the server; the dump's
     // "m", "e", "a", "d" read back the same; the tutorial's battle carries its level's gold (plus the attack cost), wood and stone
     public void PreBattleDataComesFromTheLevelAndReadsBackFromTheDump()
     {
@@ -502,7 +502,7 @@ public class RulesTests : GameHarness
         Assert.Equal(new[] { 100 + 40, 100, 0 }, new[] { tutorial.Gold, tutorial.Wood, tutorial.Stone });
     }
 
-    [Fact] // BAT-26: the fight row's AoE picks ring slots counted from the attacker's side, a line behind the defender or random
+    [Fact] // The fight row's AoE picks ring slots counted from the attacker's side, a line behind the defender or random
     // neighbours; each enemy hit loses life and gains rage in AoeData, other cells are listed empty; rage AoE waits for full rage
     public void AoeHitsTheCellsItsFightRowNames()
     {
@@ -540,7 +540,7 @@ public class RulesTests : GameHarness
         }
     }
 
-    [Fact] // BAT-21: a unit's mover goes through its path nodes at 3 units a second times the scale, then calls its finish once
+    [Fact] // A unit's mover goes through its path nodes at 3 units a second times the scale, then calls its finish once
     public void MoverFollowsItsPathAtItsSpeedAndFinishesOnce()
     {
         var mover = new UnityEngine.GameObject("unit").AddComponent<UnitController>();

@@ -10,7 +10,7 @@ using Thrift.Protocol;
 using Thrift.Transport;
 using Xunit;
 
-// START-6 (reply and notification dispatch) and START-4 (secure connection and handshake).
+// The reply and notification dispatch, and the secure connection and its handshake.
 public class SecureChannelTests
 {
     [Fact]

@@ -29,7 +29,7 @@ public class SiegeTests : BattleHarness
     static System.Collections.Generic.List<ArmyUnit> Foes() => Units(HubDataCenter.Instance().DefCamp);
     static int Life(ArmyUnit u) => u.GetAttribute<ComAttribute>().lifeValue;
 
-    [Fact] // BAT-35, HUD-8: the catapult's panel readies the throw; its stone dragged onto an enemy in range throws at it and
+    [Fact] // The catapult's panel readies the throw; its stone dragged onto an enemy in range throws at it and
     // two of its neighbours, the hit enemies lose life, the cart is spent (its crew stops) and its panel no longer shows
     public void CatapultThrowsAtAnEnemyAndItsNeighbours()
     {
@@ -63,7 +63,7 @@ public class SiegeTests : BattleHarness
         Assert.Null(GameObject.Find("ArmyOperatePanel(Clone)/Attack"));
     }
 
-    [Fact] // BAT-35: a throw queued for a catapult already removed from the battle is dropped, so the queue empties
+    [Fact] // A throw queued for a catapult already removed from the battle is dropped, so the queue empties
     public void AThrowOfARemovedCatapultIsDropped()
     {
         SecondCamp(701);
@@ -75,7 +75,7 @@ public class SiegeTests : BattleHarness
         Assert.True(RunUntil(Idle));
     }
 
-    [Fact] // BAT-36, HUD-8: the ballista's panel readies it; pressed on its hex and drawn back away from an enemy on a hex
+    [Fact] // The ballista's panel readies it; pressed on its hex and drawn back away from an enemy on a hex
     // line, its release shoots along that line: every cell of the line is in the command, the enemy on it loses life,
     // the command reads back from its record as made
     public void BallistaDrawnBackShootsAlongAHexLine()
@@ -142,7 +142,7 @@ public class SiegeTests : BattleHarness
 
     static System.Collections.Generic.List<ICommand> Enemy() => BattleReport.Instance().RoundsList().SelectMany(r => r.lstDefencerCommands).ToList();
 
-    [Fact] // BAT-35, BAT-36, BAT-43, BAT-44: the enemy catapult at full rage (its catapult buff on) throws at a troop and every
+    [Fact] // The enemy catapult at full rage (its catapult buff on) throws at a troop and every
     // hex around it, so the troop beside it is hurt too; the ballista's first hit stays put, the hex behind it being held
     public void AtFullRageTheCatapultHitsAllAroundItsTarget()
     {
@@ -156,7 +156,7 @@ public class SiegeTests : BattleHarness
         Assert.Equal(-1, commands.OfType<Ballista2AttackCommand>().Single().lstAtomTarget.First(a => a.type == editor_object_type.ARMY).defNexPosIdx);
     }
 
-    [Fact] // BAT-36, BAT-43, BAT-44: the enemy ballista at full rage (its type-3 buff put on before the shot) knocks the first
+    [Fact] // The enemy ballista at full rage (its type-3 buff put on before the shot) knocks the first
     // troop on its line one hex on along the line, the next hex being free: in the logic and on the view (once the shot played)
     public void AtFullRageTheBallistaKnocksTheFirstTroopBack()
     {

@@ -50,7 +50,7 @@ public class SocialTests : GameHarness
 
     private static string T(string term) => I2.Loc.ScriptLocalization.Get(term);
 
-    [Fact] // SOC-1: the history loads at login, a message is sent, another player's arrives, and the log is kept on pause
+    [Fact] // The history loads at login, a message is sent, another player's arrives, and the log is kept on pause
     public void ChatLoadsHistorySendsAndKeepsItsLog()
     {
         Other("old friend");
@@ -123,7 +123,7 @@ public class SocialTests : GameHarness
         Assert.Equal(Enumerable.Range(5, 30).Select(i => "m" + i), saved.Select(m => m.msg));
     }
 
-    [Fact] // SOC-2: news that is due shows, future news does not; the personal tab lists the awards and one is taken
+    [Fact] // News that is due shows, future news does not; the personal tab lists the awards and one is taken
     public void MailShowsNewsAndTakesAnAward()
     {
         game.News.Add(new news_info
@@ -150,7 +150,7 @@ public class SocialTests : GameHarness
         Assert.Single(Find<MailWindow>().table.GetChildList());
     }
 
-    [Fact] // SOC-3: the military log lists the defences newest first, a day's count of the castle's attacks and falls, and a
+    [Fact] // The military log lists the defences newest first, a day's count of the castle's attacks and falls, and a
     // held castle's diamonds are paid once
     public void MilitaryLogListsDefencesAndPaysTheAward()
     {
@@ -180,7 +180,7 @@ public class SocialTests : GameHarness
         Assert.False(Row("WorldPlanet/MiDefense").mDiamond.gameObject.activeSelf);
     }
 
-    [Fact] // SOC-4: the ranking lists players by cups, the national tab those of the player's country; visiting another
+    [Fact] // The ranking lists players by cups, the national tab those of the player's country; visiting another
     // player's castle opens its city in a visit battle
     public void RankingListsPlayersAndVisitsACastle()
     {
@@ -206,7 +206,7 @@ public class SocialTests : GameHarness
         Assert.True(RunUntil(() => SceneManager.Instance.curScene.SceneName == BattleSceneHandler.sceneName, 30));
     }
 
-    [Fact] // SOC-5: the game logs an error: its log becomes the error log, which goes with the report and the screenshot and is
+    [Fact] // The game logs an error: its log becomes the error log, which goes with the report and the screenshot and is
     // then deleted; a second report at once is refused
     public void BugReportSendsScreenshotAndLog()
     {
@@ -235,7 +235,7 @@ public class SocialTests : GameHarness
         Assert.True(File.Exists(errorLog));
     }
 
-    [Fact] // SOC-6: the old device shows a link code; the new device enters it and plays on as that player after the reconnect
+    [Fact] // The old device shows a link code; the new device enters it and plays on as that player after the reconnect
     public void LinkCodeMovesTheAccountToTheNewDevice()
     {
         PlayerState me = Boot();
@@ -262,7 +262,7 @@ public class SocialTests : GameHarness
         Assert.True(Singleton<Game>.Instance.hasLogined);
     }
 
-    [Fact] // SOC-6: the settings' Google sign-in asks the Play services to connect; with none on this device the player stays signed out
+    [Fact] // The settings' Google sign-in asks the Play services to connect; with none on this device the player stays signed out
     public void GoogleSignInAsksThePlayServices()
     {
         Boot();
@@ -276,7 +276,7 @@ public class SocialTests : GameHarness
         Assert.Equal(T("AccountLink/Disconnected"), Text("SettingWindow/Content/Main/GoogleSignIn/Label"));
     }
 
-    [Fact] // GUIDE-11: the settings' tutorial switch turns the tutorial off (its choice saved; the next login, a reconnect, runs none)
+    [Fact] // The settings' tutorial switch turns the tutorial off (its choice saved; the next login, a reconnect, runs none)
     // and on again
     public void TutorialSwitchInTheSettings()
     {
@@ -296,7 +296,7 @@ public class SocialTests : GameHarness
         Assert.True(Guide.GuideManager.mOpen);
     }
 
-    [Fact] // SOC-7: going to the background queues the notices of the work in progress; coming back cancels them
+    [Fact] // Going to the background queues the notices of the work in progress; coming back cancels them
     public void PauseQueuesNotificationsAndResumeClearsThem()
     {
         PlayerState me = Boot();
@@ -318,7 +318,7 @@ public class SocialTests : GameHarness
         Assert.False(File.Exists(file));
     }
 
-    [Fact] // SOC-8: the game's analytics calls reach the analytics service
+    [Fact] // The game's analytics calls reach the analytics service
     public void AnalyticsCallsReachTheService()
     {
         var log = new StringWriter();
@@ -342,7 +342,7 @@ public class SocialTests : GameHarness
         Assert.Contains("target=0,", log.ToString());
     }
 
-    [Fact] // SOC-9: the friend list fills with its twenty entries
+    [Fact] // The friend list fills with its twenty entries
     public void FriendListFills()
     {
         Boot();
@@ -350,7 +350,7 @@ public class SocialTests : GameHarness
         Assert.Equal(20, Find<FriendWindow>().table.GetChildList().Count);
     }
 
-    [Fact] // AUD-1, AUD-4: the city's track plays; the settings' toggles stop it and silence sounds, and are kept on the device
+    [Fact] // The city's track plays; the settings' toggles stop it and silence sounds, and are kept on the device
     public void SettingsSwitchMusicAndSoundAndKeepThem()
     {
         // The settings file's path is fixed when the game first touches its sound (one device folder per run).
@@ -375,7 +375,7 @@ public class SocialTests : GameHarness
         Assert.Equal("bgm_city", AudioManager.Instance().sceneAudioObject.audioID);
     }
 
-    [Fact] // AUD-4: the credits roll with their own track and a tap brings back the city's
+    [Fact] // The credits roll with their own track and a tap brings back the city's
     public void CreditsRollAndReturnToTheCityMusic()
     {
         Boot();
@@ -388,7 +388,7 @@ public class SocialTests : GameHarness
         Assert.Equal("bgm_city", AudioManager.Instance().sceneAudioObject.audioID);
     }
 
-    [Fact] // AUD-3, AUD-5: the language list names each language by its LanguageName term; the version label reads the local version;
+    [Fact] // The language list names each language by its LanguageName term; the version label reads the local version;
     // Chinese chosen and confirmed, the game reconnects in it, a text it lacks reading as in English
     public void LanguageListAndVersionLabel()
     {
@@ -419,7 +419,7 @@ public class SocialTests : GameHarness
         Assert.StartsWith("Credits", Text("CreditsPanel(Clone)/Text"));
     }
 
-    [Fact] // AUD-2: a scene's audio categories round-trip through the editor's parser and saver
+    [Fact] // A scene's audio categories round-trip through the editor's parser and saver
     public void AudioConfRoundTrips()
     {
         string json = "[{\"category_name\":\"category_ui\",\"audio_obj\":\"Prefab/Audio/AudioObjectPer\",\"items\":[{\"name\":\"ui_click\",\"clip\":\"Audio/UI/ui_click\",\"loop\":0,\"volume\":0.5}]},"
@@ -440,7 +440,7 @@ public class SocialTests : GameHarness
         Assert.Equal(("ui_click", "Audio/UI/ui_click", true, 0.5f), (again.lstItems[0].name, again.lstItems[0].resPath, again.lstItems[0].bLoop, again.lstItems[0].volume));
     }
 
-    [Fact] // AUD-6: the full-screen video plays to its end and calls back once; a tap ends it at once
+    [Fact] // The full-screen video plays to its end and calls back once; a tap ends it at once
     public void VideoPlaysToItsEndOrATap()
     {
         int calls = 0;

@@ -29,7 +29,7 @@ public class StartTests : GameHarness
         return port;
     }
 
-    [Fact] // START-1, START-2, START-13, START-17: splash, version check, configs, login, player data, the city
+    [Fact] // Splash, version check, configs, login, player data, the city
     public void BootLogsInAndEntersTheCity()
     {
         BootToTheCity();
@@ -49,7 +49,7 @@ public class StartTests : GameHarness
         ToTheCity();
     }
 
-    [Fact] // START-2, GUIDE-6: a new player gets the story: its video, the start_greatwar report replayed in the battle scene
+    [Fact] // A new player gets the story: its video, the start_greatwar report replayed in the battle scene
            // and paused at each dialog until tapped, then the city, with the story's step uploaded and the first city step next
     public void NewPlayerPlaysTheStoryBattleThenReachesTheCity()
     {
@@ -69,7 +69,7 @@ public class StartTests : GameHarness
         Assert.Equal(new[] { 200300, 200301 }, new[] { p.GuideMainStep, p.GuideSubStep });
         Assert.Equal(200400u, Singleton<Guide.GuideManager>.Instance.Cur.ID);
 
-        // GUIDE-3: past the city's first lines, the step's arrow stands on the barrack it names
+        // Past the city's first lines, the step's arrow stands on the barrack it names
         Assert.True(RunUntil(() =>
         {
             if (Line() != null) Click("CutsceneMask");
@@ -80,7 +80,7 @@ public class StartTests : GameHarness
 
     private static string Line() => UnityEngine.Object.FindObjectOfType<Guide.CutsceneDialog>()?.dialog_text.text;
 
-    [Fact] // START-3: 300 s without a touch while playing drops the link; the player reconnects from the prompt
+    [Fact] // 300 s without a touch while playing drops the link; the player reconnects from the prompt
     public void IdlePlayerIsDisconnectedAndReconnects()
     {
         BootToTheCity();
@@ -88,7 +88,7 @@ public class StartTests : GameHarness
         Engine.RunFrames(310);
         Assert.False(Singleton<Game>.Instance.isConnected);
         Assert.Equal(I2.Loc.ScriptLocalization.Get("activate/content"), Dialog());
-        bool answered = false; // START-7: a call while the link is down is dropped, not queued
+        bool answered = false; // A call while the link is down is dropped, not queued
         Network.Client.get_player((mi, o) => answered = true);
 
         Engine.FrameStep = 1f / 30f;
@@ -98,7 +98,7 @@ public class StartTests : GameHarness
         Assert.False(answered);
     }
 
-    [Fact] // START-5: while playing the heartbeat reaches the server once a minute; in the background it stops
+    [Fact] // While playing the heartbeat reaches the server once a minute; in the background it stops
     public void HeartbeatReachesTheServerUntilTheBackground()
     {
         BootToTheCity();
@@ -113,7 +113,7 @@ public class StartTests : GameHarness
         Assert.False(timer.Enabled);
     }
 
-    [Fact] // START-12: with the server's clock three hours ahead, the castle's upgrade counts down its two minutes by the server's clock
+    [Fact] // With the server's clock three hours ahead, the castle's upgrade counts down its two minutes by the server's clock
     public void CountdownFollowsTheServersClock()
     {
         game.ClockOffset = TimeSpan.FromHours(3);
@@ -126,7 +126,7 @@ public class StartTests : GameHarness
         Assert.Equal("1d 2h", StringFormatUtil.TimeToString(1, 2, 3, 4));
     }
 
-    [Fact] // START-14, START-15, START-16: the tables the start loaded answer the game's lookups: an army's object id, its
+    [Fact] // The tables the start loaded answer the game's lookups: an army's object id, its
     // stats through its army and fight rows and its name; a building as a unit (1000 + its type); a level's attack cost
     public void LookupsAnswerFromTheLoadedTables()
     {
@@ -140,7 +140,7 @@ public class StartTests : GameHarness
         Assert.Equal(40, Level_Exp.GetAttackCost(2));
     }
 
-    [Fact] // START-3: Escape asks to quit; yes ends the game
+    [Fact] // Escape asks to quit; yes ends the game
     public void EscapeAsksToQuit()
     {
         BootToTheCity();
@@ -152,7 +152,7 @@ public class StartTests : GameHarness
         Assert.True(RunUntil(() => Engine.QuitRequested));
     }
 
-    [Fact] // START-17: the loading panel follows a scene switch with a tip of loading_tips and goes when it is done
+    [Fact] // The loading panel follows a scene switch with a tip of loading_tips and goes when it is done
     public void LoadingPanelFollowsASceneSwitch()
     {
         GameConfigSource.LoadConfigs();
@@ -194,7 +194,7 @@ public class StartTests : GameHarness
         Assert.True(RunUntil(() => Singleton<Game>.Instance.hasLogined));
     }
 
-    [Fact] // START-3: another device logs in with this account: the kick notice, then a reconnect logs in again
+    [Fact] // Another device logs in with this account: the kick notice, then a reconnect logs in again
     public void KickNoticeThenReconnect()
     {
         Boot();
@@ -224,7 +224,7 @@ public class StartTests : GameHarness
         other.Close();
     }
 
-    [Fact] // START-3: the operator's notice to every game (normal_notice, a text key) opens the notice dialog; one that asks
+    [Fact] // The operator's notice to every game (normal_notice, a text key) opens the notice dialog; one that asks
     // for a restart reconnects on its button
     public void ServerNoticeOpensTheDialog()
     {

@@ -3,7 +3,7 @@ using Server;
 using UnityEngine.StandIn;
 using Xunit;
 
-// BAT-24 on an island held by a castle, an arrow tower and a wall (level 9400): troops attack them by taps, the tower fires.
+// On an island held by a castle, an arrow tower and a wall (level 9400): troops attack them by taps, the tower fires.
 // Level 9401 is that island with a cannon tower (building 1301) in the arrow tower's place and the castle moved out of reach.
 [Collection("Engine")]
 public class TowerTests : BattleHarness
@@ -26,7 +26,7 @@ public class TowerTests : BattleHarness
         return RunUntil(() => Life(foe) < life && Idle());
     }
 
-    [Fact] // BAT-24, BAT-33: a sword troop walks up to the arrow tower and strikes it (the tower fires back once); its action
+    [Fact] // A sword troop walks up to the arrow tower and strikes it (the tower fires back once); its action
     // spent, the half ends by itself and on the enemy's half the tower fires at a troop of the player's; next round it strikes the wall
     public void TroopStrikesTheTowerWhichFiresBackAndOnItsTurnThenTheWall()
     {
@@ -46,7 +46,7 @@ public class TowerTests : BattleHarness
         Assert.True(Strike(mine, wall));
     }
 
-    [Fact] // BAT-24: archers shoot the tower (a ranged attack on a facility: no return fire)
+    [Fact] // Archers shoot the tower (a ranged attack on a facility: no return fire)
     public void ArchersShootTheTower()
     {
         ArmyUnit mine = Start(201), tower = Foe(CArmyType.Gongjianta);
@@ -55,7 +55,7 @@ public class TowerTests : BattleHarness
         Assert.Equal(life, Life(mine));
     }
 
-    [Fact] // BAT-22: the ally (a defence troop) stands on the one hex before the cannon tower; a tap on the tower by the troop behind
+    [Fact] // The ally (a defence troop) stands on the one hex before the cannon tower; a tap on the tower by the troop behind
     // it finds no hex to strike from: no attack, nothing thrown
     public void TapOnATowerWhoseWayIsBlockedMakesNoAttack()
     {
@@ -80,7 +80,7 @@ public class TowerTests : BattleHarness
         Assert.Equal(hex(0, -3), Cell(mine));
     }
 
-    [Fact] // BAT-24, BAT-26: a cannon tower (its fight row splashes all around its target) two hexes from two troops of the player's
+    [Fact] // A cannon tower (its fight row splashes all around its target) two hexes from two troops of the player's
     // side by side; the player ends the half, the tower's shell hits one, the splash the troops beside it, each loses its hurt,
     // a ground mark plays on every hex shelled and the next half begins
     public void CannonTowerSplashesTheTroopBesideItsTarget()

@@ -19,7 +19,7 @@ public class TrapTests : BattleHarness
         Assert.True(RunUntil(() => Cell(unit) == to.Index() && Idle()));
     }
 
-    [Fact] // BAT-11, BAT-31: each keg is one battle object; the enemy standing on a keg at the start is blown; a troop stepping
+    [Fact] // Each keg is one battle object; the enemy standing on a keg at the start is blown; a troop stepping
     // onto a keg loses the `trap` table's 15% of its life and the keg is gone; onto the chest, it heals 10% and the chest goes
     public void KegsHurtAndChestsHealTheTroopsThatStepOnThem()
     {
@@ -44,7 +44,7 @@ public class TrapTests : BattleHarness
         Assert.Null(GameObject.Find("jijiubao"));
     }
 
-    [Fact] // BAT-31: a huge keg (trap type 3; level 9900 is 9101 with one by the landing) blows the troop stepping on it (here
+    [Fact] // A huge keg (trap type 3; level 9900 is 9101 with one by the landing) blows the troop stepping on it (here
     // the ally, as it walks in its part of the first half) and hurts the player's troops beside it by as much, logic and view
     public void AHugeKegHurtsTheTroopsBesideItToo()
     {
@@ -63,7 +63,7 @@ public class TrapTests : BattleHarness
         Assert.False(PlaneHexMap.WorldPowerKegUtil.HasPowerKeg(Hex(0, -2)));
     }
 
-    [Fact] // BAT-32: a scout reveals the kegs in its sight when the battle starts; walking until it sees the far keg, it
+    [Fact] // A scout reveals the kegs in its sight when the battle starts; walking until it sees the far keg, it
     // discovers that one too and the keg shows, and its discovery names that keg alone
     public void AScoutDiscoversTheKegsItSees()
     {

@@ -28,7 +28,7 @@ public class UtilTests : GameHarness
         GameConfig.LoadConfigs();
     }
 
-    [Fact] // UTIL-1: a battle report's text is packed as ReportParserUtil packs it, and unpacked
+    [Fact] // A battle report's text is packed as ReportParserUtil packs it, and unpacked
     public void ReportTextRoundTripsThroughBZip2()
     {
         string report = "{\"v\":{\"v\":\"01.02.03\"},\"r\":[" + string.Join(",", Enumerable.Repeat("{\"a\":1,\"d\":\"弓箭手\"}", 200)) + "]}";
@@ -38,7 +38,7 @@ public class UtilTests : GameHarness
         Assert.Equal(report, new BZip2().DeCompress(packed));
     }
 
-    [Fact] // UTIL-2: values kept scrambled in memory come back
+    [Fact] // Values kept scrambled in memory come back
     public void MemoryValuesRoundTrip()
     {
         Assert.Equal(0x05040404, MemoryEncrypt.Encrypt(1)); // bytes reversed, then XOR 4
@@ -51,7 +51,7 @@ public class UtilTests : GameHarness
         }
     }
 
-    [Fact] // UTIL-3: CSV rows split (quotes, doubled quotes, keys) and files are written and read back
+    [Fact] // CSV rows split (quotes, doubled quotes, keys) and files are written and read back
     public void CsvRowsSplitAndFilesAreReadBack()
     {
         Engine.ResourcesRoot = Path.Combine(Root, "tests/Data/Util");
@@ -83,7 +83,7 @@ public class UtilTests : GameHarness
         Assert.Equal(string.Empty, FileHelper.ReadStream(file));
     }
 
-    [Fact] // UTIL-4: a thrown rock flies the cubic curve of its four points, warns before it lands, then lands
+    [Fact] // A thrown rock flies the cubic curve of its four points, warns before it lands, then lands
     public void RockFliesItsBezierCurve()
     {
         var points = new[] { Vector3.zero, new Vector3(0, 8, 0), new Vector3(8, 8, 0), new Vector3(8, 0, 0) };
@@ -103,7 +103,7 @@ public class UtilTests : GameHarness
         Assert.True(rock == null);
     }
 
-    [Fact] // EDIT-4: the editor's army drop-downs list each type's levels from the army table
+    [Fact] // The editor's army drop-downs list each type's levels from the army table
     public void InspectorListsEachArmyTypesLevels()
     {
         LoadConfigs();
@@ -115,7 +115,7 @@ public class UtilTests : GameHarness
         Assert.Null(ArmyInspectorUtil.GetArmyAngerLevelOption(CArmyType.Zhucheng));
     }
 
-    [Fact] // EDIT-3: the level-extension editor rewrites level_extension.json; the battle then reads the saved level
+    [Fact] // The level-extension editor rewrites level_extension.json; the battle then reads the saved level
     public void LevelExtensionIsSavedAndReadBack()
     {
         LoadConfigs();
@@ -184,7 +184,7 @@ public class UtilTests : GameHarness
         return Dlg(path).GetComponent<UILabel>().text;
     }
 
-    [Fact] // UTIL-5: the confirm, spend-diamonds and warning dialogs show, give their handler the answer and close
+    [Fact] // The confirm, spend-diamonds and warning dialogs show, give their handler the answer and close
     public void DialogsAnswerTheirHandlersAndClose()
     {
         UI();
@@ -231,7 +231,7 @@ public class UtilTests : GameHarness
         Assert.Single(GameObject.FindGameObjectsWithTag("TipShow"));
     }
 
-    [Fact] // UTIL-5: the one shared message dialog; a lower-level message does not replace a pending higher one
+    [Fact] // The one shared message dialog; a lower-level message does not replace a pending higher one
     public void MessageDialogKeepsTheHigherLevelMessage()
     {
         UI();
@@ -252,7 +252,7 @@ public class UtilTests : GameHarness
         ModelDialog.Close();
     }
 
-    [Fact] // UTIL-6: the buy-resources dialog lists what is missing with its icons and the diamond price; windows layer, tween and hide
+    [Fact] // The buy-resources dialog lists what is missing with its icons and the diamond price; windows layer, tween and hide
     public void BuyResourcesDialogListsTheShortfall()
     {
         LoadConfigs();
@@ -296,7 +296,7 @@ public class UtilTests : GameHarness
         return widget;
     }
 
-    [Fact] // UTIL-7: a row's hint opens above its icon and stays until a tap elsewhere; a bubble picks its corner by quadrant and fades after 2 s
+    [Fact] // A row's hint opens above its icon and stays until a tap elsewhere; a bubble picks its corner by quadrant and fades after 2 s
     public void TooltipPicksItsCornerAndFades()
     {
         GameObject root = UI();
@@ -350,7 +350,7 @@ public class UtilTests : GameHarness
         Assert.True(bubble == null);
     }
 
-    [Fact] // UTIL-8: a button shrinks and tints while pressed; the fades, the dandelions and the kept objects follow their state
+    [Fact] // A button shrinks and tints while pressed; the fades, the dandelions and the kept objects follow their state
     public void ButtonsAndSmallComponentsFollowTheirState()
     {
         LoadConfigs();
@@ -424,7 +424,7 @@ public class UtilTests : GameHarness
         ToTheCity();
     }
 
-    [Fact] // EDIT-5: the world scene's editor menu writes the planet's tiles and fog map, the start-explore and the mapping tables
+    [Fact] // The world scene's editor menu writes the planet's tiles and fog map, the start-explore and the mapping tables
     public void WorldEditorMenuWritesItsFiles()
     {
         BootWithEditor();
@@ -464,7 +464,7 @@ public class UtilTests : GameHarness
         Assert.Equal(10296, (int)mapping[1]["planetid"]);
     }
 
-    [Fact] // EDIT-1: the battle editor scene opens with its pieces; the scene view's repaint snaps them to their hexes
+    [Fact] // The battle editor scene opens with its pieces; the scene view's repaint snaps them to their hexes
     public void BattleEditorPlacesItsPiecesOnHexes()
     {
         BootWithEditor();
@@ -496,7 +496,7 @@ public class UtilTests : GameHarness
         Assert.Equal(Vector3.zero, castle.house.transform.localPosition);
     }
 
-    [Fact] // EDIT-2: the simulator's setup is saved to and read back from <data>/data (and remembered); with no army placed no battle starts
+    [Fact] // The simulator's setup is saved to and read back from <data>/data (and remembered); with no army placed no battle starts
     public void SimulatorSetupRoundTripsAndNeedsAnArmy()
     {
         BootWithEditor();
@@ -530,7 +530,7 @@ public class UtilTests : GameHarness
         Assert.Equal(BattleEditorSceneHandler.sceneName, SceneManager.Instance.curScene.SceneName);
     }
 
-    [Fact] // EDIT-2: the simulator fights the saved setup on the template map to its result; the result's replay leads back to the editor
+    [Fact] // The simulator fights the saved setup on the template map to its result; the result's replay leads back to the editor
     public void SimulatorFightsToItsResultAndBackToTheEditor()
     {
         BootWithEditor();

@@ -15,7 +15,7 @@ public class WinTests : BattleHarness
         return Mathf.RoundToInt(p.x) + " " + Mathf.RoundToInt(p.y);
     }
 
-    [Fact] // BAT-61, BAT-24, HUD-12, HUD-13: on an island held by a castle alone (level 9300), auto play wears the castle down
+    [Fact] // On an island held by a castle alone (level 9300), auto play wears the castle down
     // (it fires back); its fall flies the island's loot, then the win goes to the server, which pays it, and the result screen
     // shows the win and its rewards
     public void CastleFallsTheLootFliesAndTheWinIsPaid()
@@ -38,7 +38,7 @@ public class WinTests : BattleHarness
         Assert.Equal(4, result.lstGirds.GetComponentsInChildren<WinItem>().Length);
     }
 
-    [Fact] // BAT-28, HUD-15: with the merge tactics researched, a troop dragged off and let go elsewhere snaps back; dragged onto
+    [Fact] // With the merge tactics researched, a troop dragged off and let go elsewhere snaps back; dragged onto
     // its twin beside it, it merges: the twin doubles its life and has no action left, the dragged troop leaves
     public void ATroopDraggedOntoItsTwinMergesAndElsewhereSnapsBack()
     {
@@ -76,7 +76,7 @@ public class WinTests : BattleHarness
         Assert.Null(ViewController.GlobalTouchFilter != null && ViewController.GlobalTouchFilter() ? "filtered" : null);
     }
 
-    [Fact] // BAT-39: when raiders attack a city with a defence camp (building type 29), the camp sends its troop out as a new
+    [Fact] // When raiders attack a city with a defence camp (building type 29), the camp sends its troop out as a new
     // army on a free hex near it at the round's start
     public void DefenceCampSendsOutItsTroopInTheCastleAttack()
     {

@@ -24,7 +24,7 @@ public class WorldTests : GameHarness
         Engine.RunFrames(2);
     }
 
-    [Fact] // WORLD-1, WORLD-2: the world scene loads with one island per island the server sends, and the home
+    [Fact] // The world scene loads with one island per island the server sends, and the home
     public void WorldLoadsOneIslandPerServerIsland()
     {
         EnterWorld();
@@ -66,7 +66,7 @@ public class WorldTests : GameHarness
 
     private static UILabel Label(GameObject root, string name) => root.GetComponentsInChildren<UILabel>().First(l => l.name == name);
 
-    [Fact] // WORLD-8: an island's marker names it (no change marker on a boss), and a tap opens the popup for its kind, with the attack cost
+    [Fact] // An island's marker names it (no change marker on a boss), and a tap opens the popup for its kind, with the attack cost
     public void IslandMarkerOpensThePopupForItsKind()
     {
         EnterWorld();
@@ -82,7 +82,7 @@ public class WorldTests : GameHarness
         Assert.Equal("BackHomeOp", Dialog());
     }
 
-    [Fact] // WORLD-8: a player island whose time has come (its marker shows the change mark) is changed for another occupant (change_island_data)
+    [Fact] // A player island whose time has come (its marker shows the change mark) is changed for another occupant (change_island_data)
     public void ChangeSwapsThePlayerIsland()
     {
         EnterWorld(w => w.Islands[3398].Refresh_time = new datetime { Year = 2000, Month = 1, Day = 1 });
@@ -97,7 +97,7 @@ public class WorldTests : GameHarness
         Assert.Null(WorldPlanetUtil.OperDlg);
     }
 
-    [Fact] // WORLD-8: before its refresh time a player island offers no change; when the game's clock runs ahead the server
+    [Fact] // Before its refresh time a player island offers no change; when the game's clock runs ahead the server
     // refuses the change and the island stays as it was
     public void ChangeBeforeTheRefreshTimeIsRefused()
     {
@@ -120,7 +120,7 @@ public class WorldTests : GameHarness
         Assert.Equal(occupant, game.World().Islands[pvp.Island_id].Level_player_id);
     }
 
-    [Fact] // WORLD-12: a chest opens once: the server's diamonds, then the chest goes; its return is no refresh (no cup off,
+    [Fact] // A chest opens once: the server's diamonds, then the chest goes; its return is no refresh (no cup off,
     // nothing in the military log) and shows in the next world data
     public void ChestGivesDiamondsOnce()
     {
@@ -156,7 +156,7 @@ public class WorldTests : GameHarness
         game.City();
     }
 
-    [Fact] // WORLD-7: the radar shows the fogs it can open (and the next level's, locked); a fog is bought and opened, its islands shown at once
+    [Fact] // The radar shows the fogs it can open (and the next level's, locked); a fog is bought and opened, its islands shown at once
     public void RadarFogIsBoughtAndOpened()
     {
         EnterWorld(Balloon);
@@ -183,7 +183,7 @@ public class WorldTests : GameHarness
         Assert.Null(Util.GetFogTipObject(2));
     }
 
-    [Fact] // WORLD-7: a fog the game's gold seems to pay, the gold spent elsewhere meanwhile: the server refuses it (the
+    [Fact] // A fog the game's gold seems to pay, the gold spent elsewhere meanwhile: the server refuses it (the
     // warning), the fog stays shut and the game's gold as it was
     public void FogRefusedByTheServerStaysShut()
     {
@@ -198,7 +198,7 @@ public class WorldTests : GameHarness
         Assert.Equal(gold, DataManager.Instance().Player.Gold);
     }
 
-    [Fact] // WORLD-6: a drag turns the globe, a pinch zooms, and a focus turns the camera onto an island and calls back
+    [Fact] // A drag turns the globe, a pinch zooms, and a focus turns the camera onto an island and calls back
     public void CameraDragsPinchesAndFocuses()
     {
         EnterWorld();
@@ -221,7 +221,7 @@ public class WorldTests : GameHarness
         Assert.True(Vector3.Angle(after, island) < Vector3.Angle(before, island) / 2);
     }
 
-    [Fact] // WORLD-10: viewing an island scouts it (the forces from get_forces, its battle data, the scouting battle); the
+    [Fact] // Viewing an island scouts it (the forces from get_forces, its battle data, the scouting battle); the
     // attack then pays its cost (start_battle) and opens the battle
     public void IslandIsScoutedThenAttacked()
     {
@@ -245,7 +245,7 @@ public class WorldTests : GameHarness
         Assert.IsType<NormalSetter>(ISetter.Setter()); // the attack's fog follows its units; the scouting's setter went with the scouting
     }
 
-    [Fact] // WORLD-13: with the exploring reward due the creature stops and says so; a tile is picked and dug, and its chest
+    [Fact] // With the exploring reward due the creature stops and says so; a tile is picked and dug, and its chest
     // gives the reward (take_explore_reward), the next one six hours later
     public void ChestMiningDigsTheExploringReward()
     {
@@ -270,7 +270,7 @@ public class WorldTests : GameHarness
         Assert.Equal(1, Assert.Throws<take_explore_reward_exception>(() => game.take_explore_reward(new datetime(), 5)).Error_code);
     }
 
-    [Fact] // WORLD-13: the explorer is the world's: the city hides it, the next world shows it again
+    [Fact] // The explorer is the world's: the city hides it, the next world shows it again
     public void ExplorerStaysInTheWorld()
     {
         EnterWorld();
@@ -290,7 +290,7 @@ public class WorldTests : GameHarness
         TimeUtil.CalcCSTimeDiff(game.get_server_time_tick());
     }
 
-    [Fact] // WORLD-14: on its timers the world refreshes: an emptied island gets its new occupant (refresh_world), an event
+    [Fact] // On its timers the world refreshes: an emptied island gets its new occupant (refresh_world), an event
     // island past its time a new level (refresh_island_data)
     public void WorldRefreshesOnItsTimers()
     {
@@ -308,7 +308,7 @@ public class WorldTests : GameHarness
         Assert.Equal(2, game.World().Records.Count);
     }
 
-    [Fact] // WORLD-14: a maintenance notice among the news takes the player back through a reconnect (it shows in the
+    [Fact] // A maintenance notice among the news takes the player back through a reconnect (it shows in the
            // scene the login leads to, the city)
     public void MaintenanceNoticeReconnects()
     {
@@ -324,7 +324,7 @@ public class WorldTests : GameHarness
         Assert.True(RunUntil(() => Application.loadedLevelName == "Loading"));
     }
 
-    [Fact] // WORLD-16: from the city's balloon the world is seen from the air: UI and touch off, the camera flies over the
+    [Fact] // From the city's balloon the world is seen from the air: UI and touch off, the camera flies over the
     // opened tiles on the balloon's sphere
     public void BalloonFliesOverTheOpenedWorld()
     {
@@ -340,7 +340,7 @@ public class WorldTests : GameHarness
         Assert.Equal(balloon.radius, Camera.main.transform.position.magnitude, 2);
     }
 
-    [Fact] // WORLD-17, START-11: the city button takes the player home, and shows the build hint while a worker is free;
+    [Fact] // The city button takes the player home, and shows the build hint while a worker is free;
     // while the world's data is still coming (a pending request) a tap does nothing
     public void CityButtonGoesHome()
     {
@@ -358,7 +358,7 @@ public class WorldTests : GameHarness
         Assert.Null(WorldPlanetUtil.Instance());
     }
 
-    [Fact] // WORLD-18: the military log lists what happened on the world; an entry focuses its island and tells it there
+    [Fact] // The military log lists what happened on the world; an entry focuses its island and tells it there
     public void MilitaryLogEntryShowsItsIsland()
     {
         EnterWorld(w =>
@@ -383,7 +383,7 @@ public class WorldTests : GameHarness
         Assert.Equal("A new lord has settled an island.", Label(WorldPlanetUtil.OperDlg, "Detail").text);
     }
 
-    [Fact] // WORLD-15: the player's own resource island opens in its scene: its map, the island's terrain and its buildings,
+    [Fact] // The player's own resource island opens in its scene: its map, the island's terrain and its buildings,
     // each told of when it is new since the player's last look; its button goes back to the world
     public void OwnResourceIslandOpensItsScene()
     {
@@ -406,7 +406,7 @@ public class WorldTests : GameHarness
         Assert.True(RunUntil(() => Loaded(WorldSceneHandler.sceneName), 30));
     }
 
-    [Fact] // WORLD-3, WORLD-21: the globe's tiles and triangles, each tile found again from its centre, and its flat mesh data
+    [Fact] // The globe's tiles and triangles, each tile found again from its centre, and its flat mesh data
     public void GlobeGeometryAndMeshData()
     {
         var planet = new HexPlanet { Radius = 7.53f };
@@ -431,7 +431,7 @@ public class WorldTests : GameHarness
         Assert.Equal(Enumerable.Range(0, 540), mesh.triangles);
     }
 
-    [Fact] // WORLD-4: each terrain sprite of the atlas gives 30 UVs inside its rect; an unknown terrain is refused
+    [Fact] // Each terrain sprite of the atlas gives 30 UVs inside its rect; an unknown terrain is refused
     public void TerrainUVsComeFromTheAtlas()
     {
         UIAtlas atlas = new GameObject("atlas").AddComponent<UIAtlas>();
@@ -445,7 +445,7 @@ public class WorldTests : GameHarness
         Assert.Throws<Exception>(() => terrain.GetTerrainUV("hupo"));
     }
 
-    [Fact] // WORLD-5: the cloud shell sinks over the open tiles; the water is four 65 x 65 chunks
+    [Fact] // The cloud shell sinks over the open tiles; the water is four 65 x 65 chunks
     public void CloudsSinkOverOpenTilesAndWaterIsChunked()
     {
         EnterWorld();
@@ -460,7 +460,7 @@ public class WorldTests : GameHarness
         Assert.All(water.GetComponentsInChildren<MeshFilter>(), f => Assert.Equal(65 * 65, f.sharedMesh.vertexCount));
     }
 
-    [Fact] // WORLD-11: before an attack, own units stand in their slots and withdraw; a mercenary takes a free slot; the march
+    [Fact] // Before an attack, own units stand in their slots and withdraw; a mercenary takes a free slot; the march
     // asks before going with fewer than six
     public void PreWarSlotsDeployAndWithdraw()
     {
@@ -498,7 +498,7 @@ public class WorldTests : GameHarness
             && Label(UnityEngine.Object.FindObjectOfType<ConfirmWindow>().gameObject, "Des").text == "Fewer than six troops march. Attack anyway?"));
     }
 
-    [Fact] // WORLD-19: a ruin's panel fades in on a tap; the resource and role panels show their values
+    [Fact] // A ruin's panel fades in on a tap; the resource and role panels show their values
     public void HudWidgetsShowTheirValues()
     {
         EnterWorld();
@@ -518,7 +518,7 @@ public class WorldTests : GameHarness
         Assert.Equal(0.25f, res.mGoldPro.value, 3);
     }
 
-    [Fact] // WORLD-20: a scout walks over the globe from tile to tile and reports its arrival once; a mover follows its target
+    [Fact] // A scout walks over the globe from tile to tile and reports its arrival once; a mover follows its target
     public void MoversWalkTheGlobe()
     {
         EnterWorld();
@@ -550,7 +550,7 @@ public class WorldTests : GameHarness
         Assert.All(birds, b => Assert.NotEqual(new Vector3(birds.IndexOf(b), 0, 0), b.transform.localPosition));
     }
 
-    [Fact] // WORLD-9: an island's detail shows its rewards (gold with the attack cost back) and, for a player island whose
+    [Fact] // An island's detail shows its rewards (gold with the attack cost back) and, for a player island whose
     // time has come, the change button
     public void IslandDetailShowsTheRewards()
     {
