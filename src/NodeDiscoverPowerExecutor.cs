@@ -40,16 +40,7 @@ public class NodeDiscoverPowerExecutor : INodeExecutor {
 						
 						Debug.Log("===>Unit_" + _behavior.GetAttribute<ComAttribute>().clientID + " discover power finished!");
 						
-						NewbiewLevelUtil.DiscoverBure(true, 1.3f);
-						
-						for(int j = 0; j < _lstTridatas.Count; j++){
-							// Only entries with mStype 1 get a marker shown on their tile.
-							if(_lstTridatas[j].mStype == 1){
-								_Eventment.ShowObjectBures(_lstTridatas[j].mIdx);
-							}
-						}
-
-						OnFinished();
+						ShowBuresAndFinish(_Eventment);
 					}
 					
 				}); 
@@ -59,18 +50,26 @@ public class NodeDiscoverPowerExecutor : INodeExecutor {
 			_behavior.PlaySound(ArmyUtil.GetInvesSound(_behavior.GetAttribute<FightAttribute>().armyType));
 			
 			if(lss.Count == 0){
-				NewbiewLevelUtil.DiscoverBure(true, 1.3f);
-				for(int j = 0; j < _lstTridatas.Count; j++){
-					if(_lstTridatas[j].mStype == 1){
-						_Eventment.ShowObjectBures(_lstTridatas[j].mIdx);
-					}
-				}
-				OnFinished();
+				ShowBuresAndFinish(_Eventment);
 			}
 			
 			return true;
 		}
 
 		return false;
+	}
+
+	private void ShowBuresAndFinish(BattleEventment eventment)
+	{
+		NewbiewLevelUtil.DiscoverBure(true, 1.3f);
+		
+		for(int j = 0; j < _lstTridatas.Count; j++){
+			// Only entries with mStype 1 get a marker shown on their tile.
+			if(_lstTridatas[j].mStype == 1){
+				eventment.ShowObjectBures(_lstTridatas[j].mIdx);
+			}
+		}
+
+		OnFinished();
 	}
 }
