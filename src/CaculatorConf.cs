@@ -198,13 +198,7 @@ public class CaculatorConf
             // This field is a JSON array, or its text as the stored table has it, so it is rebuilt
             // as a List<float> indexed by level rather than read as a single float.
             JsonData ballista2Data = conf[CaculatorConfConst.ballista2_level_factor];
-            if (ballista2Data.IsString)
-                ballista2Data = JsonMapper.ToObject(ballista2Data.ToString());
-            ballista2LevelFactor = new List<float>();
-            for (int i = 0; i < ballista2Data.Count; i++)
-            {
-                ballista2LevelFactor.Add(float.Parse(ballista2Data[i].ToString()));
-            }
+            ballista2LevelFactor = JsonMapper.ToObject<List<float>>(ballista2Data.IsString ? ballista2Data.ToString() : ballista2Data.ToJson());
 
 			siegeAttackFactor = float.Parse(conf [CaculatorConfConst.siege_attack_factor].ToString ());
 
