@@ -63,13 +63,13 @@ public class ChestMiningPrize : MonoBehaviour
         {
             try
             {
+                // getDiamond is overwritten with the server's count before it is shown or flown to
+                // the counter; a refused claim throws here and changes nothing.
+                getDiamond = RpcResult.getResult<int>(mi, obj);
                 // On success the next reward is set six hours ahead in GMT, before Restart reads
                 // recvChest again.
                 DataManager.Instance().exploreReward.Award_time = TimeUtil.GetDateTime(TimeUtil.Local2GMT(6 * 60 * 60));
                 cm.Restart();
-                // getDiamond is overwritten with the server's count before it is shown or flown to
-                // the counter.
-                getDiamond = RpcResult.getResult<int>(mi, obj);
                 UM.GetBonus(getDiamond, Umeng.GA.BonusSource.ExploreReward);
                 AudioManager.Play("get_chest");
                 TipShow.MsgTipInfo(string.Format(ScriptLocalization.Get("WorldPlanet/OpenChestGetDiamond"), getDiamond));

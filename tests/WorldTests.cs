@@ -255,6 +255,15 @@ public class WorldTests : GameHarness
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BubbleTipShow>() != null, 30));
         Assert.Equal("The explorer found treasure! Tap to dig.", UnityEngine.Object.FindObjectOfType<BubbleTipShow>().labelText.text);
 
+        int diamonds = player.Diamond;
+        Click(DigTheChest(creature).gameObject);
+        Assert.True(RunUntil(() => player.Diamond == diamonds + 5 && !creature.recvChest));
+        Assert.Equal(1, Assert.Throws<take_explore_reward_exception>(() => game.take_explore_reward(new datetime(), 5)).Error_code);
+    }
+
+    // A tile is picked and dug; its chest comes out there.
+    private static ChestMiningPrize DigTheChest(ChestMining creature)
+    {
         Click(creature.gameObject);
         ChestMiningGetPrize[] spots = UnityEngine.Object.FindObjectsOfType<ChestMiningGetPrize>();
         Assert.NotEmpty(spots);
@@ -263,11 +272,23 @@ public class WorldTests : GameHarness
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<ChestMiningPrize>() != null, 10));
         Vector3 dug = creature.mPlanet.Hexes[spots[0].idx].position;
         Assert.True(Vector3.Distance(dug, UnityEngine.Object.FindObjectOfType<ChestMiningPrize>().transform.position) < 0.01f);
+        return UnityEngine.Object.FindObjectOfType<ChestMiningPrize>();
+    }
 
+    [Fact] // A chest the server refuses (the reward counted anew since the game fetched it) pays nothing and leaves the reward due
+    public void ARefusedChestClaimLeavesTheRewardDue()
+    {
+        EnterWorld();
+        ChestMining creature = UnityEngine.Object.FindObjectOfType<ChestMining>();
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<BubbleTipShow>() != null, 30));
+        game.World().Explore.Diamonds = 7;
+        datetime due = DataManager.Instance().exploreReward.Award_time;
         int diamonds = player.Diamond;
-        Click(UnityEngine.Object.FindObjectOfType<ChestMiningPrize>().gameObject);
-        Assert.True(RunUntil(() => player.Diamond == diamonds + 5 && !creature.recvChest));
-        Assert.Equal(1, Assert.Throws<take_explore_reward_exception>(() => game.take_explore_reward(new datetime(), 5)).Error_code);
+        Click(DigTheChest(creature).gameObject);
+        Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<WarningWindow>() != null));
+        Assert.Equal(diamonds, player.Diamond);
+        Assert.True(creature.recvChest);
+        Assert.Same(due, DataManager.Instance().exploreReward.Award_time);
     }
 
     [Fact] // The explorer is the world's: the city hides it, the next world shows it again
