@@ -116,7 +116,7 @@ public class RulesTests : GameHarness
     }
 
     [Fact]
-    public void AreaSearchFixesEachNodeInTheRingThatFirstReachesIt()
+    public void AreaSearchKeepsTheCheapestRouteThoughItTakesMoreRings()
     {
         // 0-1 costs 5; 0-2-1 costs 1+1; 1-3 costs 1.
         var graph = new GraphSparse(false);
@@ -128,16 +128,27 @@ public class RulesTests : GameHarness
         graph.AddEdge(new GraphEdge(1, 3));
         Func<GraphEdge, float> price = e => e.From() + e.To() == 1 ? 5f : 1f;
 
-        var area = new Graph_SearchArea(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => price(e), 0, 6);
+        var area = new Graph_SearchArea(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => price(e), 0, 5);
         Assert.Equal(new List<int> { 0, 1, 2, 3 }, area.GetSearchAear());
-        Assert.Equal(5f, graph.GetNode(1).cost());
-        Assert.Equal(6f, graph.GetNode(3).cost());
+        Assert.Equal(2f, graph.GetNode(1).cost());
+        Assert.Equal(3f, graph.GetNode(3).cost());
 
         var tree = new Graph_SearchHexTree(graph, (ref GraphEdge e, ref GraphSparse g, float cur) => price(e), 0, 5);
         tree.BeginSearch();
         var reached = new List<int>();
         tree.GetSearchAear(reached);
-        Assert.Equal(new List<int> { 0, 1, 2 }, reached);
+        Assert.Equal(new List<int> { 0, 1, 2, 3 }, reached);
+    }
+
+    [Fact] // A hex's terrain gives its colour from the diffuse texture and its height from the height texture
+    public void HexSamplesItsTerrainTextures()
+    {
+        Func<float, UnityEngine.Texture2D> flat = r => { var tex = new UnityEngine.Texture2D(2, 2); tex.SetPixels(Enumerable.Repeat(new UnityEngine.Color(r, 0, 0), 4).ToArray()); return tex; };
+        var hex = new Hex { Position = new Vector3i(0, 0, 0), def = new HCTerrainDef { diffuse = flat(1f), height = flat(0.75f), mixer = flat(0f) } };
+        Hex.Render render;
+        Assert.True(hex.GetRender(UnityEngine.Vector2.zero, out render));
+        Assert.Equal(1f, render.diffuse.r);
+        Assert.Equal(Hex.CalcHeight(0.75f), render.height);
     }
 
     [Fact]
@@ -472,6 +483,7 @@ public class RulesTests : GameHarness
             Assert.Equal(json, back.Serialize().ToJson());
         }
         Assert.Equal(Enum.GetValues(typeof(CommandType)).Length, commands.Select(c => c.type).Distinct().Count());
+        Assert.Equal(new List<int> { 1 }, new ReportCmdConvert().Convert(commands[4].Serialize()).GetRelations()); // the troop knocked back
         Assert.Equal(new List<int> { commands[0].Id }, ((AttackCommand)new ReportCmdConvert().Convert(attack.Serialize())).lstIdDepends);
         LitJson.JsonData noDepends = commands[0].Serialize();
         ((System.Collections.IDictionary)noDepends).Remove("di"); // a save with no dependencies may lack "di"

@@ -18,6 +18,7 @@ namespace HoneyComb
         public delegate float EdgeCostHandler(ref GraphEdge edge, ref GraphSparse sparse, float cur);
         protected GraphSparse mGraph;
         protected List<int> mVisited = new List<int>();
+        protected Dictionary<int, float> mCost = new Dictionary<int, float>();
         protected float mLimit;
         protected int mSource;
         protected bool mUpdateCost;
@@ -57,6 +58,7 @@ namespace HoneyComb
         {
             // The source is marked first so no edge can lead back into it.
             mVisited[mSource] = const_visited;
+            mCost[mSource] = 0f;
 
             Dictionary<int, float> visitedOuter = new Dictionary<int, float>();
             visitedOuter.Add(mSource, 0f);
@@ -82,16 +84,16 @@ namespace HoneyComb
                     if (edgeCost <= 0)
                         continue;
                     float cost = visited.Value + edgeCost;
-                    // A node is fixed in the round it is first reached and never reopened. A
-                    // cheaper route needing more rounds is ignored: with A-B costing 5 and A-C-B
-                    // costing 1+1, B keeps 5.
-                    if (mVisited[edge.To()] == const_unvisited && cost <= mLimit)
+                    // A node is opened again when a route needing more rounds reaches it cheaper:
+                    // with A-B costing 5 and A-C-B costing 1+1, B ends with 2.
+                    if ((mVisited[edge.To()] == const_unvisited || cost < mCost[edge.To()]) && cost <= mLimit)
                     {
                         if (!visitedOuterNext.ContainsKey(edge.To()))
                         {
                             visitedOuterNext.Add(edge.To(), cost);
                         }
                         mVisited[edge.To()] = const_visited;
+                        mCost[edge.To()] = cost;
                     }
                     // Within one round, keep the lowest cost among the parents that reach the
                     // node.

@@ -19,6 +19,7 @@ namespace HoneyComb
 		
 		// 搜索过程中访问过的所有节点
 		protected List<int> mVisited = new List<int>();
+		protected Dictionary<int, float> mCost = new Dictionary<int, float>();
 
 		// 当前节点的图
 		protected GraphSparse mGraph;
@@ -68,6 +69,7 @@ namespace HoneyComb
         private void Init()
         {
             mVisited.Clear();
+            mCost.Clear();
             for (int i = 0; i < mGraph.NumNodes(); i++)
             {
                 mVisited.Add(const_unvisited);
@@ -94,6 +96,7 @@ namespace HoneyComb
             // The source is marked before expanding so no neighbour can step back onto it and be
             // counted again.
             mVisited[mSource] = const_visited;
+            mCost[mSource] = 0;
             var lastDict = GetTempDict();
             lastDict.Add(mSource, 0);
             while (lastDict.Count != 0)                
@@ -122,16 +125,16 @@ namespace HoneyComb
 						continue;
 
 					var newDist=curCost + cost;					
-					// A node is claimed by the first ring that reaches it within the limit, so it
-					// is never expanded twice. It may still be reached more cheaply through a
-					// longer ring, and that cheaper cost is lost.
-					if (mVisited[item.To()] == const_unvisited && newDist <= mLimit)
+					// A node is claimed by the first ring that reaches it within the limit, and
+					// claimed again by a longer ring that reaches it more cheaply.
+					if ((mVisited[item.To()] == const_unvisited || newDist < mCost[item.To()]) && newDist <= mLimit)
 					{
 						if(!result.ContainsKey(item.To()))
 						{
 							result.Add(item.To(),newDist);
 						}
 						mVisited[item.To()] = const_visited;
+						mCost[item.To()] = newDist;
 					}
 					
 					// Within the same ring, keep the cheaper of two arrivals. For example, costs 3
