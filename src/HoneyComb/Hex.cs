@@ -154,7 +154,7 @@ namespace HoneyComb
             {
                 return false;
             }
-            float textureHeight = def.diffuse.GetPixelBilinear(textureUV.x, textureUV.y).r;
+            float textureHeight = def.height.GetPixelBilinear(textureUV.x, textureUV.y).r;
             height = CalcHeight(textureHeight);
             return true;
         }
