@@ -66,15 +66,16 @@ public class MoveBackStepData: BackStepData
 
     public override void Deserialzie(JsonData data)
     {
-        // The actor id is not read back here, so after loading it stays 0 unless the base class
-        // sets it.
+        // "a" comes from the command's base Serialize, since the Serialize override here does
+        // not write it.
         base.Deserialzie(data);
+        _actorID = int.Parse(data["a"].ToString());
         _newPos = int.Parse(data["p"].ToString());
 		_actionVal=float.Parse(data["c"].ToString());
     }
 
     /// <summary>
-    /// Only the dump writes "a"; Serialize does not write it.
+    /// The dump writes "a" itself; Serialize leaves it to the command's base.
     /// </summary>
     public override void DumpString(ref JsonData data)
     {
