@@ -68,6 +68,12 @@ public partial class CityTests : GameHarness
             Assert.NotNull(b.behavior);
         Assert.Equal(4, BlockManager.Instance.Get().Count);
         Assert.NotNull(ConstructionManager.Instance.GetPlayerModel(BlockManager.Instance.Get()[0].instance_id).transform.Find("cut_tree_panel"));
+        Mesh wrap = GameObject.Find("Terrain Wrap").GetComponent<MeshFilter>().sharedMesh; // the rim's skirt: both halves of a face turn one way
+        Vector3[] v = wrap.vertices;
+        int[] t = wrap.triangles;
+        Assert.NotEmpty(t);
+        for (int i = 0; i < t.Length; i += 6)
+            Assert.True(Vector3.Dot(Vector3.Cross(v[t[i + 1]] - v[t[i]], v[t[i + 2]] - v[t[i]]), Vector3.Cross(v[t[i + 4]] - v[t[i + 3]], v[t[i + 5]] - v[t[i + 3]])) > 0);
     }
 
     [Fact] // A lumber yard from the build list; it finishes on the city's tick

@@ -125,10 +125,10 @@ namespace Construction
                         vertices.Add(lnext_pos);
                         uvs.Add(new Vector2(1, 0));
 
-                        vertices.Add(lnext_pos_down);
+                        vertices.Add(l_pos_down);
                         uvs.Add(new Vector2(1, 1));
 
-                        vertices.Add(l_pos_down);
+                        vertices.Add(lnext_pos_down);
                         uvs.Add(new Vector2(0, 1));
 
                         indices.Add(start_id);
