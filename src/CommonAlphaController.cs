@@ -57,9 +57,9 @@ public class CommonAlphaController : MonoBehaviour
     [ContextMenu("Blink")]
     public void Blink()
     {
-        // Ping-pongs from 0.2 to 1 and back without setting fadeType, so the update callback
-        // ignores it and alpha does not change.
-        iTween.ValueTo(gameObject, iTween.Hash("time", during, "from", 0.2, "to", 1.0, "easetype", iTween.EaseType.easeOutQuad, "onupdate", "OnFadeOutUpdate", "looptype", iTween.LoopType.pingPong));
+        // Ping-pongs the alpha from 0.2 to 1 and back without setting fadeType, so it sets the
+        // alpha directly and no fade's end is checked.
+        iTween.ValueTo(gameObject, iTween.Hash("time", during, "from", 0.2, "to", 1.0, "easetype", iTween.EaseType.easeOutQuad, "onupdate", "SetAlpha", "looptype", iTween.LoopType.pingPong));
     }
 
     void OnFadeOutUpdate(float alpha)

@@ -385,6 +385,9 @@ public class UtilTests : GameHarness
         curtain.FadeOut(); // a finished fade lets the next one run
         Engine.RunFrames(30);
         Assert.Equal(1f, mat.GetFloat("_Alpha"));
+        curtain.Blink(); // the editor's menu item
+        Engine.RunFrames(12);
+        Assert.InRange(mat.GetFloat("_Alpha"), 0.2f, 0.95f);
 
         var field = new GameObject("Field");
         var seeds = new GameObject("Seeds");
