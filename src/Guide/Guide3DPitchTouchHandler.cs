@@ -56,6 +56,7 @@ namespace Guide
 		{
 			// Runs as a coroutine so the real begin waits until the battle is normal and active.
 			mbStarted = false;   // a task begun again (Reuse) waits for its battle again
+			mStartTimeStamp = float.MaxValue;   // no delay runs out before the battle is active
 			new Task(WaitforActiveBattle());
 		}
 
