@@ -52,9 +52,12 @@ namespace Construction{
 				NewMajorCity.Instance.select_event.Remove(BuildingHelp.Instance.Select);
 			}
             
+            BuildingFinish.RemoveListener(GarrisonManager.Instance.HandleBuildComplete);
             BuildingSpeedup.AfterToServer -= GarrisonManager.Instance.HandleBuildComplete;
+            BuildingFinish.RemoveListener(BarrackManager.Instance.HandleBuildComplete);
             BuildingSpeedup.AfterToServer -= BarrackManager.Instance.HandleBuildComplete;
 
+            BuildingFinish.RemoveListener(Singleton<ProductSys>.Instance.UpdateProduct);
             BuildingCancel.AfterToServer -= Singleton<ProductSys>.Instance.UpdateProduct;
             BuildingSpeedup.AfterToServer -= Singleton<ProductSys>.Instance.UpdateProduct;
             BuildingAtOnce.BeforeToServer -= Singleton<ProductSys>.Instance.ReceiveProduce;
