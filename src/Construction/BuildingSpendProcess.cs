@@ -8,8 +8,8 @@ namespace Construction
     {
         /// <summary>
         /// Lists how much wood (type 2) and stone (type 3) is short for the next build or upgrade
-        /// at this hole. cost_diamonds is the gem price of the full wood and stone cost of every
-        /// short resource, not just the shortfall.
+        /// at this hole. cost_diamonds is the gem price of the shortfall of every short resource
+        /// (ResourceToDiamondsInBuilding takes off what the player holds).
         /// </summary>
         public static List<ResourceData> BuildTaskLack(int hole_id, ref int cost_diamonds)
         {
