@@ -270,9 +270,9 @@ public class WorldTests : GameHarness
         Click(spots[0].btnSearch.gameObject);
         Engine.Command("click ConfirmDialog/Content/Ok");
         Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<ChestMiningPrize>() != null, 10));
-        Vector3 dug = creature.mPlanet.Hexes[spots[0].idx].position;
-        Assert.True(Vector3.Distance(dug, UnityEngine.Object.FindObjectOfType<ChestMiningPrize>().transform.position) < 0.01f);
-        return UnityEngine.Object.FindObjectOfType<ChestMiningPrize>();
+        ChestMiningPrize prize = UnityEngine.Object.FindObjectOfType<ChestMiningPrize>();
+        Assert.True(Vector3.Distance(creature.mPlanet.Hexes[spots[0].idx].position, prize.transform.position) < 0.01f);
+        return prize;
     }
 
     [Fact] // A chest the server refuses (the reward counted anew since the game fetched it) pays nothing and leaves the reward due
